@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Serializable save bucket holding one list per saved component type, each entry tied to an object
+/// id. Adding a list means adding it to Copy, RemoveID and Append too, or that type is silently
+/// skipped.
+/// </summary>
+[Serializable]
+public class itemDataClass
+{
+	public List<save_item> items = new List<save_item>();
+
+	public List<save_partcondition> partconditions = new List<save_partcondition>();
+
+	public List<save_ammo> ammo = new List<save_ammo>();
+
+	public List<save_weapon> weapon = new List<save_weapon>();
+
+	public List<save_tankscript> tanks = new List<save_tankscript>();
+
+	public List<save_usablescript> usable = new List<save_usablescript>();
+
+	public List<save_meterscript> meter = new List<save_meterscript>();
+
+	public List<save_carscript> car = new List<save_carscript>();
+
+	public List<save_engine> engine = new List<save_engine>();
+
+	public List<save_attachable> attachable = new List<save_attachable>();
+
+	public List<save_nyulscript> nyul = new List<save_nyulscript>();
+
+	public List<save_ragdollpos> ragdollpos = new List<save_ragdollpos>();
+
+	public List<save_busdoors> busdoorscript = new List<save_busdoors>();
+
+	public List<save_color> colors = new List<save_color>();
+
+	public List<save_slideOnCollider> slideOnCollider = new List<save_slideOnCollider>();
+
+	public List<save_rendszam> rendszam = new List<save_rendszam>();
+
+	public List<save_randomType> randoms = new List<save_randomType>();
+
+	public List<save_door_rot> door_rots = new List<save_door_rot>();
+
+	public List<save_ginlamp> ginlamp = new List<save_ginlamp>();
+
+	public List<save_wear> wear = new List<save_wear>();
+
+	public List<save_food> food = new List<save_food>();
+
+	public List<save_outfit> outfit = new List<save_outfit>();
+
+	public List<save_randomScale> randomScales = new List<save_randomScale>();
+
+	public List<save_newai> newai = new List<save_newai>();
+
+	public List<save_painting> painting = new List<save_painting>();
+
+	public List<save_physicslock> physLocks = new List<save_physicslock>();
+
+	/// <summary>
+	/// Copies every list from _from through savedatascript.Copy, one call per list, in field order.
+	/// </summary>
+	public void Copy(itemDataClass _from)
+	{
+		savedatascript.Copy(items, _from.items);
+		savedatascript.Copy(partconditions, _from.partconditions);
+		savedatascript.Copy(ammo, _from.ammo);
+		savedatascript.Copy(weapon, _from.weapon);
+		savedatascript.Copy(tanks, _from.tanks);
+		savedatascript.Copy(usable, _from.usable);
+		savedatascript.Copy(meter, _from.meter);
+		savedatascript.Copy(car, _from.car);
+		savedatascript.Copy(engine, _from.engine);
+		savedatascript.Copy(attachable, _from.attachable);
+		savedatascript.Copy(nyul, _from.nyul);
+		savedatascript.Copy(ragdollpos, _from.ragdollpos);
+		savedatascript.Copy(busdoorscript, _from.busdoorscript);
+		savedatascript.Copy(colors, _from.colors);
+		savedatascript.Copy(slideOnCollider, _from.slideOnCollider);
+		savedatascript.Copy(rendszam, _from.rendszam);
+		savedatascript.Copy(randoms, _from.randoms);
+		savedatascript.Copy(door_rots, _from.door_rots);
+		savedatascript.Copy(ginlamp, _from.ginlamp);
+		savedatascript.Copy(wear, _from.wear);
+		savedatascript.Copy(food, _from.food);
+		savedatascript.Copy(outfit, _from.outfit);
+		savedatascript.Copy(randomScales, _from.randomScales);
+		savedatascript.Copy(newai, _from.newai);
+		savedatascript.Copy(painting, _from.painting);
+		savedatascript.Copy(physLocks, _from.physLocks);
+	}
+
+	/// <summary>
+	/// Drops every entry for _id from all lists. Each list is paired with either Remove or Remov2,
+	/// and that pairing must stay as written when lists are added or moved.
+	/// </summary>
+	public void RemoveID(uint _id)
+	{
+		savedatascript.Remove(items, _id);
+		savedatascript.Remov2(partconditions, _id);
+		savedatascript.Remove(ammo, _id);
+		savedatascript.Remove(weapon, _id);
+		savedatascript.Remov2(tanks, _id);
+		savedatascript.Remov2(usable, _id);
+		savedatascript.Remove(meter, _id);
+		savedatascript.Remove(car, _id);
+		savedatascript.Remove(engine, _id);
+		savedatascript.Remove(attachable, _id);
+		savedatascript.Remove(nyul, _id);
+		savedatascript.Remove(ragdollpos, _id);
+		savedatascript.Remove(busdoorscript, _id);
+		savedatascript.Remov2(colors, _id);
+		savedatascript.Remove(slideOnCollider, _id);
+		savedatascript.Remove(rendszam, _id);
+		savedatascript.Remov2(randoms, _id);
+		savedatascript.Remov2(door_rots, _id);
+		savedatascript.Remove(ginlamp, _id);
+		savedatascript.Remove(wear, _id);
+		savedatascript.Remove(food, _id);
+		savedatascript.Remove(outfit, _id);
+		savedatascript.Remov2(randomScales, _id);
+		savedatascript.Remove(newai, _id);
+		savedatascript.Remove(painting, _id);
+		savedatascript.Remov2(physLocks, _id);
+	}
+
+	/// <summary>
+	/// Merges another bucket into this one list by list. Entries are added as they are, so the same
+	/// id can end up present twice.
+	/// </summary>
+	public void Append(itemDataClass _from)
+	{
+		Append(items, _from.items);
+		Append(partconditions, _from.partconditions);
+		Append(ammo, _from.ammo);
+		Append(weapon, _from.weapon);
+		Append(tanks, _from.tanks);
+		Append(usable, _from.usable);
+		Append(meter, _from.meter);
+		Append(car, _from.car);
+		Append(engine, _from.engine);
+		Append(attachable, _from.attachable);
+		Append(nyul, _from.nyul);
+		Append(ragdollpos, _from.ragdollpos);
+		Append(busdoorscript, _from.busdoorscript);
+		Append(colors, _from.colors);
+		Append(slideOnCollider, _from.slideOnCollider);
+		Append(rendszam, _from.rendszam);
+		Append(randoms, _from.randoms);
+		Append(door_rots, _from.door_rots);
+		Append(ginlamp, _from.ginlamp);
+		Append(wear, _from.wear);
+		Append(food, _from.food);
+		Append(outfit, _from.outfit);
+		Append(randomScales, _from.randomScales);
+		Append(newai, _from.newai);
+		Append(painting, _from.painting);
+		Append(physLocks, _from.physLocks);
+	}
+
+	/// <summary>
+	/// A null or empty source leaves the target untouched; otherwise every source entry is appended
+	/// in order after the existing ones.
+	/// </summary>
+	public void Append<T>(List<T> _to, List<T> _from)
+	{
+		if (_from != null && _from.Count != 0)
+		{
+			if (_to == null)
+			{
+				_to = new List<T>();
+			}
+			_to.AddRange(_from);
+		}
+	}
+}

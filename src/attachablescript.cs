@@ -301,7 +301,7 @@ public class attachablescript : MonoBehaviour
         if (tosave.P != null)
         {
             tosave.P.UnPhysicsLock();
-            tosave.P.RefreshCrafted();
+            tosave.P.RefreshCrafted(tosave.P.crafted, false);
         }
 
         if (slot != null)

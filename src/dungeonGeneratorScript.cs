@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ls;
+using static ls;
 
 /// <summary>
 /// Builds a seeded dungeon on a grid keyed by world position (multiples of tileSize), then spawns

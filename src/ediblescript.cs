@@ -1,5 +1,5 @@
 using UnityEngine;
-using ls;
+using static ls;
 
 /// <summary>
 /// A food item eaten either in discrete parts (index counts the eaten ones) or continuously (hp

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ls;
+using static ls;
 /// <summary>
 /// Dims outputs and lights in proportion to jamValue, which decays over time.
 /// </summary>

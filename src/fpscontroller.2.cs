@@ -5,7 +5,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.IO.Compression;
 using UnityEngine.Events;
-using Valve.VR;
 
 public partial class fpscontroller : MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using AlletraSteamP2PBase;
 
 public class poiGenScript : MonoBehaviour
 {

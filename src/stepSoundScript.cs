@@ -115,7 +115,7 @@ public class stepSoundScript : MonoBehaviour
 			currentClipIndex = mainscript.GetWalkClip(currentType);
 			StepSoundClip = mainscript.GetWalkClip(currentType, currentClipIndex);
 			StepSoundVolume = mainscript.GetWalkVolume(currentType);
-			mainscript.PlayClipAtPoint(StepSoundClip, base.transform.position, StepSoundVolume * _modifier * stepSound, doppler: true, mainscript.AudioPriorities[3]);
+			mainscript.PlayClipAtPoint(StepSoundClip, base.transform.position, StepSoundVolume * _modifier * stepSound, randomPitch: true, mainscript.AudioPriorities[3]);
 			if (sync && syncScript.IsConnected())
 			{
 				syncScript.s.SendStepSound(mainscript.GlobalFromUnityPos(base.transform.position), currentType, currentClipIndex, StepSoundVolume * _modifier * stepSound * syncMultiplier);

@@ -1,0 +1,6 @@
+/// <summary>
+/// Kind of a wearable item.
+/// </summary>
+public enum wearableType
+{
+}

@@ -1,0 +1,62 @@
+// Stand-in for the Unity engine: Input, read from a state that the host (the example, a test) sets.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
+		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
+		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5, JoystickButton6, JoystickButton7
+	}
+
+	public static partial class Input
+	{
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), heldLastFrame = new HashSet<KeyCode>();
+		static readonly HashSet<string> buttons = new HashSet<string>(), buttonsLastFrame = new HashSet<string>();
+		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+		/// <summary>Characters typed this frame; the host sets it, it empties after each frame.</summary>
+		public static string inputString = "";
+		public static Vector3 mousePosition;
+		public static Vector2 mouseScrollDelta;
+		public static bool anyKey => held.Count > 0 || buttons.Count > 0;
+		public static bool anyKeyDown { get { foreach (KeyCode k in held) if (!heldLastFrame.Contains(k)) return true; return false; } }
+		public static bool mousePresent => true;
+		public static string compositionString => "";
+		public static IMECompositionMode imeCompositionMode;
+
+		// The host's side: hold or release keys and virtual buttons, set axes.
+		public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
+		public static void SetButton(string name, bool down) { if (down) buttons.Add(name); else buttons.Remove(name); }
+		public static void SetAxis(string name, float value) { axes[name] = value; }
+		public static void ResetAll() { held.Clear(); heldLastFrame.Clear(); buttons.Clear(); buttonsLastFrame.Clear(); axes.Clear(); inputString = ""; }
+		internal static void EndFrame()
+		{
+			heldLastFrame.Clear(); heldLastFrame.UnionWith(held);
+			buttonsLastFrame.Clear(); buttonsLastFrame.UnionWith(buttons);
+			inputString = "";
+		}
+
+		public static bool GetKey(KeyCode key) => held.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !heldLastFrame.Contains(key);
+		public static bool GetKeyUp(KeyCode key) => !held.Contains(key) && heldLastFrame.Contains(key);
+		public static bool GetKey(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKey(k);
+		public static bool GetKeyDown(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k);
+		public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
+		public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
+		public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
+		public static bool GetButton(string name) => buttons.Contains(name);
+		public static bool GetButtonDown(string name) => buttons.Contains(name) && !buttonsLastFrame.Contains(name);
+		public static bool GetButtonUp(string name) => !buttons.Contains(name) && buttonsLastFrame.Contains(name);
+		public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
+		public static float GetAxisRaw(string name) => Math.Sign(GetAxis(name));
+		public static string[] GetJoystickNames() => new string[0];
+	}
+	public enum IMECompositionMode { Auto, On, Off }
+}

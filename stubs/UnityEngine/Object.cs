@@ -1,0 +1,525 @@
+// Stand-in for the Unity engine: the object model (Object, GameObject, Component, Behaviour,
+// MonoBehaviour), written from Unity's documented behaviour. The frame loop is in Engine.cs.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+
+	public partial class Object
+	{
+		static int nextId = 1;
+		readonly int instanceId = nextId++;
+		internal bool destroyed;
+		internal bool destroyPending;
+		string objName = "";
+		public HideFlags hideFlags;
+
+		public virtual string name { get { return objName; } set { objName = value ?? ""; } }
+		public int GetInstanceID() => instanceId;
+		public override string ToString() => name + " (" + GetType().FullName + ")";
+		public override bool Equals(object o) => o is Object other ? this == other : (o == null && destroyed);
+		public override int GetHashCode() => instanceId;
+
+		static bool IsNull(Object o) => o is null || o.destroyed;
+		public static implicit operator bool(Object o) => !IsNull(o);
+		public static bool operator ==(Object a, Object b)
+		{
+			bool an = IsNull(a), bn = IsNull(b);
+			if (an || bn) return an && bn;
+			return ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) => !(a == b);
+
+		public static void Destroy(Object obj) => Destroy(obj, 0f);
+		public static void Destroy(Object obj, float t)
+		{
+			if (IsNull(obj)) return;
+			Engine.ScheduleDestroy(obj, t);
+		}
+		public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		{
+			if (IsNull(obj)) return;
+			obj.DestroyNow();
+		}
+		internal virtual void DestroyNow() { destroyed = true; }
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+		}
+
+		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false);
+		public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+		{
+			T c = (T)Clone(original, null, false);
+			Transform t = (c as GameObject)?.transform ?? (c as Component)?.transform;
+			if (t != null) { t.position = position; t.rotation = rotation; }
+			return c;
+		}
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+		{
+			T c = (T)Clone(original, parent, true);
+			Transform t = (c as GameObject)?.transform ?? (c as Component)?.transform;
+			if (t != null) { t.position = position; t.rotation = rotation; }
+			return c;
+		}
+		public static Object Instantiate(Object original) => Clone(original, null, false);
+
+		static Object Clone(Object original, Transform parent, bool worldPositionStays)
+		{
+			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+			if (original is Component comp)
+			{
+				GameObject copy = comp.gameObject.CloneHierarchy(parent, worldPositionStays);
+				int index = comp.gameObject.components.IndexOf(comp);
+				return copy.components[index];
+			}
+			if (original is GameObject go) return go.CloneHierarchy(parent, worldPositionStays);
+			Object o = original.ShallowCopy();
+			o.name = original.name + "(Clone)";
+			return o;
+		}
+		// Assets (materials, meshes, textures...) copy themselves; a plain member-wise copy otherwise.
+		internal virtual Object ShallowCopy()
+		{
+			Object o = (Object)MemberwiseClone();
+			typeof(Object).GetField("instanceId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, nextId++);
+			return o;
+		}
+
+		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+		public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
+		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
+		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
+		public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+		public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
+		public static Object[] FindObjectsOfType(Type type, bool includeInactive)
+		{
+			var result = new List<Object>();
+			foreach (GameObject go in Engine.objects.ToArray())
+			{
+				if (go.destroyed || (!includeInactive && !go.activeInHierarchy)) continue;
+				if (type.IsAssignableFrom(typeof(GameObject))) { result.Add(go); continue; }
+				foreach (Component c in go.components)
+					if (!c.destroyed && type.IsInstanceOfType(c)) result.Add(c);
+			}
+			return result.ToArray();
+		}
+	}
+
+	public sealed partial class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool activeSelfFlag = true;
+		internal bool keepOnLoad;
+		public string tag = "Untagged";
+		public int layer;
+		public bool isStatic;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, new Type[0]) { }
+		public GameObject(string name, params Type[] components)
+		{
+			this.name = name;
+			Engine.objects.Add(this);
+			AddComponentInternal(typeof(Transform));
+			foreach (Type t in components) AddComponent(t);
+		}
+
+		public Transform transform => (Transform)components[0];
+		public GameObject gameObject => this;
+		public bool activeSelf => activeSelfFlag;
+		public bool activeInHierarchy
+		{
+			get
+			{
+				if (destroyed) return false;
+				for (Transform t = transform; t != null; t = t.parentTransform) if (!t.gameObject.activeSelfFlag) return false;
+				return true;
+			}
+		}
+		public SceneManagement.Scene scene => keepOnLoad ? new SceneManagement.Scene("DontDestroyOnLoad", -1) : SceneManagement.SceneManager.GetActiveScene();
+		public bool CompareTag(string t) => tag == t;
+
+		public void SetActive(bool value)
+		{
+			if (activeSelfFlag == value) return;
+			var before = transform.GetComponentsInChildren<Transform>(true).Select(t => (t.gameObject, t.gameObject.activeInHierarchy)).ToList();
+			activeSelfFlag = value;
+			foreach (var (go, was) in before)
+			{
+				bool now = go.activeInHierarchy;
+				if (was == now) continue;
+				foreach (Component c in go.components.ToArray())
+					if (c is Behaviour b) { if (now) b.OnBecameActive(); else b.OnBecameInactive(); }
+			}
+		}
+
+		public Component AddComponent(Type type)
+		{
+			Component c = AddComponentInternal(type);
+			if (c is Behaviour b && activeInHierarchy) b.OnBecameActive();
+			return c;
+		}
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		internal Component AddComponentInternal(Type type)
+		{
+			Component c = (Component)Activator.CreateInstance(type, true);
+			c.go = this;
+			Engine.InitSerializedFields(c, 0);
+			if (c is Transform nt && components.Count > 0)
+			{
+				// A RectTransform takes the place of the plain Transform, keeping the hierarchy.
+				Transform old = (Transform)components[0];
+				nt.localPosition = old.localPosition; nt.localRotation = old.localRotation; nt.localScale = old.localScale;
+				Transform p = old.parentTransform; int index = old.GetSiblingIndex();
+				old.SetParentInternal(null); nt.SetParentInternal(p); nt.SetSiblingIndex(index);
+				foreach (Transform child in old.children.ToArray()) child.SetParentInternal(nt);
+				components[0] = nt;
+				return nt;
+			}
+			components.Add(c);
+			return c;
+		}
+
+		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
+		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
+		public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
+		public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+		public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
+		public T GetComponentInChildren<T>(bool includeInactive) => transform.GetComponentInChildren<T>(includeInactive);
+		public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
+		public T[] GetComponentsInChildren<T>(bool includeInactive) => transform.GetComponentsInChildren<T>(includeInactive);
+		public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
+		public T[] GetComponentsInParent<T>() => transform.GetComponentsInParent<T>();
+		public T[] GetComponentsInParent<T>(bool includeInactive) => transform.GetComponentsInParent<T>(includeInactive);
+
+		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			foreach (Component c in components.ToArray())
+				if (c is MonoBehaviour mb) Engine.CallMessage(mb, methodName, value);
+		}
+		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>()) Engine.CallMessage(mb, methodName, value);
+		}
+
+		public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
+		public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.tag == tag);
+		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
+		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			var go = new GameObject(type.ToString());
+			go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+			go.AddComponent<MeshRenderer>();
+			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
+			else if (type == PrimitiveType.Capsule) go.AddComponent<CapsuleCollider>();
+			else go.AddComponent<BoxCollider>();
+			return go;
+		}
+
+		internal override void DestroyNow()
+		{
+			if (destroyed) return;
+			if (activeInHierarchy) SetActiveForDestroy();
+			foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
+			foreach (Component c in components.ToArray()) c.DestroyNow();
+			transform.SetParentInternal(null);
+			destroyed = true;
+			Engine.objects.Remove(this);
+		}
+		void SetActiveForDestroy()
+		{
+			foreach (Component c in components.ToArray()) if (c is Behaviour b) b.OnBecameInactive();
+		}
+
+		// Instantiate: copies the hierarchy; references into the copied hierarchy point at the copies.
+		internal GameObject CloneHierarchy(Transform parent, bool worldPositionStays)
+		{
+			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+			GameObject root = CopyTree(this, map);
+			root.name = name + "(Clone)";
+			foreach (var pair in map)
+				if (pair.Key is Component src && !(src is Transform)) Engine.CopyFields(src, (Component)pair.Value, map);
+			Transform rt = root.transform;
+			if (parent != null) rt.SetParent(parent, worldPositionStays);
+			else { rt.localPosition = transform.position; rt.localRotation = transform.rotation; rt.localScale = transform.lossyScale; }
+			var all = rt.GetComponentsInChildren<Transform>(true);
+			foreach (Transform t in all)
+				if (t.gameObject.activeInHierarchy)
+					foreach (Component c in t.gameObject.components.ToArray()) if (c is Behaviour b) b.OnBecameActive();
+			return root;
+		}
+		static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
+		{
+			var go = new GameObject(src.name) { tag = src.tag, layer = src.layer, activeSelfFlag = src.activeSelfFlag, isStatic = src.isStatic };
+			map[src] = go;
+			Transform st = src.transform, dt = go.transform;
+			dt.localPosition = st.localPosition; dt.localRotation = st.localRotation; dt.localScale = st.localScale;
+			map[st] = dt;
+			for (int i = 1; i < src.components.Count; i++)
+			{
+				Component sc = src.components[i];
+				if (sc.destroyed) continue;
+				Component dc = go.AddComponentInternal(sc.GetType());
+				map[sc] = dc;
+			}
+			if (st is RectTransform srt && go.components[0] is Transform)
+			{
+				// A RectTransform replaces the plain one.
+				var rtc = new RectTransform(); rtc.go = go; go.components[0] = rtc;
+				rtc.localPosition = st.localPosition; rtc.localRotation = st.localRotation; rtc.localScale = st.localScale;
+				rtc.anchoredPosition = srt.anchoredPosition; rtc.sizeDelta = srt.sizeDelta; rtc.anchorMin = srt.anchorMin; rtc.anchorMax = srt.anchorMax; rtc.pivot = srt.pivot;
+				map[st] = rtc; dt = rtc;
+			}
+			foreach (Transform child in st.children.ToArray())
+			{
+				GameObject c = CopyTree(child.gameObject, map);
+				c.transform.SetParentInternal(dt);
+			}
+			return go;
+		}
+	}
+
+	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+	public partial class Component : Object
+	{
+		internal GameObject go;
+		public GameObject gameObject => go;
+		public Transform transform => go?.transform;
+		public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
+		public string tag { get { return go.tag; } set { go.tag = value; } }
+		public bool CompareTag(string t) => go.tag == t;
+		public T GetComponent<T>() => go.GetComponent<T>();
+		public Component GetComponent(Type type) => go.GetComponent(type);
+		public Component GetComponent(string type) => go.GetComponent(type);
+		public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
+		public T[] GetComponents<T>() => go.GetComponents<T>();
+		public Component[] GetComponents(Type type) => go.GetComponents(type);
+		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+		public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			var result = new List<T>();
+			Collect(transform, includeInactive, result);
+			return result.ToArray();
+		}
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => GetComponentsInChildren<Component>(includeInactive).Where(type.IsInstanceOfType).ToArray();
+		public void GetComponentsInChildren<T>(List<T> list) { list.Clear(); list.AddRange(GetComponentsInChildren<T>()); }
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> list) { list.Clear(); list.AddRange(GetComponentsInChildren<T>(includeInactive)); }
+		static void Collect<T>(Transform t, bool includeInactive, List<T> result)
+		{
+			if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+			foreach (Component c in t.gameObject.components) if (!c.destroyed && c is T tc) result.Add(tc);
+			foreach (Transform child in t.children.ToArray()) Collect(child, includeInactive, result);
+		}
+		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
+		public T GetComponentInParent<T>(bool includeInactive) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
+		public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
+		public T[] GetComponentsInParent<T>(bool includeInactive)
+		{
+			var result = new List<T>();
+			for (Transform t = transform; t != null; t = t.parentTransform)
+			{
+				if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
+				foreach (Component c in t.gameObject.components) if (!c.destroyed && c is T tc) result.Add(tc);
+			}
+			return result.ToArray();
+		}
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
+		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
+		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
+
+		internal override void DestroyNow()
+		{
+			if (destroyed) return;
+			if (this is Behaviour b) b.OnDestroyed();
+			destroyed = true;
+			go?.components.Remove(this);
+		}
+	}
+
+	public partial class Behaviour : Component
+	{
+		bool enabledFlag = true;
+		internal bool awoken, started, enabledCalled;
+		public bool enabled
+		{
+			get { return enabledFlag; }
+			set
+			{
+				if (enabledFlag == value) return;
+				enabledFlag = value;
+				if (go == null || !go.activeInHierarchy) return;
+				if (value) { Engine.Call(this, "OnEnable"); enabledCalled = true; }
+				else if (enabledCalled) { enabledCalled = false; Engine.Call(this, "OnDisable"); }
+			}
+		}
+		public bool isActiveAndEnabled => enabledFlag && go != null && go.activeInHierarchy;
+
+		internal void OnBecameActive()
+		{
+			if (destroyed) return;
+			if (!awoken) { awoken = true; Engine.Call(this, "Awake"); }
+			if (enabledFlag && !enabledCalled && !destroyed && go.activeInHierarchy) { enabledCalled = true; Engine.Call(this, "OnEnable"); }
+		}
+		internal void OnBecameInactive()
+		{
+			if (enabledCalled) { enabledCalled = false; Engine.Call(this, "OnDisable"); }
+			if (this is MonoBehaviour mb) mb.StopAllCoroutines();
+		}
+		internal void OnDestroyed()
+		{
+			if (enabledCalled) { enabledCalled = false; Engine.Call(this, "OnDisable"); }
+			if (this is MonoBehaviour mb) mb.StopAllCoroutines();
+			if (awoken) Engine.Call(this, "OnDestroy");
+		}
+	}
+
+	public partial class MonoBehaviour : Behaviour
+	{
+		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal readonly List<Engine.Invocation> invokes = new List<Engine.Invocation>();
+		public bool useGUILayout = true;
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			var co = new Coroutine(this, routine);
+			coroutines.Add(co);
+			co.Step();
+			return co;
+		}
+		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			MethodInfo m = Engine.FindMethod(GetType(), methodName);
+			object r = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
+			return StartCoroutine((IEnumerator)r);
+		}
+		public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.finished = true; coroutines.Remove(routine); } }
+		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.ToArray()) if (c.Holds(routine)) StopCoroutine(c); }
+		public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.ToArray()) if (c.methodName == methodName) StopCoroutine(c); }
+		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.finished = true; coroutines.Clear(); }
+
+		public void Invoke(string methodName, float time) => invokes.Add(new Engine.Invocation { method = methodName, time = Time.time + time, repeat = -1f });
+		public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add(new Engine.Invocation { method = methodName, time = Time.time + time, repeat = repeatRate });
+		public void CancelInvoke() => invokes.Clear();
+		public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
+		public bool IsInvoking() => invokes.Count > 0;
+		public bool IsInvoking(string methodName) => invokes.Any(i => i.method == methodName);
+		public static void print(object message) => Debug.Log(message);
+	}
+
+	public partial class YieldInstruction { }
+	public sealed partial class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+	public sealed partial class WaitForEndOfFrame : YieldInstruction { }
+	public sealed partial class WaitForFixedUpdate : YieldInstruction { }
+	public abstract partial class CustomYieldInstruction : IEnumerator
+	{
+		public abstract bool keepWaiting { get; }
+		public object Current => null;
+		public bool MoveNext() => keepWaiting;
+		public void Reset() { }
+	}
+	public sealed partial class WaitForSecondsRealtime : CustomYieldInstruction
+	{
+		readonly float until;
+		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
+		public override bool keepWaiting => Time.realtimeSinceStartup < until;
+	}
+	public sealed partial class WaitUntil : CustomYieldInstruction
+	{
+		readonly Func<bool> predicate;
+		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+		public override bool keepWaiting => !predicate();
+	}
+	public sealed partial class WaitWhile : CustomYieldInstruction
+	{
+		readonly Func<bool> predicate;
+		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+		public override bool keepWaiting => predicate();
+	}
+
+	public sealed partial class Coroutine : YieldInstruction
+	{
+		readonly MonoBehaviour owner;
+		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal string methodName;
+		internal bool finished;
+		internal float waitUntil;
+		internal bool waitEndOfFrame, waitFixed;
+		internal Coroutine waitFor;
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+		{
+			this.owner = owner; stack.Push(routine);
+			methodName = routine?.GetType().Name is string n && n.StartsWith("<") ? n.Substring(1, n.IndexOf('>') - 1) : null;
+		}
+		internal bool Holds(IEnumerator e) => stack.Contains(e);
+		internal bool Ready(bool endOfFrame, bool fixedStep)
+		{
+			if (finished) return false;
+			if (waitFor != null && !waitFor.finished) return false;
+			if (Time.time < waitUntil) return false;
+			if (waitEndOfFrame) return endOfFrame;
+			if (waitFixed) return fixedStep;
+			return !endOfFrame && !fixedStep;
+		}
+		// Runs the routine until its next yield.
+		internal void Step()
+		{
+			waitFor = null; waitUntil = 0f; waitEndOfFrame = waitFixed = false;
+			while (stack.Count > 0 && !finished)
+			{
+				IEnumerator top = stack.Peek();
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (Exception e) { Debug.LogException(e); finished = true; break; }
+				if (!more) { stack.Pop(); continue; }
+				object y = top.Current;
+				switch (y)
+				{
+					case null: return;
+					case WaitForSeconds w: waitUntil = Time.time + w.seconds; return;
+					case WaitForEndOfFrame _: waitEndOfFrame = true; return;
+					case WaitForFixedUpdate _: waitFixed = true; return;
+					case Coroutine c: waitFor = c; return;
+					case AsyncOperation op: if (!op.isDone) { stack.Push(op.Wait()); } return;
+					case IEnumerator nested: stack.Push(nested); continue;
+					default: return;
+				}
+			}
+			finished = true;
+			owner.coroutines.Remove(this);
+		}
+	}
+
+	public partial class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; internal set; } = true;
+		public float progress => isDone ? 1f : 0f;
+		public bool allowSceneActivation = true;
+		public event Action<AsyncOperation> completed;
+		internal void Complete() { isDone = true; completed?.Invoke(this); }
+		internal IEnumerator Wait() { while (!isDone) yield return null; }
+	}
+}

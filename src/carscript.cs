@@ -89,7 +89,6 @@ public class carscript : MonoBehaviour
 
 	public tosaveitemscript.carWhatDoing lastMultiWhatDoing;
 	public float lastMultiWhatDoingTime;
-	public CSteamID lastMultiDriver;
 
 	private float startTime;
 	private float lastSendTime;
@@ -286,7 +285,6 @@ public class carscript : MonoBehaviour
 		{
 			return;
 		}
-		lastMultiDriver = _sid;
 		steer = _steer;
 		bikeGas = _bikeGas;
 		gas = _gas;

@@ -12,14 +12,9 @@ public class custommusicscript : MonoBehaviour
 {
 	public List<string> formats = new List<string> { ".ogg", ".wav", ".mp3" };
 	public List<AudioType> audioTypes = new List<AudioType> { AudioType.OGGVORBIS, AudioType.WAV, AudioType.MPEG };
-	public AudioClip currentClip;
 	private bool loading;
 
-	/// <summary>
-	/// Picks a random song file of the folder and starts loading it; the custom station plays it
-	/// once loaded. The station asks every frame while it has no clip, so a load in progress is
-	/// not started again. A missing or empty folder throws, which the station catches and logs.
-	/// </summary>
+	// Loads a random song of the folder for the custom stations; one load at a time.
 	public void LoadRandomSong()
 	{
 		if (loading)
@@ -54,12 +49,6 @@ public class custommusicscript : MonoBehaviour
 			clip.name = Path.GetFileNameWithoutExtension(_path);
 			Play(clip, mainscript.s.radioChs);
 			Play(clip, mainscript.s.radioChsAM);
-			// The song before is no longer played by any station, so its memory is freed.
-			if (currentClip != null)
-			{
-				Destroy(currentClip);
-			}
-			currentClip = clip;
 		}
 	}
 

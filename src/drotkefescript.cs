@@ -6,14 +6,12 @@ using UnityEngine;
 /// </summary>
 public class drotkefescript : MonoBehaviour
 {
-    public Transform head, th, gyro;
+    public Transform head;
     public float lastUse = -1f;
 
     public void Use(Transform _head, Transform _th, Transform _gyro)
     {
         head = _head;
-        th = _th;
-        gyro = _gyro;
         lastUse = Time.time;
     }
 

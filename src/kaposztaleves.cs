@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// The in-game console. Its key opens and closes it; a line typed in it names one of the flags of
-/// settings and toggles it ("help" lists them), and the game's errors are written to it.
+/// settings and toggles it, and the game's errors are written to it.
 /// </summary>
 public class kaposztaleves : MonoBehaviour
 {
@@ -32,7 +32,6 @@ public class kaposztaleves : MonoBehaviour
     public TMP_InputField input;
     public TextMeshProUGUI output;
     public bool isOpen;
-    public int maxLines = 100;
 
     // Static, so lines written before the console exists are shown once it does.
     private static List<string> lines = new List<string>();
@@ -53,10 +52,6 @@ public class kaposztaleves : MonoBehaviour
     public static void WriteToConsole(string _text)
     {
         lines.Add(_text);
-        if (lines.Count > (s != null ? s.maxLines : 100))
-        {
-            lines.RemoveAt(0);
-        }
         if (s != null)
         {
             s.Refresh();
@@ -130,16 +125,9 @@ public class kaposztaleves : MonoBehaviour
             flag.SetValue(settings, !(bool)flag.GetValue(settings));
             WriteToConsole(cmd + ": " + flag.GetValue(settings));
         }
-        else if (cmd == "help")
-        {
-            foreach (FieldInfo f in typeof(settingsClass).GetFields())
-            {
-                WriteToConsole(f.Name + ": " + f.GetValue(settings));
-            }
-        }
         else
         {
-            WriteToConsole("Unknown command: " + cmd + " (help lists the commands)");
+            WriteToConsole("Unknown command: " + cmd);
         }
     }
 }

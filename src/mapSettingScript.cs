@@ -96,8 +96,6 @@ public class mapSettingScript : MonoBehaviour
 			foreach (roadGenScript r in roadGens)
 			{
 				r.FStart(this);
-				// The roads follow the world when it is recentered.
-				r.parent.gameObject.AddComponent<visszarako>();
 			}
 			for (int i = 0; i < poiGens.Count; i++)
 			{
@@ -163,7 +161,7 @@ public class mapSettingScript : MonoBehaviour
 		{
 			for (int y = -half; y < _count - half; y++) for (int x = -half; x < _count - half; x++)
 			{
-				Vector3d c = mainscript.GetChunkPos(g.upos, x, y, _chunkSize);
+				Vector3d c = mainscript.GetChunkPos(mainscript.GlobalFromUnityPos(g.upos), x, y, _chunkSize);
 				if (!result.Contains(c)) result.Add(c);
 			}
 		}

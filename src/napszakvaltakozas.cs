@@ -44,7 +44,6 @@ public class napszakvaltakozas : MonoBehaviour
     public Transform starTransform;
     public Transform cloudTransform;
     public Renderer cloudRenderer;
-    public float cloudSpeed = 0.5f;
 
     // The day and night ambience; ambience zones lower it through onlyAmbientSoundModifier.
     public AudioSource dayAmbient;
@@ -53,9 +52,6 @@ public class napszakvaltakozas : MonoBehaviour
     public float onlyAmbientSoundModifier = 1f;
 
     public List<sandstormscript> sandStorms = new List<sandstormscript>();
-
-    public float sendTimeInterval = 10f;
-    private float lastSendTime;
 
     private static float savedT;
     public bool started;
@@ -90,7 +86,6 @@ public class napszakvaltakozas : MonoBehaviour
 
     public void SendTime()
     {
-        lastSendTime = Time.realtimeSinceStartup;
         syncScript.s.SendTime(t);
     }
 
@@ -161,17 +156,12 @@ public class napszakvaltakozas : MonoBehaviour
         sun.localRotation = sky;
         starTransform.localRotation = sky;
         sunLight.intensity = sunIntensity * daylight;
-        cloudTransform.Rotate(0f, cloudSpeed * _dt, 0f);
     }
 
     private void Update()
     {
         if (!started) return;
         Upd(Time.deltaTime * mainscript.s.sleepModifier);
-        if (syncScript.IsHost() && Time.realtimeSinceStartup - lastSendTime > sendTimeInterval)
-        {
-            SendTime();
-        }
     }
 
     private void FixedUpdate()

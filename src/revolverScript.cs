@@ -25,9 +25,8 @@ public class revolverScript : MonoBehaviour
     /// </summary>
     public void LoadedFromSave()
     {
-        if (bulletObjs != null)
-            for (int i = 0; i < bulletObjs.Length && i < bullets.Length; i++)
-                bulletObjs[i].SetActive(bullets[i]);
+        for (int i = 0; i < bulletObjs.Length; i++)
+            bulletObjs[i].SetActive(bullets[i]);
     }
 
     /// <summary>

@@ -195,8 +195,7 @@ public class survivalscript : MonoBehaviour
 		if (gamemodesettingsscript.s.S.survival == 2)
 		{
 			currentFoodLoss = foodLoss * sleep * Mathf.Lerp(1f, coldFoodLossModifier, Mathf.InverseLerp(defTemp, coldTemp, temp)) * Mathf.Lerp(1f, hotFoodLossModifier, Mathf.InverseLerp(defTemp, hotTemp, temp));
-			// The water loss is computed from foodLoss, not waterLoss.
-			currentWaterLoss = foodLoss * sleep * Mathf.Lerp(1f, coldWaterLossModifier, Mathf.InverseLerp(defTemp, coldTemp, temp)) * Mathf.Lerp(1f, hotWaterLossModifier, Mathf.InverseLerp(defTemp, hotTemp, temp));
+			currentWaterLoss = waterLoss * sleep * Mathf.Lerp(1f, coldWaterLossModifier, Mathf.InverseLerp(defTemp, coldTemp, temp)) * Mathf.Lerp(1f, hotWaterLossModifier, Mathf.InverseLerp(defTemp, hotTemp, temp));
 			food = Mathf.Clamp(food - currentFoodLoss * dt, 0f, maxFood);
 			shit += currentFoodLoss * foodToShitRatio * dt;
 			ConvWaterToPiss(currentWaterLoss * dt);

@@ -2,14 +2,13 @@ using UnityEngine;
 
 /// <summary>
 /// The opening of a tank: fluids are poured in and out through it at valve times flowA, it can
-/// take a tube, and a leaking cap drains its tank through the open valve.
+/// take a tube.
 /// </summary>
 public class tankcapscript : MonoBehaviour
 {
 	public tankscript Tank;
 	public float valve = 1f;
 	public float flowA = 1f;
-	public bool leak;
 	public bool canttube;
 	/// <summary>
 	/// The valve can be set by the player.
@@ -77,12 +76,6 @@ public class tankcapscript : MonoBehaviour
 		if (fillEffect != null)
 		{
 			fillEffect.SetActive(filling);
-		}
-		if (leak && valve > 0f && Tank.F.GetAmount() > 0f)
-		{
-			Tank.F.ChangeWithoutMix(-Mathf.Min(mainscript.s.pourSpeed * valve * flowA * Time.deltaTime, Tank.F.GetAmount()), false);
-			Filling();
-			Tank.Upd(false);
 		}
 	}
 }

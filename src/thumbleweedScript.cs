@@ -1,20 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// A tumbleweed of the map's tumbleweedindex spawner, rolled by the wind.
+/// A tumbleweed of the map's tumbleweedindex spawner.
 /// </summary>
 public class thumbleweedScript : MonoBehaviour
 {
 	public int tumbleweedindex = -1;
-	public Rigidbody RB;
-	public Vector3 wind;
 	public LayerMask wallLayer;
 	public float wallCheckRadius = 1f;
-
-	void FixedUpdate()
-	{
-		if (RB != null && !RB.isKinematic) RB.AddForce(wind);
-	}
 
 	/// <summary>
 	/// True when it is caught against a wall; such a tumbleweed is kept in the save, a free one is

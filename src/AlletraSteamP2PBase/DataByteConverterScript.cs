@@ -38,14 +38,14 @@ namespace AlletraSteamP2PBase
                 case Vector3d _v: _w.Write(_v.x); _w.Write(_v.y); _w.Write(_v.z); break;
                 case Quaternion _v: _w.Write(_v.x); _w.Write(_v.y); _w.Write(_v.z); _w.Write(_v.w); break;
                 case Color _v: _w.Write(_v.r); _w.Write(_v.g); _w.Write(_v.b); _w.Write(_v.a); break;
-                case Array _v:
-                    _w.Write(_v.Length);
-                    foreach (object _e in _v)
+                default:
+                    Array _a = (Array)_o;
+                    _w.Write(_a.Length);
+                    foreach (object _e in _a)
                     {
                         Write(_w, _e);
                     }
                     break;
-                default: throw new ArgumentException("DataByteConverterScript can't write " + (_o == null ? "null" : _o.GetType().Name));
             }
         }
         static object Read(BinaryReader _r, Type _t)
@@ -64,16 +64,13 @@ namespace AlletraSteamP2PBase
             if (_t == typeof(Vector3d)) return new Vector3d(_r.ReadDouble(), _r.ReadDouble(), _r.ReadDouble());
             if (_t == typeof(Quaternion)) return new Quaternion(_r.ReadSingle(), _r.ReadSingle(), _r.ReadSingle(), _r.ReadSingle());
             if (_t == typeof(Color)) return new Color(_r.ReadSingle(), _r.ReadSingle(), _r.ReadSingle(), _r.ReadSingle());
-            if (_t.IsArray)
+            //otherwise an array
+            Array _a = Array.CreateInstance(_t.GetElementType(), _r.ReadInt32());
+            for (int i = 0; i < _a.Length; i++)
             {
-                Array _a = Array.CreateInstance(_t.GetElementType(), _r.ReadInt32());
-                for (int i = 0; i < _a.Length; i++)
-                {
-                    _a.SetValue(Read(_r, _t.GetElementType()), i);
-                }
-                return _a;
+                _a.SetValue(Read(_r, _t.GetElementType()), i);
             }
-            throw new ArgumentException("DataByteConverterScript can't read " + _t.Name);
+            return _a;
         }
         static BinaryReader Reader(byte[] _bytes)
         {

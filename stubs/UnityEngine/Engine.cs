@@ -22,6 +22,9 @@ namespace UnityEngine
 		internal static bool HasScene(string name) => sceneBuilders.ContainsKey(name);
 		internal static IEnumerable<string> SceneNames => sceneBuilders.Keys;
 
+		/// <summary>Creates a prefab: an asset that Instantiate copies into the scene.</summary>
+		public static GameObject CreatePrefab(string name) => new GameObject(name) { asset = true };
+
 		/// <summary>Loads a registered scene at once (the host's first scene).</summary>
 		public static void LoadSceneNow(string name)
 		{
@@ -64,7 +67,7 @@ namespace UnityEngine
 		{
 			var list = new List<T>();
 			foreach (GameObject go in objects.ToArray())
-				if (!go.destroyed && go.activeInHierarchy)
+				if (!go.destroyed && go.activeInHierarchy && !go.IsAsset)
 					foreach (Component c in go.components.ToArray()) if (c is T t && !c.destroyed) list.Add(t);
 			return list;
 		}
@@ -135,9 +138,21 @@ namespace UnityEngine
 			for (Type t = o.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(o) != null) continue;
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 					Type ft = f.FieldType;
-					if (ft == typeof(string)) f.SetValue(o, "");
+					object current = f.GetValue(o);
+					if (current != null && !ft.IsValueType)
+					{
+						if (SerializableClass(current.GetType())) InitSerializedFields(current, depth + 1);
+						continue;
+					}
+					if (ft.IsValueType && !ft.IsPrimitive && !ft.IsEnum && ft.Assembly != typeof(Object).Assembly && ft.IsSerializable && !ft.IsGenericType && ft.Assembly != typeof(object).Assembly)
+					{
+						object boxed = f.GetValue(o);
+						InitSerializedFields(boxed, depth + 1);
+						f.SetValue(o, boxed);
+					}
+					else if (ft == typeof(string)) f.SetValue(o, "");
 					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
 					else if (ft.IsClass && !ft.IsAbstract && SerializableClass(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
@@ -233,7 +248,7 @@ namespace UnityEngine.SceneManagement
 		internal Scene(string name, int index) { this.name = name; buildIndex = index; }
 		public bool isLoaded => true;
 		public bool IsValid() => name != null;
-		public GameObject[] GetRootGameObjects() => Engine.objects.Where(g => !g.destroyed && g.transform.parent == null && !g.keepOnLoad).ToArray();
+		public GameObject[] GetRootGameObjects() => Engine.objects.Where(g => !g.destroyed && !g.asset && g.transform.parent == null && !g.keepOnLoad).ToArray();
 	}
 
 	public static partial class SceneManager

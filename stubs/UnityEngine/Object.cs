@@ -106,7 +106,7 @@ namespace UnityEngine
 			var result = new List<Object>();
 			foreach (GameObject go in Engine.objects.ToArray())
 			{
-				if (go.destroyed || (!includeInactive && !go.activeInHierarchy)) continue;
+				if (go.destroyed || go.IsAsset || (!includeInactive && !go.activeInHierarchy)) continue;
 				if (type.IsAssignableFrom(typeof(GameObject))) { result.Add(go); continue; }
 				foreach (Component c in go.components)
 					if (!c.destroyed && type.IsInstanceOfType(c)) result.Add(c);
@@ -120,6 +120,9 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfFlag = true;
 		internal bool keepOnLoad;
+		internal bool asset;
+		/// <summary>A prefab: an asset outside the scene, which gets no messages and is found by no search.</summary>
+		internal bool IsAsset => transform.root.gameObject.asset;
 		public string tag = "Untagged";
 		public int layer;
 		public bool isStatic;
@@ -152,6 +155,7 @@ namespace UnityEngine
 		public void SetActive(bool value)
 		{
 			if (activeSelfFlag == value) return;
+			if (IsAsset) { activeSelfFlag = value; return; }
 			var before = transform.GetComponentsInChildren<Transform>(true).Select(t => (t.gameObject, t.gameObject.activeInHierarchy)).ToList();
 			activeSelfFlag = value;
 			foreach (var (go, was) in before)
@@ -166,7 +170,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			Component c = AddComponentInternal(type);
-			if (c is Behaviour b && activeInHierarchy) b.OnBecameActive();
+			if (c is Behaviour b && activeInHierarchy && !IsAsset) b.OnBecameActive();
 			return c;
 		}
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -220,10 +224,10 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>()) Engine.CallMessage(mb, methodName, value);
 		}
 
-		public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
-		public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.tag == tag);
+		public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => !g.destroyed && !g.IsAsset && g.activeInHierarchy && g.name == name);
+		public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => !g.destroyed && !g.IsAsset && g.activeInHierarchy && g.tag == tag);
 		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
+		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => !g.destroyed && !g.IsAsset && g.activeInHierarchy && g.tag == tag).ToArray();
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{
 			var go = new GameObject(type.ToString());
@@ -240,8 +244,10 @@ namespace UnityEngine
 			if (destroyed) return;
 			if (activeInHierarchy) SetActiveForDestroy();
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
-			foreach (Component c in components.ToArray()) c.DestroyNow();
-			transform.SetParentInternal(null);
+			Transform t = transform;
+			t.SetParentInternal(null);
+			foreach (Component c in components.ToArray()) if (c != t) c.DestroyNow();
+			t.destroyed = true;
 			destroyed = true;
 			Engine.objects.Remove(this);
 		}
@@ -260,6 +266,7 @@ namespace UnityEngine
 				if (pair.Key is Component src && !(src is Transform)) Engine.CopyFields(src, (Component)pair.Value, map);
 			Transform rt = root.transform;
 			if (parent != null) rt.SetParent(parent, worldPositionStays);
+			if (rt.root.gameObject.asset) return root;
 			else { rt.localPosition = transform.position; rt.localRotation = transform.rotation; rt.localScale = transform.lossyScale; }
 			var all = rt.GetComponentsInChildren<Transform>(true);
 			foreach (Transform t in all)

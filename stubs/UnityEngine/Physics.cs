@@ -209,7 +209,7 @@ namespace UnityEngine
 		static IEnumerable<Collider> Colliders()
 		{
 			foreach (GameObject go in Engine.objects.ToArray())
-				if (!go.destroyed && go.activeInHierarchy)
+				if (!go.destroyed && go.activeInHierarchy && !go.IsAsset)
 					foreach (Component c in go.components) if (c is Collider col && col.Live) yield return col;
 		}
 		static bool Accept(Collider c, int mask, QueryTriggerInteraction q)

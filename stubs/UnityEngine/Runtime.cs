@@ -27,7 +27,7 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
 		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogException(Exception e) => Write(LogType.Exception, e?.GetType().Name + ": " + e?.Message, e?.StackTrace ?? "");
+		public static void LogException(Exception e) => Write(LogType.Exception, e?.ToString(), e?.StackTrace ?? "");
 		public static void LogException(Exception e, Object context) => LogException(e);
 		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }

@@ -1,0 +1,294 @@
+// The host's part of the one scene: Unity would build it from the scene file and the prefabs; here
+// blank GameObjects stand in for the art and the prefabs, with the game's real components on them.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using UnityEngine.Rendering.PostProcessing;
+
+public static class Scene
+{
+
+	/// <summary>Builds the scene's objects: the menu, the hub, the player, the map prefabs.</summary>
+	public static void Build()
+	{
+		sceneParts.Clear();
+
+		var dfms = Prefab("DataFromMenu", typeof(DataFromMenuScript));
+		var defaultMap = Prefab("DefaultMap", typeof(mapSettingScript));
+		var ms = defaultMap.GetComponent<mapSettingScript>();
+		ms.mapClass.map.mapName = "Default";
+		ms.mapClass.map.defmapID = "default";
+		ms.mapParent = defaultMap.transform;
+		ms.terrainSettings = Child<terrainGenSettings>(defaultMap, "terrain");
+		ms.terrainSettings.noises.Add(new terrainGenSettings.noiseClass { scale = 2000f, height = 60f });
+		ms.terrainSettings.noises.Add(new terrainGenSettings.noiseClass { scale = 300f, height = 8f });
+		roadGenScript roads = Child<roadGenScript>(defaultMap, "roads");
+		roads.terrainSettings = ms.terrainSettings;
+		roads.minDrawDist = new roadGenScript.drawDistSetting { chunkDist = 1, roadPlaceDist = 1500f };
+		roads.maxDrawDist = new roadGenScript.drawDistSetting { chunkDist = 2, roadPlaceDist = 3000f };
+		ms.roadGens.Add(roads);
+		poiGenScript pois = Child<poiGenScript>(defaultMap, "pois");
+		pois.terrainGen = ms.terrainSettings;
+		pois.roadgen = roads;
+		pois.genNearRoad = pois.genDistant = pois.roadAffects = true;
+		pois.placeStartHouse = true;
+		pois.chunkSize = 1000f; pois.minDistBetween = 100f; pois.minCount = 2; pois.maxCount = 5;
+		pois.mainRoadPOIChance = pois.sideRoadPOIChance = pois.farPOIChance = 1f;
+		pois.noDistTerrainDrawSetting = pois.minDrawSetting = pois.maxDrawSetting = new poiGenScript.drawDistSetting { placeDistance = 800f, lodDistance = 800f, removeDistance = 1000f };
+		var house = new List<itemdatabase.b> { 0 };
+		pois.allbiomes = new poiGenScript.perBiomeClass { poisMainRoad = house, poisSideRoad = house, poisFar = house };
+		pois.biomes = new List<poiGenScript.perBiomeClass> { pois.allbiomes };
+		ms.poiGens.Add(pois);
+		ms.farTerrain = FarTerrain(defaultMap, ms.terrainSettings);
+		var mainMenuMap = Prefab("MainMenuMap", typeof(menuIkScript));
+		Outfit(Child<playermodeloutfitscript>(mainMenuMap, "model"));
+
+		// The scene's objects are created inactive and woken together, as Unity does after loading.
+		var root = new GameObject("Scene");
+		root.SetActive(false);
+		var menu = Obj<menuhandler>(root, "menu");
+		menu.DFMSPrefab = dfms;
+		menu.defaultMaps = new List<GameObject> { defaultMap };
+		menu.mainMenuMap = mainMenuMap;
+		var settings = Obj<settingsscript>(menu.gameObject, "settings");
+		// The settings menu's checkboxes, each bound to a bool of the settings; the 20th is VR.
+		string[] toggles = { "BAlwaysShowFood", "BAlwaysShowHP", "BAlwaysShowPiss", "BAlwaysShowShit", "BAlwaysShowWater", "BAntialiasing", "BAutoClutch", "BAutoRun", "BAutoSave", "BAutoShift",
+			"BCloudShadow", "BCrosshair", "BOldCrosshair", "BCustomRadio", "BDevMode", "BDof", "BEnableShadows", "BFog", "BGrass", "BVR" };
+		foreach (string t in toggles)
+			settings.tabMisc.toggles.Add(new settingsscript.toggleClass { toggle = Child(t, settings.transform).AddComponent<Toggle>(), setting = t });
+		Obj<ls>(menu.gameObject, "language");
+		Obj<gamemodesettingsscript>(root, "gamemode");
+		Obj<savedatascript>(root, "savedata");
+		Obj<newSaveScreenScript>(root, "saveScreen");
+		var main = Obj<mainscript>(root, "main");
+		main.autoSaveInterval = 300f;
+		main.canAutosaveTime = 10f;
+		main.main2 = Obj<mainScript2>(root, "main2");
+		main.main2.inp = Obj<inputscript>(root, "input");
+		Obj<reflectionMainScript>(root, "reflection");
+		var hands = Obj<vrHandsScript>(root, "vrHands");
+		hands.LH = Child<handControllerInputScript>(hands.gameObject, "LH");
+		hands.RH = Child<handControllerInputScript>(hands.gameObject, "RH");
+		Obj<AlletraSteamP2PBase.SteamP2PNetworkingUnderTheHoodScript>(root, "hood");
+		main.player = Player(root);
+		Obj<itemPlaceRemoveScript>(root, "itemPlaceRemove");
+		Obj<sandStormSpawnScript>(root, "sandStormSpawn");
+		Obj<custommusicscript>(root, "customRadio");
+		Obj<dropdownsetting>(menu.gameObject, "dropDownMaps");
+		Obj<kaposztaleves>(root, "console");
+		Obj<AlletraSteamP2PBase.networkingScript>(root, "networking");
+		Obj<syncScript>(root, "sync");
+		Obj<napszakvaltakozas>(root, "dayNight");
+		Database(Obj<itemdatabase>(root, "itemdatabase"));
+		Obj<soundMainScript>(root, "sound");
+
+		foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true)) Fill(mb);
+		root.SetActive(true);
+	}
+
+	/// <summary>The player: body, head and camera, the survival values and the body's tanks.</summary>
+	static fpscontroller Player(GameObject root)
+	{
+		fpscontroller p = Obj<fpscontroller>(root, "player");
+		p.RB = p.gameObject.AddComponent<Rigidbody>();
+		p.C = new Collider[] { p.gameObject.AddComponent<CapsuleCollider>() };
+		p.mass = p.gameObject.AddComponent<massScript>();
+		p.survival = Obj<survivalscript>(p.gameObject, "survival");
+		survivalscript sv = p.survival;
+		sv.maxHp = sv.maxFood = sv.maxWater = sv.maxShit = 100f;
+		sv.foodLoss = 0.05f; sv.waterLoss = 0.08f; sv.waterToPissRatio = 0.5f; sv.foodToShitRatio = 0.5f;
+		sv.defTemp = 20f; sv.coldTemp = -10f; sv.hotTemp = 40f;
+		sv.coldFoodLossModifier = sv.hotWaterLossModifier = 2f; sv.hotFoodLossModifier = sv.coldWaterLossModifier = 1f;
+		sv.maxHealingSpeed = 0.5f; sv.healingToiletFullModfiier = 0.5f; sv.waterDamage = sv.foodDamage = 0.5f; sv.sleepModifier = 1f;
+		sv.blood = Tank(p.gameObject, "blood", mainscript.fluidenum.blood, 100f);
+		p.bladder = Tank(p.gameObject, "bladder", mainscript.fluidenum.water, 0f);
+		p.bladder.F.maxC = 2f;
+		p.piss = Cap(p.bladder);
+		p.drink = Cap(Tank(p.gameObject, "mouth", mainscript.fluidenum.water, 0f));
+		p.s3d = Obj<S3DCamsHandlerScript>(p.gameObject, "s3d");
+		p.ppc = Child<postprocesscontrol>(p.gameObject, "postprocess");
+		p.ShaderHeatHaze = Child<postprocessingscript>(p.gameObject, "heatHaze");
+		p.stepScript = Child<stepSoundScript>(p.gameObject, "steps");
+		p.anim = Child<playeranimationscript>(p.gameObject, "animation");
+		p.outfit = Outfit(Child<playermodeloutfitscript>(p.gameObject, "model"));
+		p.wearedRenderer = Child<makeinvisible>(p.gameObject, "wearedRenderer");
+		p.pointKefe = Child<drotkefescript>(p.gameObject, "pointKefe");
+		p.meleeWeaponHandle = Child<weaponhandlingscript>(p.gameObject, "melee");
+		p.grounded = Sensor(p.gameObject, "grounded", new Vector3(0f, -1f, 0f));
+		p.canwalljump = Sensor(p.gameObject, "canwalljump", new Vector3(0f, 0f, 0.5f));
+		p.canwalljump2 = Sensor(p.gameObject, "canwalljump2", new Vector3(0f, 0.5f, 0.5f));
+		p.interiorsens = Sensor(p.gameObject, "interiorsens", Vector3.zero);
+		p.sensList.Add(new fpscontroller.duckSens { S = Sensor(p.gameObject, "headroom", new Vector3(0f, 1.2f, 0f)), F = 1f });
+		return p;
+	}
+
+	/// <summary>A player model: one character whose outfit has a body and a hat segment.</summary>
+	static playermodeloutfitscript Outfit(playermodeloutfitscript model)
+	{
+		var ch = new playermodeloutfitscript.character { model = Child("character", model.transform) };
+		ch.ch.segments = new[] { Segment(ch.model, "body", true), Segment(ch.model, "hat", false) };
+		model.characters.Add(ch);
+		return model;
+	}
+
+	static playermodeloutfitscript.segment Segment(GameObject model, string name, bool enabled)
+	{
+		GameObject part = Child(name, model.transform);
+		var seg = new playermodeloutfitscript.segment { BEnabled = enabled };
+		seg.objs.Add(part);
+		var renderer = part.AddComponent<MeshRenderer>();
+		renderer.sharedMaterial = new Material(Shader.Find("Standard"));
+		seg.renderers.Add(renderer);
+		return seg;
+	}
+
+	static sens Sensor(GameObject parent, string name, Vector3 localPosition)
+	{
+		sens s = Child<sens>(parent, name);
+		s.transform.localPosition = localPosition;
+		s.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+		return s;
+	}
+
+	static tankscript Tank(GameObject parent, string name, mainscript.fluidenum fluid, float amount)
+	{
+		tankscript t = Child<tankscript>(parent, name);
+		t.F.maxC = Mathf.Max(amount, 1f);
+		if (amount > 0f) t.F.ChangeOne(amount, fluid);
+		return t;
+	}
+
+	static tankcapscript Cap(tankscript tank)
+	{
+		tankcapscript c = Child<tankcapscript>(tank.gameObject, "cap");
+		c.Tank = tank;
+		return c;
+	}
+
+	/// <summary>The prefabs that spawning looks up: road pieces, a power pole, a building, sandstorms.</summary>
+	static void Database(itemdatabase db)
+	{
+		foreach (roadGenScript.roadTypeEmu type in Enum.GetValues(typeof(roadGenScript.roadTypeEmu)))
+		{
+			GameObject piece = Prefab("Road " + type, typeof(roadscript));
+			for (int i = 0; i < 4; i++) piece.GetComponent<roadscript>().bones.Add(Child("bone" + i, piece.transform).transform);
+			db.roads.Add(new itemdatabase.roadClass { biome = 0, roadType = type, prefab = piece });
+		}
+		db.rPowerPole = Prefab("PowerPole");
+		db.noBuilding = Prefab("NoBuilding");
+		GameObject house = Prefab("House", typeof(poiScript));
+		Child("PlayerStart", house.transform).transform.localPosition = new Vector3(0f, 1f, 4f);
+		db.buildings.Add(house);
+		db.storms.Add(Prefab("Sandstorm", typeof(sandstormscript)));
+	}
+
+	/// <summary>The far terrain: nine tiles around the player, built by its generator.</summary>
+	static newFarTerrainScript FarTerrain(GameObject map, terrainGenSettings settings)
+	{
+		newFarTerrainScript far = Child<newFarTerrainScript>(map, "farTerrain");
+		far.nrmg = Child<newNewRandomMapGen>(far.gameObject, "generator");
+		far.nrmg.settings = settings;
+		far.farViewDistance = 3000f;
+		far.resolution = 30;
+		far.fromPlayerDist = 300f;
+		far.nearDownPush = 5f;
+		far.T = new Transform[9];
+		far.mf = new MeshFilter[9];
+		for (int i = 0; i < 9; i++)
+		{
+			far.T[i] = Child("tile" + i, far.transform).transform;
+			far.mf[i] = far.T[i].gameObject.AddComponent<MeshFilter>();
+			far.T[i].gameObject.AddComponent<MeshRenderer>();
+		}
+		return far;
+	}
+
+	static GameObject Prefab(string name, params Type[] components)
+	{
+		var go = Engine.CreatePrefab(name);
+		foreach (Type t in components) Fill((MonoBehaviour)go.AddComponent(t));
+		return go;
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : MonoBehaviour
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		T c = go.AddComponent<T>();
+		Fill(c);
+		return c;
+	}
+
+	// The scene's own parts, which other scripts' fields point at.
+	static readonly Dictionary<Type, Component> sceneParts = new Dictionary<Type, Component>();
+	static T Obj<T>(GameObject parent, string name) where T : MonoBehaviour
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		T c = go.AddComponent<T>();
+		sceneParts[typeof(T)] = c;
+		return c;
+	}
+
+	/// <summary>
+	/// What the scene file would hold: each engine object a script's public field names gets a
+	/// blank stand-in, and each field of a game script type points at that script in the scene.
+	/// </summary>
+	public static void Fill(MonoBehaviour c)
+	{
+		for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsInitOnly || (f.GetValue(c) is UnityEngine.Object o && o)) continue;
+				object v = f.GetValue(c);
+				// Art lists (clips, sprites, materials) hold one blank piece of art.
+				Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? f.FieldType.GetGenericArguments()[0] : null;
+				if (e != null && Art(e) && v is System.Collections.IList list && list.Count == 0)
+				{
+					if (list.IsFixedSize) { Array a = Array.CreateInstance(e, 1); a.SetValue(Blank(e, f.Name, c.transform), 0); f.SetValue(c, a); }
+					else list.Add(Blank(e, f.Name, c.transform));
+					continue;
+				}
+				v = Blank(f.FieldType, f.Name, c.transform);
+				if (v != null) f.SetValue(c, v);
+			}
+	}
+
+	static bool Art(Type t) => t == typeof(AudioClip) || t == typeof(Sprite) || t == typeof(Material) || t == typeof(Texture) || t == typeof(Texture2D);
+
+	static object Blank(Type type, string name, Transform parent)
+	{
+		if (type == typeof(GameObject)) return Child(name, parent);
+		if (type == typeof(Transform)) return Child(name, parent).transform;
+		if (typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(mainscript).Assembly && !type.IsAbstract)
+			return Child(name, parent).AddComponent(type);
+		if (typeof(Component).IsAssignableFrom(type) && sceneParts.TryGetValue(type, out Component part)) return part;
+		if (type == typeof(Material)) return new Material(Shader.Find("Standard")) { name = name };
+		if (type == typeof(AudioClip)) return AudioClip.Create(name, 44100, 1, 44100, false);
+		if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+		if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(1, 1) { name = name };
+		if (type == typeof(Mesh)) return new Mesh { name = name };
+		if (type == typeof(PhysicMaterial)) return new PhysicMaterial(name);
+		if (type == typeof(PostProcessProfile))
+		{
+			// The profile asset holds one settings object per effect.
+			var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+			profile.AddSettings<AmbientOcclusion>(); profile.AddSettings<Bloom>(); profile.AddSettings<MotionBlur>(); profile.AddSettings<ColorGrading>();
+			profile.AddSettings<DepthOfField>(); profile.AddSettings<AutoExposure>(); profile.AddSettings<Vignette>();
+			return profile;
+		}
+		if (typeof(UnityEngine.Object).IsAssignableFrom(type) && type.Assembly == typeof(GameObject).Assembly && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+			return Activator.CreateInstance(type);
+		return null;
+	}
+
+	static GameObject Child(string name, Transform parent)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go;
+	}
+}

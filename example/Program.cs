@@ -18,29 +18,63 @@ public static class Program
 			else if (args[i] == "--save") save = args[++i];
 			else if (args[i] == "--load") load = args[++i];
 		}
-		// The game keeps its saves and settings under the user's documents: here a folder of the example's.
-		string home = Path.Combine(Path.GetTempPath(), "game-example");
+		OpenMainMenu(Path.Combine(Path.GetTempPath(), "game-example"));
+		if (load != null) LoadGame(load);
+		else NewGame(seed);
+		Frames(frames);
+		if (save != null) SaveGame(save);
+		Report();
+		// The far terrain's generator thread runs until the program ends, as in the game.
+		Environment.Exit(0);
+		return 0;
+	}
+
+	/// <summary>Starts the game in the folder given (its documents, data and settings), up to the main menu.</summary>
+	public static void OpenMainMenu(string home)
+	{
+		// The game keeps its saves and settings under the user's documents: here the folder given.
 		Directory.CreateDirectory(Path.Combine(home, "Documents"));
 		Environment.SetEnvironmentVariable("HOME", home);
 		Application.persistentDataPath = Path.Combine(home, "persistent");
 		Application.dataPath = Path.Combine(home, "data");
 		Directory.CreateDirectory(Application.persistentDataPath);
 		CopyData(Path.Combine(AppContext.BaseDirectory, "Languages"), Path.Combine(Application.dataPath, "Languages"));
-
 		Engine.RegisterScene(menuhandler.sceneName, Scene.Build);
 		Engine.LoadSceneNow(menuhandler.sceneName);
 		Engine.RunFrame();
+	}
 
-		Debug.Log("main menu shown: " + DataFromMenuScript.s.mainmenu);
+	/// <summary>Types the seed into the main menu's seed field and presses new game.</summary>
+	public static void NewGame(int seed)
+	{
 		menuhandler.s.IFseedTMP.ActivateInputField();
 		menuhandler.s.IFseedTMP.text = seed.ToString();
 		menuhandler.s.IFseedTMP.DeactivateInputField();
 		menuhandler.s.PressedStart();
-		for (int i = 0; i < frames; i++) Engine.RunFrame();
-		Report();
-		// The far terrain's generator thread runs until the program ends, as in the game.
-		Environment.Exit(0);
-		return 0;
+		Engine.RunFrame();
+	}
+
+	/// <summary>Opens the save screen, types the name and presses save.</summary>
+	public static void SaveGame(string name)
+	{
+		menuhandler.s.PressedSaveLoad();
+		menuhandler.s.saveScreen.TextSaveNameInput.text = name;
+		menuhandler.s.saveScreen.PressedSave();
+		// A save of that name exists: the screen asks before it overwrites.
+		if (menuhandler.s.saveScreen.ButtonSaveYesNo.activeSelf) menuhandler.s.saveScreen.PressedSaveYes();
+	}
+
+	/// <summary>Continues the save of that name from the save screen.</summary>
+	public static void LoadGame(string name)
+	{
+		menuhandler.s.PressedSaveLoad();
+		menuhandler.s.saveScreen.Load(pathscript.SaveDataName(name));
+		Engine.RunFrame();
+	}
+
+	public static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++) Engine.RunFrame();
 	}
 
 	static void Report()

@@ -62,7 +62,11 @@ public static class Scene
 		Obj<ls>(menu.gameObject, "language");
 		Obj<gamemodesettingsscript>(root, "gamemode");
 		Obj<savedatascript>(root, "savedata");
-		Obj<newSaveScreenScript>(root, "saveScreen");
+		var saveScreen = Obj<newSaveScreenScript>(root, "saveScreen");
+		for (int i = 0; i < 3; i++) saveScreen.AutoSaveReferences.Add(new newSaveScreenScript.savereference("", null, false));
+		// Six save buttons a page and three autosave buttons.
+		Widgets(saveScreen, 6, "ButtonGameObjects", "ButtonImages", "ButtonSelections", "ButtonNameTexts");
+		Widgets(saveScreen, 3, "ButtonAutoSaveGameObject", "ButtonAutoSaveImage", "ButtonAutoSaveSelection", "ButtonAutoSaveText");
 		var main = Obj<mainscript>(root, "main");
 		main.autoSaveInterval = 300f;
 		main.canAutosaveTime = 10f;
@@ -87,6 +91,18 @@ public static class Scene
 
 		foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true)) Fill(mb);
 		root.SetActive(true);
+	}
+
+	/// <summary>Arrays of UI widgets: count blank widgets each.</summary>
+	static void Widgets(MonoBehaviour c, int count, params string[] fields)
+	{
+		foreach (string name in fields)
+		{
+			FieldInfo f = c.GetType().GetField(name);
+			Array a = Array.CreateInstance(f.FieldType.GetElementType(), count);
+			for (int i = 0; i < count; i++) a.SetValue(Blank(f.FieldType.GetElementType(), name + i, c.transform), i);
+			f.SetValue(c, a);
+		}
 	}
 
 	/// <summary>The player: body, head and camera, the survival values and the body's tanks.</summary>

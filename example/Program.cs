@@ -80,7 +80,8 @@ public static class Program
 	static void Report()
 	{
 		Console.WriteLine("map: " + menuhandler.s.selectedMapName);
-		Console.WriteLine("player: " + mainscript.s.player.transform.position);
+		Vector3d p = mainscript.GlobalFromUnityPos(mainscript.s.player.transform.position);
+		Console.WriteLine(string.Format("player: ({0:0.00}, {1:0.00}, {2:0.00})", p.x, p.y, p.z));
 		Console.WriteLine("road pieces: " + UnityEngine.Object.FindObjectsOfType<roadscript>().Length);
 		Console.WriteLine("places: " + UnityEngine.Object.FindObjectsOfType<poiScript>().Length);
 		survivalscript sv = mainscript.s.player.survival;

@@ -11,6 +11,9 @@ using UnityEngine.Rendering.PostProcessing;
 public static class Scene
 {
 
+	/// <summary>Whether the default map has its far terrain, whose generator thread runs until the program ends.</summary>
+	public static bool farTerrain = true;
+
 	/// <summary>Builds the scene's objects: the menu, the hub, the player, the map prefabs.</summary>
 	public static void Build()
 	{
@@ -42,7 +45,7 @@ public static class Scene
 		pois.allbiomes = new poiGenScript.perBiomeClass { poisMainRoad = house, poisSideRoad = house, poisFar = house };
 		pois.biomes = new List<poiGenScript.perBiomeClass> { pois.allbiomes };
 		ms.poiGens.Add(pois);
-		ms.farTerrain = FarTerrain(defaultMap, ms.terrainSettings);
+		if (farTerrain) ms.farTerrain = FarTerrain(defaultMap, ms.terrainSettings);
 		var mainMenuMap = Prefab("MainMenuMap", typeof(menuIkScript));
 		Outfit(Child<playermodeloutfitscript>(mainMenuMap, "model"));
 
@@ -90,6 +93,8 @@ public static class Scene
 		Obj<soundMainScript>(root, "sound");
 
 		foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true)) Fill(mb);
+		// The seed field's end of editing is bound to the menu in the scene.
+		menu.IFseedTMP.onEndEdit.AddListener(text => menu.chSeed());
 		root.SetActive(true);
 	}
 

@@ -25,6 +25,14 @@ namespace UnityEngine
 		/// <summary>Creates a prefab: an asset that Instantiate copies into the scene.</summary>
 		public static GameObject CreatePrefab(string name) => new GameObject(name) { asset = true };
 
+		/// <summary>Destroys every object, those kept across scene loads too: a fresh start for the host.</summary>
+		public static void DestroyAll()
+		{
+			pendingScene = null;
+			foreach (GameObject go in objects.ToArray()) if (!go.destroyed && go.transform.parent == null) go.DestroyNow();
+			pendingDestroy.Clear();
+		}
+
 		/// <summary>Loads a registered scene at once (the host's first scene).</summary>
 		public static void LoadSceneNow(string name)
 		{

@@ -46,6 +46,15 @@ public static class Scene
 		pois.biomes = new List<poiGenScript.perBiomeClass> { pois.allbiomes };
 		ms.poiGens.Add(pois);
 		if (farTerrain) ms.farTerrain = FarTerrain(defaultMap, ms.terrainSettings);
+		var bspMap = Prefab("BspMap", typeof(mapSettingScript));
+		var bspSettings = bspMap.GetComponent<mapSettingScript>();
+		bspSettings.bspOpen = Child<bspOpenScript>(bspMap, "bsp");
+		bspSettings.bspOpen.mapvis = Child<GenerateMapVis>(bspMap, "mapvis");
+		var imageMap = Prefab("ImageMap", typeof(mapSettingScript));
+		var imageSettings = imageMap.GetComponent<mapSettingScript>();
+		imageSettings.imageMapLoad = Child<imageMapLoadScript>(imageMap, "image");
+		imageSettings.terrainSettings = Child<terrainGenSettings>(imageMap, "terrain");
+		imageSettings.terrainSettings.imageMap = imageSettings.imageMapLoad;
 		var mainMenuMap = Prefab("MainMenuMap", typeof(menuIkScript));
 		Outfit(Child<playermodeloutfitscript>(mainMenuMap, "model"));
 
@@ -56,6 +65,8 @@ public static class Scene
 		menu.DFMSPrefab = dfms;
 		menu.defaultMaps = new List<GameObject> { defaultMap };
 		menu.mainMenuMap = mainMenuMap;
+		menu.bspMapPrefab = bspMap;
+		menu.imageMapPrefab = imageMap;
 		var settings = Obj<settingsscript>(menu.gameObject, "settings");
 		// The settings menu's checkboxes, each bound to a bool of the settings; the 20th is VR.
 		string[] toggles = { "BAlwaysShowFood", "BAlwaysShowHP", "BAlwaysShowPiss", "BAlwaysShowShit", "BAlwaysShowWater", "BAntialiasing", "BAutoClutch", "BAutoRun", "BAutoSave", "BAutoShift",

@@ -5,6 +5,7 @@ using System;
 namespace UnityEngine
 {
 	[Serializable]
+	// Hashes are Unity's, the same in every run: the game seeds its generators with them.
 	public partial struct Vector3 : IEquatable<Vector3>
 	{
 		public float x, y, z;
@@ -88,7 +89,7 @@ namespace UnityEngine
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 		public bool Equals(Vector3 o) => x == o.x && y == o.y && z == o.z;
 		public override bool Equals(object o) => o is Vector3 v && Equals(v);
-		public override int GetHashCode() => HashCode.Combine(x, y, z);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
 		public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 		public string ToString(string f) => $"({x.ToString(f)}, {y.ToString(f)}, {z.ToString(f)})";
 	}
@@ -133,7 +134,7 @@ namespace UnityEngine
 		public static implicit operator Vector2(Vector2Int v) => new Vector2(v.x, v.y);
 		public bool Equals(Vector2 o) => x == o.x && y == o.y;
 		public override bool Equals(object o) => o is Vector2 v && Equals(v);
-		public override int GetHashCode() => HashCode.Combine(x, y);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
 		public override string ToString() => $"({x:F2}, {y:F2})";
 	}
 
@@ -159,7 +160,7 @@ namespace UnityEngine
 		public static bool operator !=(Vector4 a, Vector4 b) => !a.Equals(b);
 		public bool Equals(Vector4 o) => x == o.x && y == o.y && z == o.z && w == o.w;
 		public override bool Equals(object o) => o is Vector4 v && Equals(v);
-		public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
 	}
 
 	[Serializable]
@@ -181,7 +182,7 @@ namespace UnityEngine
 		public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
 		public bool Equals(Vector2Int o) => x == o.x && y == o.y;
 		public override bool Equals(object o) => o is Vector2Int v && Equals(v);
-		public override int GetHashCode() => HashCode.Combine(x, y);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
 		public override string ToString() => $"({x}, {y})";
 	}
 
@@ -198,7 +199,7 @@ namespace UnityEngine
 		public static implicit operator Vector3(Vector3Int v) => new Vector3(v.x, v.y, v.z);
 		public bool Equals(Vector3Int o) => x == o.x && y == o.y && z == o.z;
 		public override bool Equals(object o) => o is Vector3Int v && Equals(v);
-		public override int GetHashCode() => HashCode.Combine(x, y, z);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
 	}
 
 	[Serializable]
@@ -330,7 +331,7 @@ namespace UnityEngine
 		}
 		public bool Equals(Quaternion o) => x == o.x && y == o.y && z == o.z && w == o.w;
 		public override bool Equals(object o) => o is Quaternion q && Equals(q);
-		public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
 		public override string ToString() => $"({x:F5}, {y:F5}, {z:F5}, {w:F5})";
 	}
 

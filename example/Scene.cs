@@ -84,6 +84,7 @@ public static class Scene
 		var main = Obj<mainscript>(root, "main");
 		main.autoSaveInterval = 300f;
 		main.canAutosaveTime = 10f;
+		main.defConsumption = 1f;
 		main.main2 = Obj<mainScript2>(root, "main2");
 		main.main2.inp = Obj<inputscript>(root, "input");
 		Obj<reflectionMainScript>(root, "reflection");
@@ -92,7 +93,11 @@ public static class Scene
 		hands.RH = Child<handControllerInputScript>(hands.gameObject, "RH");
 		Obj<AlletraSteamP2PBase.SteamP2PNetworkingUnderTheHoodScript>(root, "hood");
 		main.player = Player(root);
-		Obj<itemPlaceRemoveScript>(root, "itemPlaceRemove");
+		var itemPlace = Obj<itemPlaceRemoveScript>(root, "itemPlaceRemove");
+		itemPlace.itemSpawnDist = 1000f;
+		itemPlace.itemRemoveDist = 1200f;
+		itemPlace.itemFreezeDist = 500f;
+		itemPlace.itemUnFreezeDist = 400f;
 		Obj<sandStormSpawnScript>(root, "sandStormSpawn");
 		Obj<custommusicscript>(root, "customRadio");
 		Obj<dropdownsetting>(menu.gameObject, "dropDownMaps");
@@ -125,6 +130,12 @@ public static class Scene
 	static fpscontroller Player(GameObject root)
 	{
 		fpscontroller p = Obj<fpscontroller>(root, "player");
+		p.gameObject.layer = 12;
+		p.FdefMaxSpeed = 4f; p.FspeedM = 1f; p.FrunM = 2f; p.FrayRange = 3f;
+		// Items lie on layer 9, which the player's pickup and use rays look for.
+		p.pickupLayer = p.useLayer = 1 << 9;
+		p.minThrowForce = 0.3f; p.throwForceM = 500f;
+		p.inventory.AddRange(new pickupable[3]);
 		p.RB = p.gameObject.AddComponent<Rigidbody>();
 		p.C = new Collider[] { p.gameObject.AddComponent<CapsuleCollider>() };
 		p.mass = p.gameObject.AddComponent<massScript>();

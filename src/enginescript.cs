@@ -36,7 +36,7 @@ public class enginescript : MonoBehaviour
 
 	public float CanRun()
 	{
-		if (T == null)
+		if (T == null || T.F.GetAmount() <= 0f)
 		{
 			return 0f;
 		}
@@ -61,7 +61,7 @@ public class enginescript : MonoBehaviour
 		if (running)
 		{
 			target = _engaged ? Mathf.Clamp(_driveRpm, idleRpm, maxRpm) : Mathf.Lerp(idleRpm, maxRpm, _gas);
-			T.F.ChangeWithoutMix(-mainscript.s.defConsumption * consumption * (rpm / maxRpm + ConsumeMore) * Time.deltaTime, false);
+			T.F.ChangeWithoutMix(-Mathf.Min(T.F.GetAmount(), mainscript.s.defConsumption * consumption * (rpm / maxRpm + ConsumeMore) * Time.deltaTime), false);
 			T.Upd(false);
 			if (CanRun() <= 0f)
 			{

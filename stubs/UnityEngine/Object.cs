@@ -246,7 +246,9 @@ namespace UnityEngine
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
 			Transform t = transform;
 			t.SetParentInternal(null);
-			foreach (Component c in components.ToArray()) if (c != t) c.DestroyNow();
+			// Every component gets OnDestroy while the others are still there, then all go.
+			foreach (Component c in components.ToArray()) if (c != t && c is Behaviour b && !c.destroyed) b.OnDestroyed();
+			foreach (Component c in components.ToArray()) if (c != t) c.destroyed = true;
 			t.destroyed = true;
 			destroyed = true;
 			Engine.objects.Remove(this);

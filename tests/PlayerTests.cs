@@ -1,0 +1,111 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Xunit;
+
+public class PlayerTests
+{
+	const int ItemLayer = 9;
+
+	static fpscontroller Player() => mainscript.s.player;
+
+	[Fact]
+	public void MoveInputWalksAlongTheBodyAndLookInputTurnsIt()
+	{
+		TestGame.NewGame(42);
+		fpscontroller p = Player();
+		Input.SetAxis("Mouse X", 30f);
+		Input.SetAxis("Mouse Y", -20f);
+		Program.Frames(1);
+		Input.SetAxis("Mouse X", 0f);
+		Input.SetAxis("Mouse Y", 0f);
+		Assert.Equal(30f, p.BodyRot.eulerAngles.y, 2);
+		Assert.Equal(20f, p.Th.localEulerAngles.x, 2);
+
+		Input.SetKey(KeyCode.W, true);
+		Program.Frames(1);
+		Vector3 v = p.RB.velocity;
+		Assert.True(v.magnitude > 0.5f && Vector3.Angle(v, p.BodyRot.forward) < 1f, v.ToString());
+		Program.Frames(20);
+		Assert.Equal(p.FdefMaxSpeed, p.RB.velocity.magnitude, 2);
+		Input.SetKey(KeyCode.LeftShift, true);
+		Program.Frames(20);
+		Assert.Equal(p.FdefMaxSpeed * p.FrunM, p.RB.velocity.magnitude, 2);
+	}
+
+	// An item prefab as the spawners make one: spawned, then given a save key.
+	static pickupable Item(Vector3 pos)
+	{
+		GameObject prefab = Engine.CreatePrefab("Box");
+		prefab.layer = ItemLayer;
+		prefab.AddComponent<Rigidbody>();
+		prefab.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+		prefab.AddComponent<massScript>().mass = 2f;
+		prefab.AddComponent<tosaveitemscript>();
+		pickupable pr = prefab.AddComponent<pickupable>();
+		pr.canInventory = true;
+		pr.cols = new List<layerScript> { prefab.AddComponent<layerScript>() };
+		GameObject go = Object.Instantiate(prefab, pos, Quaternion.identity);
+		return savedatascript.s.InitAfterSpawn(go, savedatascript.s.GetNewKey()).P;
+	}
+
+	static void Press(KeyCode key, int frames)
+	{
+		Input.SetKey(key, true);
+		Program.Frames(frames);
+		Input.SetKey(key, false);
+		Program.Frames(1);
+	}
+
+	[Fact]
+	public void PickupPicksUpTheLookedAtItemAndAPressDropsOrALongPressThrowsIt()
+	{
+		TestGame.NewGame(42);
+		fpscontroller p = Player();
+		pickupable item = Item(p.Cam.transform.position + p.Cam.transform.forward * 1.5f);
+		Program.Frames(2);
+		Press(KeyCode.F, 1);
+		Assert.Same(item, p.pickedUp);
+		Assert.Same(item, p.inventory[0]);
+		Assert.Equal(mainscript.pickedUpLayer, item.gameObject.layer);
+		Assert.False(item.RB.useGravity);
+
+		Press(KeyCode.F, 1);
+		Assert.Null(p.pickedUp);
+		Assert.Null(p.inventory[0]);
+		Assert.Equal(ItemLayer, item.gameObject.layer);
+		Assert.True(item.RB.useGravity);
+		Assert.True(item.RB.velocity.magnitude < 0.1f, item.RB.velocity.ToString());
+
+		Press(KeyCode.F, 1);
+		Assert.Same(item, p.pickedUp);
+		Press(KeyCode.F, 60);
+		Assert.Null(p.pickedUp);
+		Vector3 v = item.RB.velocity;
+		Assert.True(v.magnitude > 4f && Vector3.Angle(v, p.Th.forward) < 1f, v.ToString());
+	}
+
+	[Fact]
+	public void APlayerInALadderClimbsItAndLetsGoWhenItLeaves()
+	{
+		TestGame.NewGame(42);
+		fpscontroller p = Player();
+		var ladder = new GameObject("ladder").AddComponent<ladderscript>();
+		ladder.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		ladder.speed = 2f;
+		ladder.transform.position = p.transform.position;
+		Input.SetKey(KeyCode.W, true);
+		Program.Frames(3);
+		Assert.Same(ladder, p.TLadder);
+		Assert.False(p.RB.useGravity);
+		Assert.Equal(new Vector3(0f, 2f, 0f), p.RB.velocity);
+		Input.SetKey(KeyCode.W, false);
+		Input.SetKey(KeyCode.S, true);
+		Program.Frames(1);
+		Assert.Equal(new Vector3(0f, -2f, 0f), p.RB.velocity);
+
+		ladder.transform.position += new Vector3(0f, 0f, 10f);
+		Program.Frames(10);
+		Assert.Null(p.TLadder);
+		Assert.True(p.RB.useGravity);
+	}
+}

@@ -80,11 +80,7 @@ public class ItemTests
 	static fpscontroller Player()
 	{
 		TestGame.NewGame(42);
-		fpscontroller p = mainscript.s.player;
-		p.FrayRange = 3f;
-		p.useLayer = p.pickupLayer = 1 << ItemLayer;
-		p.inventory.AddRange(new pickupable[4]);
-		return p;
+		return mainscript.s.player;
 	}
 
 	static GameObject InFront(fpscontroller p, string name, float distance)

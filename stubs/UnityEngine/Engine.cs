@@ -19,7 +19,6 @@ namespace UnityEngine
 
 		/// <summary>Registers the code that builds the objects of a scene, called by SceneManager.LoadScene.</summary>
 		public static void RegisterScene(string name, Action builder) { sceneBuilders[name] = builder; }
-		internal static bool HasScene(string name) => sceneBuilders.ContainsKey(name);
 		internal static IEnumerable<string> SceneNames => sceneBuilders.Keys;
 
 		/// <summary>Creates a prefab: an asset that Instantiate copies into the scene.</summary>
@@ -223,14 +222,10 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float fixedTime { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-		public static float smoothDeltaTime => deltaTime;
 		public static float timeScale { get; set; } = 1f;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static int frameCount { get; internal set; }
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static float realtimeSinceStartup => unscaledTime;
-		public static double timeAsDouble => time;
 		/// <summary>The length of one frame that the loop steps by; the host may change it.</summary>
 		public static float frameStep = 1f / 60f;
 		internal static void BeginFrame()
@@ -255,22 +250,14 @@ namespace UnityEngine.SceneManagement
 		public int buildIndex { get; }
 		internal Scene(string name, int index) { this.name = name; buildIndex = index; }
 		public bool isLoaded => true;
-		public bool IsValid() => name != null;
-		public GameObject[] GetRootGameObjects() => Engine.objects.Where(g => !g.destroyed && !g.asset && g.transform.parent == null && !g.keepOnLoad).ToArray();
 	}
 
 	public static partial class SceneManager
 	{
 		public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 		internal static void RaiseLoaded(string name) => sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
-		public static int sceneCount => 1;
-		public static int sceneCountInBuildSettings => Engine.SceneNames.Count();
 		public static Scene GetActiveScene() => new Scene(Engine.activeScene, Engine.SceneNames.ToList().IndexOf(Engine.activeScene));
 		// The scene is replaced at the start of the next frame, as in Unity.
 		public static void LoadScene(string sceneName) { Engine.pendingScene = sceneName; }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.pendingScene = sceneName; }
-		public static void LoadScene(int index) { Engine.pendingScene = Engine.SceneNames.ElementAt(index); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { LoadScene(sceneName); return new AsyncOperation(); }
-		public static AsyncOperation LoadSceneAsync(int index) { LoadScene(index); return new AsyncOperation(); }
 	}
 }

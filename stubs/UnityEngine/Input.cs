@@ -23,17 +23,11 @@ namespace UnityEngine
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		/// <summary>Characters typed this frame; the host sets it, it empties after each frame.</summary>
 		public static string inputString = "";
-		public static Vector3 mousePosition;
 		public static Vector2 mouseScrollDelta;
 		public static bool anyKey => held.Count > 0 || buttons.Count > 0;
-		public static bool anyKeyDown { get { foreach (KeyCode k in held) if (!heldLastFrame.Contains(k)) return true; return false; } }
-		public static bool mousePresent => true;
-		public static string compositionString => "";
-		public static IMECompositionMode imeCompositionMode;
 
 		// The host's side: hold or release keys and virtual buttons, set axes.
 		public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
-		public static void SetButton(string name, bool down) { if (down) buttons.Add(name); else buttons.Remove(name); }
 		public static void SetAxis(string name, float value) { axes[name] = value; }
 		public static void ResetAll() { held.Clear(); heldLastFrame.Clear(); buttons.Clear(); buttonsLastFrame.Clear(); axes.Clear(); inputString = ""; }
 		internal static void EndFrame()
@@ -46,17 +40,7 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !heldLastFrame.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => !held.Contains(key) && heldLastFrame.Contains(key);
-		public static bool GetKey(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKey(k);
-		public static bool GetKeyDown(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k);
-		public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
-		public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
-		public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
-		public static bool GetButton(string name) => buttons.Contains(name);
 		public static bool GetButtonDown(string name) => buttons.Contains(name) && !buttonsLastFrame.Contains(name);
-		public static bool GetButtonUp(string name) => !buttons.Contains(name) && buttonsLastFrame.Contains(name);
 		public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
-		public static float GetAxisRaw(string name) => Math.Sign(GetAxis(name));
-		public static string[] GetJoystickNames() => new string[0];
 	}
-	public enum IMECompositionMode { Auto, On, Off }
 }

@@ -8,8 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
 	public partial class Object
 	{
 		static int nextId = 1;
@@ -17,7 +15,6 @@ namespace UnityEngine
 		internal bool destroyed;
 		internal bool destroyPending;
 		string objName = "";
-		public HideFlags hideFlags;
 
 		public virtual string name { get { return objName; } set { objName = value ?? ""; } }
 		public int GetInstanceID() => instanceId;
@@ -71,7 +68,6 @@ namespace UnityEngine
 			if (t != null) { t.position = position; t.rotation = rotation; }
 			return c;
 		}
-		public static Object Instantiate(Object original) => Clone(original, null, false);
 
 		static Object Clone(Object original, Transform parent, bool worldPositionStays)
 		{
@@ -96,11 +92,8 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-		public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
-		public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-		public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
 		public static Object[] FindObjectsOfType(Type type, bool includeInactive)
 		{
 			var result = new List<Object>();
@@ -150,7 +143,6 @@ namespace UnityEngine
 			}
 		}
 		public SceneManagement.Scene scene => keepOnLoad ? new SceneManagement.Scene("DontDestroyOnLoad", -1) : SceneManagement.SceneManager.GetActiveScene();
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
@@ -200,44 +192,13 @@ namespace UnityEngine
 			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
 		public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
-		public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 		public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
 		public T GetComponentInChildren<T>(bool includeInactive) => transform.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => transform.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>() => transform.GetComponentsInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive) => transform.GetComponentsInParent<T>(includeInactive);
-
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour mb) Engine.CallMessage(mb, methodName, value);
-		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>()) Engine.CallMessage(mb, methodName, value);
-		}
 
 		public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => !g.destroyed && !g.IsAsset && g.activeInHierarchy && g.name == name);
-		public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => !g.destroyed && !g.IsAsset && g.activeInHierarchy && g.tag == tag);
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => !g.destroyed && !g.IsAsset && g.activeInHierarchy && g.tag == tag).ToArray();
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
-			go.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-			else if (type == PrimitiveType.Capsule) go.AddComponent<CapsuleCollider>();
-			else go.AddComponent<BoxCollider>();
-			return go;
-		}
 
 		internal override void DestroyNow()
 		{
@@ -307,23 +268,14 @@ namespace UnityEngine
 		}
 	}
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public partial class Component : Object
 	{
 		internal GameObject go;
 		public GameObject gameObject => go;
 		public Transform transform => go?.transform;
 		public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public bool CompareTag(string t) => go.tag == t;
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public Component GetComponent(string type) => go.GetComponent(type);
-		public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public Component[] GetComponents(Type type) => go.GetComponents(type);
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
@@ -333,9 +285,6 @@ namespace UnityEngine
 			Collect(transform, includeInactive, result);
 			return result.ToArray();
 		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => GetComponentsInChildren<Component>(includeInactive).Where(type.IsInstanceOfType).ToArray();
-		public void GetComponentsInChildren<T>(List<T> list) { list.Clear(); list.AddRange(GetComponentsInChildren<T>()); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> list) { list.Clear(); list.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 		static void Collect<T>(Transform t, bool includeInactive, List<T> result)
 		{
 			if (!includeInactive && !t.gameObject.activeInHierarchy) return;
@@ -344,7 +293,6 @@ namespace UnityEngine
 		}
 		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 		public T GetComponentInParent<T>(bool includeInactive) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
-		public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
 		public T[] GetComponentsInParent<T>(bool includeInactive)
 		{
 			var result = new List<T>();
@@ -355,9 +303,6 @@ namespace UnityEngine
 			}
 			return result.ToArray();
 		}
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
-		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
 
 		internal override void DestroyNow()
 		{
@@ -409,7 +354,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<Engine.Invocation> invokes = new List<Engine.Invocation>();
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -418,25 +362,9 @@ namespace UnityEngine
 			co.Step();
 			return co;
 		}
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = Engine.FindMethod(GetType(), methodName);
-			object r = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-			return StartCoroutine((IEnumerator)r);
-		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.finished = true; coroutines.Remove(routine); } }
 		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.ToArray()) if (c.Holds(routine)) StopCoroutine(c); }
-		public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.ToArray()) if (c.methodName == methodName) StopCoroutine(c); }
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.finished = true; coroutines.Clear(); }
-
-		public void Invoke(string methodName, float time) => invokes.Add(new Engine.Invocation { method = methodName, time = Time.time + time, repeat = -1f });
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add(new Engine.Invocation { method = methodName, time = Time.time + time, repeat = repeatRate });
-		public void CancelInvoke() => invokes.Clear();
-		public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
-		public bool IsInvoking() => invokes.Count > 0;
-		public bool IsInvoking(string methodName) => invokes.Any(i => i.method == methodName);
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public partial class YieldInstruction { }
@@ -455,18 +383,6 @@ namespace UnityEngine
 		readonly float until;
 		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
 		public override bool keepWaiting => Time.realtimeSinceStartup < until;
-	}
-	public sealed partial class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => !predicate();
-	}
-	public sealed partial class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => predicate();
 	}
 
 	public sealed partial class Coroutine : YieldInstruction
@@ -525,10 +441,6 @@ namespace UnityEngine
 	public partial class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; } = true;
-		public float progress => isDone ? 1f : 0f;
-		public bool allowSceneActivation = true;
-		public event Action<AsyncOperation> completed;
-		internal void Complete() { isDone = true; completed?.Invoke(this); }
 		internal IEnumerator Wait() { while (!isDone) yield return null; }
 	}
 }

@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum IndexFormat { UInt16, UInt32 }
-	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
 
 	public partial class Mesh : Object
 	{
@@ -18,10 +17,8 @@ namespace UnityEngine
 		public Vector4[] tangents = new Vector4[0];
 		public Vector2[] uv = new Vector2[0], uv2 = new Vector2[0], uv3 = new Vector2[0];
 		public Color[] colors = new Color[0];
-		public Color32[] colors32 = new Color32[0];
 		public IndexFormat indexFormat;
 		public Bounds bounds;
-		public bool isReadable => true;
 		public Mesh() { name = ""; }
 		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = value ?? new Vector3[0]; RecalculateBounds(); } }
 		public int vertexCount => verts.Length;
@@ -29,14 +26,6 @@ namespace UnityEngine
 		public int subMeshCount { get { return subs.Count; } set { while (subs.Count < value) subs.Add(new int[0]); while (subs.Count > value && subs.Count > 1) subs.RemoveAt(subs.Count - 1); } }
 		public int[] GetTriangles(int sub) => (int[])subs[sub].Clone();
 		public void SetTriangles(int[] t, int sub) { subMeshCount = Math.Max(subMeshCount, sub + 1); subs[sub] = t ?? new int[0]; }
-		public void SetTriangles(List<int> t, int sub) => SetTriangles(t.ToArray(), sub);
-		public int[] GetIndices(int sub) => GetTriangles(sub);
-		public void SetIndices(int[] i, MeshTopology topology, int sub) => SetTriangles(i, sub);
-		public void SetVertices(List<Vector3> v) { vertices = v.ToArray(); }
-		public void SetNormals(List<Vector3> n) { normals = n.ToArray(); }
-		public void SetUVs(int channel, List<Vector2> u) { if (channel == 0) uv = u.ToArray(); else if (channel == 1) uv2 = u.ToArray(); else uv3 = u.ToArray(); }
-		public void SetColors(List<Color> c) { colors = c.ToArray(); }
-		public void GetVertices(List<Vector3> l) { l.Clear(); l.AddRange(verts); }
 		public void Clear() { verts = new Vector3[0]; subs.Clear(); subs.Add(new int[0]); normals = new Vector3[0]; uv = uv2 = uv3 = new Vector2[0]; colors = new Color[0]; bounds = default; }
 		public void RecalculateBounds()
 		{
@@ -57,9 +46,6 @@ namespace UnityEngine
 			normals = n;
 		}
 		public void RecalculateTangents() { tangents = new Vector4[verts.Length]; }
-		public void Optimize() { }
-		public void MarkDynamic() { }
-		public void UploadMeshData(bool markNoLongerReadable) { }
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
 		{
 			var v = new List<Vector3>(); var nr = new List<Vector3>(); var u = new List<Vector2>(); var tris = new List<List<int>>();
@@ -100,17 +86,8 @@ namespace UnityEngine
 	public partial class Shader : Object
 	{
 		static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
-		static readonly Dictionary<int, object> globals = new Dictionary<int, object>();
 		public static Shader Find(string name) => new Shader { name = name };
 		public static int PropertyToID(string name) { if (!ids.TryGetValue(name, out int id)) ids[name] = id = ids.Count + 1; return id; }
-		public static void SetGlobalFloat(string n, float v) => globals[PropertyToID(n)] = v;
-		public static void SetGlobalFloat(int id, float v) => globals[id] = v;
-		public static void SetGlobalVector(string n, Vector4 v) => globals[PropertyToID(n)] = v;
-		public static void SetGlobalColor(string n, Color v) => globals[PropertyToID(n)] = v;
-		public static void SetGlobalTexture(string n, Texture v) => globals[PropertyToID(n)] = v;
-		public static float GetGlobalFloat(string n) => globals.TryGetValue(PropertyToID(n), out object v) && v is float f ? f : 0f;
-		public static void EnableKeyword(string k) { }
-		public static void DisableKeyword(string k) { }
 	}
 
 	public partial class Material : Object
@@ -119,84 +96,36 @@ namespace UnityEngine
 		readonly HashSet<string> keywords = new HashSet<string>();
 		public Shader shader;
 		public int renderQueue = 2000;
-		public bool enableInstancing;
 		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
 		public Material(Material source) { shader = source.shader; name = source.name; props = new Dictionary<int, object>(source.props); keywords = new HashSet<string>(source.keywords); renderQueue = source.renderQueue; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 		T Get<T>(int id, T def) => props.TryGetValue(id, out object v) && v is T t ? t : def;
-		public bool HasProperty(string n) => props.ContainsKey(Shader.PropertyToID(n));
-		public bool HasProperty(int id) => props.ContainsKey(id);
 		public void SetColor(string n, Color c) => props[Shader.PropertyToID(n)] = c;
-		public void SetColor(int id, Color c) => props[id] = c;
 		public Color GetColor(string n) => Get(Shader.PropertyToID(n), Color.white);
-		public Color GetColor(int id) => Get(id, Color.white);
 		public void SetFloat(string n, float f) => props[Shader.PropertyToID(n)] = f;
-		public void SetFloat(int id, float f) => props[id] = f;
-		public float GetFloat(string n) => Get(Shader.PropertyToID(n), 0f);
-		public float GetFloat(int id) => Get(id, 0f);
-		public void SetInt(string n, int i) => props[Shader.PropertyToID(n)] = (float)i;
-		public int GetInt(string n) => (int)GetFloat(n);
-		public void SetVector(string n, Vector4 v) => props[Shader.PropertyToID(n)] = v;
-		public void SetVector(int id, Vector4 v) => props[id] = v;
-		public Vector4 GetVector(string n) => Get(Shader.PropertyToID(n), Vector4.zero);
 		public void SetTexture(string n, Texture t) => props[Shader.PropertyToID(n)] = t;
-		public void SetTexture(int id, Texture t) => props[id] = t;
 		public Texture GetTexture(string n) => Get<Texture>(Shader.PropertyToID(n), null);
-		public Texture GetTexture(int id) => Get<Texture>(id, null);
 		public void SetTextureOffset(string n, Vector2 v) => props[Shader.PropertyToID(n + "_ST_offset")] = v;
-		public Vector2 GetTextureOffset(string n) => Get(Shader.PropertyToID(n + "_ST_offset"), Vector2.zero);
-		public void SetTextureScale(string n, Vector2 v) => props[Shader.PropertyToID(n + "_ST_scale")] = v;
-		public Vector2 GetTextureScale(string n) => Get(Shader.PropertyToID(n + "_ST_scale"), Vector2.one);
-		public void EnableKeyword(string k) => keywords.Add(k);
-		public void DisableKeyword(string k) => keywords.Remove(k);
-		public bool IsKeywordEnabled(string k) => keywords.Contains(k);
-		public void CopyPropertiesFromMaterial(Material m) { props.Clear(); foreach (var kv in m.props) props[kv.Key] = kv.Value; }
 		internal override Object ShallowCopy() => new Material(this);
-	}
-
-	public partial class MaterialPropertyBlock
-	{
-		readonly Dictionary<int, object> props = new Dictionary<int, object>();
-		public void SetColor(string n, Color c) => props[Shader.PropertyToID(n)] = c;
-		public void SetColor(int id, Color c) => props[id] = c;
-		public void SetFloat(string n, float f) => props[Shader.PropertyToID(n)] = f;
-		public void SetFloat(int id, float f) => props[id] = f;
-		public void SetVector(string n, Vector4 v) => props[Shader.PropertyToID(n)] = v;
-		public void SetTexture(string n, Texture t) => props[Shader.PropertyToID(n)] = t;
-		public Color GetColor(string n) => props.TryGetValue(Shader.PropertyToID(n), out object v) && v is Color c ? c : Color.white;
-		public float GetFloat(string n) => props.TryGetValue(Shader.PropertyToID(n), out object v) && v is float f ? f : 0f;
-		public void Clear() => props.Clear();
-		public bool isEmpty => props.Count == 0;
 	}
 
 	namespace Rendering
 	{
 		public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
-		public enum ReflectionProbeUsage { Off, BlendProbes, BlendProbesAndSkybox, Simple }
-		public enum LightProbeUsage { Off, BlendProbes, UseProxyVolume, CustomProvided }
 	}
 
 	public partial class Renderer : Component
 	{
 		Material[] mats = new Material[0];
 		bool instanced;
-		MaterialPropertyBlock block;
 		public bool enabled = true;
-		public bool receiveShadows = true;
 		public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
-		public Rendering.ReflectionProbeUsage reflectionProbeUsage;
-		public int sortingOrder, lightmapIndex = -1;
-		public string sortingLayerName = "Default";
-		public bool forceRenderingOff, allowOcclusionWhenDynamic = true;
 		public bool isVisible => enabled && gameObject.activeInHierarchy;
 		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; else mats = (Material[])mats.Clone(); mats[0] = value; instanced = false; } }
 		public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = value != null ? (Material[])value.Clone() : new Material[0]; instanced = false; } }
 		// The first read of material makes this renderer's own copies, as in Unity.
 		public Material material { get { Instance(); return mats.Length > 0 ? mats[0] : null; } set { sharedMaterial = value; instanced = true; } }
-		public Material[] materials { get { Instance(); return (Material[])mats.Clone(); } set { sharedMaterials = value; instanced = true; } }
 		void Instance()
 		{
 			if (instanced) return;
@@ -214,31 +143,16 @@ namespace UnityEngine
 				return b;
 			}
 		}
-		public void SetPropertyBlock(MaterialPropertyBlock b) { block = b; }
-		public void GetPropertyBlock(MaterialPropertyBlock b) { if (block != null) b.Clear(); }
 	}
 	public partial class MeshRenderer : Renderer { }
-	public partial class SkinnedMeshRenderer : Renderer
-	{
-		public Mesh sharedMesh; public Transform[] bones = new Transform[0]; public Transform rootBone; public bool updateWhenOffscreen;
-		readonly Dictionary<int, float> blend = new Dictionary<int, float>();
-		public void SetBlendShapeWeight(int i, float w) => blend[i] = w;
-		public float GetBlendShapeWeight(int i) => blend.TryGetValue(i, out float w) ? w : 0f;
-		public void BakeMesh(Mesh m) { if (sharedMesh != null) { m.vertices = sharedMesh.vertices; m.triangles = sharedMesh.triangles; } }
-	}
 	public partial class LineRenderer : Renderer
 	{
 		Vector3[] points = new Vector3[0];
-		public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
+		public float startWidth = 1f, endWidth = 1f;
 		public Color startColor = Color.white, endColor = Color.white;
-		public bool useWorldSpace = true, loop;
 		public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
 		public void SetPosition(int i, Vector3 p) => points[i] = p;
-		public Vector3 GetPosition(int i) => points[i];
-		public void SetPositions(Vector3[] p) { points = (Vector3[])p.Clone(); }
-		public int GetPositions(Vector3[] p) { Array.Copy(points, p, Math.Min(p.Length, points.Length)); return points.Length; }
 	}
-	public partial class TrailRenderer : Renderer { public float time = 5f, startWidth = 1f, endWidth = 1f; public bool emitting = true; public void Clear() { } }
 
 	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
@@ -250,7 +164,6 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode;
-		public int anisoLevel = 1, mipMapBias;
 	}
 
 	public partial class Texture2D : Texture
@@ -259,13 +172,7 @@ namespace UnityEngine
 		public TextureFormat format;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain) { Resize(width, height); this.format = format; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height, format, mipChain) { }
-		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Enumerable.Repeat(new Color32(255, 255, 255, 255), 16).ToArray()); return t; } }
-		public static Texture2D blackTexture => new Texture2D(4, 4);
-		public bool isReadable => true;
-		public int mipmapCount => 1;
 		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color32[Math.Max(0, w * h)]; return true; }
-		public bool Reinitialize(int w, int h) => Resize(w, h);
 		int Index(int x, int y, bool clamp = true)
 		{
 			if (wrapMode == TextureWrapMode.Repeat && !clamp) { x = ((x % width) + width) % width; y = ((y % height) + height) % height; }
@@ -274,28 +181,9 @@ namespace UnityEngine
 		}
 		public Color GetPixel(int x, int y) => width == 0 ? Color.clear : (Color)pixels[Index(x, y, false)];
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color GetPixelBilinear(float u, float v)
-		{
-			if (width == 0 || height == 0) return Color.clear;
-			float x = u * width - 0.5f, y = v * height - 0.5f; int x0 = (int)Math.Floor(x), y0 = (int)Math.Floor(y); float fx = x - x0, fy = y - y0;
-			Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx), b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
-			return Color.Lerp(a, b, fy);
-		}
-		public Color[] GetPixels() => pixels.Select(p => (Color)p).ToArray();
-		public Color[] GetPixels(int x, int y, int w, int h)
-		{
-			var r = new Color[w * h];
-			for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = GetPixel(x + i, y + j);
-			return r;
-		}
-		public Color32[] GetPixels32() => (Color32[])pixels.Clone();
 		public void SetPixels(Color[] c) { for (int i = 0; i < Math.Min(c.Length, pixels.Length); i++) pixels[i] = c[i]; }
-		public void SetPixels(int x, int y, int w, int h, Color[] c) { for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, c[j * w + i]); }
 		public void SetPixels32(Color32[] c) { Array.Copy(c, pixels, Math.Min(c.Length, pixels.Length)); }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public void Compress(bool highQuality) { }
 		// Reads what the active RenderTexture shows: a blank image, since nothing is rendered.
 		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, false); }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
@@ -304,8 +192,6 @@ namespace UnityEngine
 			for (int y = 0; y < (int)source.height; y++) for (int x = 0; x < (int)source.width; x++)
 				SetPixel(destX + x, destY + y, rt != null ? rt.Pixel((int)source.x + x, (int)source.y + y) : Color.black);
 		}
-		public byte[] GetRawTextureData() { var b = new byte[pixels.Length * 4]; for (int i = 0; i < pixels.Length; i++) { b[i * 4] = pixels[i].r; b[i * 4 + 1] = pixels[i].g; b[i * 4 + 2] = pixels[i].b; b[i * 4 + 3] = pixels[i].a; } return b; }
-		public void LoadRawTextureData(byte[] b) { for (int i = 0; i < Math.Min(pixels.Length, b.Length / 4); i++) pixels[i] = new Color32(b[i * 4], b[i * 4 + 1], b[i * 4 + 2], b[i * 4 + 3]); }
 		internal Color32[] Pixels => pixels;
 		internal void SetAll(int w, int h, Color32[] p) { width = w; height = h; pixels = p; }
 		internal override Object ShallowCopy() { var t = (Texture2D)base.ShallowCopy(); t.pixels = (Color32[])pixels.Clone(); return t; }
@@ -353,7 +239,7 @@ namespace UnityEngine
 		public static RenderTexture active;
 		public int depth, antiAliasing = 1;
 		public RenderTextureFormat format;
-		public bool useMipMap, autoGenerateMips = true, enableRandomWrite;
+		public bool useMipMap;
 		internal Color32[] pixels;
 		public RenderTexture(RenderTexture source) : this(source.width, source.height, source.depth, source.format) { antiAliasing = source.antiAliasing; useMipMap = source.useMipMap; }
 		public void ConvertToEquirect(RenderTexture equirect, Camera.MonoOrStereoscopicEye eye = Camera.MonoOrStereoscopicEye.Mono) { if (!equirect.IsCreated()) equirect.Create(); }
@@ -362,10 +248,6 @@ namespace UnityEngine
 		public bool Create() { pixels = new Color32[width * height]; return true; }
 		public void Release() { pixels = null; }
 		public bool IsCreated() => pixels != null;
-		public void DiscardContents() { }
-		public static RenderTexture GetTemporary(int w, int h, int d = 0) => new RenderTexture(w, h, d);
-		public static RenderTexture GetTemporary(int w, int h, int d, RenderTextureFormat f) => new RenderTexture(w, h, d, f);
-		public static void ReleaseTemporary(RenderTexture rt) { }
 		internal Color Pixel(int x, int y) => pixels != null && x >= 0 && y >= 0 && x < width && y < height ? (Color)pixels[y * width + x] : Color.black;
 	}
 
@@ -375,7 +257,6 @@ namespace UnityEngine
 		public Rect rect { get; private set; }
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; } = 100f;
-		public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
 	}
@@ -383,21 +264,14 @@ namespace UnityEngine
 	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
-	public enum StereoTargetEyeMask { None, Left, Right, Both }
 	public partial class Camera : Behaviour
 	{
 		public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera") && c.enabled);
 		public static Camera current;
-		public static Camera[] allCameras => FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth, aspect = 16f / 9f, orthographicSize = 5f, stereoSeparation = 0.022f, stereoConvergence = 10f;
-		public bool orthographic, allowHDR = true, allowMSAA = true, useOcclusionCulling = true, usePhysicalProperties;
-		public int cullingMask = -1;
-		public float[] layerCullDistances = new float[32];
-		public bool layerCullSpherical;
+		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public DepthTextureMode depthTextureMode;
-		public StereoTargetEyeMask stereoTargetEye = StereoTargetEyeMask.Both;
 		public RenderTexture targetTexture;
 		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
 		public Matrix4x4 projectionMatrix = Matrix4x4.identity;
@@ -412,10 +286,7 @@ namespace UnityEngine
 		}
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public enum MonoOrStereoscopicEye { Left, Right, Mono }
-		public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
-		public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
 		public Matrix4x4 worldToCameraMatrix => Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1, 1, -1)) * transform.worldToLocalMatrix;
-		public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
 		// A render fills the target with the background colour: nothing else is drawn.
 		public void Render()
 		{
@@ -424,105 +295,37 @@ namespace UnityEngine
 			Color32 bg = backgroundColor; for (int i = 0; i < targetTexture.pixels.Length; i++) targetTexture.pixels[i] = bg;
 		}
 		public void RenderToCubemap(RenderTexture rt) { }
-		public void ResetAspect() { aspect = (float)pixelWidth / pixelHeight; }
-		public Vector3 WorldToViewportPoint(Vector3 p)
-		{
-			Vector3 l = transform.InverseTransformPoint(p);
-			float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			return l.z == 0 ? new Vector3(0.5f, 0.5f, 0) : new Vector3(0.5f + l.x / (l.z * t * aspect) * 0.5f, 0.5f + l.y / (l.z * t) * 0.5f, l.z);
-		}
-		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
-		public Vector3 ViewportToWorldPoint(Vector3 v)
-		{
-			float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			return transform.TransformPoint(new Vector3((v.x - 0.5f) * 2f * v.z * t * aspect, (v.y - 0.5f) * 2f * v.z * t, v.z));
-		}
-		public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z));
-		public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
-		public Ray ViewportPointToRay(Vector3 v) { Vector3 p = ViewportToWorldPoint(new Vector3(v.x, v.y, 1f)); return new Ray(transform.position, p - transform.position); }
-		public Ray ScreenPointToRay(Vector3 s) => ViewportPointToRay(ScreenToViewportPoint(s));
-		public static int GetAllCameras(Camera[] cams) { Camera[] all = allCameras; Array.Copy(all, cams, Math.Min(all.Length, cams.Length)); return all.Length; }
 	}
 
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-	public enum LightShadows { None, Hard, Soft }
-	public enum LightRenderMode { Auto, ForcePixel, ForceVertex }
 	public partial class Light : Behaviour
 	{
-		public LightType type = LightType.Point;
 		public Color color = Color.white;
-		public float intensity = 1f, range = 10f, spotAngle = 30f, shadowStrength = 1f, bounceIntensity = 1f, shadowBias = 0.05f, shadowNormalBias = 0.4f;
-		public LightShadows shadows;
-		public LightRenderMode renderMode;
-		public int cullingMask = -1;
-		public Texture cookie;
-		public Flare flare;
+		public float intensity = 1f, range = 10f;
 	}
-	public partial class Flare : Object { }
-	public partial class LensFlare : Behaviour { public float brightness = 1f, fadeSpeed = 3f; public Color color = Color.white; public Flare flare; }
-	public partial class Projector : Behaviour { public Material material; public float fieldOfView = 60f, farClipPlane = 100f, nearClipPlane = 0.1f, orthographicSize = 10f; public bool orthographic; }
 
-	public enum ReflectionProbeRefreshMode { OnAwake, EveryFrame, ViaScripting }
 	public enum ReflectionProbeTimeSlicingMode { AllFacesAtOnce, IndividualFaces, NoTimeSlicing }
 	public partial class ReflectionProbe : Behaviour
 	{
-		public ReflectionProbeRefreshMode refreshMode;
 		public ReflectionProbeTimeSlicingMode timeSlicingMode;
 		public Color backgroundColor;
-		public float intensity = 1f, farClipPlane = 1000f, nearClipPlane = 0.3f;
-		public Vector3 size = new Vector3(10, 10, 10), center;
-		public int resolution = 128, cullingMask = -1;
-		int renders;
-		public int RenderProbe() => ++renders;
-		public int RenderProbe(RenderTexture target) => ++renders;
-		public bool IsFinishedRendering(int id) => true;
 	}
 
 	public partial class LODGroup : Component
 	{
-		LOD[] lods = new LOD[0];
-		public bool enabled = true;
-		public float size = 1f;
-		public LOD[] GetLODs() => (LOD[])lods.Clone();
-		public void SetLODs(LOD[] l) { lods = (LOD[])l.Clone(); }
-		public void RecalculateBounds() { }
 		public void ForceLOD(int index) { }
-		public int lodCount => lods.Length;
-	}
-	public partial struct LOD
-	{
-		public float screenRelativeTransitionHeight, fadeTransitionWidth;
-		public Renderer[] renderers;
-		public LOD(float h, Renderer[] r) { screenRelativeTransitionHeight = h; renderers = r; fadeTransitionWidth = 0f; }
 	}
 
 	public enum ShadowQuality { Disable, HardOnly, All }
-	public enum ShadowResolution { Low, Medium, High, VeryHigh }
-	public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
 	public static partial class QualitySettings
 	{
 		public static ShadowQuality shadows = ShadowQuality.All;
-		public static ShadowResolution shadowResolution = ShadowResolution.High;
-		public static float shadowDistance = 150f, lodBias = 1f;
-		public static int vSyncCount = 1, antiAliasing, pixelLightCount = 4, masterTextureLimit, maximumLODLevel, shadowCascades = 4;
-		public static bool realtimeReflectionProbes = true, softParticles;
-		public static AnisotropicFiltering anisotropicFiltering;
-		public static string[] names => new[] { "Low", "Medium", "High" };
-		static int level = 2;
-		public static int GetQualityLevel() => level;
-		public static void SetQualityLevel(int l, bool applyExpensiveChanges = true) { level = l; }
+		public static int vSyncCount = 1;
+		public static bool realtimeReflectionProbes = true;
 	}
 
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
-	public enum AmbientMode { Skybox = 0, Trilight = 1, Flat = 3, Custom = 4 }
 	public static partial class RenderSettings
 	{
 		public static bool fog;
-		public static Color fogColor = Color.gray, ambientLight = Color.gray, ambientSkyColor = Color.gray, ambientEquatorColor = Color.gray, ambientGroundColor = Color.gray;
-		public static float fogDensity = 0.01f, fogStartDistance, fogEndDistance = 300f, ambientIntensity = 1f, reflectionIntensity = 1f;
-		public static FogMode fogMode = FogMode.ExponentialSquared;
-		public static Material skybox;
-		public static Light sun;
 	}
 
 	public static partial class Graphics
@@ -539,9 +342,5 @@ namespace UnityEngine
 			}
 		}
 		public static void Blit(Texture source, RenderTexture dest, Material mat) => Blit(source, dest);
-		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) => Blit(source, dest);
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-		public static void DrawMeshInstanced(Mesh mesh, int submesh, Material material, Matrix4x4[] matrices, int count = 1023) { }
-		public static void DrawMeshInstanced(Mesh mesh, int submesh, Material material, List<Matrix4x4> matrices) { }
 	}
 }

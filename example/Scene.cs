@@ -91,7 +91,6 @@ public static class Scene
 		var hands = Obj<vrHandsScript>(root, "vrHands");
 		hands.LH = Child<handControllerInputScript>(hands.gameObject, "LH");
 		hands.RH = Child<handControllerInputScript>(hands.gameObject, "RH");
-		Obj<AlletraSteamP2PBase.SteamP2PNetworkingUnderTheHoodScript>(root, "hood");
 		main.player = Player(root);
 		var itemPlace = Obj<itemPlaceRemoveScript>(root, "itemPlaceRemove");
 		itemPlace.itemSpawnDist = 1000f;
@@ -102,15 +101,24 @@ public static class Scene
 		Obj<custommusicscript>(root, "customRadio");
 		Obj<dropdownsetting>(menu.gameObject, "dropDownMaps");
 		Obj<kaposztaleves>(root, "console");
-		Obj<AlletraSteamP2PBase.networkingScript>(root, "networking");
-		Obj<syncScript>(root, "sync");
+		// The multiplayer module's object is a root object of its own: it is kept across scene loads.
+		var net = new GameObject("networking");
+		net.SetActive(false);
+		Obj<AlletraSteamP2PBase.networkingScript>(net, "networking");
+		Obj<AlletraSteamP2PBase.SteamP2PNetworkingUnderTheHoodScript>(net, "hood");
+		Obj<AlletraSteamP2PBase.SteamP2PMenuHandlerScript>(net, "multiplayerMenu");
+		var sync = Obj<syncScript>(root, "sync");
+		sync.playerPrefab = OtherPlayer();
+		sync.playerRemoveTime = 5f;
 		Obj<napszakvaltakozas>(root, "dayNight");
 		Database(Obj<itemdatabase>(root, "itemdatabase"));
 		Obj<soundMainScript>(root, "sound");
 
 		foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true)) Fill(mb);
+		foreach (MonoBehaviour mb in net.GetComponentsInChildren<MonoBehaviour>(true)) Fill(mb);
 		// The seed field's end of editing is bound to the menu in the scene.
 		menu.IFseedTMP.onEndEdit.AddListener(text => menu.chSeed());
+		net.SetActive(true);
 		root.SetActive(true);
 	}
 
@@ -124,6 +132,19 @@ public static class Scene
 			for (int i = 0; i < count; i++) a.SetValue(Blank(f.FieldType.GetElementType(), name + i, c.transform), i);
 			f.SetValue(c, a);
 		}
+	}
+
+	/// <summary>The other players' prefab: a model, its colliders and name tag.</summary>
+	static GameObject OtherPlayer()
+	{
+		GameObject go = Engine.CreatePrefab("MultiplayerPlayer");
+		Outfit(go.AddComponent<playermodeloutfitscript>());
+		var mp = go.AddComponent<mpplayerscript>();
+		Fill(mp);
+		mp.mass = go.AddComponent<massScript>();
+		mp.cols = new Collider[] { mp.CBody };
+		Child<helptextscript>(go, "name");
+		return go;
 	}
 
 	/// <summary>The player: body, head and camera, the survival values and the body's tanks.</summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Steamworks;
 
@@ -37,11 +38,17 @@ namespace AlletraSteamP2PBase
             SteamAPI.RunCallbacks();
             uint _size;
             CSteamID _sender;
+            //read what has arrived first: packets sent while dispatching (a reply, an echo) wait for the next frame
+            List<KeyValuePair<CSteamID, byte[]>> _packets = new List<KeyValuePair<CSteamID, byte[]>>();
             while (SteamNetworking.IsP2PPacketAvailable(out _size, 0))
             {
                 byte[] _bytes = new byte[_size];
                 SteamNetworking.ReadP2PPacket(_bytes, _size, out _size, out _sender, 0);
-                Dispatch(_bytes, _sender);
+                _packets.Add(new KeyValuePair<CSteamID, byte[]>(_sender, _bytes));
+            }
+            foreach (KeyValuePair<CSteamID, byte[]> _packet in _packets)
+            {
+                Dispatch(_packet.Value, _packet.Key);
             }
         }
         public void Dispatch(byte[] _bytes, CSteamID _sender)

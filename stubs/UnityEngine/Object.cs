@@ -48,7 +48,8 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+			// Only a root object is kept, as in Unity.
+			if (go != null && go.transform.parent == null) go.keepOnLoad = true;
 		}
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false);

@@ -15,6 +15,8 @@ public static class TestGame
 	{
 		Engine.DestroyAll();
 		Input.ResetAll();
+		// Packets a lobby of the last test left in the loopback are not this game's.
+		while (Steamworks.SteamNetworking.IsP2PPacketAvailable(out uint size)) Steamworks.SteamNetworking.ReadP2PPacket(new byte[size], size, out _, out _);
 		Scene.farTerrain = false;
 		if (!sameFolder || Home == null) Home = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
 		Program.OpenMainMenu(Home);

@@ -115,16 +115,6 @@ public struct Vector3d : IEquatable<Vector3d>
 		return new Vector3d(a.x / d, a.y / d, a.z / d);
 	}
 
-	public static bool operator ==(Vector3d a, Vector3d b)
-	{
-		return a.Equals(b);
-	}
-
-	public static bool operator !=(Vector3d a, Vector3d b)
-	{
-		return !a.Equals(b);
-	}
-
 	public static implicit operator Vector3d(Vector3 v)
 	{
 		return new Vector3d(v.x, v.y, v.z);
@@ -149,10 +139,5 @@ public struct Vector3d : IEquatable<Vector3d>
 	public override int GetHashCode()
 	{
 		return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
-	}
-
-	public override string ToString()
-	{
-		return "(" + x + ", " + y + ", " + z + ")";
 	}
 }

@@ -7,14 +7,11 @@ using UnityEngine;
 public class computerscript : MonoBehaviour
 {
     public bool ON;
-    public GameObject screen;
     private inputscript user;
 
     public void Turn()
     {
         ON = !ON;
-        if (screen != null)
-            screen.SetActive(ON);
         if (!ON)
             Release();
     }

@@ -68,11 +68,6 @@ public class deguScript : MonoBehaviour
 		TextMeshPro t = s.texts[s.textCount++];
 		t.gameObject.SetActive(true);
 		t.transform.position = _pos;
-		// Labels face the viewer.
-		if (Camera.main != null)
-		{
-			t.transform.rotation = Camera.main.transform.rotation;
-		}
 		t.text = _text;
 		t.color = _color;
 		t.fontSize = _size;

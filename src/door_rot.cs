@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 public class door_rot : MonoBehaviour
 {
-	public Transform T;
 	public Vector3 axis = Vector3.up;
 	public float angle = 90f;
 	public float speed = 1f;
@@ -28,15 +27,11 @@ public class door_rot : MonoBehaviour
 
 	public void Refresh()
 	{
-		if (T == null)
-		{
-			T = transform;
-		}
 		if (!started)
 		{
 			started = true;
-			defRot = T.localRotation;
+			defRot = transform.localRotation;
 		}
-		T.localRotation = defRot * Quaternion.AngleAxis(state * angle, axis);
+		transform.localRotation = defRot * Quaternion.AngleAxis(state * angle, axis);
 	}
 }

@@ -35,7 +35,7 @@ public class ls : MonoBehaviour
     {
         words.Clear();
         string path = pathscript.languagePath() + language + ".txt";
-        try
+        if (File.Exists(path))
         {
             foreach (string line in File.ReadAllLines(path))
             {
@@ -45,10 +45,6 @@ public class ls : MonoBehaviour
                     words[word] = line.Substring(eq + 1);
                 }
             }
-        }
-        catch (Exception e)
-        {
-            Debug.Log("CLOG Language file couldn't be read: " + path + "\n" + e.Message);
         }
         foreach (languagetext t in texts.ToArray()) t.FStart();
         foreach (languagetext t in tmps.ToArray()) t.FStart();

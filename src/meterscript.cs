@@ -40,7 +40,6 @@ public class meterscript : MonoBehaviour
 	public List<meterstuff> mutatok = new List<meterstuff>();
 	public List<szamlap> szamlapok = new List<szamlap>();
 	public List<ledkijelzoscript> leds = new List<ledkijelzoscript>();
-	public float needleSpeed = 10f;
 	public carscript car;
 
 	private float lastDistance;
@@ -50,13 +49,13 @@ public class meterscript : MonoBehaviour
 		switch (_tipus)
 		{
 			case "speed":
-				return (car.RB != null) ? (car.RB.velocity.magnitude * 3.6f) : 0f;
+				return car.RB.velocity.magnitude * 3.6f;
 			case "rpm":
-				return (car.Engine != null) ? car.Engine.rpm : 0f;
+				return car.Engine.rpm;
 			case "fuel":
-				return (car.Engine != null && car.Engine.T != null) ? car.Engine.T.F.GetAmount() : 0f;
+				return car.Engine.T.F.GetAmount();
 			case "temp":
-				return (car.Engine != null) ? car.Engine.temp : 0f;
+				return car.Engine.temp;
 			case "distance":
 				return car.distance / 1000f;
 			default:
@@ -81,7 +80,7 @@ public class meterscript : MonoBehaviour
 		}
 		foreach (meterstuff m in mutatok)
 		{
-			m.value = Mathf.Lerp(m.value, GetValue(m.tipus), Time.deltaTime * needleSpeed);
+			m.value = GetValue(m.tipus);
 			m.Upd();
 		}
 		foreach (szamlap s in szamlapok)

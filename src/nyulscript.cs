@@ -14,19 +14,15 @@ public class nyulscript : MonoBehaviour
 		public bool hasEyes = true;
 		public float hearDist = 15f;
 		public float seeDist = 30f;
-		public GameObject ears;
-		public GameObject eyes;
 
 		public void LooseEars()
 		{
 			hasEars = false;
-			if (ears != null) ears.SetActive(false);
 		}
 
 		public void LooseEyes()
 		{
 			hasEyes = false;
-			if (eyes != null) eyes.SetActive(false);
 		}
 
 		public bool Senses(float _dist)
@@ -39,13 +35,11 @@ public class nyulscript : MonoBehaviour
 	public class aiClass
 	{
 		public float speed = 6f;
-		public bool fleeing;
 		public bool dying;
 
 		public void StartDie()
 		{
 			dying = true;
-			fleeing = false;
 		}
 	}
 
@@ -93,8 +87,7 @@ public class nyulscript : MonoBehaviour
 		}
 		if (!syncScript.IsHostOrSingle()) return;
 		Vector3 away = transform.position - mainscript.s.player.transform.position;
-		AI.fleeing = senses.Senses(away.magnitude);
-		if (AI.fleeing)
+		if (senses.Senses(away.magnitude))
 		{
 			away.y = 0f;
 			transform.rotation = Quaternion.LookRotation(away);

@@ -82,7 +82,7 @@ public class partconditionscript : MonoBehaviour
 	private void RandomColor()
 	{
 		mainscript.conditionmaterial m = GetMaterial();
-		if (m != null && m.colors != null && m.colors.Count > 0)
+		if (m != null && m.colors.Count > 0)
 		{
 			slectedRandomTipus = Random.Range(0, m.colors.Count);
 			color = m.colors[slectedRandomTipus];
@@ -175,7 +175,7 @@ public class partconditionscript : MonoBehaviour
 		if (_sync && syncScript.IsConnected())
 		{
 			tosaveitemscript tosave = GetComponentInParent<tosaveitemscript>();
-			if (tosave != null && tosave.partconditions != null && tosave.partconditions.Contains(this))
+			if (tosave != null && tosave.partconditions.Contains(this))
 			{
 				syncScript.s.SendPartCondition(tosave.idInSave, tosave.partconditions.IndexOf(this), state, state2, state3, slectedRandomTipus, color);
 			}

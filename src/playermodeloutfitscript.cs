@@ -53,7 +53,7 @@ public class playermodeloutfitscript : MonoBehaviour
     {
         selectedCharacter = _character;
         segment[] s = characters[selectedCharacter].ch.segments;
-        for (int i = 0; i < s.Length && i < _enabled.Length && i < _colors.Length; i++)
+        for (int i = 0; i < s.Length; i++)
         {
             s[i].BEnabled = _enabled[i];
             s[i].Ccolor = _colors[i];

@@ -9,18 +9,10 @@ public class roadscript : MonoBehaviour
 	public List<Transform> bones = new List<Transform>();
 	public float powerPoleSideOffset = 8f;
 	public roadGenScript roadgen;
-	public Vector3d chunk;
-	public int roadId;
-	public int element;
-	public int seed;
 
 	public void Init(roadGenScript _roadgen, Vector3d _chunk, int _roadId, int _element, int _seed)
 	{
 		roadgen = _roadgen;
-		chunk = _chunk;
-		roadId = _roadId;
-		element = _element;
-		seed = _seed;
 	}
 
 	/// <summary>

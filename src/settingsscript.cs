@@ -16,10 +16,8 @@ public class settingsscript : MonoBehaviour
     public class keyClass
     {
         public KeyCode key;
-        // A mouse or joystick axis ("Mouse X"); empty for a key. axisSign picks the half of the
-        // axis that counts, 0 takes the whole axis.
+        // A mouse or joystick axis ("Mouse X"); empty for a key.
         public string inputAxis = "";
-        public int axisSign;
     }
 
     /// <summary>
@@ -38,7 +36,6 @@ public class settingsscript : MonoBehaviour
                 if (k.inputAxis.Length > 0)
                 {
                     float a = Input.GetAxis(k.inputAxis);
-                    if (k.axisSign != 0) a = Mathf.Max(0f, a * k.axisSign);
                     if (Mathf.Abs(a) > Mathf.Abs(v)) v = a;
                 }
                 else if (Input.GetKey(k.key)) return 1f;
@@ -124,7 +121,6 @@ public class settingsscript : MonoBehaviour
             }
             foreach (playermodeloutfitscript p in player1)
             {
-                if (p == null) continue;
                 p.SetData(S.outfitCharacter, S.outfitEnabled, S.outfitColors);
                 p.Refresh(false);
             }

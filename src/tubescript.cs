@@ -10,7 +10,6 @@ public class tubescript : MonoBehaviour
 	public Transform end;
 	public float endRadius = 0.2f;
 	public bool stored;
-	public int storedSlot;
 
 	public void TryAttach(tankcapscript _cap)
 	{
@@ -42,13 +41,11 @@ public class tubescript : MonoBehaviour
 	{
 		Detach();
 		stored = true;
-		storedSlot = _slot;
 	}
 
 	public void UnStore()
 	{
 		stored = false;
-		storedSlot = 0;
 	}
 
 	private void Update()

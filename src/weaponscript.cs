@@ -24,12 +24,11 @@ public class weaponscript : MonoBehaviour
 
     public float damage = 10f;
     public float range = 300f;
-    public float fireRate = 0.2f;
     public LayerMask shootLayer = ~0;
     public AudioClip[] shotClips = new AudioClip[0], emptyClips = new AudioClip[0];
     public float volume = 1f;
 
-    private float lastShot, reloadStart;
+    private float reloadStart;
 
     private void Start()
     {
@@ -178,9 +177,8 @@ public class weaponscript : MonoBehaviour
     /// </summary>
     public void Shoot()
     {
-        if (nowReloading || Time.time - lastShot < fireRate)
+        if (nowReloading)
             return;
-        lastShot = Time.time;
         bool loaded = HasMag() && ammo.GetAmmo() >= 1f && (revolver == null || revolver.bullets[revolver.CylinderRotated]) && (bbgun == null || bbgun.power > 0);
         if (!loaded)
         {
@@ -241,7 +239,7 @@ public class weaponscript : MonoBehaviour
     private void Sound(int _soundType, int _sound)
     {
         AudioClip[] clips = (_soundType == 0) ? shotClips : emptyClips;
-        if (clips != null && _sound >= 0 && _sound < clips.Length)
+        if (_sound < clips.Length)
             mainscript.PlayClipAtPoint(clips[_sound], transform.position, volume, true, mainscript.AudioPriorities[4]);
     }
 }

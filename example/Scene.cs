@@ -10,7 +10,6 @@ using UnityEngine.Rendering.PostProcessing;
 
 public static class Scene
 {
-
 	/// <summary>Whether the default map has its far terrain, whose generator thread runs until the program ends.</summary>
 	public static bool farTerrain = true;
 

@@ -172,17 +172,6 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
 			Engine.InitSerializedFields(c, 0);
-			if (c is Transform nt && components.Count > 0)
-			{
-				// A RectTransform takes the place of the plain Transform, keeping the hierarchy.
-				Transform old = (Transform)components[0];
-				nt.localPosition = old.localPosition; nt.localRotation = old.localRotation; nt.localScale = old.localScale;
-				Transform p = old.parentTransform; int index = old.GetSiblingIndex();
-				old.SetParentInternal(null); nt.SetParentInternal(p); nt.SetSiblingIndex(index);
-				foreach (Transform child in old.children.ToArray()) child.SetParentInternal(nt);
-				components[0] = nt;
-				return nt;
-			}
 			components.Add(c);
 			return c;
 		}
@@ -251,14 +240,6 @@ namespace UnityEngine
 				if (sc.destroyed) continue;
 				Component dc = go.AddComponentInternal(sc.GetType());
 				map[sc] = dc;
-			}
-			if (st is RectTransform srt && go.components[0] is Transform)
-			{
-				// A RectTransform replaces the plain one.
-				var rtc = new RectTransform(); rtc.go = go; go.components[0] = rtc;
-				rtc.localPosition = st.localPosition; rtc.localRotation = st.localRotation; rtc.localScale = st.localScale;
-				rtc.anchoredPosition = srt.anchoredPosition; rtc.sizeDelta = srt.sizeDelta; rtc.anchorMin = srt.anchorMin; rtc.anchorMax = srt.anchorMax; rtc.pivot = srt.pivot;
-				map[st] = rtc; dt = rtc;
 			}
 			foreach (Transform child in st.children.ToArray())
 			{

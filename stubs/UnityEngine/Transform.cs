@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Transform and RectTransform, the object hierarchy and its
+// Stand-in for the Unity engine: Transform, the object hierarchy and its
 // local-to-world maths, written from Unity's documented behaviour.
 using System;
 using System.Collections;
@@ -123,12 +123,5 @@ namespace UnityEngine
 			Vector3 d = worldPosition - position;
 			if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-	}
-
-	public partial class RectTransform : Transform
-	{
-		public Vector2 anchoredPosition;
-		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
 	}
 }

@@ -216,17 +216,21 @@ namespace UnityEngine
 		internal static void SendTriggers()
 		{
 			Collider[] all = Colliders().ToArray();
+			// Each collider's bounds and rigidbody once a step, not once a pair.
+			Bounds[] bounds = all.Select(c => c.bounds).ToArray();
+			Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
 			var now = new HashSet<(Collider, Collider)>();
-			foreach (Collider t in all)
+			for (int i = 0; i < all.Length; i++)
 			{
+				Collider t = all[i];
 				if (!t.isTrigger) continue;
-				Bounds tb = t.bounds;
-				foreach (Collider o in all)
+				for (int j = 0; j < all.Length; j++)
 				{
+					Collider o = all[j];
 					if (o == t || (o.isTrigger && o.GetInstanceID() < t.GetInstanceID() && now.Contains((o, t)))) continue;
-					if (t.attachedRigidbody == null && o.attachedRigidbody == null && !(o is CharacterController) && !(t is CharacterController)) continue;
-					if (o.transform.IsChildOf(t.transform) && o.attachedRigidbody == t.attachedRigidbody) continue;
-					if (t.ignored.Contains(o) || !tb.Intersects(o.bounds)) continue;
+					if (bodies[i] == null && bodies[j] == null && !(o is CharacterController) && !(t is CharacterController)) continue;
+					if (o.transform.IsChildOf(t.transform) && bodies[j] == bodies[i]) continue;
+					if (t.ignored.Contains(o) || !bounds[i].Intersects(bounds[j])) continue;
 					now.Add((t, o));
 				}
 			}

@@ -218,9 +218,11 @@ namespace UnityEngine
 			foreach (var pair in map)
 				if (pair.Key is Component src && !(src is Transform)) Engine.CopyFields(src, (Component)pair.Value, map);
 			Transform rt = root.transform;
+			// The copy starts where the original stands in the world, unless it goes under a parent
+			// keeping the original's local values.
+			if (parent == null || worldPositionStays) { rt.localPosition = transform.position; rt.localRotation = transform.rotation; rt.localScale = transform.lossyScale; }
 			if (parent != null) rt.SetParent(parent, worldPositionStays);
 			if (rt.root.gameObject.asset) return root;
-			else { rt.localPosition = transform.position; rt.localRotation = transform.rotation; rt.localScale = transform.lossyScale; }
 			var all = rt.GetComponentsInChildren<Transform>(true);
 			foreach (Transform t in all)
 				if (t.gameObject.activeInHierarchy)

@@ -28,7 +28,7 @@ public struct Vector2d : IEquatable<Vector2d>
 
 	public override bool Equals(object other)
 	{
-		return other is Vector2d v && Equals(v);
+		return other is Vector2d && Equals((Vector2d)other);
 	}
 
 	// Deterministic across runs: callers seed their random generators with it.

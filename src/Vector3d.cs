@@ -14,19 +14,61 @@ public struct Vector3d : IEquatable<Vector3d>
 
 	public double z;
 
-	public static Vector3d zero => new Vector3d(0.0, 0.0, 0.0);
+	public static Vector3d zero
+	{
+		get
+		{
+			return new Vector3d(0.0, 0.0, 0.0);
+		}
+	}
 
-	public static Vector3d up => new Vector3d(0.0, 1.0, 0.0);
+	public static Vector3d up
+	{
+		get
+		{
+			return new Vector3d(0.0, 1.0, 0.0);
+		}
+	}
 
-	public static Vector3d down => new Vector3d(0.0, -1.0, 0.0);
+	public static Vector3d down
+	{
+		get
+		{
+			return new Vector3d(0.0, -1.0, 0.0);
+		}
+	}
 
-	public static Vector3d left => new Vector3d(-1.0, 0.0, 0.0);
+	public static Vector3d left
+	{
+		get
+		{
+			return new Vector3d(-1.0, 0.0, 0.0);
+		}
+	}
 
-	public static Vector3d right => new Vector3d(1.0, 0.0, 0.0);
+	public static Vector3d right
+	{
+		get
+		{
+			return new Vector3d(1.0, 0.0, 0.0);
+		}
+	}
 
-	public static Vector3d forward => new Vector3d(0.0, 0.0, 1.0);
+	public static Vector3d forward
+	{
+		get
+		{
+			return new Vector3d(0.0, 0.0, 1.0);
+		}
+	}
 
-	public static Vector3d back => new Vector3d(0.0, 0.0, -1.0);
+	public static Vector3d back
+	{
+		get
+		{
+			return new Vector3d(0.0, 0.0, -1.0);
+		}
+	}
 
 	public Vector3d(double _x, double _y, double _z)
 	{
@@ -35,7 +77,13 @@ public struct Vector3d : IEquatable<Vector3d>
 		z = _z;
 	}
 
-	public double magnitude => Math.Sqrt(x * x + y * y + z * z);
+	public double magnitude
+	{
+		get
+		{
+			return Math.Sqrt(x * x + y * y + z * z);
+		}
+	}
 
 	public Vector3d normalized
 	{
@@ -47,7 +95,13 @@ public struct Vector3d : IEquatable<Vector3d>
 	}
 
 	/// <summary>The same vector with y set to 0.</summary>
-	public Vector3d noy => new Vector3d(x, 0.0, z);
+	public Vector3d noy
+	{
+		get
+		{
+			return new Vector3d(x, 0.0, z);
+		}
+	}
 
 	public static double Dot(Vector3d a, Vector3d b)
 	{
@@ -105,11 +159,6 @@ public struct Vector3d : IEquatable<Vector3d>
 		return new Vector3d(a.x * d, a.y * d, a.z * d);
 	}
 
-	public static Vector3d operator *(double d, Vector3d a)
-	{
-		return new Vector3d(a.x * d, a.y * d, a.z * d);
-	}
-
 	public static Vector3d operator /(Vector3d a, double d)
 	{
 		return new Vector3d(a.x / d, a.y / d, a.z / d);
@@ -132,7 +181,7 @@ public struct Vector3d : IEquatable<Vector3d>
 
 	public override bool Equals(object other)
 	{
-		return other is Vector3d v && Equals(v);
+		return other is Vector3d && Equals((Vector3d)other);
 	}
 
 	// Deterministic across runs: callers seed their random generators with it.

@@ -48,13 +48,19 @@ public class newAiScript : MonoBehaviour
 
 	void Update()
 	{
-		if (died) return;
+		if (died)
+		{
+			return;
+		}
 		if (breakable.broken)
 		{
 			Die(true);
 			return;
 		}
-		if (syncScript.IsHostOrSingle()) Think();
+		if (syncScript.IsHostOrSingle())
+		{
+			Think();
+		}
 		Move();
 		ladderV = Mathf.MoveTowards(ladderV, 0f, Time.deltaTime * 10f);
 	}
@@ -85,7 +91,10 @@ public class newAiScript : MonoBehaviour
 		_dist = (nearest.position - transform.position).magnitude;
 		foreach (syncScript.playerSyncClass p in syncScript.s.players.Values)
 		{
-			if (p.player == null) continue;
+			if (p.player == null)
+			{
+				continue;
+			}
 			float d = (p.player.transform.position - transform.position).magnitude;
 			if (d < _dist)
 			{
@@ -98,11 +107,20 @@ public class newAiScript : MonoBehaviour
 
 	void Move()
 	{
-		if (!isChasing || (target == null && !hasTargetPos)) return;
-		if (ladderV > 0f) transform.position += Vector3.up * climbSpeed * Time.deltaTime;
+		if (!isChasing || (target == null && !hasTargetPos))
+		{
+			return;
+		}
+		if (ladderV > 0f)
+		{
+			transform.position += Vector3.up * climbSpeed * Time.deltaTime;
+		}
 		Vector3 to = (target != null ? target.position : mainscript.UnityPosFromGlobal(targetPos)) - transform.position;
 		to.y = 0f;
-		if (to.sqrMagnitude < 1f) return;
+		if (to.sqrMagnitude < 1f)
+		{
+			return;
+		}
 		transform.rotation = Quaternion.LookRotation(to);
 		transform.position += to.normalized * speed * Time.deltaTime;
 	}
@@ -117,14 +135,20 @@ public class newAiScript : MonoBehaviour
 		isChasing = false;
 		target = null;
 		transform.rotation = Quaternion.Euler(-90f, transform.eulerAngles.y, 0f);
-		if (_sound) SoundSound(2, Random.Range(0, sounds[2].clips.Length), Random.Range(0.9f, 1.1f), false);
+		if (_sound)
+		{
+			SoundSound(2, Random.Range(0, sounds[2].clips.Length), Random.Range(0.9f, 1.1f), false);
+		}
 	}
 
 	public void SoundSound(int _soundType, int _index, float _pitch, bool _send)
 	{
 		source.pitch = _pitch;
 		source.PlayOneShot(sounds[_soundType].clips[_index]);
-		if (_send && syncScript.IsHost()) syncScript.s.SendAISound(tosave.idInSave, _soundType, _index, _pitch);
+		if (_send && syncScript.IsHost())
+		{
+			syncScript.s.SendAISound(tosave.idInSave, _soundType, _index, _pitch);
+		}
 	}
 
 	/// <summary>
@@ -133,8 +157,14 @@ public class newAiScript : MonoBehaviour
 	/// </summary>
 	public void SyncState(bool _force)
 	{
-		if (!syncScript.IsHost()) return;
-		if (!_force && sleeping == sentSleeping && isSeeing == sentSeeing && isChasing == sentChasing && target == sentTarget) return;
+		if (!syncScript.IsHost())
+		{
+			return;
+		}
+		if (!_force && sleeping == sentSleeping && isSeeing == sentSeeing && isChasing == sentChasing && target == sentTarget)
+		{
+			return;
+		}
 		sentSleeping = sleeping;
 		sentSeeing = isSeeing;
 		sentChasing = isChasing;
@@ -183,6 +213,9 @@ public class newAiScript : MonoBehaviour
 			return;
 		}
 		syncScript.playerSyncClass p = syncScript.s.GetPlayerBySteamID(_steamID);
-		if (p != null && p.player != null) target = p.player.transform;
+		if (p != null && p.player != null)
+		{
+			target = p.player.transform;
+		}
 	}
 }

@@ -28,15 +28,30 @@ public class visszarako : MonoBehaviour
 
 	public void FStart(bool _visszarak, bool _lookUnderMap, bool _isStatic)
 	{
-		if (started) return;
+		if (started)
+		{
+			return;
+		}
 		started = true;
 		visszarak = _visszarak;
 		lookUnderMap = _lookUnderMap;
 		isStatic = _isStatic;
-		if (!isStatic && RB == null) RB = GetComponent<Rigidbody>();
-		if (visszarak) mainscript.s.visszarakni.Add(this);
-		if (lookUnderMap) mainscript.s.lookUnderMap.Add(this);
-		if (important) mainscript.s.importantLookUnderMap.Add(this);
+		if (!isStatic && RB == null)
+		{
+			RB = GetComponent<Rigidbody>();
+		}
+		if (visszarak)
+		{
+			mainscript.s.visszarakni.Add(this);
+		}
+		if (lookUnderMap)
+		{
+			mainscript.s.lookUnderMap.Add(this);
+		}
+		if (important)
+		{
+			mainscript.s.importantLookUnderMap.Add(this);
+		}
 	}
 
 	void OnDestroy()
@@ -49,7 +64,10 @@ public class visszarako : MonoBehaviour
 	public void Visszarakas(Vector3 _dir)
 	{
 		transform.position += _dir;
-		if (RB != null) RB.position = transform.position;
+		if (RB != null)
+		{
+			RB.position = transform.position;
+		}
 	}
 
 	/// <summary>
@@ -65,12 +83,18 @@ public class visszarako : MonoBehaviour
 	/// </summary>
 	public void UnderMap()
 	{
-		if (!isUnderMap()) return;
+		if (!isUnderMap())
+		{
+			return;
+		}
 		RaycastHit hit;
 		if (Physics.Raycast(transform.position + Vector3.up * underMapCheckDist, Vector3.down, out hit, underMapCheckDist, mainscript.s.UnderMapSensLayerMask))
 		{
 			transform.position = hit.point + Vector3.up;
-			if (RB != null) RB.position = transform.position;
+			if (RB != null)
+			{
+				RB.position = transform.position;
+			}
 		}
 	}
 }

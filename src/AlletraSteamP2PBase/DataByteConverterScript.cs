@@ -22,30 +22,84 @@ namespace AlletraSteamP2PBase
         }
         static void Write(BinaryWriter _w, object _o)
         {
-            switch (_o)
+            if (_o is bool)
             {
-                case bool _v: _w.Write(_v); break;
-                case byte _v: _w.Write(_v); break;
-                case int _v: _w.Write(_v); break;
-                case uint _v: _w.Write(_v); break;
-                case ulong _v: _w.Write(_v); break;
-                case float _v: _w.Write(_v); break;
-                case double _v: _w.Write(_v); break;
-                case string _v: _w.Write(_v); break;
-                case Enum _v: _w.Write(Convert.ToInt32(_v)); break;
-                case CSteamID _v: _w.Write(_v.m_SteamID); break;
-                case Vector3 _v: _w.Write(_v.x); _w.Write(_v.y); _w.Write(_v.z); break;
-                case Vector3d _v: _w.Write(_v.x); _w.Write(_v.y); _w.Write(_v.z); break;
-                case Quaternion _v: _w.Write(_v.x); _w.Write(_v.y); _w.Write(_v.z); _w.Write(_v.w); break;
-                case Color _v: _w.Write(_v.r); _w.Write(_v.g); _w.Write(_v.b); _w.Write(_v.a); break;
-                default:
-                    Array _a = (Array)_o;
-                    _w.Write(_a.Length);
-                    foreach (object _e in _a)
-                    {
-                        Write(_w, _e);
-                    }
-                    break;
+                _w.Write((bool)_o);
+            }
+            else if (_o is byte)
+            {
+                _w.Write((byte)_o);
+            }
+            else if (_o is int)
+            {
+                _w.Write((int)_o);
+            }
+            else if (_o is uint)
+            {
+                _w.Write((uint)_o);
+            }
+            else if (_o is ulong)
+            {
+                _w.Write((ulong)_o);
+            }
+            else if (_o is float)
+            {
+                _w.Write((float)_o);
+            }
+            else if (_o is double)
+            {
+                _w.Write((double)_o);
+            }
+            else if (_o is string)
+            {
+                _w.Write((string)_o);
+            }
+            else if (_o is Enum)
+            {
+                _w.Write(Convert.ToInt32(_o));
+            }
+            else if (_o is CSteamID)
+            {
+                _w.Write(((CSteamID)_o).m_SteamID);
+            }
+            else if (_o is Vector3)
+            {
+                Vector3 _v = (Vector3)_o;
+                _w.Write(_v.x);
+                _w.Write(_v.y);
+                _w.Write(_v.z);
+            }
+            else if (_o is Vector3d)
+            {
+                Vector3d _v = (Vector3d)_o;
+                _w.Write(_v.x);
+                _w.Write(_v.y);
+                _w.Write(_v.z);
+            }
+            else if (_o is Quaternion)
+            {
+                Quaternion _v = (Quaternion)_o;
+                _w.Write(_v.x);
+                _w.Write(_v.y);
+                _w.Write(_v.z);
+                _w.Write(_v.w);
+            }
+            else if (_o is Color)
+            {
+                Color _v = (Color)_o;
+                _w.Write(_v.r);
+                _w.Write(_v.g);
+                _w.Write(_v.b);
+                _w.Write(_v.a);
+            }
+            else
+            {
+                Array _a = (Array)_o;
+                _w.Write(_a.Length);
+                foreach (object _e in _a)
+                {
+                    Write(_w, _e);
+                }
             }
         }
         static object Read(BinaryReader _r, Type _t)

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MOD = 12, IT = 10, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21, XMA = 22, VAG = 23, AUDIOQUEUE = 24 }
+	public enum AudioType { MPEG = 13, OGGVORBIS = 14, WAV = 20 }
 
 	public partial class AudioClip : Object
 	{
@@ -123,8 +123,8 @@ namespace UnityEngine
 	}
 
 	public partial struct JointSpring { public float spring, damper, targetPosition; }
-	public enum JointProjectionMode { None, PositionAndRotation }
-	public enum ConfigurableJointMotion { Locked, Limited, Free }
+	public enum JointProjectionMode { PositionAndRotation }
+	public enum ConfigurableJointMotion { Locked, Free }
 	public partial class Joint : Component
 	{
 		public Rigidbody connectedBody;

@@ -43,7 +43,6 @@ namespace UnityEngine
 			Time.timeSinceLevelLoad = 0f;
 			if (!sceneBuilders.TryGetValue(name, out Action builder)) throw new ArgumentException("Scene '" + name + "' is not registered by the host.");
 			builder();
-			SceneManagement.SceneManager.RaiseLoaded(name);
 		}
 
 		/// <summary>Runs one frame: Start, FixedUpdate steps, Update, coroutines, Invoke, LateUpdate, end of frame, destroys.</summary>
@@ -242,7 +241,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
 
 	public partial struct Scene
 	{
@@ -254,8 +252,6 @@ namespace UnityEngine.SceneManagement
 
 	public static partial class SceneManager
 	{
-		public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-		internal static void RaiseLoaded(string name) => sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
 		public static Scene GetActiveScene() => new Scene(Engine.activeScene, Engine.SceneNames.ToList().IndexOf(Engine.activeScene));
 		// The scene is replaced at the start of the next frame, as in Unity.
 		public static void LoadScene(string sceneName) { Engine.pendingScene = sceneName; }

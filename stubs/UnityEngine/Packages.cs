@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace UnityEngine.Rendering.PostProcessing
 {
-	public partial class ParameterOverride<T> { public T value; public ParameterOverride() { } public static implicit operator T(ParameterOverride<T> p) => p.value; }
+	public partial class ParameterOverride<T> { public T value; public static implicit operator T(ParameterOverride<T> p) => p.value; }
 	public partial class FloatParameter : ParameterOverride<float> { }
 	public partial class BoolParameter : ParameterOverride<bool> { }
 	public partial class TextureParameter : ParameterOverride<Texture> { }
@@ -19,7 +19,7 @@ namespace UnityEngine.Rendering.PostProcessing
 	public partial class AmbientOcclusion : PostProcessEffectSettings { }
 	public partial class Bloom : PostProcessEffectSettings { }
 	public partial class MotionBlur : PostProcessEffectSettings { public FloatParameter shutterAngle = new FloatParameter(); }
-	public enum GradingMode { LowDefinitionRange, HighDefinitionRange, External }
+	public enum GradingMode { LowDefinitionRange, External }
 	public partial class GradingModeParameter : ParameterOverride<GradingMode> { }
 	public partial class ColorGrading : PostProcessEffectSettings { public GradingModeParameter gradingMode = new GradingModeParameter(); public TextureParameter ldrLut = new TextureParameter(); public FloatParameter saturation = new FloatParameter(), temperature = new FloatParameter(); }
 	public partial class DepthOfField : PostProcessEffectSettings { public FloatParameter focusDistance = new FloatParameter(); }
@@ -45,7 +45,7 @@ namespace UnityEngine.Rendering.PostProcessing
 	public sealed partial class TemporalAntialiasing { public float jitterSpread = 0.75f, sharpness = 0.25f, stationaryBlending = 0.95f, motionBlending = 0.85f; }
 	public partial class PostProcessLayer : MonoBehaviour
 	{
-		public enum Antialiasing { None, FastApproximateAntialiasing, SubpixelMorphologicalAntialiasing, TemporalAntialiasing }
+		public enum Antialiasing { None, TemporalAntialiasing }
 		public Antialiasing antialiasingMode;
 		public TemporalAntialiasing temporalAntialiasing = new TemporalAntialiasing();
 	}
@@ -105,7 +105,7 @@ namespace UnityEngine.Networking
 	}
 	public partial class UnityWebRequest : IDisposable
 	{
-		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+		public enum Result { InProgress, Success, ConnectionError }
 		public string url;
 		public DownloadHandler downloadHandler;
 		public Result result { get; private set; } = Result.InProgress;

@@ -7,12 +7,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-	public enum SimulationMode { FixedUpdate, Update, Script }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
-	[Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+	public enum QueryTriggerInteraction { UseGlobal, Ignore }
+	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
+	public enum SimulationMode { FixedUpdate, Script }
+	public enum RigidbodyInterpolation { None }
+	public enum CollisionDetectionMode { Continuous, ContinuousDynamic }
+	[Flags] public enum RigidbodyConstraints { None = 0, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64 }
 
 	public partial class PhysicMaterial : Object
 	{
@@ -68,13 +68,6 @@ namespace UnityEngine
 	{
 		public Mesh sharedMesh; public bool convex;
 		internal override Bounds LocalBounds => sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
-	}
-
-	public partial class CharacterController : Collider
-	{
-		public Vector3 center; public float radius = 0.5f, height = 2f;
-		internal override Bounds LocalBounds => new Bounds(center, new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f));
-		// Moves by the motion; stops on the ground that a ray down from the capsule's bottom finds.
 	}
 
 	public partial class Rigidbody : Component
@@ -211,7 +204,7 @@ namespace UnityEngine
 		}
 
 		// Trigger messages: a trigger and a collider whose bounds overlap, one of them with a Rigidbody
-		// (or a CharacterController), get OnTriggerEnter, then Stay each step, then Exit.
+		// get OnTriggerEnter, then Stay each step, then Exit.
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 		internal static void SendTriggers()
 		{
@@ -228,7 +221,7 @@ namespace UnityEngine
 				{
 					Collider o = all[j];
 					if (o == t || (o.isTrigger && o.GetInstanceID() < t.GetInstanceID() && now.Contains((o, t)))) continue;
-					if (bodies[i] == null && bodies[j] == null && !(o is CharacterController) && !(t is CharacterController)) continue;
+					if (bodies[i] == null && bodies[j] == null) continue;
 					if (o.transform.IsChildOf(t.transform) && bodies[j] == bodies[i]) continue;
 					if (t.ignored.Contains(o) || !bounds[i].Intersects(bounds[j])) continue;
 					now.Add((t, o));

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum IndexFormat { UInt16, UInt32 }
+	public enum IndexFormat { UInt32 }
 
 	public partial class Mesh : Object
 	{
@@ -112,7 +112,7 @@ namespace UnityEngine
 
 	namespace Rendering
 	{
-		public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+		public enum ShadowCastingMode { Off, On, ShadowsOnly }
 	}
 
 	public partial class Renderer : Component
@@ -154,9 +154,9 @@ namespace UnityEngine
 		public void SetPosition(int i, Vector3 p) => points[i] = p;
 	}
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGBAFloat = 20, RGBAHalf = 17, DXT1 = 10, DXT5 = 12, R8 = 63, RFloat = 18 }
+	public enum FilterMode { Point, Bilinear }
+	public enum TextureWrapMode { Repeat }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, RGBAHalf = 17 }
 
 	public partial class Texture : Object
 	{
@@ -261,12 +261,11 @@ namespace UnityEngine
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
 	}
 
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+	public enum RenderingPath { UsePlayerSettings = -1, Forward = 1, DeferredShading = 3 }
+	public enum CameraClearFlags { Skybox = 1, Depth = 3 }
+	public enum DepthTextureMode { None = 0, Depth = 1 }
 	public partial class Camera : Behaviour
 	{
-		public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera") && c.enabled);
 		public static Camera current;
 		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
@@ -285,7 +284,7 @@ namespace UnityEngine
 			return m;
 		}
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public enum MonoOrStereoscopicEye { Left, Right, Mono }
+		public enum MonoOrStereoscopicEye { Mono }
 		public Matrix4x4 worldToCameraMatrix => Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1, 1, -1)) * transform.worldToLocalMatrix;
 		// A render fills the target with the background colour: nothing else is drawn.
 		public void Render()
@@ -303,7 +302,7 @@ namespace UnityEngine
 		public float intensity = 1f, range = 10f;
 	}
 
-	public enum ReflectionProbeTimeSlicingMode { AllFacesAtOnce, IndividualFaces, NoTimeSlicing }
+	public enum ReflectionProbeTimeSlicingMode { IndividualFaces }
 	public partial class ReflectionProbe : Behaviour
 	{
 		public ReflectionProbeTimeSlicingMode timeSlicingMode;
@@ -315,7 +314,7 @@ namespace UnityEngine
 		public void ForceLOD(int index) { }
 	}
 
-	public enum ShadowQuality { Disable, HardOnly, All }
+	public enum ShadowQuality { Disable, All }
 	public static partial class QualitySettings
 	{
 		public static ShadowQuality shadows = ShadowQuality.All;

@@ -9,7 +9,7 @@ using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
 	public static partial class Debug
 	{
@@ -126,7 +126,7 @@ namespace UnityEngine
 		public static int width = 1920, height = 1080;
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None, Locked }
 	public static partial class Cursor
 	{
 		public static bool visible = true;

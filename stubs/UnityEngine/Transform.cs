@@ -87,8 +87,6 @@ namespace UnityEngine
 		public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null, true); }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
-		public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-		public void SetSiblingIndex(int i) { if (parentTransform == null) return; var l = parentTransform.children; l.Remove(this); l.Insert(Math.Max(0, Math.Min(i, l.Count)), this); }
 		public Transform Find(string n)
 		{
 			Transform t = this;

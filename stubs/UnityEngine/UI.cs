@@ -24,11 +24,7 @@ namespace UnityEngine.EventSystems
 {
 	public partial class UIBehaviour : MonoBehaviour { }
 	public partial class BaseEventData { public GameObject selectedObject; }
-	public partial class PointerEventData : BaseEventData
-	{
-	}
 	public interface IEventSystemHandler { }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData e); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData e); }
 	public partial class EventSystem : UIBehaviour
@@ -68,19 +64,16 @@ namespace UnityEngine.UI
 
 	public partial class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
 	{
-		public bool interactable = true;
 		public virtual void OnSelect(BaseEventData e) { }
 		public virtual void OnDeselect(BaseEventData e) { }
-		public bool IsInteractable() => interactable && isActiveAndEnabled;
 	}
-	public partial class Toggle : Selectable, IPointerClickHandler
+	public partial class Toggle : Selectable
 	{
 		public partial class ToggleEvent : UnityEvent<bool> { }
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		bool on;
 		public bool isOn { get { return on; } set { if (on == value) return; on = value; onValueChanged.Invoke(on); } }
 		public void SetIsOnWithoutNotify(bool v) { on = v; }
-		public virtual void OnPointerClick(PointerEventData e) { if (IsInteractable()) isOn = !isOn; }
 	}
 	public partial class Slider : Selectable
 	{
@@ -110,7 +103,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum RenderMode { ScreenSpaceOverlay, WorldSpace }
 	public partial class Canvas : Behaviour
 	{
 		public RenderMode renderMode;

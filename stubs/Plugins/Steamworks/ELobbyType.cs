@@ -3,9 +3,6 @@ namespace Steamworks
 {
     public enum ELobbyType
     {
-        k_ELobbyTypePrivate = 0,
-        k_ELobbyTypeFriendsOnly = 1,
-        k_ELobbyTypePublic = 2,
-        k_ELobbyTypeInvisible = 3
+        k_ELobbyTypeFriendsOnly = 1
     }
 }

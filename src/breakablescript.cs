@@ -17,15 +17,23 @@ public class breakablescript : MonoBehaviour
     public void Damage(float _damage, bool _shot, bool _explosion)
     {
         if (_shot && shootHealth > 0f)
+        {
             shootHealth -= _damage;
+        }
         else if (_explosion && explosionHealth > 0f)
+        {
             explosionHealth -= _damage;
+        }
         else
+        {
             health -= _damage;
+        }
         Upd();
         tosaveitemscript tosave = GetComponent<tosaveitemscript>();
         if (tosave != null && syncScript.IsConnected())
+        {
             tosave.BreakableUpd();
+        }
     }
 
     /// <summary>
@@ -34,9 +42,13 @@ public class breakablescript : MonoBehaviour
     public void Upd()
     {
         if (broken || health > 0f)
+        {
             return;
+        }
         broken = true;
         if (sliceOnDestroy)
+        {
             Destroy(gameObject);
+        }
     }
 }

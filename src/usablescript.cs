@@ -93,7 +93,9 @@ public class usablescript : MonoBehaviour
     public string GetTurnText()
     {
         if (turnStates == 2)
+        {
             return ls.l.g(currentTurnState == 0 ? ls.w.turnon : ls.w.turnoff);
+        }
         return ls.l.g(ls.w.use);
     }
 
@@ -110,19 +112,29 @@ public class usablescript : MonoBehaviour
     {
         float v;
         if (turnable)
+        {
             v = (turnStates > 1) ? currentTurnState / (float)(turnStates - 1) : 0f;
+        }
         else if (tuneAble)
+        {
             v = tunedLerp;
+        }
         else if (slideAble)
+        {
             v = slideValue;
+        }
         else
+        {
             v = Mathf.Max(Open(xRot, minX, maxX), Open(yRot, minY, maxY));
+        }
         if (_child)
         {
             foreach (usablescript u in GetComponentsInChildren<usablescript>())
             {
                 if (u != this)
+                {
                     v = Mathf.Max(v, u.GetValue());
+                }
             }
         }
         return v;
@@ -155,10 +167,14 @@ public class usablescript : MonoBehaviour
     public void UpdTurnState(bool _send)
     {
         foreach (headlightscript h in headlights)
+        {
             h.SwitchState(currentTurnState, this);
+        }
         Refresh();
         if (_send)
+        {
             SyncMulti(true);
+        }
     }
 
     public void TuneReset()
@@ -217,7 +233,9 @@ public class usablescript : MonoBehaviour
     public void UnCrafted(Transform _item)
     {
         if (relativeRot)
+        {
             MouseT = _item;
+        }
         Refresh(0f, 0f, 0f, currentTurnState);
     }
 
@@ -235,16 +253,24 @@ public class usablescript : MonoBehaviour
     public void SyncMulti(bool _force)
     {
         if (!setid || !syncScript.IsConnected())
+        {
             return;
+        }
         Vector4 now = new Vector4(xRot, yRot, slideValue, tunedFloat);
         if (!_force && now == sent && sentState == currentTurnState)
+        {
             return;
+        }
         sent = now;
         sentState = currentTurnState;
         if (setidpoi)
+        {
             syncScript.s.SendUsable(poigenid, poiid, usableid, xRot, yRot, slideValue, currentTurnState, tunedFloat);
+        }
         else
+        {
             syncScript.s.SendUsable(tosaveid, usableid, xRot, yRot, slideValue, currentTurnState, tunedFloat);
+        }
     }
 
     /// <summary>
@@ -254,7 +280,9 @@ public class usablescript : MonoBehaviour
     {
         tunedFloat = tempTunedFloat = _tunedFloat;
         if (_turnState != currentTurnState)
+        {
             turned = true;
+        }
         Refresh(_slideValue, _xRot, _yRot, _turnState);
         sent = new Vector4(xRot, yRot, slideValue, tunedFloat);
         sentState = currentTurnState;
@@ -264,9 +292,13 @@ public class usablescript : MonoBehaviour
     {
         // A holdable switch springs back to 0 once it is no longer held.
         if (holdable && currentTurnState != 0 && Time.time - lastHoldTime > 0.1f)
+        {
             UpdTurnState(0);
+        }
         if (tempTunedFloat != tunedFloat)
+        {
             tunedFloat = tempTunedFloat = Mathf.Clamp01(tempTunedFloat);
+        }
         Refresh();
         SyncMulti(false);
     }

@@ -93,6 +93,7 @@ public class carscript : MonoBehaviour
 	private float startTime;
 	private float lastSendTime;
 	private float driveRpm;
+	private float lastShiftTime;
 
 	private void Start()
 	{
@@ -137,7 +138,7 @@ public class carscript : MonoBehaviour
 			distance += d;
 			if (isPlayerDriving)
 			{
-				mainscript.DistanceWrite(d);
+				mainscript.DistanceWrite(d / 1000f);
 			}
 		}
 		if (isPlayerDriving && setid && syncScript.IsConnected())
@@ -164,17 +165,94 @@ public class carscript : MonoBehaviour
 		{
 			BhandBrake = !BhandBrake;
 		}
-		if (inputscript.i.GetKeyDown(inputscript.IN.upshift) && gear < gears.Count - 2)
+		// The three modes of mainscript's help texts: the clutch key with a gear key, up and down
+		// with auto clutch, and the gear following the speed with auto shift.
+		if (!settingsscript.s.S.BAutoClutch)
 		{
-			gear++;
+			clutch = settingsscript.s.S.inputs[(int)inputscript.IN.shift].GetValue();
+			if (clutch > 0.5f)
+			{
+				ShiftKey(inputscript.IN.reverse, -1);
+				ShiftKey(inputscript.IN.neutral, 0);
+				ShiftKey(inputscript.IN.gear1, 1);
+				ShiftKey(inputscript.IN.gear2, 2);
+				ShiftKey(inputscript.IN.gear3, 3);
+				ShiftKey(inputscript.IN.gear4, 4);
+			}
 		}
-		if (inputscript.i.GetKeyDown(inputscript.IN.downshift) && gear > -1)
+		else if (settingsscript.s.S.BAutoShift)
 		{
-			gear--;
+			clutch = 0f;
+			AutoShift();
+		}
+		else
+		{
+			clutch = 0f;
+			if (inputscript.i.GetKeyDown(inputscript.IN.upshift) && gear < gears.Count - 2)
+			{
+				gear++;
+			}
+			if (inputscript.i.GetKeyDown(inputscript.IN.downshift) && gear > -1)
+			{
+				gear--;
+			}
+		}
+		if (inputscript.i.GetKeyDown(inputscript.IN.lights) && lightUsable != null)
+		{
+			lightUsable.Turn();
 		}
 		if (inputscript.i.GetKeyDown(inputscript.IN.ignition))
 		{
 			ignition = !ignition;
+		}
+	}
+
+	private void ShiftKey(inputscript.IN _in, int _gear)
+	{
+		if (inputscript.i.GetKeyDown(_in) && _gear < gears.Count - 1)
+		{
+			gear = _gear;
+		}
+	}
+
+	/// <summary>
+	/// Below autoShiftStopSpeed the car stands: first gear, or reverse while only the brake is held,
+	/// and in reverse the brake drives. Moving, it shifts up at the engine's top rpm and down at its
+	/// idle rpm, at most once every autoShiftMinTime.
+	/// </summary>
+	private void AutoShift()
+	{
+		if (Time.time - lastShiftTime >= mainscript.s.autoShiftMinTime)
+		{
+			if (RB.velocity.magnitude <= mainscript.s.autoShiftStopSpeed)
+			{
+				SetAutoGear((brake > 0f && gas == 0f) ? -1 : 1);
+			}
+			else if (Engine != null && gear > 0)
+			{
+				if (Engine.rpm >= Engine.maxRpm && gear < gears.Count - 2)
+				{
+					SetAutoGear(gear + 1);
+				}
+				else if (Engine.rpm <= Engine.idleRpm && gear > 1)
+				{
+					SetAutoGear(gear - 1);
+				}
+			}
+		}
+		if (gear == -1)
+		{
+			gas = inputscript.i.brake;
+			brake = inputscript.i.throttle;
+		}
+	}
+
+	private void SetAutoGear(int _gear)
+	{
+		if (_gear != gear)
+		{
+			gear = _gear;
+			lastShiftTime = Time.time;
 		}
 	}
 

@@ -59,7 +59,7 @@ public class inputscript : MonoBehaviour
         K(IN.camera360, KeyCode.F7); K(IN.screenshot3D, KeyCode.F8); K(IN.console, KeyCode.F9);
         K(IN.mouseSteer, KeyCode.M); K(IN.mousePedal, KeyCode.P);
         K(IN.throttle, KeyCode.W); K(IN.brake, KeyCode.S); K(IN.steerLeft, KeyCode.A); K(IN.steerRight, KeyCode.D);
-        K(IN.shift, KeyCode.LeftShift); K(IN.handbrake, KeyCode.Space); K(IN.upshift, KeyCode.E); K(IN.downshift, KeyCode.Q);
+        K(IN.shift, KeyCode.LeftShift); K(IN.handbrake, KeyCode.Space); K(IN.upshift, KeyCode.C); K(IN.downshift, KeyCode.Q);
         K(IN.reverse, KeyCode.R); K(IN.neutral, KeyCode.N); K(IN.gear1, KeyCode.Alpha1); K(IN.gear2, KeyCode.Alpha2);
         K(IN.gear3, KeyCode.Alpha3); K(IN.gear4, KeyCode.Alpha4); K(IN.ignition, KeyCode.I); K(IN.lights, KeyCode.L);
         return l;

@@ -84,7 +84,7 @@ public class VehicleTests
 		Assert.Equal(car.Engine.idleRpm, car.Engine.rpm, 1);
 		Assert.True(car.Engine.T.F.GetAmount() < 20f);
 
-		Press(KeyCode.E);
+		Press(KeyCode.C);
 		Input.SetKey(KeyCode.W, true);
 		Program.Frames(3);
 		Assert.Equal(1, car.gear);
@@ -202,5 +202,84 @@ public class VehicleTests
 		Assert.Equal(temp, loaded.Engine.temp, 3);
 		Assert.Equal(door, loaded.GetComponentInChildren<door_rot>().state, 3);
 		Assert.Equal(needle, loaded.GetComponentInChildren<meterscript>().mutatok[2].value, 3);
+	}
+
+	[Fact]
+	public void TheClutchKeyWithAGearKeySelectsTheGearAutoShiftFollowsTheSpeedAndTheLightsKeyTurnsTheSwitch()
+	{
+		TestGame.NewGame(3);
+		carscript car = Car(20f);
+		car.gears.Add(new carscript.gearclass { ratio = 1.5f });
+		car.lightUsable = new GameObject("lights").AddComponent<usablescript>();
+		car.lightUsable.turnable = true;
+		car.lightUsable.turnStates = 3;
+		seatscript seat = car.GetComponentInChildren<seatscript>();
+		seat.sitPos = seat.transform;
+		mainscript.s.player.GetIn(seat);
+		settingsscript.s.S.BAutoClutch = false;
+		car.ignition = true;
+		Program.Frames(30);
+
+		Input.SetKey(KeyCode.LeftShift, true);
+		var gears = new[] { (KeyCode.Alpha1, 1), (KeyCode.Alpha2, 2), (KeyCode.R, -1), (KeyCode.N, 0), (KeyCode.Alpha1, 1) };
+		foreach ((KeyCode key, int gear) in gears)
+		{
+			Press(key);
+			Assert.Equal(gear, car.gear);
+		}
+		Input.SetKey(KeyCode.W, true);
+		Program.Frames(60);
+		Assert.True(car.Engine.rpm > 2000f);
+		Assert.Equal(0f, car.wheels[0].W.motorTorque);
+		Input.SetKey(KeyCode.LeftShift, false);
+		Program.Frames(3);
+		Assert.True(car.wheels[0].W.motorTorque > 0f);
+		Press(KeyCode.Alpha2);
+		Assert.Equal(1, car.gear);
+
+		foreach (int state in new[] { 1, 2, 0 })
+		{
+			Press(KeyCode.L);
+			Assert.Equal(state, car.lightUsable.currentTurnState);
+		}
+
+		settingsscript.s.S.BAutoClutch = true;
+		Press(KeyCode.C);
+		Assert.Equal(2, car.gear);
+		Assert.True(mainscript.s.player.Bsitting);
+
+		settingsscript.s.S.BAutoShift = true;
+		mainscript.s.autoShiftMinTime = 0.5f;
+		mainscript.s.autoShiftStopSpeed = 1f;
+		Program.Frames(40);
+		Assert.Equal(1, car.gear);
+		car.RB.velocity = car.transform.forward * 30f;
+		for (int i = 0; i < 300 && car.gear == 1; i++) { Program.Frames(1); }
+		Assert.Equal(2, car.gear);
+		Assert.Equal(car.Engine.maxRpm, car.Engine.rpm, 0);
+		car.RB.velocity = Vector3.zero;
+		Input.SetKey(KeyCode.W, false);
+		Program.Frames(20);
+		Assert.Equal(2, car.gear);
+		Program.Frames(20);
+		Assert.Equal(1, car.gear);
+	}
+
+	[Fact]
+	public void TheDistanceDrivenCountsKilometresOnTheMainMenuUntilReset()
+	{
+		TestGame.NewGame(3);
+		carscript car = Car(20f);
+		car.GetComponentInChildren<seatscript>().GetIn();
+		car.RB.velocity = new Vector3(0f, 0f, 72f);
+		Program.Frames(1000);
+		car.RB.velocity = Vector3.zero;
+		Assert.Equal(1.2f, mainscript.DistanceRead(), 2);
+
+		menuhandler.s.PressedMainMenu();
+		Program.Frames(5);
+		Assert.Equal(" Distance driven: 1km", menuhandler.s.DistanceDriven.text);
+		menuhandler.s.PressedResetDist();
+		Assert.Equal(" Distance driven: 0km", menuhandler.s.DistanceDriven.text);
 	}
 }

@@ -45,32 +45,90 @@ public class inputscript : MonoBehaviour
     public static List<settingsscript.inputClass> DefaultInputs()
     {
         List<settingsscript.inputClass> l = new List<settingsscript.inputClass>();
-        for (int a = 0; a <= (int)IN.lights; a++) l.Add(new settingsscript.inputClass());
-        void K(IN _in, KeyCode _key) { l[(int)_in].keys.Add(new settingsscript.keyClass { key = _key }); }
-        K(IN.forward, KeyCode.W); K(IN.backward, KeyCode.S); K(IN.left, KeyCode.A); K(IN.right, KeyCode.D);
-        K(IN.jump, KeyCode.Space); K(IN.duck, KeyCode.LeftControl);
+        for (int a = 0; a <= (int)IN.lights; a++)
+        {
+            l.Add(new settingsscript.inputClass());
+        }
+        K(l, IN.forward, KeyCode.W);
+        K(l, IN.backward, KeyCode.S);
+        K(l, IN.left, KeyCode.A);
+        K(l, IN.right, KeyCode.D);
+        K(l, IN.jump, KeyCode.Space);
+        K(l, IN.duck, KeyCode.LeftControl);
         l[(int)IN.lookY].keys.Add(new settingsscript.keyClass { inputAxis = "Mouse Y" });
         l[(int)IN.lookX].keys.Add(new settingsscript.keyClass { inputAxis = "Mouse X" });
-        K(IN.lmb, KeyCode.Mouse0); K(IN.rmb, KeyCode.Mouse1); K(IN.mmb, KeyCode.Mouse2); K(IN.rotate, KeyCode.Q);
-        K(IN.run, KeyCode.LeftShift); K(IN.zoom, KeyCode.Z); K(IN.point, KeyCode.B); K(IN.use, KeyCode.E);
-        K(IN.pickup, KeyCode.F); K(IN.reload, KeyCode.R); K(IN.mount, KeyCode.T); K(IN.push, KeyCode.Y);
-        K(IN.inventory, KeyCode.Tab); K(IN.lean, KeyCode.LeftAlt); K(IN.keyLook, KeyCode.RightShift);
-        K(IN.glue, KeyCode.G); K(IN.sleep, KeyCode.V); K(IN.hidehud, KeyCode.F1); K(IN.screenshot360, KeyCode.F6);
-        K(IN.camera360, KeyCode.F7); K(IN.screenshot3D, KeyCode.F8); K(IN.console, KeyCode.F9);
-        K(IN.mouseSteer, KeyCode.M); K(IN.mousePedal, KeyCode.P);
-        K(IN.throttle, KeyCode.W); K(IN.brake, KeyCode.S); K(IN.steerLeft, KeyCode.A); K(IN.steerRight, KeyCode.D);
-        K(IN.shift, KeyCode.LeftShift); K(IN.handbrake, KeyCode.Space); K(IN.upshift, KeyCode.C); K(IN.downshift, KeyCode.Q);
-        K(IN.reverse, KeyCode.R); K(IN.neutral, KeyCode.N); K(IN.gear1, KeyCode.Alpha1); K(IN.gear2, KeyCode.Alpha2);
-        K(IN.gear3, KeyCode.Alpha3); K(IN.gear4, KeyCode.Alpha4); K(IN.ignition, KeyCode.I); K(IN.lights, KeyCode.L);
+        K(l, IN.lmb, KeyCode.Mouse0);
+        K(l, IN.rmb, KeyCode.Mouse1);
+        K(l, IN.mmb, KeyCode.Mouse2);
+        K(l, IN.rotate, KeyCode.Q);
+        K(l, IN.run, KeyCode.LeftShift);
+        K(l, IN.zoom, KeyCode.Z);
+        K(l, IN.point, KeyCode.B);
+        K(l, IN.use, KeyCode.E);
+        K(l, IN.pickup, KeyCode.F);
+        K(l, IN.reload, KeyCode.R);
+        K(l, IN.mount, KeyCode.T);
+        K(l, IN.push, KeyCode.Y);
+        K(l, IN.inventory, KeyCode.Tab);
+        K(l, IN.lean, KeyCode.LeftAlt);
+        K(l, IN.keyLook, KeyCode.RightShift);
+        K(l, IN.glue, KeyCode.G);
+        K(l, IN.sleep, KeyCode.V);
+        K(l, IN.hidehud, KeyCode.F1);
+        K(l, IN.screenshot360, KeyCode.F6);
+        K(l, IN.camera360, KeyCode.F7);
+        K(l, IN.screenshot3D, KeyCode.F8);
+        K(l, IN.console, KeyCode.F9);
+        K(l, IN.mouseSteer, KeyCode.M);
+        K(l, IN.mousePedal, KeyCode.P);
+        K(l, IN.throttle, KeyCode.W);
+        K(l, IN.brake, KeyCode.S);
+        K(l, IN.steerLeft, KeyCode.A);
+        K(l, IN.steerRight, KeyCode.D);
+        K(l, IN.shift, KeyCode.LeftShift);
+        K(l, IN.handbrake, KeyCode.Space);
+        K(l, IN.upshift, KeyCode.C);
+        K(l, IN.downshift, KeyCode.Q);
+        K(l, IN.reverse, KeyCode.R);
+        K(l, IN.neutral, KeyCode.N);
+        K(l, IN.gear1, KeyCode.Alpha1);
+        K(l, IN.gear2, KeyCode.Alpha2);
+        K(l, IN.gear3, KeyCode.Alpha3);
+        K(l, IN.gear4, KeyCode.Alpha4);
+        K(l, IN.ignition, KeyCode.I);
+        K(l, IN.lights, KeyCode.L);
         return l;
     }
 
-    settingsscript.inputClass B(IN _in) { return settingsscript.s.S.inputs[(int)_in]; }
-    bool H(IN _in) { return !waitRelease && B(_in).Get(); }
-    float V(IN _in) { return waitRelease ? 0f : B(_in).GetValue(); }
+    static void K(List<settingsscript.inputClass> _l, IN _in, KeyCode _key)
+    {
+        _l[(int)_in].keys.Add(new settingsscript.keyClass { key = _key });
+    }
 
-    public bool GetKeyDown(IN _in) { return !waitRelease && B(_in).GetDown(); }
-    public bool GetKeyUp(IN _in) { return !waitRelease && B(_in).GetUp(); }
+    settingsscript.inputClass B(IN _in)
+    {
+        return settingsscript.s.S.inputs[(int)_in];
+    }
+
+    bool H(IN _in)
+    {
+        return !waitRelease && B(_in).Get();
+    }
+
+    float V(IN _in)
+    {
+        return waitRelease ? 0f : B(_in).GetValue();
+    }
+
+    public bool GetKeyDown(IN _in)
+    {
+        return !waitRelease && B(_in).GetDown();
+    }
+
+    public bool GetKeyUp(IN _in)
+    {
+        return !waitRelease && B(_in).GetUp();
+    }
 
     public void PressedContinue()
     {
@@ -79,29 +137,69 @@ public class inputscript : MonoBehaviour
 
     void Update()
     {
-        if (settingsscript.s == null) return;
-        if (waitRelease && !Input.anyKey) waitRelease = false;
+        if (settingsscript.s == null)
+        {
+            return;
+        }
+        if (waitRelease && !Input.anyKey)
+        {
+            waitRelease = false;
+        }
 
-        forward = V(IN.forward); backward = V(IN.backward); left = V(IN.left); right = V(IN.right);
+        forward = V(IN.forward);
+        backward = V(IN.backward);
+        left = V(IN.left);
+        right = V(IN.right);
         moving = forward != 0f || backward != 0f || left != 0f || right != 0f;
-        lookX = V(IN.lookX); lookY = V(IN.lookY);
-        jump = H(IN.jump); jumpDown = GetKeyDown(IN.jump);
-        duck = H(IN.duck); duckDown = GetKeyDown(IN.duck); duckUp = GetKeyUp(IN.duck);
-        run = H(IN.run); zoom = H(IN.zoom); point = H(IN.point); lean = H(IN.lean); keyLooking = H(IN.keyLook); sleep = H(IN.sleep);
-        lmb = H(IN.lmb); lmbDown = GetKeyDown(IN.lmb); rmb = H(IN.rmb);
-        use = H(IN.use); useDown = GetKeyDown(IN.use); useUp = GetKeyUp(IN.use);
-        pickup = H(IN.pickup); pickupDown = GetKeyDown(IN.pickup);
-        push = H(IN.push); pushDown = GetKeyDown(IN.push);
-        reload = H(IN.reload); reloadDown = GetKeyDown(IN.reload); reloadUp = GetKeyUp(IN.reload);
-        mountDown = GetKeyDown(IN.mount); mountUp = GetKeyUp(IN.mount);
-        glueDown = GetKeyDown(IN.glue); glueUp = GetKeyUp(IN.glue);
+        lookX = V(IN.lookX);
+        lookY = V(IN.lookY);
+        jump = H(IN.jump);
+        jumpDown = GetKeyDown(IN.jump);
+        duck = H(IN.duck);
+        duckDown = GetKeyDown(IN.duck);
+        duckUp = GetKeyUp(IN.duck);
+        run = H(IN.run);
+        zoom = H(IN.zoom);
+        point = H(IN.point);
+        lean = H(IN.lean);
+        keyLooking = H(IN.keyLook);
+        sleep = H(IN.sleep);
+        lmb = H(IN.lmb);
+        lmbDown = GetKeyDown(IN.lmb);
+        rmb = H(IN.rmb);
+        use = H(IN.use);
+        useDown = GetKeyDown(IN.use);
+        useUp = GetKeyUp(IN.use);
+        pickup = H(IN.pickup);
+        pickupDown = GetKeyDown(IN.pickup);
+        push = H(IN.push);
+        pushDown = GetKeyDown(IN.push);
+        reload = H(IN.reload);
+        reloadDown = GetKeyDown(IN.reload);
+        reloadUp = GetKeyUp(IN.reload);
+        mountDown = GetKeyDown(IN.mount);
+        mountUp = GetKeyUp(IN.mount);
+        glueDown = GetKeyDown(IN.glue);
+        glueUp = GetKeyUp(IN.glue);
         hidehudDown = GetKeyDown(IN.hidehud);
 
-        if (GetKeyDown(IN.mouseSteer)) mouseSteer = !mouseSteer;
-        if (GetKeyDown(IN.mousePedal)) mousePedal = !mousePedal;
+        if (GetKeyDown(IN.mouseSteer))
+        {
+            mouseSteer = !mouseSteer;
+        }
+        if (GetKeyDown(IN.mousePedal))
+        {
+            mousePedal = !mousePedal;
+        }
         // The mouse moves the wheel and the pedals, which stay where they were left.
-        if (mouseSteer) steer = Mathf.Clamp(steer + lookX * mouseSteerSens, -1f, 1f);
-        else steer = V(IN.steerRight) - V(IN.steerLeft);
+        if (mouseSteer)
+        {
+            steer = Mathf.Clamp(steer + lookX * mouseSteerSens, -1f, 1f);
+        }
+        else
+        {
+            steer = V(IN.steerRight) - V(IN.steerLeft);
+        }
         if (mouseSteer && mousePedal)
         {
             float pedal = Mathf.Clamp(throttle - brake + lookY * mouseSteerSens, -1f, 1f);

@@ -171,6 +171,11 @@ public static class Scene
 		p.bladder.F.maxC = 2f;
 		p.piss = Cap(p.bladder);
 		p.drink = Cap(Tank(p.gameObject, "mouth", mainscript.fluidenum.water, 0f));
+		// The head turns with the body, the camera and the hold point with the head.
+		p.BodyRot = Child("BodyRot", p.transform).transform;
+		p.Th = Child("Th", p.BodyRot).transform;
+		p.Cam = Child("Cam", p.Th).AddComponent<Camera>();
+		p.TpickedUpParent = Child("TpickedUpParent", p.Th).transform;
 		p.s3d = Obj<S3DCamsHandlerScript>(p.gameObject, "s3d");
 		p.ppc = Child<postprocesscontrol>(p.gameObject, "postprocess");
 		p.ShaderHeatHaze = Child<postprocessingscript>(p.gameObject, "heatHaze");

@@ -888,6 +888,7 @@ public partial class fpscontroller : MonoBehaviour
             this.MoveCamParent(this.currentTavcso.CamR.transform.position);
             this.RotateCamParent(this.currentTavcso.CamR.transform.rotation);
         }
+        mainscript.s.MirrorsUpdate(this.Cam.transform.position, this.Cam);
     }
 
     public void SetAllCamFov()

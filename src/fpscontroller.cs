@@ -109,6 +109,9 @@ public partial class fpscontroller : MonoBehaviour
     public float FrayMf;
     public float FrayMd;
     public float FrayMr;
+    public float FdefFov = 60f;
+    public float FmaxLean;
+    public float FleanAngle;
 
     // State
     public bool died;
@@ -256,6 +259,7 @@ public partial class fpscontroller : MonoBehaviour
     public float VMoveRHValue;
     public float speedAmount;
     public float currentFieldOfView;
+    public Vector3 leanValue;
     public int ladderV;
     public int selectedInv;
     public Vector3 dir;
@@ -389,9 +393,10 @@ public partial class fpscontroller : MonoBehaviour
         }
 
         GetLook();
+        BodyAndCamera();
         if (mainscript.s.crsrLocked && !otherView())
         {
-            Look(true, true);
+            Look(!Bleaning, !Bleaning);
         }
 
         RayStuff();
@@ -553,6 +558,75 @@ public partial class fpscontroller : MonoBehaviour
         {
             InvSwitchTo((selectedInv + 1) % inventory.Count, false);
         }
+    }
+
+    // Zoom, lean, the seated views, relieving the bladder, the inventory hint and the driver flag.
+    void BodyAndCamera()
+    {
+        // Zoom narrows the view to playerZoomFov while held (binoculars set their own).
+        zooming = input.zoom;
+        SetAllCamFov(zooming ? mainscript.s.playerZoomFov : FdefFov);
+
+        // With the lean key held the mouse leans the view sideways, or up and down with the middle
+        // button; a hundred degrees of mouse lean the whole way. Let go, it eases back upright.
+        Bleaning = input.lean;
+        if (Bleaning)
+        {
+            if (input.mmb)
+            {
+                leanValue.y = Mathf.Clamp(leanValue.y + LOOKY * 0.01f, -1f, 1f);
+            }
+            else
+            {
+                leanValue.x = Mathf.Clamp(leanValue.x + LOOKX * 0.01f, -1f, 1f);
+            }
+        }
+        else
+        {
+            leanValue = Vector3.Lerp(leanValue, Vector3.zero, dt * 10f);
+        }
+        Cam.transform.localPosition = leanValue * FmaxLean;
+        Cam.transform.localRotation = Quaternion.Euler(0f, 0f, -leanValue.x * FleanAngle);
+
+        // Seated, the view key switches between the cockpit and the outside view; standing up
+        // gives the cockpit view back.
+        if (Bsitting && input.GetKeyDown(inputscript.IN.camView))
+        {
+            if (camView)
+            {
+                SwitchToCockpitView(false);
+            }
+            else
+            {
+                SwitchToOutsideView();
+            }
+        }
+        else if (camView && !Bsitting)
+        {
+            SwitchToCockpitView(false);
+        }
+
+        // While the key is held the bladder empties through its cap.
+        pissing = input.piss && piss.Tank.F.GetAmount() > 0f;
+        if (pissing)
+        {
+            piss.Tank.F.ChangeWithoutMix(-Mathf.Min(piss.Tank.F.GetAmount(), mainscript.s.pourSpeed * piss.valve * piss.flowA * dt), false);
+            piss.Filling();
+            piss.Tank.Upd(false);
+        }
+
+        // The inventory key applies once the inventory holds something.
+        canTab = false;
+        foreach (pickupable p in inventory)
+        {
+            if (p != null)
+            {
+                canTab = true;
+            }
+        }
+        TabText = ls.l.g(ls.w.inventory);
+
+        Bdriving = Bsitting && seat.Car != null && (seat.driverSeat0 || seat.driverSeat1);
     }
 
     public void InvSwitchTo(int i, bool _force)

@@ -14,7 +14,7 @@ public class inputscript : MonoBehaviour
     {
         forward = 0, backward = 1, left = 2, right = 3, jump = 4, duck = 5, lookY = 6, lookX = 7,
         lmb = 8, rmb = 9, rotate = 10, run = 11, zoom = 12, point = 13, use = 14, pickup = 15,
-        reload = 16, mount = 17, push = 18, inventory = 19, lean = 20, keyLook = 21, glue = 25, sleep = 26,
+        reload = 16, mount = 17, push = 18, inventory = 19, lean = 20, keyLook = 21, camView = 22, piss = 23, glue = 25, sleep = 26,
         hidehud = 27, screenshot360 = 28, camera360 = 29, screenshot3D = 30, console = 31, mouseSteer = 32,
         mousePedal = 33, mmb = 35,
         throttle = 49, brake = 50, steerLeft = 51, steerRight = 52, shift = 53, handbrake = 54, upshift = 55,
@@ -24,7 +24,7 @@ public class inputscript : MonoBehaviour
 
     public float forward, backward, left, right, lookX, lookY;
     public bool moving, jump, jumpDown, duck, duckDown, duckUp, run, zoom, point, lean, keyLooking, sleep;
-    public bool lmb, lmbDown, rmb, use, useDown, useUp, pickup, pickupDown, push, pushDown;
+    public bool lmb, lmbDown, rmb, mmb, piss, use, useDown, useUp, pickup, pickupDown, push, pushDown;
     public bool reload, reloadDown, reloadUp, mountDown, mountUp, glueDown, glueUp, hidehudDown;
     // Set by a computer that takes the player's keys; the computer clears it when it lets go.
     public bool usingComputer;
@@ -55,6 +55,7 @@ public class inputscript : MonoBehaviour
         K(IN.run, KeyCode.LeftShift); K(IN.zoom, KeyCode.Z); K(IN.point, KeyCode.B); K(IN.use, KeyCode.E);
         K(IN.pickup, KeyCode.F); K(IN.reload, KeyCode.R); K(IN.mount, KeyCode.T); K(IN.push, KeyCode.Y);
         K(IN.inventory, KeyCode.Tab); K(IN.lean, KeyCode.LeftAlt); K(IN.keyLook, KeyCode.RightShift);
+        K(IN.camView, KeyCode.C); K(IN.piss, KeyCode.K);
         K(IN.glue, KeyCode.G); K(IN.sleep, KeyCode.V); K(IN.hidehud, KeyCode.F1); K(IN.screenshot360, KeyCode.F6);
         K(IN.camera360, KeyCode.F7); K(IN.screenshot3D, KeyCode.F8); K(IN.console, KeyCode.F9);
         K(IN.mouseSteer, KeyCode.M); K(IN.mousePedal, KeyCode.P);
@@ -88,7 +89,7 @@ public class inputscript : MonoBehaviour
         jump = H(IN.jump); jumpDown = GetKeyDown(IN.jump);
         duck = H(IN.duck); duckDown = GetKeyDown(IN.duck); duckUp = GetKeyUp(IN.duck);
         run = H(IN.run); zoom = H(IN.zoom); point = H(IN.point); lean = H(IN.lean); keyLooking = H(IN.keyLook); sleep = H(IN.sleep);
-        lmb = H(IN.lmb); lmbDown = GetKeyDown(IN.lmb); rmb = H(IN.rmb);
+        lmb = H(IN.lmb); lmbDown = GetKeyDown(IN.lmb); rmb = H(IN.rmb); mmb = H(IN.mmb); piss = H(IN.piss);
         use = H(IN.use); useDown = GetKeyDown(IN.use); useUp = GetKeyUp(IN.use);
         pickup = H(IN.pickup); pickupDown = GetKeyDown(IN.pickup);
         push = H(IN.push); pushDown = GetKeyDown(IN.push);

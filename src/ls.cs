@@ -13,7 +13,7 @@ public class ls : MonoBehaviour
     public enum w
     {
         accelerate, am, andsit, andsleep, attach, cantSave, detach, dismount, dontsit, dontsleep, downshift,
-        drive, fm, getoutstand, ignition, keeptrying, lean, leanupdown, lights, m3dscreenshot, makeSnowBall,
+        drive, fm, getoutstand, ignition, inventory, keeptrying, lean, leanupdown, lights, m3dscreenshot, makeSnowBall,
         makeSnowWall, mapname, mcount, mdate, mdistancedriven, mdriven, mkm, mmeter, mname, mount, mouse, move,
         mpage, mseed, mversion, neutral, OrSittingHere, OrSleeping, pickup, push, pushadnsteer, reload, reverse,
         rotate, shiftgear, sit, sleep, stand, stickin, swbrake, swhandbrake, swsteer, takeone, turnoff, turnon,

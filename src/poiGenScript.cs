@@ -172,6 +172,8 @@ public class poiGenScript : MonoBehaviour
                     if (mainscript.s.player != null)
                     {
                         mainscript.s.player.Teleport(t.position, t.eulerAngles);
+                        // Respawn puts the player back here.
+                        mainscript.s.playerSpawnStartPos = mainscript.GlobalFromUnityPos(t.position);
                     }
                 }
             }

@@ -1,0 +1,196 @@
+using UnityEngine;
+using Xunit;
+
+public class BodyCameraTests
+{
+	static fpscontroller Player() => mainscript.s.player;
+
+	static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Program.Frames(1);
+		Input.SetKey(key, false);
+		Program.Frames(1);
+	}
+
+	[Fact]
+	public void LookTurnsTheCameraZoomNarrowsItLeanTiltsItAndTheBladderEmptiesWhileRelieving()
+	{
+		TestGame.NewGame(42);
+		fpscontroller p = Player();
+		mainscript.s.playerZoomFov = 30f;
+		mainscript.s.pourSpeed = 1f;
+		p.FmaxLean = 0.3f;
+		p.FleanAngle = 20f;
+		Input.SetAxis("Mouse X", 30f);
+		Input.SetAxis("Mouse Y", -20f);
+		Program.Frames(1);
+		Input.SetAxis("Mouse Y", 0f);
+		Assert.Equal(30f, p.Cam.transform.eulerAngles.y, 2);
+		Assert.Equal(20f, p.Cam.transform.eulerAngles.x, 2);
+
+		Input.SetAxis("Mouse X", 0f);
+		Input.SetKey(KeyCode.Z, true);
+		Program.Frames(1);
+		Assert.True(p.zooming);
+		Assert.Equal(30f, p.Cam.fieldOfView);
+		Input.SetKey(KeyCode.Z, false);
+		Program.Frames(1);
+		Assert.Equal(60f, p.Cam.fieldOfView);
+
+		// The mouse leans instead of turning while the lean key is held.
+		Input.SetKey(KeyCode.LeftAlt, true);
+		Input.SetAxis("Mouse X", 50f);
+		Program.Frames(1);
+		Assert.True(p.Bleaning);
+		Assert.Equal(30f, p.BodyRot.eulerAngles.y, 2);
+		Assert.Equal(350f, p.Cam.transform.eulerAngles.z, 2);
+		Assert.Equal(0.15f, p.Cam.transform.localPosition.x, 3);
+		Input.SetAxis("Mouse X", -100f);
+		Program.Frames(1);
+		Assert.Equal(10f, p.Cam.transform.eulerAngles.z, 2);
+		Input.SetAxis("Mouse X", 0f);
+		Input.SetKey(KeyCode.LeftAlt, false);
+		Program.Frames(60);
+		Assert.False(p.Bleaning);
+		Assert.True(p.Cam.transform.localPosition.magnitude < 0.01f);
+
+		p.piss.Tank.F.ChangeOne(1f, mainscript.fluidenum.water);
+		Input.SetKey(KeyCode.K, true);
+		Program.Frames(30);
+		Assert.True(p.pissing);
+		Assert.True(p.piss.Tank.F.GetAmount() < 0.6f, p.piss.Tank.F.GetAmount().ToString());
+		Program.Frames(60);
+		Assert.True(p.piss.Tank.F.GetAmount() < 0.01f, p.piss.Tank.F.GetAmount().ToString());
+	}
+
+	[Fact]
+	public void TheInventoryHintShowsOnceTheInventoryHoldsSomething()
+	{
+		TestGame.NewGame(42);
+		fpscontroller p = Player();
+		// The scene shows the HUD.
+		mainscript.s.showcrosshair2 = true;
+		Assert.False(p.canTab);
+		Assert.False(mainscript.s.menu.Tab.activeSelf);
+		Item(p.Cam.transform.position + p.Cam.transform.forward * 1.5f);
+		Program.Frames(1);
+		Press(KeyCode.F);
+		Program.Frames(1);
+		Assert.True(p.canTab);
+		Assert.True(mainscript.s.menu.Tab.activeSelf);
+		Assert.Equal(" [Tab]: Inventory", mainscript.s.menu.TextTab.text);
+	}
+
+	// An item prefab as the spawners make one, on the items' layer.
+	static void Item(Vector3 pos)
+	{
+		GameObject prefab = Engine.CreatePrefab("Box");
+		prefab.layer = 9;
+		prefab.AddComponent<Rigidbody>();
+		prefab.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+		prefab.AddComponent<massScript>().mass = 2f;
+		prefab.AddComponent<tosaveitemscript>();
+		prefab.AddComponent<pickupable>().canInventory = true;
+		savedatascript.s.InitAfterSpawn(Object.Instantiate(prefab, pos, Quaternion.identity), savedatascript.s.GetNewKey());
+	}
+
+	/// <summary>A car's driver seat as the car prefab holds it: a seat on the use layer with its sit point.</summary>
+	static seatscript Seat(bool driver)
+	{
+		var root = new GameObject("car");
+		var car = root.AddComponent<carscript>();
+		car.RB = root.AddComponent<Rigidbody>();
+		var seat = new GameObject("seat").AddComponent<seatscript>();
+		seat.transform.SetParent(root.transform, false);
+		seat.gameObject.layer = 9;
+		seat.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+		seat.sitPos = new GameObject("sitPos").transform;
+		seat.sitPos.SetParent(seat.transform, false);
+		seat.Car = car;
+		seat.driverSeat0 = driver;
+		fpscontroller p = Player();
+		root.transform.position = p.Cam.transform.position + p.Cam.transform.forward * 1.5f;
+		return seat;
+	}
+
+	[Fact]
+	public void SittingInADriverSeatDrivesAndTheViewKeySwitchesToTheOutsideViewAndBack()
+	{
+		TestGame.NewGame(42);
+		fpscontroller p = Player();
+		seatscript seat = Seat(true);
+		Program.Frames(1);
+		Press(KeyCode.E);
+		Program.Frames(1);
+		Assert.Same(seat, p.seat);
+		Assert.True(p.Bdriving);
+
+		Press(KeyCode.C);
+		Assert.True(p.camView);
+		Assert.True(p.otherView());
+		Assert.False(p.drinkCol.enabled);
+		Press(KeyCode.C);
+		Assert.False(p.camView);
+		Assert.True(p.drinkCol.enabled);
+
+		Press(KeyCode.C);
+		p.GetOut(p.transform.position + Vector3.up, false);
+		Program.Frames(1);
+		Assert.False(p.Bdriving);
+		Assert.False(p.camView);
+	}
+
+	[Fact]
+	public void APassengerSeatDoesNotDrive()
+	{
+		TestGame.NewGame(42);
+		fpscontroller p = Player();
+		Seat(false);
+		Program.Frames(1);
+		Press(KeyCode.E);
+		Program.Frames(1);
+		Assert.True(p.Bsitting);
+		Assert.False(p.Bdriving);
+	}
+
+	[Theory]
+	[InlineData(42)]
+	[InlineData(7)]
+	public void ARespawnedPlayerComesBackAtTheStartPointOfItsGame(int seed)
+	{
+		TestGame.NewGame(seed);
+		fpscontroller p = Player();
+		Vector3 start = p.transform.position;
+		p.Teleport(start + new Vector3(300f, 20f, -150f));
+		Program.Frames(5);
+		p.Death();
+		Program.Frames(5);
+		p.Respawn();
+		Assert.Equal(start, p.transform.position);
+	}
+
+	[Fact]
+	public void AMirrorInFrontOfTheCameraIsAimedAndDrawn()
+	{
+		TestGame.NewGame(42);
+		fpscontroller p = Player();
+		mainscript.s.minDist = 1f;
+		mainscript.s.maxDist = 20f;
+		mainscript.s.minFov = 30f;
+		mainscript.s.maxFov = 60f;
+		mainscript.s.defMirrorTexture = new RenderTexture(64, 64, 16);
+		var m = new GameObject("mirror").AddComponent<mirrorscript>();
+		m.M = new mainscript.mirror { T = m.transform, R = m.gameObject.AddComponent<MeshRenderer>() };
+		m.M.C = new GameObject("mirrorCam").AddComponent<Camera>();
+		m.M.CT = m.M.C.transform;
+		m.M.CT.SetParent(m.transform, false);
+		// The mirror faces the player (its up is its normal), 5 m ahead.
+		m.transform.position = p.Cam.transform.position + p.Cam.transform.forward * 5f;
+		m.transform.rotation = Quaternion.FromToRotation(Vector3.up, -p.Cam.transform.forward);
+		m.FStart();
+		Program.Frames(1);
+		Assert.Same(m.M.mat, m.M.R.material);
+		Assert.True(Vector3.Angle(m.transform.up, m.M.CT.forward) < 1f, m.M.CT.forward.ToString());
+	}
+}

@@ -14,7 +14,7 @@ public class inputscript : MonoBehaviour
     {
         forward = 0, backward = 1, left = 2, right = 3, jump = 4, duck = 5, lookY = 6, lookX = 7,
         lmb = 8, rmb = 9, rotate = 10, run = 11, zoom = 12, point = 13, use = 14, pickup = 15,
-        reload = 16, mount = 17, push = 18, inventory = 19, lean = 20, keyLook = 21, glue = 25, sleep = 26,
+        reload = 16, mount = 17, push = 18, inventory = 19, lean = 20, keyLook = 21, camView = 22, piss = 23, glue = 25, sleep = 26,
         hidehud = 27, screenshot360 = 28, camera360 = 29, screenshot3D = 30, console = 31, mouseSteer = 32,
         mousePedal = 33, mmb = 35,
         throttle = 49, brake = 50, steerLeft = 51, steerRight = 52, shift = 53, handbrake = 54, upshift = 55,
@@ -24,7 +24,7 @@ public class inputscript : MonoBehaviour
 
     public float forward, backward, left, right, lookX, lookY;
     public bool moving, jump, jumpDown, duck, duckDown, duckUp, run, zoom, point, lean, keyLooking, sleep;
-    public bool lmb, lmbDown, rmb, use, useDown, useUp, pickup, pickupDown, push, pushDown;
+    public bool lmb, lmbDown, rmb, mmb, piss, use, useDown, useUp, pickup, pickupDown, push, pushDown;
     public bool reload, reloadDown, reloadUp, mountDown, mountUp, glueDown, glueUp, hidehudDown;
     // Set by a computer that takes the player's keys; the computer clears it when it lets go.
     public bool usingComputer;
@@ -72,6 +72,8 @@ public class inputscript : MonoBehaviour
         K(l, IN.inventory, KeyCode.Tab);
         K(l, IN.lean, KeyCode.LeftAlt);
         K(l, IN.keyLook, KeyCode.RightShift);
+        K(l, IN.camView, KeyCode.F5);
+        K(l, IN.piss, KeyCode.K);
         K(l, IN.glue, KeyCode.G);
         K(l, IN.sleep, KeyCode.V);
         K(l, IN.hidehud, KeyCode.F1);
@@ -167,6 +169,8 @@ public class inputscript : MonoBehaviour
         lmb = H(IN.lmb);
         lmbDown = GetKeyDown(IN.lmb);
         rmb = H(IN.rmb);
+        mmb = H(IN.mmb);
+        piss = H(IN.piss);
         use = H(IN.use);
         useDown = GetKeyDown(IN.use);
         useUp = GetKeyUp(IN.use);

@@ -322,6 +322,19 @@ public partial class fpscontroller : MonoBehaviour
     private void Start()
     {
         input = inputscript.i;
+        if (DataFromMenuScript.s.load)
+        {
+            StartCoroutine(LoadEnd());
+        }
+    }
+
+    // A load finishes once the loaded map's first frame has run: the held, stored and seated
+    // state comes back and the load flag is cleared, so mainscript.Update lets time run again.
+    System.Collections.IEnumerator LoadEnd()
+    {
+        yield return null;
+        savedatascript.s.LoadPlayerStuff();
+        DataFromMenuScript.s.SetLoad(false);
     }
 
     private void Update()

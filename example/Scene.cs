@@ -69,9 +69,28 @@ public static class Scene
 		var settings = Obj<settingsscript>(menu.gameObject, "settings");
 		// The settings menu's checkboxes, each bound to a bool of the settings; the 20th is VR.
 		string[] toggles = { "BAlwaysShowFood", "BAlwaysShowHP", "BAlwaysShowPiss", "BAlwaysShowShit", "BAlwaysShowWater", "BAntialiasing", "BAutoClutch", "BAutoRun", "BAutoSave", "BAutoShift",
-			"BCloudShadow", "BCrosshair", "BOldCrosshair", "BCustomRadio", "BDevMode", "BDof", "BEnableShadows", "BFog", "BGrass", "BVR" };
+			"BCloudShadow", "BCrosshair", "BOldCrosshair", "BCustomRadio", "BDevMode", "BDof", "BEnableShadows", "BFog", "BGrass", "BVR",
+			"BAutoLoad", "BDisableAutoSaveInCar", "BEnableFpsLimit", "BEnableSunGlassesEffects", "BGrayscale", "BHeatHaze", "BHelp", "BInvertMouseSensX", "BInvertMouseSensY", "BMirrors",
+			"BPostProcessing", "BReducedGibs", "BReflection", "BShowFps", "BSkyObjs", "BVsync", "BWalkHeadBob", "CBShowAxesInGame" };
 		foreach (string t in toggles)
 			settings.tabMisc.toggles.Add(new settingsscript.toggleClass { toggle = Child(t, settings.transform).AddComponent<Toggle>(), setting = t });
+		// Its sliders (setting, from, to) and its choices (setting, options).
+		var sliders = new (string, float, float)[] { ("FDrawDistance", 0f, 1f), ("FSound", 0f, 1f), ("FMouseSensXY", 0.1f, 5f), ("FMouseSensX", 0.1f, 5f), ("FMouseSensY", 0.1f, 5f),
+			("FKeyLookSens", 0.1f, 10f), ("FCrosshairScale", 0.5f, 3f), ("FFPSLimit", 10f, 240f), ("FMirrorDrawDistance", 50f, 1000f) };
+		foreach (var (name, min, max) in sliders)
+		{
+			var slider = Child(name, settings.transform).AddComponent<Slider>();
+			slider.minValue = min; slider.maxValue = max;
+			settings.tabMisc.sliders.Add(new settingsscript.sliderClass { slider = slider, setting = name });
+		}
+		var dropdowns = new (string, string[])[] { ("ILUT", new[] { "Off", "C64", "Sepia" }), ("IRenderingPath", new[] { "Forward", "Deferred" }),
+			("IStereo3D", new[] { "Off", "Anaglyph", "Side by side", "Top and bottom" }), ("IPhysicsLock", new[] { "Off", "Level 1", "Level 2", "Level 3" }) };
+		foreach (var (name, options) in dropdowns)
+		{
+			var dropdown = Child(name, settings.transform).AddComponent<Dropdown>();
+			dropdown.AddOptions(new List<string>(options));
+			settings.tabMisc.dropdowns.Add(new settingsscript.dropdownClass { dropdown = dropdown, setting = name });
+		}
 		Obj<ls>(menu.gameObject, "language");
 		Obj<gamemodesettingsscript>(root, "gamemode");
 		Obj<savedatascript>(root, "savedata");
@@ -115,6 +134,9 @@ public static class Scene
 
 		foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true)) Fill(mb);
 		foreach (MonoBehaviour mb in net.GetComponentsInChildren<MonoBehaviour>(true)) Fill(mb);
+		// The player camera's post-processing layer and the script that sets its antialiasing.
+		main.player.Cam.gameObject.AddComponent<PostProcessLayer>();
+		main.player.Cam.gameObject.AddComponent<pplayermelle>();
 		// The seed field's end of editing is bound to the menu in the scene.
 		menu.IFseedTMP.onEndEdit.AddListener(text => menu.chSeed());
 		net.SetActive(true);

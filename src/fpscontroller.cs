@@ -322,6 +322,12 @@ public partial class fpscontroller : MonoBehaviour
     private void Start()
     {
         input = inputscript.i;
+        // The cameras' antialiasing and the heat haze's depth texture follow the settings.
+        foreach (pplayermelle pp in GetComponentsInChildren<pplayermelle>(true))
+        {
+            pp.FStart();
+        }
+        ShaderHeatHaze.FStart();
         if (DataFromMenuScript.s.load)
         {
             StartCoroutine(LoadEnd());

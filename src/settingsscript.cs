@@ -94,10 +94,36 @@ public class settingsscript : MonoBehaviour
         public void ChangeWithoutNotify(bool _value) { toggle.SetIsOnWithoutNotify(_value); }
     }
 
+    /// <summary>
+    /// A slider of the settings menu bound by name to a float of S.
+    /// </summary>
+    [Serializable]
+    public class sliderClass
+    {
+        public Slider slider;
+        public string setting;
+
+        public void ChangeWithoutNotify(float _value) { slider.SetValueWithoutNotify(_value); }
+    }
+
+    /// <summary>
+    /// A dropdown of the settings menu bound by name to an int (a choice) of S.
+    /// </summary>
+    [Serializable]
+    public class dropdownClass
+    {
+        public Dropdown dropdown;
+        public string setting;
+
+        public void ChangeWithoutNotify(int _value) { dropdown.SetValueWithoutNotify(_value); }
+    }
+
     [Serializable]
     public class tabClass
     {
         public List<toggleClass> toggles = new List<toggleClass>();
+        public List<sliderClass> sliders = new List<sliderClass>();
+        public List<dropdownClass> dropdowns = new List<dropdownClass>();
     }
 
     public tabClass tabMisc = new tabClass();
@@ -148,6 +174,16 @@ public class settingsscript : MonoBehaviour
             toggleClass tc = t;
             tc.toggle.onValueChanged.AddListener(v => SetToggle(tc, v));
         }
+        foreach (sliderClass sl in tabMisc.sliders)
+        {
+            sliderClass sc = sl;
+            sc.slider.onValueChanged.AddListener(v => SetSlider(sc, v));
+        }
+        foreach (dropdownClass d in tabMisc.dropdowns)
+        {
+            dropdownClass dc = d;
+            dc.dropdown.onValueChanged.AddListener(v => SetDropdown(dc, v));
+        }
         RefreshMenu();
         mainscript.s.SettingsRefreshed();
     }
@@ -159,11 +195,33 @@ public class settingsscript : MonoBehaviour
         mainscript.s.SettingsRefreshed();
     }
 
+    void SetSlider(sliderClass _s, float _value)
+    {
+        typeof(settingsClass).GetField(_s.setting).SetValue(S, _value);
+        Save();
+        mainscript.s.SettingsRefreshed();
+    }
+
+    void SetDropdown(dropdownClass _d, int _value)
+    {
+        typeof(settingsClass).GetField(_d.setting).SetValue(S, _value);
+        Save();
+        mainscript.s.SettingsRefreshed();
+    }
+
     void RefreshMenu()
     {
         foreach (toggleClass t in tabMisc.toggles)
         {
             t.ChangeWithoutNotify((bool)typeof(settingsClass).GetField(t.setting).GetValue(S));
+        }
+        foreach (sliderClass sl in tabMisc.sliders)
+        {
+            sl.ChangeWithoutNotify((float)typeof(settingsClass).GetField(sl.setting).GetValue(S));
+        }
+        foreach (dropdownClass d in tabMisc.dropdowns)
+        {
+            d.ChangeWithoutNotify((int)typeof(settingsClass).GetField(d.setting).GetValue(S));
         }
     }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
 using Xunit;
 
 public class LoadSettingsTests
@@ -92,5 +93,56 @@ public class LoadSettingsTests
 		Program.NewGame(3);
 		Program.Frames(2);
 		Assert.Equal(3, menuhandler.s.currentMainMap.seed);
+	}
+
+	static void Set(string setting, object value)
+	{
+		settingsscript.tabClass tab = settingsscript.s.tabMisc;
+		if (value is bool b) tab.toggles.Find(t => t.setting == setting).toggle.isOn = b;
+		else if (value is float f) tab.sliders.Find(t => t.setting == setting).slider.value = f;
+		else tab.dropdowns.Find(t => t.setting == setting).dropdown.value = (int)value;
+	}
+
+	[Fact]
+	public void TheSettingsScreensCheckboxesSlidersAndChoicesAreAppliedAndKept()
+	{
+		TestGame.MainMenu();
+		var probe = new GameObject("probe").AddComponent<ReflectionProbe>();
+		probe.gameObject.AddComponent<reflectionsscript>();
+		Program.Frames(1);
+		Set("BPostProcessing", false);
+		Set("BReflection", false);
+		Set("BAntialiasing", false);
+		Set("FDrawDistance", 0f);
+		Set("FMouseSensXY", 2f);
+		Set("ILUT", 2);
+		Set("IRenderingPath", 1);
+		PostProcessLayer layer = mainscript.s.player.Cam.GetComponent<PostProcessLayer>();
+		Assert.False(mainscript.s.PPVMAIN.enabled || probe.enabled || QualitySettings.realtimeReflectionProbes);
+		Assert.Equal(PostProcessLayer.Antialiasing.None, layer.antialiasingMode);
+
+		// Kept in settings.json: the next start's game applies them.
+		TestGame.MainMenu(true);
+		Program.NewGame(1);
+		Program.Frames(30);
+		fpscontroller p = mainscript.s.player;
+		Assert.False(mainscript.s.PPVMAIN.enabled || p.farCamera.enabled);
+		Assert.Equal(PostProcessLayer.Antialiasing.None, p.Cam.GetComponent<PostProcessLayer>().antialiasingMode);
+		Assert.Equal(RenderingPath.DeferredShading, p.Cam.renderingPath);
+		p.ppc.PMain.TryGetSettings(out ColorGrading grading);
+		Assert.Equal(GradingMode.External, grading.gradingMode.value);
+		Assert.Same(p.ppc.LutSepia, grading.ldrLut.value);
+		Input.SetAxis("Mouse X", 10f);
+		Program.Frames(1);
+		Input.SetAxis("Mouse X", 0f);
+		Assert.Equal(20f, p.BodyRot.eulerAngles.y, 2);
+
+		TestGame.MainMenu(true);
+		Assert.False(settingsscript.s.tabMisc.toggles.Find(t => t.setting == "BPostProcessing").toggle.isOn);
+		Set("BPostProcessing", true);
+		Set("BReflection", true);
+		Set("BAntialiasing", true);
+		Assert.True(mainscript.s.PPVMAIN.enabled && QualitySettings.realtimeReflectionProbes);
+		Assert.Equal(PostProcessLayer.Antialiasing.TemporalAntialiasing, mainscript.s.player.Cam.GetComponent<PostProcessLayer>().antialiasingMode);
 	}
 }

@@ -91,6 +91,7 @@ namespace UnityEngine.UI
 		float current;
 		float Clamp(float v) { v = Mathf.Clamp(v, minValue, maxValue); return wholeNumbers ? Mathf.Round(v) : v; }
 		public float value { get { return current; } set { float v = Clamp(value); if (v == current) return; current = v; onValueChanged.Invoke(v); } }
+		public void SetValueWithoutNotify(float v) { current = Clamp(v); }
 	}
 	public partial class Dropdown : Selectable
 	{

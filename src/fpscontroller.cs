@@ -326,6 +326,25 @@ public partial class fpscontroller : MonoBehaviour
     private void Start()
     {
         input = inputscript.i;
+        // The cameras' antialiasing and the heat haze's depth texture follow the settings.
+        foreach (pplayermelle pp in GetComponentsInChildren<pplayermelle>(true))
+        {
+            pp.FStart();
+        }
+        ShaderHeatHaze.FStart();
+        if (DataFromMenuScript.s.load)
+        {
+            StartCoroutine(LoadEnd());
+        }
+    }
+
+    // A load finishes once the loaded map's first frame has run: the held, stored and seated
+    // state comes back and the load flag is cleared, so mainscript.Update lets time run again.
+    System.Collections.IEnumerator LoadEnd()
+    {
+        yield return null;
+        savedatascript.s.LoadPlayerStuff();
+        DataFromMenuScript.s.SetLoad(false);
     }
 
     private void Update()

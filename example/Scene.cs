@@ -10,7 +10,7 @@ using UnityEngine.Rendering.PostProcessing;
 
 public static class Scene
 {
-	/// <summary>Whether the default map has its far terrain, whose generator thread runs until the program ends.</summary>
+	/// <summary>Whether the default and image maps have their far terrain, whose generator thread runs until the program ends.</summary>
 	public static bool farTerrain = true;
 
 	/// <summary>Builds the scene's objects: the menu, the hub, the player, the map prefabs.</summary>
@@ -49,11 +49,13 @@ public static class Scene
 		var bspSettings = bspMap.GetComponent<mapSettingScript>();
 		bspSettings.bspOpen = Child<bspOpenScript>(bspMap, "bsp");
 		bspSettings.bspOpen.mapvis = Child<GenerateMapVis>(bspMap, "mapvis");
+		bspSettings.bspOpen.lightPrefab.AddComponent<Light>();
 		var imageMap = Prefab("ImageMap", typeof(mapSettingScript));
 		var imageSettings = imageMap.GetComponent<mapSettingScript>();
 		imageSettings.imageMapLoad = Child<imageMapLoadScript>(imageMap, "image");
 		imageSettings.terrainSettings = Child<terrainGenSettings>(imageMap, "terrain");
 		imageSettings.terrainSettings.imageMap = imageSettings.imageMapLoad;
+		if (farTerrain) imageSettings.farTerrain = FarTerrain(imageMap, imageSettings.terrainSettings);
 		var mainMenuMap = Prefab("MainMenuMap", typeof(menuIkScript));
 		Outfit(Child<playermodeloutfitscript>(mainMenuMap, "model"));
 
@@ -109,7 +111,10 @@ public static class Scene
 		var sync = Obj<syncScript>(root, "sync");
 		sync.playerPrefab = OtherPlayer();
 		sync.playerRemoveTime = 5f;
-		Obj<napszakvaltakozas>(root, "dayNight");
+		var dayNight = Obj<napszakvaltakozas>(root, "dayNight");
+		// The clouds' renderer holds their material, whose alpha sleeping fades.
+		dayNight.cloudRenderer = Child("clouds", dayNight.transform).AddComponent<MeshRenderer>();
+		dayNight.cloudRenderer.sharedMaterial = new Material(Shader.Find("Standard"));
 		Database(Obj<itemdatabase>(root, "itemdatabase"));
 		Obj<soundMainScript>(root, "sound");
 

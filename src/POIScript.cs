@@ -77,6 +77,10 @@ public class poiScript : MonoBehaviour
                 randoms[i].FStart();
             }
         }
+        foreach (kozlampa k in GetComponentsInChildren<kozlampa>())
+        {
+            k.FStart();
+        }
         // Clients do not own POI state and ask the host for it instead.
         if (!syncScript.IsHostOrSingle())
         {

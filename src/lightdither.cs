@@ -46,9 +46,7 @@ public class lightdither : MonoBehaviour
         }
         foreach (dither d in dithers)
         {
-            // The sample point moves only with frame time, not total time, so the noise varies
-            // with frame rate rather than drifting steadily.
-            f = Mathf.PerlinNoise(d.offsetX+(Time.deltaTime * d.speed * d.speed2), d.offsetY);
+            f = Mathf.PerlinNoise(d.offsetX+(Time.time * d.speed * d.speed2), d.offsetY);
             // Maps noise between the two thresholds onto minValue..maxValue; InverseLerp clamps to
             // 0..1, so values outside the thresholds pin to the ends.
             d.value = Mathf.Lerp(d.minValue, d.maxValue, Mathf.InverseLerp(d.minThershold, d.maxThershold, f));

@@ -80,6 +80,8 @@ public class mapSettingScript : MonoBehaviour
 		AddGenAround(mainscript.s.player.transform);
 		if (bspOpen != null)
 		{
+			// The map moves its playerStart onto one of its spawn points: that is the player.
+			bspOpen.playerStart = mainscript.s.player.gameObject;
 			// Items of the map are placed only in a new game; a loaded game has them in its save.
 			bspOpen.Load(pathscript.mapPath(), mapClass.map.mapName, _newgame);
 		}

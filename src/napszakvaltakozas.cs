@@ -5,8 +5,8 @@ using UnityEngine.Rendering;
 /// <summary>
 /// The time of day. t counts game days from the start (its fraction is the time of day) and runs
 /// dayLength real seconds a day, faster while sleeping (mainscript.sleepModifier). From it come the
-/// evening, night and morning flags, the sun, the street lamps, the ambience and the temperature of
-/// the biome the player is in.
+/// evening, night and morning flags, the sun, the street lamps, the sandstorms' colours, the
+/// ambience and the temperature of the biome the player is in.
 /// </summary>
 public class napszakvaltakozas : MonoBehaviour
 {
@@ -156,6 +156,10 @@ public class napszakvaltakozas : MonoBehaviour
         sun.localRotation = sky;
         starTransform.localRotation = sky;
         sunLight.intensity = sunIntensity * daylight;
+        foreach (sandstormscript storm in sandStorms)
+        {
+            storm.SetColorLerp(1f - daylight);
+        }
     }
 
     private void Update()

@@ -67,6 +67,16 @@ public class newNewRandomMapGen : MonoBehaviour
 		mesh.vertices = _m.v;
 		mesh.uv = _m.uv;
 		mesh.triangles = _m.t;
+		// An image map colours the ground from its colour image; reading the image is main thread work.
+		if (settings.imageMap != null)
+		{
+			Color[] colors = new Color[_m.v.Length];
+			for (int i = 0; i < colors.Length; i++)
+			{
+				colors[i] = settings.imageMap.Texture(mainscript.GlobalFromUnityPos(_m.p + _m.v[i]));
+			}
+			mesh.colors = colors;
+		}
 		mesh.RecalculateNormals();
 		mesh.RecalculateBounds();
 		_mf.mesh = mesh;

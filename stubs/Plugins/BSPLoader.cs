@@ -41,6 +41,12 @@ namespace BSPImporter
 
         public void LoadBSP()
         {
+            // As the importer does, a path that leads to no file is reported and nothing is loaded.
+            if (string.IsNullOrEmpty(settings.path) || !File.Exists(settings.path))
+            {
+                Debug.LogError("Cannot import " + settings.path + ": The path is invalid.");
+                return;
+            }
             List<EntityInstance> instances = new List<EntityInstance>();
             foreach (Dictionary<string, string> entity in ReadEntities(File.ReadAllBytes(settings.path)))
             {

@@ -256,6 +256,7 @@ public partial class fpscontroller : MonoBehaviour
     public float VMoveRHValue;
     public float speedAmount;
     public float currentFieldOfView;
+    public float fovBeforeBinoculars;
     public int ladderV;
     public int selectedInv;
     public Vector3 dir;
@@ -373,7 +374,9 @@ public partial class fpscontroller : MonoBehaviour
         {
             deleteKeyPressedTime = Time.time;
         }
-        if (!input.pickup)
+        // A part taken with the mount key stays fresh until that key is let go, so its release
+        // does not mount it straight back.
+        if (!input.pickup && !input.mount && !input.mountUp)
         {
             BnowPickedUp = false;
         }
@@ -429,6 +432,7 @@ public partial class fpscontroller : MonoBehaviour
 
         HandleHeld();
         HandleInventory();
+        HandleHeldItemKeys();
 
         if (Bsitting)
         {
@@ -543,6 +547,96 @@ public partial class fpscontroller : MonoBehaviour
         if (pickedUp != null && pickedUp.wear != null && !pickedUp.wear.wearing && input.useDown && lastUse == null)
         {
             Wear(pickedUp);
+        }
+    }
+
+    // The keys on what the hands hold. An item that can be held in the right hand goes there once
+    // the pickup key is let go, and the pickup key takes it out again; with empty hands the pickup
+    // key takes off the last worn item. The left button bites or smokes held food, pulls out a
+    // tape measure (a new press lets a stuck tape go) and reload reels the tape in. Zoom, or the
+    // right button with nothing held in front, looks through held binoculars.
+    void HandleHeldItemKeys()
+    {
+        if (pickedUp == null || BnowPickedUp)
+        {
+            BcanRightHandGrip = true;
+        }
+        if (inHandP != null && pickedUp == null && input.pickupDown)
+        {
+            RightHandRelease(true);
+        }
+        else if (pickedUp != null && pickedUp.canHoldRightHand && inHandP == null && BcanRightHandGrip && !input.pickup)
+        {
+            RightHandGrip();
+        }
+        else if (weared.Count > 0 && pickedUp == null && inHandP == null && input.pickupDown)
+        {
+            pickupable w = weared[weared.Count - 1];
+            TakeOff(w, true);
+            Pickup(w);
+            PickedupRecenter();
+        }
+
+        pickupable held = (inHandP != null) ? inHandP : pickedUp;
+        ediblescript food = (held != null) ? held.edible : null;
+        if (food != null)
+        {
+            int bites = food.moreParts ? food.moreFoodParts.Length : food.parts.Length;
+            if (food.continous ? input.lmb : (input.lmbDown && food.index < bites))
+            {
+                float shitValue;
+                float hpValue;
+                float waterValue;
+                float foodValue = food.Eat(out shitValue, out hpValue, out waterValue, true);
+                survival.Eat(foodValue, shitValue, hpValue, waterValue);
+                ShowStats();
+                // The last bite destroys the food at the end of the frame, so the hands let it go now.
+                if (!food.continous && food.destroyOnEnd && food.index >= bites)
+                {
+                    if (inHandP == held)
+                    {
+                        RightHandRelease(false);
+                    }
+                    Drop(true);
+                }
+            }
+        }
+
+        tapeMeasureScript tape = (held != null) ? held.tapeMeasure : null;
+        if (tape != null)
+        {
+            if (tape.stick && input.lmbDown)
+            {
+                tape.Release(false);
+            }
+            tape.lmb = input.lmb;
+            tape.reload = input.reload;
+            capString = tape.GetDistString();
+        }
+
+        tavcsoscript scope = (held != null) ? held.tavcso : null;
+        if (scope != null && (input.zoom || (pickedUp == null && input.rmb)))
+        {
+            if (!Bbinoculars)
+            {
+                fovBeforeBinoculars = Cam.fieldOfView;
+            }
+            Bbinoculars = true;
+            currentTavcso = scope;
+            // While V is set the scope's own camera stays off and its focus gives the field of view.
+            scope.V = 2;
+            scope.Focusing(scroll);
+            scope.makeInvisible.make = true;
+            SetAllCamFov();
+        }
+        else if (Bbinoculars)
+        {
+            Bbinoculars = false;
+            if (currentTavcso != null)
+            {
+                currentTavcso.makeInvisible.make = false;
+            }
+            SetAllCamFov(fovBeforeBinoculars);
         }
     }
 

@@ -25,7 +25,7 @@ public class inputscript : MonoBehaviour
     public float forward, backward, left, right, lookX, lookY;
     public bool moving, jump, jumpDown, duck, duckDown, duckUp, run, zoom, point, lean, keyLooking, sleep;
     public bool lmb, lmbDown, rmb, use, useDown, useUp, pickup, pickupDown, push, pushDown;
-    public bool reload, reloadDown, reloadUp, mountDown, mountUp, glueDown, glueUp, hidehudDown;
+    public bool reload, reloadDown, reloadUp, mount, mountDown, mountUp, glueDown, glueUp, hidehudDown;
     // Set by a computer that takes the player's keys; the computer clears it when it lets go.
     public bool usingComputer;
 
@@ -93,7 +93,7 @@ public class inputscript : MonoBehaviour
         pickup = H(IN.pickup); pickupDown = GetKeyDown(IN.pickup);
         push = H(IN.push); pushDown = GetKeyDown(IN.push);
         reload = H(IN.reload); reloadDown = GetKeyDown(IN.reload); reloadUp = GetKeyUp(IN.reload);
-        mountDown = GetKeyDown(IN.mount); mountUp = GetKeyUp(IN.mount);
+        mount = H(IN.mount); mountDown = GetKeyDown(IN.mount); mountUp = GetKeyUp(IN.mount);
         glueDown = GetKeyDown(IN.glue); glueUp = GetKeyUp(IN.glue);
         hidehudDown = GetKeyDown(IN.hidehud);
 

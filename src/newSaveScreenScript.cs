@@ -819,7 +819,10 @@ public class newSaveScreenScript : MonoBehaviour
 		LSaveReferences.Clear();
 		
 
-		foreach (string file in Directory.GetFiles(pathscript.SavePath()))
+		// Sorted by name, as Windows lists them, so the date-named saves come in date order.
+		string[] files = Directory.GetFiles(pathscript.SavePath());
+		Array.Sort(files, StringComparer.OrdinalIgnoreCase);
+		foreach (string file in files)
 		{
 			if (file.Contains(pathscript.saveDataPreName) && file.Contains(pathscript.saveDataFormat))
 			{

@@ -1,0 +1,85 @@
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class SaveJobTests
+{
+	// The time of day a save holds, or -1 while it is missing or still being written.
+	static float SavedTime(string name)
+	{
+		savedata d = pathscript.LoadBinary<savedata>(pathscript.SaveDataName(name));
+		return d == null ? -1f : d.time;
+	}
+
+	[Fact]
+	public void AutosavesTakeTheThreeSlotsInTurnAndANamedSaveIsOverwrittenOnlyWhenConfirmed()
+	{
+		TestGame.NewGame(2);
+		fpscontroller player = mainscript.s.player;
+		// Ground under the player, and the hub's autosave timing as a scene would set it.
+		var ground = new GameObject("ground");
+		ground.AddComponent<BoxCollider>().size = new Vector3(50f, 1f, 50f);
+		ground.transform.position = player.transform.position + Vector3.down * 1.2f;
+		mainscript.s.autoSaveInterval = 0.5f;
+		mainscript.s.canAutosaveTime = 0.2f;
+		float[] seen = new float[4];
+		int count = 0;
+		for (int f = 0; f < 300 && count < 4; f++)
+		{
+			Program.Frames(1);
+			Thread.Sleep(2);
+			float t = SavedTime(pathscript.autosaveName1);
+			if (t >= 0f && (count == 0 || t != seen[count - 1])) seen[count++] = t;
+		}
+		Assert.Equal(4, count);
+		Thread.Sleep(200);
+		// The newest in the first slot, the two before it moved down, the oldest dropped.
+		Assert.Equal(new[] { seen[3], seen[2], seen[1] }, new[] { pathscript.autosaveName1, pathscript.autosaveName2, pathscript.autosaveName3 }.Select(SavedTime));
+
+		Program.SaveGame("mine");
+		Vector3 first = player.transform.position;
+		player.Teleport(first + new Vector3(4f, 0f, 0f));
+		newSaveScreenScript screen = menuhandler.s.saveScreen;
+		screen.TextSaveNameInput.text = "mine";
+		screen.PressedSave();
+		Assert.True(screen.ButtonSaveYesNo.activeSelf);
+		Assert.Equal(first.x, pathscript.LoadBinary<savedata>(pathscript.SaveDataName("mine")).player.pos.x, 3);
+		screen.PressedSaveYes();
+		Assert.Equal(first.x + 4f, pathscript.LoadBinary<savedata>(pathscript.SaveDataName("mine")).player.pos.x, 3);
+		Assert.Equal("mine", mainscript.GetLastSaveName());
+	}
+
+	[Fact]
+	public void TheSaveScreenPagesSavesInDateOrderDeletesOneAndMarksOneAsTheLast()
+	{
+		TestGame.NewGame(2);
+		string[] names = { "24_05_01_1200", "24_01_01_1200", "24_07_01_1200", "24_03_01_1200", "24_02_01_1200", "24_06_01_1200", "24_04_01_1200" };
+		foreach (string n in names) Program.SaveGame(n);
+		string[] sorted = names.OrderBy(n => n).ToArray();
+
+		TestGame.MainMenu(true);
+		newSaveScreenScript screen = menuhandler.s.saveScreen;
+		screen.ColorLastSaveName = Color.red;
+		menuhandler.s.PressedSaveLoad();
+		Assert.Equal(7, screen.saveCount);
+		Assert.Equal(sorted.Take(6), screen.ButtonNameTexts.Select(t => t.text));
+		screen.ScrollFast(false);
+		Assert.Equal(sorted.Skip(2), screen.ButtonNameTexts.Take(5).Select(t => t.text));
+		Assert.False(screen.ButtonGameObjects[5].activeSelf);
+
+		screen.SelectSlot(0);
+		screen.PressedDelete();
+		screen.PressedDeleteYes();
+		Assert.False(File.Exists(pathscript.SaveDataName(sorted[2])));
+		Assert.Equal(6, screen.saveCount);
+		Assert.DoesNotContain(sorted[2], screen.ButtonNameTexts.Select(t => t.text));
+
+		screen.SelectSlot(1);
+		screen.PressedSetActive();
+		Assert.Equal(screen.ButtonNameTexts[1].text, mainscript.GetLastSaveName());
+		Assert.Equal(Color.red, screen.ButtonNameTexts[1].color);
+		Assert.Equal(1, screen.ButtonNameTexts.Count(t => t.color.Equals(Color.red)));
+	}
+}

@@ -1,0 +1,274 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class WorldJobTests
+{
+	static List<Vector3d> Places<T>() where T : Component
+	{
+		return Object.FindObjectsOfType<T>().Select(c => mainscript.GlobalFromUnityPos(c.transform.position)).ToList();
+	}
+
+	static double Flat(Vector3d a, Vector3d b)
+	{
+		a.y = b.y;
+		return (a - b).magnitude;
+	}
+
+	[Fact]
+	public void RoadPiecesAreAddedAheadOfThePlayerAndRemovedBehind()
+	{
+		TestGame.NewGame(42);
+		kaposztaleves.s.settings.visszarakas = false;
+		Vector3d start = mainscript.GlobalFromUnityPos(mainscript.s.player.transform.position);
+		Vector3d ahead = start + new Vector3d(0, 0, 7000);
+		List<Vector3d> before = Places<roadscript>();
+		Assert.Contains(before, p => Flat(p, start) < 1000);
+		Assert.DoesNotContain(before, p => Flat(p, ahead) < 1500);
+
+		mainscript.s.player.Teleport(mainscript.UnityPosFromGlobal(ahead));
+		Program.Frames(5);
+		List<Vector3d> after = Places<roadscript>();
+		Assert.Contains(after, p => Flat(p, ahead) < 1500);
+		Assert.DoesNotContain(after, p => Flat(p, start) < 1000);
+	}
+
+	[Fact]
+	public void ANewGameStartsAtTheStartHousesPlayerStartAndFarPlacesAreRemovedAndRestored()
+	{
+		TestGame.NewGame(42);
+		kaposztaleves.s.settings.visszarakas = false;
+		fpscontroller player = mainscript.s.player;
+		poiScript house = Object.FindObjectsOfType<poiScript>().Single(p => (p.transform.Find("PlayerStart").position - player.transform.position).magnitude < 0.01f);
+		Vector3d at = mainscript.GlobalFromUnityPos(house.transform.position);
+
+		player.Teleport(player.transform.position + new Vector3(0f, 0f, 2000f));
+		Program.Frames(5);
+		Assert.True(house == null);
+		Assert.DoesNotContain(Places<poiScript>(), p => Flat(p, at) < 1);
+
+		player.Teleport(mainscript.UnityPosFromGlobal(at));
+		Program.Frames(30);
+		Assert.Contains(Places<poiScript>(), p => Flat(p, at) < 0.01);
+	}
+
+	// A new game with the far terrain, at the draw distance chosen in the settings; waits until its tiles are built.
+	static newFarTerrainScript FarTerrain(float drawDistance)
+	{
+		TestGame.MainMenu();
+		Scene.farTerrain = true;
+		settingsscript.s.S.FDrawDistance = drawDistance;
+		settingsscript.s.PBack(true);
+		Program.NewGame(4);
+		Program.Frames(2);
+		newFarTerrainScript far = menuhandler.s.currentMainMap.farTerrain;
+		Built(far);
+		return far;
+	}
+
+	static void Built(newFarTerrainScript far)
+	{
+		for (int i = 0; i < 600 && (i < 5 || far.moved); i++)
+		{
+			Program.Frames(1);
+			Thread.Sleep(1);
+		}
+	}
+
+	[Fact]
+	public void TheFarTerrainTilesLieAtTheMapsHeightFollowThePlayerAndAreOffAtDrawDistanceZero()
+	{
+		newFarTerrainScript far = FarTerrain(0f);
+		Assert.False(far.enabled);
+		Assert.All(far.mf, f => Assert.Null(f.sharedMesh));
+
+		far = FarTerrain(0.5f);
+		terrainGenSettings ground = menuhandler.s.currentMainMap.terrainSettings;
+		foreach (MeshFilter f in far.mf)
+		{
+			Vector3d corner = mainscript.GlobalFromUnityPos(f.transform.position + f.sharedMesh.vertices[0]);
+			Assert.Equal(ground.Height(corner), corner.y, 1);
+		}
+
+		Vector3 moved = mainscript.s.player.transform.position + new Vector3(600f, 0f, 0f);
+		mainscript.s.player.Teleport(moved);
+		Built(far);
+		Assert.Equal(moved.x, far.mf[4].transform.position.x, 1);
+		Assert.Equal(moved.z, far.mf[4].transform.position.z, 1);
+	}
+
+	/// <summary>A map prefab whose generator is a dungeon: one tile set per tile type, rooms and corridors.</summary>
+	static GameObject DungeonMap()
+	{
+		GameObject map = Engine.CreatePrefab("DungeonMap");
+		mapSettingScript ms = map.AddComponent<mapSettingScript>();
+		ms.mapClass.map.mapName = "Dungeon";
+		ms.mapClass.map.defmapID = "dungeon";
+		ms.dungeonGen = new GameObject("dungeon").AddComponent<dungeonGeneratorScript>();
+		ms.dungeonGen.transform.SetParent(map.transform, false);
+		dungeonGeneratorScript d = ms.dungeonGen;
+		d.tileSize = 4f; d.mapSize = 80; d.roomChance = 0.3f; d.corridor2Chance = 0.3f; d.corridor3Chance = 0.2f;
+		d.minCorridorLength = 2; d.maxCorridorLength = 6; d.minRoomSize = 2; d.maxRoomSize = 4;
+		d.rooms = new List<dungeonGeneratorScript.categoryClass> { new dungeonGeneratorScript.categoryClass { tileType = dungeonGeneratorScript.tileTipus.room, chance = 1f } };
+		d.corridors = new List<dungeonGeneratorScript.categoryClass> { new dungeonGeneratorScript.categoryClass { tileType = dungeonGeneratorScript.tileTipus.corridor, chance = 1f } };
+		d.tiles = Enum.GetNames(typeof(dungeonGeneratorScript.tileTipus)).Select(t => new dungeonGeneratorScript.tilePrefabclass
+		{ wall = Engine.CreatePrefab(t + " wall"), door = Engine.CreatePrefab(t + " door"), floor = Engine.CreatePrefab(t + " floor"), ceiling = Engine.CreatePrefab(t + " ceiling") }).ToList();
+		return map;
+	}
+
+	static List<string> Dungeon(int seed)
+	{
+		TestGame.MainMenu();
+		Engine.RegisterScene(menuhandler.sceneName, () => { Scene.Build(); menuhandler.s.defaultMaps.Add(DungeonMap()); });
+		menuhandler.s.defaultMaps.Add(DungeonMap());
+		gamemodesettingsscript.s.Open();
+		gamemodesettingsscript.s.dropdownMap.value = gamemodesettingsscript.s.dropdownMap.options.FindIndex(o => o.text == "Dungeon");
+		Program.NewGame(seed);
+		Program.Frames(2);
+		Transform parent = GameObject.Find("DungeonParent").transform;
+		return Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i)).Select(t => t.name + t.position + t.eulerAngles).ToList();
+	}
+
+	[Fact]
+	public void TheSameSeedBuildsTheSameDungeonAndAnotherSeedAnother()
+	{
+		List<string> dungeon = Dungeon(5);
+		Assert.Contains(dungeon, t => t.StartsWith("room wall"));
+		Assert.Contains(dungeon, t => t.StartsWith("corridor door"));
+		Assert.Equal(dungeon, Dungeon(5));
+		Assert.NotEqual(dungeon, Dungeon(6));
+	}
+
+	[Fact]
+	public void TheWorldRecentresAroundAFarPlayerAndObjectsFallenUnderTheMapAreLiftedBack()
+	{
+		TestGame.NewGame(9);
+		fpscontroller player = mainscript.s.player;
+		player.Teleport(new Vector3(3000f, player.transform.position.y, 0f));
+		Vector3d playerAt = mainscript.GlobalFromUnityPos(player.transform.position);
+		// The player's prefab moves with the world, and so does the ground, on the layer the hub looks for;
+		// a loose item has fallen under the ground.
+		player.gameObject.AddComponent<visszarako>();
+		mainscript.s.UnderMapSensLayerMask = 1 << 8;
+		var ground = new GameObject("ground") { layer = 8 };
+		ground.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
+		ground.AddComponent<visszarako>();
+		ground.transform.position = player.transform.position + Vector3.down * 2f;
+		var item = new GameObject("item").AddComponent<visszarako>();
+		item.lookUnderMap = item.important = true;
+		item.transform.position = ground.transform.position + new Vector3(5f, -10f, 0f);
+		Program.Frames(185);
+		Assert.Equal(-2000f, player.transform.position.x, 0);
+		Assert.True((mainscript.GlobalFromUnityPos(player.transform.position) - playerAt).magnitude < 0.01);
+		Assert.Equal(-1995f, item.transform.position.x, 0);
+		Assert.Equal(ground.transform.position.y + 1.5f, item.transform.position.y, 2);
+	}
+
+	[Fact]
+	public void ASandstormSpawnsInRangePushesALooseItemAndDiesOutFarAway()
+	{
+		TestGame.NewGame(6);
+		fpscontroller player = mainscript.s.player;
+		// The storm prefab's and the spawner's designer values.
+		sandstormscript prefab = itemdatabase.s.storms[0].GetComponent<sandstormscript>();
+		prefab.radius = 400f; prefab.destroyDist = 1000f; prefab.lifeGain = prefab.lifeLossOnOtherBiome = 2f;
+		prefab.windForce = 50f; prefab.windLm = 1 << 9;
+		sandStormSpawnScript spawner = Object.FindObjectOfType<sandStormSpawnScript>();
+		spawner.minTime = spawner.maxTime = 1000f;
+		spawner.radius = 300f;
+		var crate = new GameObject("crate") { layer = 9 };
+		crate.AddComponent<BoxCollider>();
+		Rigidbody rb = crate.AddComponent<Rigidbody>();
+		crate.transform.position = player.transform.position + Vector3.right * 2f;
+		Program.Frames(40);
+		sandstormscript storm = Object.FindObjectsOfType<sandstormscript>().Single(s => s.radius == 400f);
+		Assert.Contains(storm, napszakvaltakozas.s.sandStorms);
+		Assert.InRange(Flat(mainscript.GlobalFromUnityPos(storm.transform.position), mainscript.GlobalFromUnityPos(player.transform.position)), 270, 330);
+		Assert.Equal(1f, storm.life);
+		Assert.True(rb.velocity.magnitude > 0f);
+
+		player.Teleport(storm.transform.position + (player.transform.position - storm.transform.position).normalized * 1200f);
+		Program.Frames(40);
+		Assert.True(storm == null);
+		Assert.Empty(napszakvaltakozas.s.sandStorms);
+	}
+
+	[Fact]
+	public void PlanesCrossTheSkyAboveThePlayerAndBirdsCircleAPlace()
+	{
+		TestGame.MainMenu();
+		// Birds on the house prefab, as a place's prefab holds them.
+		Engine.RegisterScene(menuhandler.sceneName, () =>
+		{
+			Scene.Build();
+			var birds = new GameObject("birds").AddComponent<tempRandomFlyerSpawnScript>();
+			birds.transform.SetParent(itemdatabase.s.buildings[0].transform, false);
+			birds.randomFlyerPrefab = Engine.CreatePrefab("Bird");
+			birds.randomFlyerPrefab.AddComponent<Rigidbody>();
+			randomFlyer bird = birds.randomFlyerPrefab.AddComponent<randomFlyer>();
+			bird.minTime = 1f; bird.maxTime = 2f; bird.maxRangeFromStart = 30f; bird.minRange = 5f; bird.maxRange = 20f;
+			bird.minSpeed = 5f; bird.maxSpeed = 10f; bird.velocityLerp = bird.rotLerp = 2f; bird.soundMinTime = bird.soundMaxTime = 100f;
+			birds.offsetty = 20f; birds.rangeVertical = 4f; birds.rangeHorizontalMin = 5f; birds.rangeHorizontalMax = 10f;
+			birds.minCount = 3; birds.maxCount = 4; birds.chanceToSpawn = 1f;
+		});
+		Program.NewGame(8);
+		Program.Frames(30);
+		fpscontroller player = mainscript.s.player;
+		poiScript house = Object.FindObjectsOfType<poiScript>().Single(p => (p.transform.Find("PlayerStart").position - player.transform.position).magnitude < 0.01f);
+		List<randomFlyer> birdsHere = Object.FindObjectsOfType<randomFlyer>().Where(b => Vector3.Distance(b.transform.position, house.transform.position) < 40f).ToList();
+		Assert.Equal(3, birdsHere.Count);
+		Program.Frames(20);
+		Assert.All(birdsHere, b => Assert.True(b.GetComponent<Rigidbody>().velocity.magnitude > 0.1f));
+
+		var sky = new GameObject("planes").AddComponent<AirPlaneSpawnScript>();
+		GameObject plane = Engine.CreatePrefab("Plane");
+		plane.AddComponent<Rigidbody>();
+		sky.AirPlanePrefabs = new[] { plane };
+		sky.chances = new[] { 1f };
+		sky.minSpawnTime = sky.maxSpawnTime = 0.5f; sky.maxPlaneNum = 2; sky.height = 800f; sky.speed = 3000f;
+		sky.destroyDistance = 3000f; sky.spawnDistance = 500f; sky.maxAngle = 30f;
+		Program.Frames(2);
+		Transform first = sky.Planes.Single();
+		Assert.Equal(player.transform.position.y + 800f, first.position.y, 1);
+		Assert.True(first.GetComponent<Rigidbody>().isKinematic);
+		Vector3 at = first.position;
+		Program.Frames(1);
+		Assert.Equal(50f, Vector3.Distance(at, first.position), 1);
+		Program.Frames(30);
+		Assert.Equal(2, sky.Planes.Count);
+		Program.Frames(90);
+		Assert.True(first == null);
+		Assert.InRange(sky.Planes.Count, 1, 2);
+	}
+
+	[Fact]
+	public void AHolidayDecorationShowsOnlyInItsDates()
+	{
+		TestGame.NewGame(1);
+		mainscript.holidayDate[] dates = mainscript.holidayDates;
+		DateTime today = DateTime.Now, off = today.AddDays(10), yesterday = today.AddDays(-1), before = today.AddDays(-2);
+		try
+		{
+			// Halloween and April Fools' Day are off today; Christmas runs over the new year and covers today.
+			mainscript.holidayDates = new[] { new mainscript.holidayDate(off.Month, off.Day, off.Month, off.Day), new mainscript.holidayDate(yesterday.Month, yesterday.Day, before.Month, before.Day), new mainscript.holidayDate(off.Month, off.Day, off.Month, off.Day) };
+			var decorations = new GameObject("decorations").AddComponent<holidayScript>();
+			GameObject pumpkin = new GameObject("pumpkin"), noPumpkin = new GameObject("noPumpkin"), tree = new GameObject("tree"), plain = new GameObject("plain");
+			decorations.objs = new List<hclass>
+			{
+				new hclass { holiday = mainscript.holiday.halloween, objs = new List<GameObject> { pumpkin }, inverseObjs = new List<GameObject> { noPumpkin } },
+				new hclass { holiday = mainscript.holiday.christmass, objs = new List<GameObject> { tree } },
+				new hclass { holiday = mainscript.holiday.none, objs = new List<GameObject> { plain } },
+			};
+			Program.Frames(1);
+			Assert.Equal(new[] { false, true, true, false }, new[] { pumpkin, noPumpkin, tree, plain }.Select(g => g.activeSelf));
+		}
+		finally
+		{
+			mainscript.holidayDates = dates;
+		}
+	}
+}

@@ -19,6 +19,8 @@ public class WorldJobTests
 		return (a - b).magnitude;
 	}
 
+	// Same seed same network, other seed other: StartTests. Recentering (its own test below) is off
+	// here, so the places compared stay put.
 	[Fact]
 	public void RoadPiecesAreAddedAheadOfThePlayerAndRemovedBehind()
 	{

@@ -1,0 +1,260 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class ItemJobTests
+{
+	const int ItemLayer = 9;
+
+	static fpscontroller Player()
+	{
+		TestGame.NewGame(42);
+		return mainscript.s.player;
+	}
+
+	static Vector3 Ahead(float distance)
+	{
+		Transform cam = mainscript.s.player.Cam.transform;
+		return cam.position + cam.forward * distance;
+	}
+
+	// A loose item as its prefab holds it: body, collider, mass, save entry and pickup; spawned, then given a save key.
+	static pickupable Item(string name, Vector3 pos, float mass = 2f)
+	{
+		GameObject prefab = Engine.CreatePrefab(name);
+		prefab.layer = ItemLayer;
+		prefab.AddComponent<Rigidbody>();
+		prefab.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+		prefab.AddComponent<massScript>().mass = mass;
+		prefab.AddComponent<tosaveitemscript>();
+		pickupable pr = prefab.AddComponent<pickupable>();
+		pr.canInventory = true;
+		pr.cols = new List<layerScript> { prefab.AddComponent<layerScript>() };
+		GameObject go = Object.Instantiate(prefab, pos, Quaternion.identity);
+		return savedatascript.s.InitAfterSpawn(go, savedatascript.s.GetNewKey()).P;
+	}
+
+	// A tank with a cap on the use layer, holding water.
+	static tankcapscript Canister(GameObject go, float water, float max)
+	{
+		tankscript tank = go.AddComponent<tankscript>();
+		tank.F.maxC = max;
+		if (water > 0f)
+		{
+			tank.F.ChangeOne(water, mainscript.fluidenum.water);
+		}
+		tankcapscript cap = go.AddComponent<tankcapscript>();
+		cap.Tank = tank;
+		cap.valve = 1f;
+		cap.flowA = 1f;
+		return cap;
+	}
+
+	static void Press(KeyCode key, int frames = 1)
+	{
+		Input.SetKey(key, true);
+		Program.Frames(frames);
+		Input.SetKey(key, false);
+		Program.Frames(2);
+	}
+
+	[Fact]
+	public void TabStoresTheHeldItemAndTakesTheSlotsBackInOrder()
+	{
+		fpscontroller p = Player();
+		pickupable a = Item("a", Ahead(1.5f));
+		Program.Frames(2);
+		Press(KeyCode.F);
+		Assert.Same(a, p.inventory[0]);
+		Press(KeyCode.Tab);
+		Assert.Equal(1, p.selectedInv);
+		Assert.Null(p.pickedUp);
+		Assert.False(a.gameObject.activeSelf);
+
+		pickupable b = Item("b", Ahead(1.5f));
+		Program.Frames(2);
+		Press(KeyCode.F);
+		Assert.Same(b, p.inventory[1]);
+		Press(KeyCode.Tab);
+		Press(KeyCode.Tab);
+		Assert.Equal(0, p.selectedInv);
+		Assert.Same(a, p.pickedUp);
+		Assert.True(a.gameObject.activeSelf);
+		Assert.False(b.gameObject.activeSelf);
+		Assert.Same(b, p.inventory[1]);
+	}
+
+	[Fact]
+	public void ATrunkHoldsLooseItemsAndLocksACarByThePhysicsLockLevel()
+	{
+		fpscontroller p = Player();
+		mainscript.s.mountLayerMask = ~0;
+		settingsscript.s.S.IPhysicsLock = 2;
+		var van = new GameObject("van");
+		van.transform.position = p.transform.position + new Vector3(0f, 0f, 20f);
+		van.AddComponent<Rigidbody>();
+		van.AddComponent<massScript>().mass = 1000f;
+		var tosave = van.AddComponent<tosaveitemscript>();
+		var trunk = new GameObject("trunk").AddComponent<mountStuff>();
+		trunk.transform.SetParent(van.transform, false);
+		trunk.sType = mountStuff.storageType.trunk;
+		trunk.parentTosave = tosave;
+		trunk.col = trunk.gameObject.AddComponent<BoxCollider>();
+		trunk.col.isTrigger = true;
+		trunk.col.size = new Vector3(3f, 2f, 3f);
+		tosave.physLocks = new List<mountStuff> { trunk };
+		savedatascript.s.InitAfterSpawn(van, savedatascript.s.GetNewKey());
+		pickupable box = Item("box", van.transform.position);
+		var quad = new GameObject("quad").AddComponent<carscript>();
+		quad.transform.position = van.transform.position + new Vector3(1f, 0f, 0f);
+		quad.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+		quad.RB = quad.gameObject.AddComponent<Rigidbody>();
+		quad.gears = new List<carscript.gearclass> { new carscript.gearclass { ratio = -3f }, new carscript.gearclass(), new carscript.gearclass { ratio = 3f } };
+		quad.wheels.Add(new carscript.wheelclass { W = new GameObject("wheel").AddComponent<WheelCollider>() });
+		quad.wheels[0].W.transform.SetParent(quad.transform, false);
+		Program.Frames(180);
+		Assert.Same(trunk, box.physlock);
+		Assert.Same(trunk.transform, box.transform.parent);
+		Assert.Null(box.GetComponent<Rigidbody>());
+		Assert.True(quad.locked);
+		Assert.False(quad.wheels[0].W.enabled);
+
+		settingsscript.s.S.IPhysicsLock = 0;
+		Program.Frames(90);
+		Assert.Null(box.physlock);
+		Assert.Null(box.transform.parent);
+		Assert.NotNull(box.GetComponent<Rigidbody>());
+	}
+
+	[Fact]
+	public void ThePushKeyPushesAnObjectAndAGripSteersAVehicle()
+	{
+		fpscontroller p = Player();
+		p.pushLayer = 1 << ItemLayer;
+		mainscript.s.pushForce = 100f;
+		var crate = new GameObject("crate") { layer = ItemLayer };
+		crate.transform.position = Ahead(1.5f);
+		crate.AddComponent<BoxCollider>();
+		Rigidbody rb = crate.AddComponent<Rigidbody>();
+		rb.mass = 50f;
+		crate.AddComponent<pushablescript>().modifier = 1f;
+		Program.Frames(2);
+		Input.SetKey(KeyCode.Y, true);
+		Program.Frames(10);
+		Input.SetKey(KeyCode.Y, false);
+		Assert.True(Vector3.Angle(rb.velocity, p.Cam.transform.forward) < 1f && rb.velocity.magnitude > 0.1f, rb.velocity.ToString());
+		Object.Destroy(crate);
+
+		p.pushgripForce = 1000f;
+		var car = new GameObject("car").AddComponent<carscript>();
+		car.transform.position = Ahead(2f);
+		car.RB = car.gameObject.AddComponent<Rigidbody>();
+		car.RB.mass = 800f;
+		var grip = new GameObject("grip") { layer = ItemLayer }.AddComponent<pushgripable>();
+		grip.transform.SetParent(car.transform, false);
+		grip.transform.position = Ahead(1.5f);
+		grip.gameObject.AddComponent<BoxCollider>();
+		grip.car = car;
+		Program.Frames(2);
+		Input.SetKey(KeyCode.Y, true);
+		Program.Frames(2);
+		Assert.True(p.pushgripping);
+		Assert.Same(grip, p.pushgrip);
+		Input.SetKey(KeyCode.W, true);
+		Program.Frames(10);
+		Input.SetKey(KeyCode.W, false);
+		Input.SetKey(KeyCode.Y, false);
+		Assert.True(car.RB.velocity.magnitude > 0.1f, car.RB.velocity.ToString());
+	}
+
+	[Fact]
+	public void EmptyHandsDrinkFromABarrelAndAHeldBottleFillsIt()
+	{
+		fpscontroller p = Player();
+		mainscript.s.pourSpeed = 1f;
+		p.drinkModifier = 1f;
+		p.survival.water = 50f;
+		var barrel = new GameObject("barrel") { layer = ItemLayer };
+		barrel.transform.position = Ahead(1.5f);
+		barrel.AddComponent<BoxCollider>();
+		tankcapscript canister = Canister(barrel, 5f, 10f);
+		Program.Frames(2);
+		Input.SetKey(KeyCode.Mouse0, true);
+		Program.Frames(30);
+		Input.SetKey(KeyCode.Mouse0, false);
+		Program.Frames(2);
+		float drunk = 5f - canister.Tank.F.GetAmount();
+		Assert.True(drunk > 0.1f, drunk.ToString());
+		Assert.True(p.survival.toDrink > 0.1f, p.survival.toDrink.ToString());
+
+		pickupable bottle = Item("bottle", Ahead(1f));
+		bottle.tank = Canister(bottle.gameObject, 2f, 2f).Tank;
+		canister.transform.position = Ahead(2.5f);
+		Program.Frames(2);
+		Press(KeyCode.F);
+		Assert.Same(bottle, p.pickedUp);
+		Input.SetKey(KeyCode.Mouse0, true);
+		Program.Frames(30);
+		Input.SetKey(KeyCode.Mouse0, false);
+		Assert.True(bottle.tank.F.GetAmount() < 2f);
+		Assert.Equal(5f - drunk + (2f - bottle.tank.F.GetAmount()), canister.Tank.F.GetAmount(), 3);
+	}
+
+	[Fact]
+	public void DevModeBuriesTheLookedAtItemWhichCannotBePickedUpUntilDugOut()
+	{
+		fpscontroller p = Player();
+		settingsscript.s.S.BDevMode = true;
+		pickupable item = Item("chest", Ahead(1.5f));
+		item.gameObject.AddComponent<cheatedStuff>();
+		var ground = new GameObject("ground");
+		ground.transform.position = item.transform.position - new Vector3(0f, 50.2f, 0f);
+		ground.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 100f);
+		Program.Frames(2);
+		Press(KeyCode.U);
+		Assert.True(item.tosave.buried);
+		Assert.True(item.RB.isKinematic);
+		Press(KeyCode.F);
+		Assert.Null(p.pickedUp);
+
+		item.transform.position += Vector3.up * 0.3f;
+		Program.Frames(2);
+		Press(KeyCode.F);
+		Assert.Same(item, p.pickedUp);
+		Assert.False(item.tosave.buried);
+	}
+
+	[Fact]
+	public void ASpawnedItemTakesARandomTypeAndScale()
+	{
+		TestGame.NewGame(42);
+		GameObject prefab = Engine.CreatePrefab("Bottle");
+		var tosave = prefab.AddComponent<tosaveitemscript>();
+		tosave.id = itemdatabase.s.items.Count;
+		itemdatabase.s.items.Add(prefab);
+		var types = prefab.AddComponent<randomTypeSelector>();
+		var looks = new GameObject[] { new GameObject("green"), new GameObject("brown") };
+		foreach (GameObject look in looks)
+		{
+			look.transform.SetParent(prefab.transform, false);
+		}
+		types.tipusok = new[] { new randomTypeSelector.tipus { chance = 1f, objects = new[] { looks[0] }, Move = new Transform[0], Target = new Transform[0] }, new randomTypeSelector.tipus { chance = 3f, objects = new[] { looks[1] }, Move = new Transform[0], Target = new Transform[0] } };
+		var scale = prefab.AddComponent<randomScaleScript>();
+		scale.scales = new[] { new randomScaleScript.cscale { one = true, minScale = new Vector3(0.5f, 0.5f, 0.5f), maxScale = new Vector3(2f, 2f, 2f), objs = new[] { looks[0], looks[1] } } };
+		tosave.randoms = new List<randomTypeSelector> { types };
+		tosave.randomScales = new List<randomScaleScript> { scale };
+
+		var seen = new HashSet<int>();
+		for (int i = 0; i < 12; i++)
+		{
+			GameObject item = mainscript.s.Spawn(prefab);
+			randomTypeSelector t = item.GetComponent<randomTypeSelector>();
+			seen.Add(t.rtipus);
+			Assert.True(t.transform.GetChild(t.rtipus).gameObject.activeSelf && !t.transform.GetChild(1 - t.rtipus).gameObject.activeSelf);
+			float s = t.transform.GetChild(0).localScale.x;
+			Assert.True(s >= 0.5f && s <= 2f && t.transform.GetChild(1).localScale == new Vector3(s, s, s), s.ToString());
+		}
+		Assert.Equal(2, seen.Count);
+		Assert.Equal(1, mainscript.s.Spawn(prefab, 1).GetComponent<randomTypeSelector>().rtipus);
+	}
+}

@@ -257,4 +257,65 @@ public class ItemJobTests
 		Assert.Equal(2, seen.Count);
 		Assert.Equal(1, mainscript.s.Spawn(prefab, 1).GetComponent<randomTypeSelector>().rtipus);
 	}
+
+	// A part as its prefab holds it: an item that attaches into a slot.
+	static attachablescript Part(string name, float mass)
+	{
+		pickupable p = Item(name, Ahead(3f), mass);
+		p.tosave.attachable = p.gameObject.AddComponent<attachablescript>();
+		p.tosave.attachable.FStart();
+		return p.tosave.attachable;
+	}
+
+	static partslotscript Slot(Transform parent)
+	{
+		var slot = new GameObject("slot").AddComponent<partslotscript>();
+		slot.transform.SetParent(parent, false);
+		slot.T = slot.transform;
+		return slot;
+	}
+
+	[Fact]
+	public void AWheelTakesItsRadiusAndGripFromItsTyreAndTurnsWithTheSteering()
+	{
+		TestGame.NewGame(42);
+		var car = new GameObject("car").AddComponent<carscript>();
+		car.transform.position = mainscript.s.player.transform.position + new Vector3(5f, 0f, 0f);
+		car.RB = car.gameObject.AddComponent<Rigidbody>();
+		car.gears = new List<carscript.gearclass> { new carscript.gearclass { ratio = -3f }, new carscript.gearclass(), new carscript.gearclass { ratio = 3f } };
+		var hub = new GameObject("hub").AddComponent<wheelgraphicsscript>();
+		hub.transform.SetParent(car.transform, false);
+		hub.W = hub.gameObject.AddComponent<WheelCollider>();
+		hub.car = car;
+		hub.slot = Slot(hub.transform);
+		car.wheels.Add(new carscript.wheelclass { W = hub.W, steer = true });
+		var seat = new GameObject("seat").AddComponent<seatscript>();
+		seat.transform.SetParent(car.transform, false);
+		seat.Car = car;
+		seat.driverSeat0 = true;
+
+		attachablescript rim = Part("rim", 15f);
+		wheelscript wheel = rim.tosave.P.wheel = rim.gameObject.AddComponent<wheelscript>();
+		wheel.mass = rim.GetComponent<massScript>();
+		wheel.data = rim.gameObject.AddComponent<dataonmountscript>();
+		wheel.gumi = Slot(rim.transform);
+		wheel.felniRadius = 0.3f;
+		attachablescript tyre = Part("tyre", 10f);
+		gumiscript gumi = tyre.tosave.P.gumi = tyre.gameObject.AddComponent<gumiscript>();
+		gumi.radius = 0.45f; gumi.slip1 = 1.5f; gumi.slip2 = 2f;
+		hub.slot.Craft(rim);
+		Program.Frames(70);
+		Assert.Equal(0.3f, hub.W.radius);
+		wheel.gumi.Craft(tyre);
+		Program.Frames(70);
+		Assert.Equal(0.45f, hub.W.radius);
+		Assert.Equal(1.5f, hub.W.forwardFriction.stiffness);
+		Assert.Equal(2f, hub.W.sidewaysFriction.stiffness);
+
+		seat.GetIn();
+		Input.SetKey(KeyCode.D, true);
+		Program.Frames(60);
+		Input.SetKey(KeyCode.D, false);
+		Assert.Equal(car.steerAngle, hub.W.steerAngle, 1);
+	}
 }

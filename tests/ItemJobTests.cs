@@ -318,4 +318,59 @@ public class ItemJobTests
 		Input.SetKey(KeyCode.D, false);
 		Assert.Equal(car.steerAngle, hub.W.steerAngle, 1);
 	}
+
+	[Fact]
+	public void AHitchedTrailerMovesItsCentreOfMassAndFollowsTheTowingCarsLights()
+	{
+		TestGame.NewGame(42);
+		var car = new GameObject("car").AddComponent<carscript>();
+		car.transform.position = mainscript.s.player.transform.position + new Vector3(5f, 0f, 0f);
+		car.RB = car.gameObject.AddComponent<Rigidbody>();
+		car.gears = new List<carscript.gearclass> { new carscript.gearclass { ratio = -3f }, new carscript.gearclass(), new carscript.gearclass { ratio = 3f } };
+		var carLights = car.gameObject.AddComponent<rearlights>();
+		carLights.car = car;
+		Transform hitch = new GameObject("hitch").transform;
+		hitch.SetParent(car.transform, false);
+		hitch.localPosition = new Vector3(0f, 0f, -2f);
+
+		GameObject gripPrefab = Engine.CreatePrefab("Grip");
+		gripPrefab.AddComponent<Rigidbody>();
+		gripPrefab.AddComponent<tosaveitemscript>();
+		gripPrefab.AddComponent<attachablescript>();
+		gripPrefab.AddComponent<massScript>();
+		gripPrefab.AddComponent<BoxCollider>();
+		gripPrefab.AddComponent<pickupable>().cols = new List<layerScript> { gripPrefab.AddComponent<layerScript>() };
+		var trailer = new GameObject("trailer").AddComponent<utanfutoscript>();
+		trailer.transform.position = car.transform.position + new Vector3(0f, 0f, -4f);
+		trailer.RB = trailer.gameObject.AddComponent<Rigidbody>();
+		trailer.attachedCenter = new GameObject("attached").transform;
+		trailer.attachedCenter.SetParent(trailer.transform, false);
+		trailer.attachedCenter.localPosition = new Vector3(0f, 0f, 1f);
+		trailer.detachedCenter = new GameObject("detached").transform;
+		trailer.detachedCenter.SetParent(trailer.transform, false);
+		var lights = trailer.gameObject.AddComponent<rearlights>();
+		lights.utanfuto = trailer;
+		var grip = trailer.gameObject.AddComponent<attachgripscript>();
+		grip.GripPrefab = gripPrefab;
+		grip.GripPos = trailer.attachedCenter;
+		grip.J = trailer.gameObject.AddComponent<ConfigurableJoint>();
+		grip.utanfuto = trailer;
+		grip.tosaveitem = trailer.gameObject.AddComponent<tosaveitemscript>();
+		grip.tosaveitem.attachgrip = grip;
+		savedatascript.s.InitAfterSpawn(trailer.gameObject, savedatascript.s.GetNewKey());
+		attachablescript hook = grip.tosaveitem.attachable;
+		savedatascript.s.InitAfterSpawn(hook.gameObject, savedatascript.s.GetNewKey());
+		Program.Frames(2);
+		Assert.Same(grip.Grip, hook.gameObject);
+		Assert.Same(hook.GetComponent<Rigidbody>(), grip.J.connectedBody);
+
+		hook.Attach(hitch);
+		Program.Frames(2);
+		Assert.Equal(new Vector3(0f, 0f, 1f), trailer.RB.centerOfMass);
+		Assert.Same(car, lights.currentCar);
+		hook.Detach();
+		Program.Frames(2);
+		Assert.Equal(Vector3.zero, trailer.RB.centerOfMass);
+		Assert.Null(lights.currentCar);
+	}
 }

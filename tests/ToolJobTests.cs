@@ -290,4 +290,51 @@ public class ToolJobTests
 		Program.Frames(1);
 		Assert.Equal(before, mainscript.s.Mirrors.Count);
 	}
+
+	static mainscript.radioCH Station(float fr, bool custom, params AudioClip[] music)
+	{
+		return new mainscript.radioCH { FR = fr, custom = custom, music = music.ToList(), talk = new List<AudioClip>(), musicVolume = new List<float>(), talkVolume = new List<float>(),
+			musicHoliday = music.Select(m => mainscript.holiday.none).ToList(), talkHoliday = new List<mainscript.holiday>(), avaiableMusic = new List<int>(), avaiableTalk = new List<int>() };
+	}
+
+	[Fact]
+	public void ARadioPlaysTheStationItIsTunedToAndTheCustomStationPlaysASongOfTheFolder()
+	{
+		TestGame.NewGame(42);
+		WalkSounds();
+		settingsscript.s.S.BCustomRadio = true;
+		Directory.CreateDirectory(settingsscript.s.S.SCustomRadioPath);
+		File.WriteAllBytes(Path.Combine(settingsscript.s.S.SCustomRadioPath, "my song.ogg"), new byte[16]);
+		AudioClip song = AudioClip.Create("station song", 44100 * 60, 1, 44100, false);
+		mainscript.s.radioChs = new List<mainscript.radioCH> { Station(100f, false, song), Station(90f, true) };
+		mainscript.s.radioChsAM = new List<mainscript.radioCH>();
+		mainscript.s.FRTFM = 1f;
+		var radio = new GameObject("radio").AddComponent<radioscript>();
+		radio.FMmin = 80f; radio.FMmax = 110f; radio.FMStep = 0.1f;
+		radio.electronics = radio.gameObject.AddComponent<electronicsscript>();
+		radio.electronics.maxOutput = 1f;
+		radio.Bvolume = new GameObject("volume").AddComponent<usablescript>();
+		radio.Btune = new GameObject("tune").AddComponent<usablescript>();
+		radio.Bvolume.tuneAble = radio.Btune.tuneAble = true;
+		radio.SS = new GameObject("static").AddComponent<AudioSource>();
+		radio.SC = new GameObject("channel").AddComponent<AudioSource>();
+		radio.SC2 = new GameObject("channel2").AddComponent<AudioSource>();
+		radio.RS = radio.gameObject.AddComponent<MeshRenderer>();
+		radio.RMutato = radio.SS.gameObject.AddComponent<MeshRenderer>();
+		Program.Frames(5);
+		Assert.Same(song, mainscript.s.radioChs[0].currentClip);
+		Assert.Equal("my song", mainscript.s.radioChs[1].currentClip.name);
+
+		radio.Bvolume.tempTunedFloat = 1f;
+		radio.Btune.tempTunedFloat = 2f / 3f;
+		Program.Frames(5);
+		Assert.True(radio.ON);
+		Assert.Equal(100f, radio.FR, 2);
+		Assert.Same(song, radio.SC.clip);
+		Assert.Equal(1f, radio.SC.volume, 2);
+		radio.Btune.tempTunedFloat = 1f / 3f;
+		Program.Frames(5);
+		Assert.Same(mainscript.s.radioChs[1].currentClip, radio.SC.clip);
+		Assert.Same(radio, mainscript.s.radioChs[1].radio);
+	}
 }

@@ -118,7 +118,10 @@ public class mapSettingScript : MonoBehaviour
 
 	void Update()
 	{
-		if (!started) return;
+		if (!started)
+		{
+			return;
+		}
 		UpdGenArounds();
 		foreach (roadGenScript r in roadGens)
 		{
@@ -147,8 +150,14 @@ public class mapSettingScript : MonoBehaviour
 	{
 		for (int i = genArounds.Count - 1; i >= 0; i--)
 		{
-			if (genArounds[i].t == null) genArounds.RemoveAt(i);
-			else genArounds[i].upos = genArounds[i].t.position;
+			if (genArounds[i].t == null)
+			{
+				genArounds.RemoveAt(i);
+			}
+			else
+			{
+				genArounds[i].upos = genArounds[i].t.position;
+			}
 		}
 	}
 
@@ -164,7 +173,10 @@ public class mapSettingScript : MonoBehaviour
 			for (int y = -half; y < _count - half; y++) for (int x = -half; x < _count - half; x++)
 			{
 				Vector3d c = mainscript.GetChunkPos(mainscript.GlobalFromUnityPos(g.upos), x, y, _chunkSize);
-				if (!result.Contains(c)) result.Add(c);
+				if (!result.Contains(c))
+				{
+					result.Add(c);
+				}
 			}
 		}
 		return result;
@@ -234,14 +246,23 @@ public class mapSettingScript : MonoBehaviour
 
 	public void UpdThumbleweeds()
 	{
-		if (thumbleweeds == null || !syncScript.IsHostOrSingle()) return;
+		if (thumbleweeds == null || !syncScript.IsHostOrSingle())
+		{
+			return;
+		}
 		for (int i = 0; i < thumbleweeds.Count; i++)
 		{
 			thumbleweedClass tc = thumbleweeds[i];
 			tc.thumbleweeds.RemoveAll(x => x == null);
-			if (tc.thumbleweeds.Count >= tc.maxCount) continue;
+			if (tc.thumbleweeds.Count >= tc.maxCount)
+			{
+				continue;
+			}
 			Vector3d gpos = mainscript.GlobalFromUnityPos(mainscript.s.player.transform.position + Quaternion.Euler(0f, Random.Range(0f, 360f), 0f) * Vector3.forward * tc.spawnDist);
-			if (terrainSettings != null) gpos.y = terrainSettings.Height(gpos, RoadsNear(gpos));
+			if (terrainSettings != null)
+			{
+				gpos.y = terrainSettings.Height(gpos, RoadsNear(gpos));
+			}
 			GameObject g = Instantiate(tc.prefab, mainscript.UnityPosFromGlobal(gpos) + Vector3.up * tc.spawnHeight, Quaternion.Euler(0f, Random.Range(0f, 360f), 0f));
 			// The index is set before the start, which adds the tumbleweed to this list.
 			g.GetComponent<thumbleweedScript>().tumbleweedindex = i;

@@ -58,7 +58,7 @@ public static class Program
 	public static void SaveGame(string name)
 	{
 		menuhandler.s.PressedSaveLoad();
-		menuhandler.s.saveScreen.TextSaveNameInput.text = name;
+		menuhandler.s.saveScreen.InputFieldSaveName.text = name;
 		menuhandler.s.saveScreen.PressedSave();
 		// A save of that name exists: the screen asks before it overwrites.
 		if (menuhandler.s.saveScreen.ButtonSaveYesNo.activeSelf) menuhandler.s.saveScreen.PressedSaveYes();

@@ -37,6 +37,8 @@ public static class Scene
 		pois.roadgen = roads;
 		pois.genNearRoad = pois.genDistant = pois.roadAffects = true;
 		pois.placeStartHouse = true;
+		// The default map leaves the start house's place unset: it stands by the road at the origin.
+		pois.startHousePos = null;
 		pois.chunkSize = 1000f; pois.minDistBetween = 100f; pois.minCount = 2; pois.maxCount = 5;
 		pois.mainRoadPOIChance = pois.sideRoadPOIChance = pois.farPOIChance = 1f;
 		pois.noDistTerrainDrawSetting = pois.minDrawSetting = pois.maxDrawSetting = new poiGenScript.drawDistSetting { placeDistance = 800f, lodDistance = 800f, removeDistance = 1000f };
@@ -67,6 +69,9 @@ public static class Scene
 		menu.bspMapPrefab = bspMap;
 		menu.imageMapPrefab = imageMap;
 		var settings = Obj<settingsscript>(menu.gameObject, "settings");
+		// The settings and save screens are their own windows, closed until opened.
+		menu.SettingsObject = settings.gameObject;
+		settings.gameObject.SetActive(false);
 		// The settings menu's checkboxes, each bound to a bool of the settings; the 20th is VR.
 		string[] toggles = { "BAlwaysShowFood", "BAlwaysShowHP", "BAlwaysShowPiss", "BAlwaysShowShit", "BAlwaysShowWater", "BAntialiasing", "BAutoClutch", "BAutoRun", "BAutoSave", "BAutoShift",
 			"BCloudShadow", "BCrosshair", "BOldCrosshair", "BCustomRadio", "BDevMode", "BDof", "BEnableShadows", "BFog", "BGrass", "BVR" };
@@ -76,6 +81,12 @@ public static class Scene
 		Obj<gamemodesettingsscript>(root, "gamemode");
 		Obj<savedatascript>(root, "savedata");
 		var saveScreen = Obj<newSaveScreenScript>(root, "saveScreen");
+		menu.SaveLoadObject = saveScreen.gameObject;
+		saveScreen.gameObject.SetActive(false);
+		// The save name's text is the name field's own text.
+		saveScreen.InputFieldSaveName = Child("InputFieldSaveName", saveScreen.transform).AddComponent<TMP_InputField>();
+		saveScreen.TextSaveNameInput = Child("Text", saveScreen.InputFieldSaveName.transform).AddComponent<TextMeshProUGUI>();
+		saveScreen.InputFieldSaveName.textComponent = saveScreen.TextSaveNameInput;
 		for (int i = 0; i < 3; i++) saveScreen.AutoSaveReferences.Add(new newSaveScreenScript.savereference("", null, false));
 		// Six save buttons a page and three autosave buttons.
 		Widgets(saveScreen, 6, "ButtonGameObjects", "ButtonImages", "ButtonSelections", "ButtonNameTexts");
@@ -103,7 +114,7 @@ public static class Scene
 		// The multiplayer module's object is a root object of its own: it is kept across scene loads.
 		var net = new GameObject("networking");
 		net.SetActive(false);
-		Obj<AlletraSteamP2PBase.networkingScript>(net, "networking");
+		net.AddComponent<AlletraSteamP2PBase.networkingScript>();
 		Obj<AlletraSteamP2PBase.SteamP2PNetworkingUnderTheHoodScript>(net, "hood");
 		Obj<AlletraSteamP2PBase.SteamP2PMenuHandlerScript>(net, "multiplayerMenu");
 		var sync = Obj<syncScript>(root, "sync");

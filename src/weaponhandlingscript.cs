@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The player's melee swing. Attack starts the swing animation; the animation's state opens and
 /// closes the hit window (AttackStart, AttackEnd), and while it is open every breakable within
-/// reach of the held weapon takes one hit per swing.
+/// reach of the held weapon takes one hit per swing. What is in reach when the swing first meets
+/// something takes the swing's hit (weaponscript.Hit) once, so food split by it is not struck again.
 /// </summary>
 public class weaponhandlingscript : MonoBehaviour
 {
@@ -13,6 +14,7 @@ public class weaponhandlingscript : MonoBehaviour
     public bool attacking;
     public meleeweaponscript current;
     private List<breakablescript> hitNow = new List<breakablescript>();
+    private List<Transform> hitRoots = new List<Transform>();
 
     private void Awake()
     {
@@ -29,6 +31,7 @@ public class weaponhandlingscript : MonoBehaviour
     {
         attacking = true;
         hitNow.Clear();
+        hitRoots.Clear();
     }
 
     public void AttackEnd()
@@ -40,6 +43,7 @@ public class weaponhandlingscript : MonoBehaviour
     {
         if (!attacking || current == null)
             return;
+        bool firstContact = hitRoots.Count == 0;
         foreach (Collider c in Physics.OverlapSphere(current.transform.position, current.reach))
         {
             breakablescript b = c.GetComponentInParent<breakablescript>();
@@ -47,6 +51,12 @@ public class weaponhandlingscript : MonoBehaviour
             {
                 hitNow.Add(b);
                 b.Damage(current.damage, false, false);
+            }
+            Transform root = c.transform.root;
+            if (firstContact && root != current.transform.root && !hitRoots.Contains(root))
+            {
+                hitRoots.Add(root);
+                weaponscript.Hit(c, c.ClosestPoint(current.transform.position), -current.transform.forward, current.transform.forward, current.damage);
             }
         }
     }

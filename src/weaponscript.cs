@@ -216,6 +216,7 @@ public class weaponscript : MonoBehaviour
             breakablescript b = best.collider.GetComponentInParent<breakablescript>();
             if (b != null)
                 b.Damage(dmg, true, false);
+            Hit(best.collider, best.point, best.normal, transform.forward, dmg);
         }
         mainscript.s.Shoot(transform.position, transform.forward, end);
         int s = Random.Range(0, shotClips.Length);
@@ -223,6 +224,31 @@ public class weaponscript : MonoBehaviour
         if (syncScript.IsConnected() && tosave != null)
             syncScript.s.SendWeaponShot(tosave.idInSave, 0, s);
         SWeapon();
+    }
+
+    /// <summary>
+    /// What a shot or a melee hit reaches besides a breakable: food splits, another player takes
+    /// the damage on its own side, and the surface hit (Metal, Flesh, Wood, Plant, other on layer
+    /// 23) picks the hit effect, sprayed along _normal.
+    /// </summary>
+    public static void Hit(Collider _c, Vector3 _point, Vector3 _normal, Vector3 _dir, float _dmg)
+    {
+        ediblescript food = _c.GetComponentInParent<ediblescript>();
+        if (food != null)
+        {
+            food.Shot(false);
+        }
+        mpplayerscript mp = _c.GetComponentInParent<mpplayerscript>();
+        if (mp != null)
+        {
+            syncScript.s.SendDmgPlayer(mp, _dmg, _dir);
+        }
+        int decal = mainscript.GetDecal(_c);
+        if (decal > 0)
+        {
+            mainscript.particle[] effects = { mainscript.particle.spark, mainscript.particle.blood, mainscript.particle.wood, mainscript.particle.plant, mainscript.particle.sand };
+            mainscript.s.Particle(effects[decal - 1], _point, _normal, 10);
+        }
     }
 
     /// <summary>

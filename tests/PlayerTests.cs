@@ -13,14 +13,21 @@ public class PlayerTests
 	{
 		TestGame.NewGame(42);
 		fpscontroller p = Player();
+		// The start house stands along its road: the body starts turned as the house is.
+		float y0 = p.BodyRot.eulerAngles.y;
 		Input.SetAxis("Mouse X", 30f);
 		Input.SetAxis("Mouse Y", -20f);
 		Program.Frames(1);
 		Input.SetAxis("Mouse X", 0f);
 		Input.SetAxis("Mouse Y", 0f);
-		Assert.Equal(30f, p.BodyRot.eulerAngles.y, 2);
+		Assert.Equal(30f, Mathf.DeltaAngle(y0, p.BodyRot.eulerAngles.y), 2);
 		Assert.Equal(20f, p.Th.localEulerAngles.x, 2);
 
+		// The house's floor, which the feet stand on.
+		var floor = new GameObject("floor").AddComponent<BoxCollider>();
+		floor.size = new Vector3(20f, 0.2f, 20f);
+		floor.transform.position = p.transform.position + new Vector3(0f, -1.1f, 0f);
+		Program.Frames(3);
 		Input.SetKey(KeyCode.W, true);
 		Program.Frames(1);
 		Vector3 v = p.RB.velocity;

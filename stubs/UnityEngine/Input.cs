@@ -19,28 +19,28 @@ namespace UnityEngine
 	public static partial class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), heldLastFrame = new HashSet<KeyCode>();
-		static readonly HashSet<string> buttons = new HashSet<string>(), buttonsLastFrame = new HashSet<string>();
+		// Virtual buttons as Unity's default input maps them to keys: "Cancel" is Escape.
+		static readonly Dictionary<string, KeyCode> buttons = new Dictionary<string, KeyCode> { { "Cancel", KeyCode.Escape } };
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		/// <summary>Characters typed this frame; the host sets it, it empties after each frame.</summary>
 		public static string inputString = "";
 		public static Vector2 mouseScrollDelta;
-		public static bool anyKey => held.Count > 0 || buttons.Count > 0;
+		public static bool anyKey => held.Count > 0;
 
-		// The host's side: hold or release keys and virtual buttons, set axes.
+		// The host's side: hold or release keys, set axes.
 		public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
 		public static void SetAxis(string name, float value) { axes[name] = value; }
-		public static void ResetAll() { held.Clear(); heldLastFrame.Clear(); buttons.Clear(); buttonsLastFrame.Clear(); axes.Clear(); inputString = ""; }
+		public static void ResetAll() { held.Clear(); heldLastFrame.Clear(); axes.Clear(); inputString = ""; }
 		internal static void EndFrame()
 		{
 			heldLastFrame.Clear(); heldLastFrame.UnionWith(held);
-			buttonsLastFrame.Clear(); buttonsLastFrame.UnionWith(buttons);
 			inputString = "";
 		}
 
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !heldLastFrame.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => !held.Contains(key) && heldLastFrame.Contains(key);
-		public static bool GetButtonDown(string name) => buttons.Contains(name) && !buttonsLastFrame.Contains(name);
+		public static bool GetButtonDown(string name) => buttons.TryGetValue(name, out KeyCode key) && GetKeyDown(key);
 		public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
 	}
 }

@@ -158,7 +158,8 @@ namespace UnityEngine
 		{
 			hit = default;
 			Bounds b = c.bounds;
-			if (!b.IntersectRay(ray, out float d) || d > maxDistance) return false;
+			// As in Unity, a ray that starts inside a collider does not hit it.
+			if (b.Contains(ray.origin) || !b.IntersectRay(ray, out float d) || d > maxDistance) return false;
 			Vector3 p = ray.GetPoint(d);
 			Vector3 n = Vector3.zero, rel = p - b.center;
 			float best = -1f;
@@ -167,7 +168,6 @@ namespace UnityEngine
 				float e = b.extents[i] > 0 ? Math.Abs(rel[i]) / b.extents[i] : 1f;
 				if (e > best) { best = e; n = Vector3.zero; n[i] = Math.Sign(rel[i]) == 0 ? 1 : Math.Sign(rel[i]); }
 			}
-			if (b.Contains(ray.origin)) n = -ray.direction;
 			hit = new RaycastHit { col = c, point = p, normal = n, distance = d };
 			return true;
 		}
@@ -229,7 +229,8 @@ namespace UnityEngine
 					Collider o = all[j];
 					if (o == t || (o.isTrigger && o.GetInstanceID() < t.GetInstanceID() && now.Contains((o, t)))) continue;
 					if (bodies[i] == null && bodies[j] == null && !(o is CharacterController) && !(t is CharacterController)) continue;
-					if (o.transform.IsChildOf(t.transform) && bodies[j] == bodies[i]) continue;
+					// Colliders of one rigidbody do not meet each other, as in Unity.
+					if (bodies[j] == bodies[i] && (bodies[i] != null || o.transform.IsChildOf(t.transform))) continue;
 					if (t.ignored.Contains(o) || !bounds[i].Intersects(bounds[j])) continue;
 					now.Add((t, o));
 				}

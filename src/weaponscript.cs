@@ -33,7 +33,9 @@ public class weaponscript : MonoBehaviour
     private void Start()
     {
         if (tosave == null)
+        {
             tosave = GetComponentInParent<tosaveitemscript>();
+        }
         ammo.w = this;
         Refresh(false);
     }
@@ -65,15 +67,21 @@ public class weaponscript : MonoBehaviour
         if (_unload)
         {
             if (_ammo != null)
+            {
                 _ammo.Reload(ammo, ammo.GetAmmo());
+            }
             if (mag != null && ammo.GetAmmo() <= 0f)
+            {
                 hasMag = false;
+            }
         }
         else
         {
             ammo.Reload(_ammo, ammo.max);
             if (_ammo.isMag)
+            {
                 hasMag = true;
+            }
             if (breakT != null)
             {
                 nowReloading = true;
@@ -93,9 +101,13 @@ public class weaponscript : MonoBehaviour
         FRValue = _to;
         StopAllCoroutines();
         if (_from != _to && gameObject.activeInHierarchy)
+        {
             StartCoroutine(Break(_from, _to));
+        }
         else
+        {
             SetBreak(_to);
+        }
     }
 
     private IEnumerator Break(float _from, float _to)
@@ -111,7 +123,9 @@ public class weaponscript : MonoBehaviour
     private void SetBreak(float _v)
     {
         if (breakT != null)
+        {
             breakT.localRotation = Quaternion.Euler(breakRot * _v);
+        }
     }
 
     /// <summary>
@@ -120,20 +134,26 @@ public class weaponscript : MonoBehaviour
     public void Refresh(bool _send)
     {
         if (mag != null)
+        {
             mag.SetActive(hasMag);
+        }
         if (revolver != null)
         {
             revolver.SetCount((int)ammo.GetAmmo());
             revolver.LoadedFromSave();
         }
         if (_send)
+        {
             SWeapon();
+        }
     }
 
     public void SWeapon()
     {
         if (!syncScript.IsConnected() || tosave == null)
+        {
             return;
+        }
         syncScript.s.SendWeapon(tosave.idInSave, nowReloading, FRValue, hasMag, (bbgun != null) ? bbgun.power : 0, (revolver != null) ? revolver.Mask() : 0, (revolver != null) ? revolver.CylinderRotated : 0);
     }
 
@@ -142,19 +162,27 @@ public class weaponscript : MonoBehaviour
         nowReloading = _nowReloading;
         reloadStart = Time.time;
         if (_fr != FRValue)
+        {
             Csoletores(FRValue, _fr);
+        }
         hasMag = _hasmag;
         if (bbgun != null)
+        {
             bbgun.power = _bbgunPower;
+        }
         if (revolver != null)
         {
             for (int i = 0; i < revolver.bullets.Length; i++)
+            {
                 revolver.bullets[i] = (_revolverBullets & (1 << i)) != 0;
+            }
             revolver.RotateTo(_cylinderRotated);
             revolver.LoadedFromSave();
         }
         else if (mag != null)
+        {
             mag.SetActive(hasMag);
+        }
     }
 
     private void Update()
@@ -167,7 +195,9 @@ public class weaponscript : MonoBehaviour
         }
         fpscontroller p = mainscript.s.player;
         if (p != null && tosave != null && p.inHandP == tosave.P && p.input.lmbDown)
+        {
             Shoot();
+        }
     }
 
     /// <summary>
@@ -178,13 +208,17 @@ public class weaponscript : MonoBehaviour
     public void Shoot()
     {
         if (nowReloading)
+        {
             return;
+        }
         bool loaded = HasMag() && ammo.GetAmmo() >= 1f && (revolver == null || revolver.bullets[revolver.CylinderRotated]) && (bbgun == null || bbgun.power > 0);
         if (!loaded)
         {
             Sound(1, Random.Range(0, emptyClips.Length));
             if (revolver != null)
+            {
                 revolver.RotateTo(revolver.CylinderRotated + 1);
+            }
             return;
         }
         ammo.Decrease(1f);
@@ -200,7 +234,7 @@ public class weaponscript : MonoBehaviour
             revolver.RotateTo(revolver.CylinderRotated + 1);
         }
         Vector3 end = transform.position + transform.forward * range;
-        RaycastHit best = default;
+        RaycastHit best = default(RaycastHit);
         bool hit = false;
         foreach (RaycastHit h in Physics.RaycastAll(transform.position, transform.forward, range, shootLayer))
         {
@@ -215,14 +249,18 @@ public class weaponscript : MonoBehaviour
             end = best.point;
             breakablescript b = best.collider.GetComponentInParent<breakablescript>();
             if (b != null)
+            {
                 b.Damage(dmg, true, false);
+            }
             Hit(best.collider, best.point, best.normal, transform.forward, dmg);
         }
         mainscript.s.Shoot(transform.position, transform.forward, end);
         int s = Random.Range(0, shotClips.Length);
         Sound(0, s);
         if (syncScript.IsConnected() && tosave != null)
+        {
             syncScript.s.SendWeaponShot(tosave.idInSave, 0, s);
+        }
         SWeapon();
     }
 
@@ -266,6 +304,8 @@ public class weaponscript : MonoBehaviour
     {
         AudioClip[] clips = (_soundType == 0) ? shotClips : emptyClips;
         if (_sound < clips.Length)
+        {
             mainscript.PlayClipAtPoint(clips[_sound], transform.position, volume, true, mainscript.AudioPriorities[4]);
+        }
     }
 }

@@ -22,11 +22,13 @@ public class BodyCameraTests
 		mainscript.s.pourSpeed = 1f;
 		p.FmaxLean = 0.3f;
 		p.FleanAngle = 20f;
+		// The start house faces its road: turns are from the player's starting yaw.
+		float yaw = p.BodyRot.eulerAngles.y;
 		Input.SetAxis("Mouse X", 30f);
 		Input.SetAxis("Mouse Y", -20f);
 		Program.Frames(1);
 		Input.SetAxis("Mouse Y", 0f);
-		Assert.Equal(30f, p.Cam.transform.eulerAngles.y, 2);
+		Assert.Equal(30f, Mathf.DeltaAngle(yaw, p.Cam.transform.eulerAngles.y), 2);
 		Assert.Equal(20f, p.Cam.transform.eulerAngles.x, 2);
 
 		Input.SetAxis("Mouse X", 0f);
@@ -43,7 +45,7 @@ public class BodyCameraTests
 		Input.SetAxis("Mouse X", 50f);
 		Program.Frames(1);
 		Assert.True(p.Bleaning);
-		Assert.Equal(30f, p.BodyRot.eulerAngles.y, 2);
+		Assert.Equal(30f, Mathf.DeltaAngle(yaw, p.BodyRot.eulerAngles.y), 2);
 		Assert.Equal(350f, p.Cam.transform.eulerAngles.z, 2);
 		Assert.Equal(0.15f, p.Cam.transform.localPosition.x, 3);
 		Input.SetAxis("Mouse X", -100f);

@@ -130,6 +130,8 @@ public class ItemJobTests
 	public void ThePushKeyPushesAnObjectAndAGripSteersAVehicle()
 	{
 		fpscontroller p = Player();
+		// A grip is taken and pushed standing on a floor.
+		new GameObject("floor").AddComponent<BoxCollider>().transform.position = p.transform.position + new Vector3(0f, -1.6f, 0f);
 		p.pushLayer = 1 << ItemLayer;
 		mainscript.s.pushForce = 100f;
 		var crate = new GameObject("crate") { layer = ItemLayer };

@@ -132,10 +132,11 @@ public class LoadSettingsTests
 		p.ppc.PMain.TryGetSettings(out ColorGrading grading);
 		Assert.Equal(GradingMode.External, grading.gradingMode.value);
 		Assert.Same(p.ppc.LutSepia, grading.ldrLut.value);
+		float yaw = p.BodyRot.eulerAngles.y;
 		Input.SetAxis("Mouse X", 10f);
 		Program.Frames(1);
 		Input.SetAxis("Mouse X", 0f);
-		Assert.Equal(20f, p.BodyRot.eulerAngles.y, 2);
+		Assert.Equal(20f, Mathf.DeltaAngle(yaw, p.BodyRot.eulerAngles.y), 2);
 
 		TestGame.MainMenu(true);
 		Assert.False(settingsscript.s.tabMisc.toggles.Find(t => t.setting == "BPostProcessing").toggle.isOn);

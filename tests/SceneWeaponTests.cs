@@ -49,6 +49,8 @@ public class SceneWeaponTests
 		TestGame.NewGame(42);
 		fpscontroller p = mainscript.s.player;
 		Transform cam = p.Cam.transform;
+		// Facing along z: the stand-in's colliders are their world-axis bounds, so the wall lies square.
+		p.Teleport(p.transform.position, Vector3.zero);
 		var wall = new GameObject("wall").AddComponent<BoxCollider>();
 		wall.size = new Vector3(4f, 4f, 0.2f);
 		wall.transform.SetPositionAndRotation(cam.position + cam.forward * 3f, cam.rotation);

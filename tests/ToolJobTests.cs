@@ -126,6 +126,50 @@ public class ToolJobTests
 		Assert.Equal(0.3f, (elbow.position - shoulder.position).magnitude, 3);
 	}
 
+	// A body item whose two limbs are its ragdoll's children, as a ragdoll prefab holds them.
+	static GameObject RagdollPrefab()
+	{
+		GameObject body = Engine.CreatePrefab("Body");
+		var tosave = body.AddComponent<tosaveitemscript>();
+		tosave.id = itemdatabase.s.items.Count;
+		tosave.ragdollPos = body.AddComponent<ragdollchildpos>();
+		tosave.ragdollPos.childs = new[] { new GameObject("arm").transform, new GameObject("leg").transform };
+		foreach (Transform limb in tosave.ragdollPos.childs)
+		{
+			limb.SetParent(body.transform, false);
+		}
+		tosave.ragdollPos.ps = new pickupable[0];
+		tosave.ragdollPos.joints = new jointHelpScript[0];
+		itemdatabase.s.items.Add(body);
+		return body;
+	}
+
+	[Fact]
+	public void ARagdollsPoseIsSavedWithTheGameAndLoadedBack()
+	{
+		TestGame.NewGame(42);
+		ragdollchildpos body = mainscript.s.Spawn(RagdollPrefab()).GetComponent<ragdollchildpos>();
+		Program.Frames(2);
+		body.childs[0].position = body.transform.position + new Vector3(1f, 2f, 3f);
+		body.childs[0].eulerAngles = new Vector3(0f, 90f, 30f);
+		body.childs[1].position = body.transform.position + new Vector3(-2f, 0.5f, 1f);
+		Vector3d[] poss = body.childs.Select(c => mainscript.GlobalFromUnityPos(c.position)).ToArray();
+		Quaternion arm = body.childs[0].rotation;
+		Program.SaveGame("ragdoll");
+
+		TestGame.MainMenu(true);
+		Engine.RegisterScene(menuhandler.sceneName, () => { Scene.Build(); RagdollPrefab(); });
+		Program.LoadGame("ragdoll");
+		ragdollchildpos loaded = null;
+		for (int i = 0; i < 120 && (loaded == null || !loaded.GetComponent<tosaveitemscript>().loaded); i++) { Program.Frames(1); loaded = Object.FindObjectOfType<ragdollchildpos>(); }
+		Assert.NotNull(loaded);
+		for (int i = 0; i < 2; i++)
+		{
+			Assert.True((mainscript.GlobalFromUnityPos(loaded.childs[i].position) - poss[i]).magnitude < 0.01, loaded.childs[i].position.ToString());
+		}
+		Assert.Equal(0f, Quaternion.Angle(arm, loaded.childs[0].rotation), 1);
+	}
+
 	[Fact]
 	public void InterferenceDimsTheElectronicsWhichRecoverAsItFades()
 	{

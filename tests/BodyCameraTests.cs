@@ -5,14 +5,6 @@ public class BodyCameraTests
 {
 	static fpscontroller Player() => mainscript.s.player;
 
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Program.Frames(1);
-		Input.SetKey(key, false);
-		Program.Frames(1);
-	}
-
 	[Fact]
 	public void LookTurnsTheCameraZoomNarrowsItLeanTiltsItAndTheBladderEmptiesWhileRelieving()
 	{
@@ -77,7 +69,7 @@ public class BodyCameraTests
 		Assert.False(mainscript.s.menu.Tab.activeSelf);
 		Item(p.Cam.transform.position + p.Cam.transform.forward * 1.5f);
 		Program.Frames(1);
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F);
 		Program.Frames(1);
 		Assert.True(p.canTab);
 		Assert.True(mainscript.s.menu.Tab.activeSelf);
@@ -123,20 +115,20 @@ public class BodyCameraTests
 		fpscontroller p = Player();
 		seatscript seat = Seat(true);
 		Program.Frames(1);
-		Press(KeyCode.E);
+		TestGame.Press(KeyCode.E);
 		Program.Frames(1);
 		Assert.Same(seat, p.seat);
 		Assert.True(p.Bdriving);
 
-		Press(KeyCode.F5);
+		TestGame.Press(KeyCode.F5);
 		Assert.True(p.camView);
 		Assert.True(p.otherView());
 		Assert.False(p.drinkCol.enabled);
-		Press(KeyCode.F5);
+		TestGame.Press(KeyCode.F5);
 		Assert.False(p.camView);
 		Assert.True(p.drinkCol.enabled);
 
-		Press(KeyCode.F5);
+		TestGame.Press(KeyCode.F5);
 		p.GetOut(p.transform.position + Vector3.up, false);
 		Program.Frames(1);
 		Assert.False(p.Bdriving);
@@ -150,7 +142,7 @@ public class BodyCameraTests
 		fpscontroller p = Player();
 		Seat(false);
 		Program.Frames(1);
-		Press(KeyCode.E);
+		TestGame.Press(KeyCode.E);
 		Program.Frames(1);
 		Assert.True(p.Bsitting);
 		Assert.False(p.Bdriving);

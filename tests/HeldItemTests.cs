@@ -20,11 +20,11 @@ public class HeldItemTests
 		mainscript.s.Audio.AddComponent<stimulscript>();
 		ediblescript apple = Food(Item(p, "apple"), 2, 20f);
 		apple.destroyOnEnd = true;
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 15);
 		float eaten = sv.food + sv.toEat;
-		Press(KeyCode.Mouse0);
+		TestGame.Press(KeyCode.Mouse0, 1, 15);
 		Assert.Equal(eaten + 10f, sv.food + sv.toEat, 0.1f);
-		Press(KeyCode.Mouse0);
+		TestGame.Press(KeyCode.Mouse0, 1, 15);
 		Assert.Equal(eaten + 20f, sv.food + sv.toEat, 0.1f);
 		Assert.True(apple == null);
 		Assert.False(p.Bpickedup);
@@ -32,13 +32,13 @@ public class HeldItemTests
 		// A pack whose parts are all eaten gives nothing more.
 		ediblescript pack = Food(Item(p, "pack"), 3, 30f);
 		pack.index = 3;
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 15);
 		Assert.Same(pack.GetComponent<pickupable>(), p.pickedUp);
 		eaten = sv.food + sv.toEat;
-		Press(KeyCode.Mouse0);
+		TestGame.Press(KeyCode.Mouse0, 1, 15);
 		Assert.Equal(eaten, sv.food + sv.toEat, 0.1f);
 		Assert.Equal(3, pack.index);
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 15);
 		pack.transform.position += Vector3.up * 10f;
 
 		// A cigarette burns down while the button is held, its tip glowing, and stops when let go.
@@ -49,7 +49,7 @@ public class HeldItemTests
 		cigarette.start = new[] { Child(cigarette.transform, "start", Vector3.zero) };
 		cigarette.end = new[] { Child(cigarette.transform, "end", new Vector3(0f, 0f, -0.05f)) };
 		cigarette.ember = Child(cigarette.transform, "ember", Vector3.zero).gameObject.AddComponent<emberScript>();
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 15);
 		Input.SetKey(KeyCode.Mouse0, true);
 		Program.Frames(60);
 		Assert.True(cigarette.ember.glow > 0.9f);
@@ -67,7 +67,7 @@ public class HeldItemTests
 	{
 		fpscontroller p = Player();
 		tapeMeasureScript tape = Tape(Item(p, "tape"));
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 15);
 		var wall = new GameObject("wall") { layer = WallLayer };
 		wall.transform.position = tape.start.position + tape.start.forward * 2.2f;
 		wall.AddComponent<BoxCollider>();
@@ -81,7 +81,7 @@ public class HeldItemTests
 		Assert.StartsWith("170 ", p.capString);
 
 		// A new press lets go of the wall, and reload reels the tape back into its case.
-		Press(KeyCode.Mouse0);
+		TestGame.Press(KeyCode.Mouse0, 1, 15);
 		Assert.False(tape.stick);
 		Input.SetKey(KeyCode.R, true);
 		Program.Frames(120);
@@ -101,7 +101,7 @@ public class HeldItemTests
 		pick.weapon.ammo = Child(pick.transform, "rounds", Vector3.zero).gameObject.AddComponent<ammoscript>();
 		pick.weapon.ammo.max = 6f;
 		pick.weapon.ammo.SetIntAmmo(1);
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 15);
 		Assert.Same(pick, p.inHandP);
 		Assert.Null(p.pickedUp);
 		Assert.Same(p.RH, pick.transform.parent);
@@ -111,14 +111,14 @@ public class HeldItemTests
 		target.AddComponent<BoxCollider>();
 		breakablescript b = target.AddComponent<breakablescript>();
 		b.health = 25f;
-		Press(KeyCode.Mouse0);
+		TestGame.Press(KeyCode.Mouse0, 1, 15);
 		Assert.Equal(0f, pick.weapon.ammo.GetAmmo());
 		Assert.Equal(15f, b.health);
-		Press(KeyCode.Mouse0);
+		TestGame.Press(KeyCode.Mouse0, 1, 15);
 		Assert.Equal(15f, b.health);
 
 		// The pickup key takes it out of the hand again.
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 15);
 		Assert.Null(p.inHandP);
 		Assert.Same(pick, p.pickedUp);
 	}
@@ -128,7 +128,7 @@ public class HeldItemTests
 	{
 		fpscontroller p = Player();
 		tavcsoscript scope = Binoculars(Item(p, "binoculars"));
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 15);
 		float fov = p.Cam.fieldOfView;
 
 		Input.SetKey(KeyCode.Z, true);
@@ -160,12 +160,12 @@ public class HeldItemTests
 		pickupable hat = Item(p, "hat");
 		hat.wear = hat.gameObject.AddComponent<wearable>();
 		hat.wear.c = new Collider[] { hat.GetComponent<Collider>() };
-		Press(KeyCode.F);
-		Press(KeyCode.E);
+		TestGame.Press(KeyCode.F, 1, 15);
+		TestGame.Press(KeyCode.E, 1, 15);
 		Assert.Contains(hat, p.weared);
 		Assert.Null(p.pickedUp);
 
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 15);
 		Assert.Empty(p.weared);
 		Assert.False(hat.wear.wearing);
 		Assert.Same(hat, p.pickedUp);
@@ -201,7 +201,7 @@ public class HeldItemTests
 			Assert.False(slot.hasPart());
 			Assert.Same(part, p.pickedUp);
 
-			Press(KeyCode.T);
+			TestGame.Press(KeyCode.T, 1, 15);
 			Assert.Same(ac, slot.part());
 			Assert.True(ac.attached);
 			Assert.Null(p.pickedUp);
@@ -296,11 +296,4 @@ public class HeldItemTests
 		return s;
 	}
 
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Program.Frames(1);
-		Input.SetKey(key, false);
-		Program.Frames(15);
-	}
 }

@@ -50,33 +50,25 @@ public class ItemJobTests
 		return cap;
 	}
 
-	static void Press(KeyCode key, int frames = 1)
-	{
-		Input.SetKey(key, true);
-		Program.Frames(frames);
-		Input.SetKey(key, false);
-		Program.Frames(2);
-	}
-
 	[Fact]
 	public void TabStoresTheHeldItemAndTakesTheSlotsBackInOrder()
 	{
 		fpscontroller p = Player();
 		pickupable a = Item("a", Ahead(1.5f));
 		Program.Frames(2);
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 2);
 		Assert.Same(a, p.inventory[0]);
-		Press(KeyCode.Tab);
+		TestGame.Press(KeyCode.Tab, 1, 2);
 		Assert.Equal(1, p.selectedInv);
 		Assert.Null(p.pickedUp);
 		Assert.False(a.gameObject.activeSelf);
 
 		pickupable b = Item("b", Ahead(1.5f));
 		Program.Frames(2);
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 2);
 		Assert.Same(b, p.inventory[1]);
-		Press(KeyCode.Tab);
-		Press(KeyCode.Tab);
+		TestGame.Press(KeyCode.Tab, 1, 2);
+		TestGame.Press(KeyCode.Tab, 1, 2);
 		Assert.Equal(0, p.selectedInv);
 		Assert.Same(a, p.pickedUp);
 		Assert.True(a.gameObject.activeSelf);
@@ -193,7 +185,7 @@ public class ItemJobTests
 		bottle.tank = Canister(bottle.gameObject, 2f, 2f).Tank;
 		canister.transform.position = Ahead(2.5f);
 		Program.Frames(2);
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 2);
 		Assert.Same(bottle, p.pickedUp);
 		Input.SetKey(KeyCode.Mouse0, true);
 		Program.Frames(30);
@@ -213,15 +205,15 @@ public class ItemJobTests
 		ground.transform.position = item.transform.position - new Vector3(0f, 50.2f, 0f);
 		ground.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 100f);
 		Program.Frames(2);
-		Press(KeyCode.U);
+		TestGame.Press(KeyCode.U, 1, 2);
 		Assert.True(item.tosave.buried);
 		Assert.True(item.RB.isKinematic);
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 2);
 		Assert.Null(p.pickedUp);
 
 		item.transform.position += Vector3.up * 0.3f;
 		Program.Frames(2);
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 2);
 		Assert.Same(item, p.pickedUp);
 		Assert.False(item.tosave.buried);
 	}

@@ -21,13 +21,13 @@ public class ItemTests
 		Program.Frames(2);
 		Assert.False(bulb.enabled);
 
-		Press(KeyCode.E);
+		TestGame.Press(KeyCode.E, 1, 15);
 		Program.Frames(30);
 		Assert.Equal(1, sw.currentTurnState);
 		Assert.Equal(1, lamp.currentState);
 		Assert.True(bulb.enabled && bulb.intensity == 2f);
 
-		Press(KeyCode.E);
+		TestGame.Press(KeyCode.E, 1, 15);
 		Program.Frames(30);
 		Assert.Equal(0, lamp.currentState);
 		Assert.False(bulb.enabled);
@@ -42,12 +42,12 @@ public class ItemTests
 		box.GetComponent<pickupable>().ammo = box;
 		box.max = 50f; box.SetIntAmmo(20);
 
-		Press(KeyCode.R);
+		TestGame.Press(KeyCode.R, 1, 15);
 		Assert.Equal(6f, gun.ammo.GetAmmo());
 		Assert.Equal(14f, box.GetAmmo());
 
 		breakablescript target = Target(gun, 25f);
-		Press(KeyCode.Mouse0);
+		TestGame.Press(KeyCode.Mouse0, 1, 15);
 		Assert.Equal(5f, gun.ammo.GetAmmo());
 		Assert.Equal(15f, target.health);
 	}
@@ -57,7 +57,7 @@ public class ItemTests
 	{
 		weaponscript gun = Gun(Player(), 0);
 		breakablescript target = Target(gun, 25f);
-		Press(KeyCode.Mouse0);
+		TestGame.Press(KeyCode.Mouse0, 1, 15);
 		Assert.Equal(0f, gun.ammo.GetAmmo());
 		Assert.Equal(25f, target.health);
 	}
@@ -68,10 +68,10 @@ public class ItemTests
 		weaponscript gun = Gun(Player(), 6);
 		breakablescript target = Target(gun, 25f);
 		target.sliceOnDestroy = true;
-		Press(KeyCode.Mouse0);
-		Press(KeyCode.Mouse0);
+		TestGame.Press(KeyCode.Mouse0, 1, 15);
+		TestGame.Press(KeyCode.Mouse0, 1, 15);
 		Assert.False(target.broken);
-		Press(KeyCode.Mouse0);
+		TestGame.Press(KeyCode.Mouse0, 1, 15);
 		Assert.True(target.broken);
 		Assert.True(target == null);
 	}
@@ -115,7 +115,7 @@ public class ItemTests
 		pick.weapon.ammo.max = 6f;
 		pick.weapon.ammo.SetIntAmmo(rounds);
 		savedatascript.s.InitAfterSpawn(pick.gameObject, savedatascript.s.GetNewKey());
-		Press(KeyCode.F);
+		TestGame.Press(KeyCode.F, 1, 15);
 		p.RightHandGrip();
 		Program.Frames(30);
 		Assert.Equal(pick, p.inHandP);
@@ -132,11 +132,4 @@ public class ItemTests
 		return b;
 	}
 
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Program.Frames(1);
-		Input.SetKey(key, false);
-		Program.Frames(15);
-	}
 }

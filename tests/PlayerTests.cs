@@ -55,14 +55,6 @@ public class PlayerTests
 		return savedatascript.s.InitAfterSpawn(go, savedatascript.s.GetNewKey()).P;
 	}
 
-	static void Press(KeyCode key, int frames)
-	{
-		Input.SetKey(key, true);
-		Program.Frames(frames);
-		Input.SetKey(key, false);
-		Program.Frames(1);
-	}
-
 	[Fact]
 	public void PickupPicksUpTheLookedAtItemAndAPressDropsOrALongPressThrowsIt()
 	{
@@ -70,22 +62,22 @@ public class PlayerTests
 		fpscontroller p = Player();
 		pickupable item = Item(p.Cam.transform.position + p.Cam.transform.forward * 1.5f);
 		Program.Frames(2);
-		Press(KeyCode.F, 1);
+		TestGame.Press(KeyCode.F);
 		Assert.Same(item, p.pickedUp);
 		Assert.Same(item, p.inventory[0]);
 		Assert.Equal(mainscript.pickedUpLayer, item.gameObject.layer);
 		Assert.False(item.RB.useGravity);
 
-		Press(KeyCode.F, 1);
+		TestGame.Press(KeyCode.F);
 		Assert.Null(p.pickedUp);
 		Assert.Null(p.inventory[0]);
 		Assert.Equal(ItemLayer, item.gameObject.layer);
 		Assert.True(item.RB.useGravity);
 		Assert.True(item.RB.velocity.magnitude < 0.1f, item.RB.velocity.ToString());
 
-		Press(KeyCode.F, 1);
+		TestGame.Press(KeyCode.F);
 		Assert.Same(item, p.pickedUp);
-		Press(KeyCode.F, 60);
+		TestGame.Press(KeyCode.F, 60);
 		Assert.Null(p.pickedUp);
 		Vector3 v = item.RB.velocity;
 		Assert.True(v.magnitude > 4f && Vector3.Angle(v, p.Th.forward) < 1f, v.ToString());

@@ -5,20 +5,13 @@ using Xunit;
 
 public class SceneWeaponTests
 {
-	static void Press(KeyCode key, int frames)
-	{
-		Input.SetKey(key, true);
-		Program.Frames(frames);
-		Input.SetKey(key, false);
-		Program.Frames(2);
-	}
 
 	[Fact]
 	public void EscapeOpensThePauseMenuWhoseSaveScreenOpensOverItAndEscapeContinues()
 	{
 		TestGame.NewGame(42);
 		menuhandler m = menuhandler.s;
-		Press(KeyCode.Escape, 1);
+		TestGame.Press(KeyCode.Escape, 1, 2);
 		Assert.True(mainscript.s.pauseMenuOpen);
 		Assert.True(m.Menu.activeSelf);
 
@@ -38,7 +31,7 @@ public class SceneWeaponTests
 		Program.Frames(1);
 		Assert.True(m.Menu.activeSelf);
 
-		Press(KeyCode.Escape, 1);
+		TestGame.Press(KeyCode.Escape, 1, 2);
 		Assert.False(mainscript.s.pauseMenuOpen);
 		Assert.False(m.Menu.activeSelf);
 	}
@@ -59,7 +52,7 @@ public class SceneWeaponTests
 
 		Object.Destroy(wall.gameObject);
 		p.Teleport(p.transform.position + new Vector3(0f, 10f, 0f), Vector3.zero);
-		Press(KeyCode.LeftControl, 30);
+		TestGame.Press(KeyCode.LeftControl, 30, 2);
 		Assert.False(p.grounded.sensed);
 		Program.Frames(30);
 		Assert.Equal(1f, p.duckValue);

@@ -28,4 +28,13 @@ public static class TestGame
 		Program.NewGame(seed);
 		Program.Frames(frames);
 	}
+
+	/// <summary>Holds a key for some frames, lets it go and runs some more.</summary>
+	public static void Press(KeyCode key, int frames = 1, int after = 1)
+	{
+		Input.SetKey(key, true);
+		Program.Frames(frames);
+		Input.SetKey(key, false);
+		Program.Frames(after);
+	}
 }

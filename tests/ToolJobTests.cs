@@ -12,14 +12,6 @@ public class ToolJobTests
 		return mainscript.s.player;
 	}
 
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Program.Frames(1);
-		Input.SetKey(key, false);
-		Program.Frames(2);
-	}
-
 	// The one-shot sound prefab and a clip a surface for each footstep type.
 	static void WalkSounds()
 	{
@@ -198,7 +190,7 @@ public class ToolJobTests
 		var shot = new GameObject("screenshot").AddComponent<screenshotscript>();
 		shot.ps = shot.gameObject.AddComponent<postprocessingscript>();
 		Program.Frames(1);
-		Press(KeyCode.F8);
+		TestGame.Press(KeyCode.F8, 1, 2);
 		Program.Frames(5);
 		string[] files = Directory.GetFiles(Path.Combine(pathscript.path(), "Screenshots")).Select(Path.GetFileName).ToArray();
 		Assert.Equal(2, files.Length);
@@ -259,10 +251,10 @@ public class ToolJobTests
 		Assert.Equal(0f, (crate.transform.position - (p.lookPoint + Vector3.up * 0.75f)).magnitude, 3);
 
 		Assert.False(mainscript.s.menu.TCoord.gameObject.activeSelf);
-		Press(KeyCode.F9);
+		TestGame.Press(KeyCode.F9, 1, 2);
 		Assert.True(kaposztaleves.s.isOpen);
 		kaposztaleves.s.input.onSubmit.Invoke("coord");
-		Press(KeyCode.F9);
+		TestGame.Press(KeyCode.F9, 1, 2);
 		Program.Frames(10);
 		Assert.True(mainscript.s.menu.TCoord.gameObject.activeSelf);
 		Assert.StartsWith("X ", mainscript.s.menu.TCoord.text);

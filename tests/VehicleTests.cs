@@ -60,14 +60,6 @@ public class VehicleTests
 		return door;
 	}
 
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Program.Frames(1);
-		Input.SetKey(key, false);
-		Program.Frames(1);
-	}
-
 	[Fact]
 	public void TheDriversIgnitionKeyStartsTheEngineWhichBurnsFuelAndDrivesTheWheelsUntilTurnedOff()
 	{
@@ -77,21 +69,21 @@ public class VehicleTests
 		Program.Frames(5);
 		Assert.False(car.Engine.running);
 
-		Press(KeyCode.I);
+		TestGame.Press(KeyCode.I);
 		Program.Frames(60);
 		Assert.True(car.ignition);
 		Assert.True(car.Engine.running);
 		Assert.Equal(car.Engine.idleRpm, car.Engine.rpm, 1);
 		Assert.True(car.Engine.T.F.GetAmount() < 20f);
 
-		Press(KeyCode.C);
+		TestGame.Press(KeyCode.C);
 		Input.SetKey(KeyCode.W, true);
 		Program.Frames(3);
 		Assert.Equal(1, car.gear);
 		Assert.True(car.wheels[0].W.motorTorque > 0f);
 		Input.SetKey(KeyCode.W, false);
 
-		Press(KeyCode.I);
+		TestGame.Press(KeyCode.I);
 		Program.Frames(60);
 		Assert.False(car.Engine.running);
 		Assert.Equal(0f, car.Engine.rpm);
@@ -224,7 +216,7 @@ public class VehicleTests
 		var gears = new[] { (KeyCode.Alpha1, 1), (KeyCode.Alpha2, 2), (KeyCode.R, -1), (KeyCode.N, 0), (KeyCode.Alpha1, 1) };
 		foreach ((KeyCode key, int gear) in gears)
 		{
-			Press(key);
+			TestGame.Press(key);
 			Assert.Equal(gear, car.gear);
 		}
 		Input.SetKey(KeyCode.W, true);
@@ -234,17 +226,17 @@ public class VehicleTests
 		Input.SetKey(KeyCode.LeftShift, false);
 		Program.Frames(3);
 		Assert.True(car.wheels[0].W.motorTorque > 0f);
-		Press(KeyCode.Alpha2);
+		TestGame.Press(KeyCode.Alpha2);
 		Assert.Equal(1, car.gear);
 
 		foreach (int state in new[] { 1, 2, 0 })
 		{
-			Press(KeyCode.L);
+			TestGame.Press(KeyCode.L);
 			Assert.Equal(state, car.lightUsable.currentTurnState);
 		}
 
 		settingsscript.s.S.BAutoClutch = true;
-		Press(KeyCode.C);
+		TestGame.Press(KeyCode.C);
 		Assert.Equal(2, car.gear);
 		Assert.True(mainscript.s.player.Bsitting);
 

@@ -220,7 +220,7 @@ public static class Scene
 		p.stepScript = Child<stepSoundScript>(p.gameObject, "steps");
 		p.anim = Child<playeranimationscript>(p.gameObject, "animation");
 		p.outfit = Outfit(Child<playermodeloutfitscript>(p.gameObject, "model"));
-		p.wearedRenderer = Child<makeinvisible>(p.gameObject, "wearedRenderer");
+		p.wearedRenderer = Child<makeinvisible>(p.Th.gameObject, "wearedRenderer");
 		p.pointKefe = Child<drotkefescript>(p.gameObject, "pointKefe");
 		p.meleeWeaponHandle = Child<weaponhandlingscript>(p.gameObject, "melee");
 		p.grounded = Sensor(p.gameObject, "grounded", new Vector3(0f, -1f, 0f));

@@ -333,6 +333,8 @@ public partial class fpscontroller : MonoBehaviour
             pp.FStart();
         }
         ShaderHeatHaze.FStart();
+        // The game starts in the first-person view.
+        SwitchToCockpitView(false);
         if (DataFromMenuScript.s.load)
         {
             StartCoroutine(LoadEnd());
@@ -815,7 +817,8 @@ public partial class fpscontroller : MonoBehaviour
         p.wear.Wear(true, 1);
         weared.Add(p);
         p.RB.isKinematic = true;
-        p.transform.parent = Th;
+        // Under the worn renderers' object, which hides them from the first-person view.
+        p.transform.parent = wearedRenderer.transform;
         p.transform.localPosition = p.wear.useCenterObj ? -p.wear.CenterObj.localPosition : Vector3.zero;
         p.transform.localRotation = Quaternion.identity;
         p.SyncInventory();

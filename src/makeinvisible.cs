@@ -12,6 +12,8 @@ public class makeinvisible : MonoBehaviour
     private void LateUpdate()
     {
         foreach (Renderer r in GetComponentsInChildren<Renderer>())
+        {
             r.shadowCastingMode = make ? ShadowCastingMode.ShadowsOnly : ShadowCastingMode.On;
+        }
     }
 }

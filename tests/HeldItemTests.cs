@@ -160,10 +160,13 @@ public class HeldItemTests
 		pickupable hat = Item(p, "hat");
 		hat.wear = hat.gameObject.AddComponent<wearable>();
 		hat.wear.c = new Collider[] { hat.GetComponent<Collider>() };
+		Renderer look = hat.gameObject.AddComponent<MeshRenderer>();
 		TestGame.Press(KeyCode.F, 1, 15);
 		TestGame.Press(KeyCode.E, 1, 15);
 		Assert.Contains(hat, p.weared);
 		Assert.Null(p.pickedUp);
+		// Worn, it only casts its shadow in the first-person view.
+		Assert.Equal(UnityEngine.Rendering.ShadowCastingMode.ShadowsOnly, look.shadowCastingMode);
 
 		TestGame.Press(KeyCode.F, 1, 15);
 		Assert.Empty(p.weared);

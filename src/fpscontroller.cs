@@ -370,6 +370,9 @@ public partial class fpscontroller : MonoBehaviour
         chelptext = null;
         capString = "";
         kWeapon = inHandP != null && inHandP.weapon != null;
+        // A held gun, food or tape measure takes the left button for itself.
+        pickupable held = (inHandP != null) ? inHandP : pickedUp;
+        noLMBUse = held != null && (held.weapon != null || held.edible != null || held.tapeMeasure != null);
         if (kWeapon)
         {
             weaponIcon = inHandP.invImg;

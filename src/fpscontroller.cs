@@ -260,7 +260,6 @@ public partial class fpscontroller : MonoBehaviour
     public float speedAmount;
     public float currentFieldOfView;
     public Vector3 leanValue;
-    public float fovBeforeBinoculars;
     public int ladderV;
     public int selectedInv;
     public Vector3 dir;
@@ -646,10 +645,6 @@ public partial class fpscontroller : MonoBehaviour
         tavcsoscript scope = (held != null) ? held.tavcso : null;
         if (scope != null && (input.zoom || (pickedUp == null && input.rmb)))
         {
-            if (!Bbinoculars)
-            {
-                fovBeforeBinoculars = Cam.fieldOfView;
-            }
             Bbinoculars = true;
             currentTavcso = scope;
             // While V is set the scope's own camera stays off and its focus gives the field of view.
@@ -665,7 +660,7 @@ public partial class fpscontroller : MonoBehaviour
             {
                 currentTavcso.makeInvisible.make = false;
             }
-            SetAllCamFov(fovBeforeBinoculars);
+            SetAllCamFov(FdefFov);
         }
     }
 

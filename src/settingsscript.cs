@@ -172,39 +172,26 @@ public class settingsscript : MonoBehaviour
         foreach (toggleClass t in tabMisc.toggles)
         {
             toggleClass tc = t;
-            tc.toggle.onValueChanged.AddListener(v => SetToggle(tc, v));
+            tc.toggle.onValueChanged.AddListener(v => SetSetting(tc.setting, v));
         }
         foreach (sliderClass sl in tabMisc.sliders)
         {
             sliderClass sc = sl;
-            sc.slider.onValueChanged.AddListener(v => SetSlider(sc, v));
+            sc.slider.onValueChanged.AddListener(v => SetSetting(sc.setting, v));
         }
         foreach (dropdownClass d in tabMisc.dropdowns)
         {
             dropdownClass dc = d;
-            dc.dropdown.onValueChanged.AddListener(v => SetDropdown(dc, v));
+            dc.dropdown.onValueChanged.AddListener(v => SetSetting(dc.setting, v));
         }
         RefreshMenu();
         mainscript.s.SettingsRefreshed();
     }
 
-    void SetToggle(toggleClass _t, bool _value)
+    // A widget of the menu writes its setting, saves and refreshes.
+    void SetSetting(string _setting, object _value)
     {
-        typeof(settingsClass).GetField(_t.setting).SetValue(S, _value);
-        Save();
-        mainscript.s.SettingsRefreshed();
-    }
-
-    void SetSlider(sliderClass _s, float _value)
-    {
-        typeof(settingsClass).GetField(_s.setting).SetValue(S, _value);
-        Save();
-        mainscript.s.SettingsRefreshed();
-    }
-
-    void SetDropdown(dropdownClass _d, int _value)
-    {
-        typeof(settingsClass).GetField(_d.setting).SetValue(S, _value);
+        typeof(settingsClass).GetField(_setting).SetValue(S, _value);
         Save();
         mainscript.s.SettingsRefreshed();
     }

@@ -18,22 +18,6 @@ public class ItemJobTests
 		return cam.position + cam.forward * distance;
 	}
 
-	// A loose item as its prefab holds it: body, collider, mass, save entry and pickup; spawned, then given a save key.
-	static pickupable Item(string name, Vector3 pos, float mass = 2f)
-	{
-		GameObject prefab = Engine.CreatePrefab(name);
-		prefab.layer = ItemLayer;
-		prefab.AddComponent<Rigidbody>();
-		prefab.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
-		prefab.AddComponent<massScript>().mass = mass;
-		prefab.AddComponent<tosaveitemscript>();
-		pickupable pr = prefab.AddComponent<pickupable>();
-		pr.canInventory = true;
-		pr.cols = new List<layerScript> { prefab.AddComponent<layerScript>() };
-		GameObject go = Object.Instantiate(prefab, pos, Quaternion.identity);
-		return savedatascript.s.InitAfterSpawn(go, savedatascript.s.GetNewKey()).P;
-	}
-
 	// A tank with a cap on the use layer, holding water.
 	static tankcapscript Canister(GameObject go, float water, float max)
 	{
@@ -54,7 +38,7 @@ public class ItemJobTests
 	public void TabStoresTheHeldItemAndTakesTheSlotsBackInOrder()
 	{
 		fpscontroller p = Player();
-		pickupable a = Item("a", Ahead(1.5f));
+		pickupable a = TestGame.Item("a", Ahead(1.5f));
 		Program.Frames(2);
 		TestGame.Press(KeyCode.F, 1, 2);
 		Assert.Same(a, p.inventory[0]);
@@ -63,7 +47,7 @@ public class ItemJobTests
 		Assert.Null(p.pickedUp);
 		Assert.False(a.gameObject.activeSelf);
 
-		pickupable b = Item("b", Ahead(1.5f));
+		pickupable b = TestGame.Item("b", Ahead(1.5f));
 		Program.Frames(2);
 		TestGame.Press(KeyCode.F, 1, 2);
 		Assert.Same(b, p.inventory[1]);
@@ -96,7 +80,7 @@ public class ItemJobTests
 		trunk.col.size = new Vector3(3f, 2f, 3f);
 		tosave.physLocks = new List<mountStuff> { trunk };
 		savedatascript.s.InitAfterSpawn(van, savedatascript.s.GetNewKey());
-		pickupable box = Item("box", van.transform.position);
+		pickupable box = TestGame.Item("box", van.transform.position);
 		var quad = new GameObject("quad").AddComponent<carscript>();
 		quad.transform.position = van.transform.position + new Vector3(1f, 0f, 0f);
 		quad.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
@@ -181,7 +165,7 @@ public class ItemJobTests
 		Assert.True(drunk > 0.1f, drunk.ToString());
 		Assert.True(p.survival.toDrink > 0.1f, p.survival.toDrink.ToString());
 
-		pickupable bottle = Item("bottle", Ahead(1f));
+		pickupable bottle = TestGame.Item("bottle", Ahead(1f));
 		bottle.tank = Canister(bottle.gameObject, 2f, 2f).Tank;
 		canister.transform.position = Ahead(2.5f);
 		Program.Frames(2);
@@ -199,7 +183,7 @@ public class ItemJobTests
 	{
 		fpscontroller p = Player();
 		settingsscript.s.S.BDevMode = true;
-		pickupable item = Item("chest", Ahead(1.5f));
+		pickupable item = TestGame.Item("chest", Ahead(1.5f));
 		item.gameObject.AddComponent<cheatedStuff>();
 		var ground = new GameObject("ground");
 		ground.transform.position = item.transform.position - new Vector3(0f, 50.2f, 0f);
@@ -255,7 +239,7 @@ public class ItemJobTests
 	// A part as its prefab holds it: an item that attaches into a slot.
 	static attachablescript Part(string name, float mass)
 	{
-		pickupable p = Item(name, Ahead(3f), mass);
+		pickupable p = TestGame.Item(name, Ahead(3f), mass);
 		p.tosave.attachable = p.gameObject.AddComponent<attachablescript>();
 		p.tosave.attachable.FStart();
 		return p.tosave.attachable;

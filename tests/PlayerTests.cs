@@ -39,28 +39,12 @@ public class PlayerTests
 		Assert.Equal(p.FdefMaxSpeed * p.FrunM, p.RB.velocity.magnitude, 2);
 	}
 
-	// An item prefab as the spawners make one: spawned, then given a save key.
-	static pickupable Item(Vector3 pos)
-	{
-		GameObject prefab = Engine.CreatePrefab("Box");
-		prefab.layer = ItemLayer;
-		prefab.AddComponent<Rigidbody>();
-		prefab.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
-		prefab.AddComponent<massScript>().mass = 2f;
-		prefab.AddComponent<tosaveitemscript>();
-		pickupable pr = prefab.AddComponent<pickupable>();
-		pr.canInventory = true;
-		pr.cols = new List<layerScript> { prefab.AddComponent<layerScript>() };
-		GameObject go = Object.Instantiate(prefab, pos, Quaternion.identity);
-		return savedatascript.s.InitAfterSpawn(go, savedatascript.s.GetNewKey()).P;
-	}
-
 	[Fact]
 	public void PickupPicksUpTheLookedAtItemAndAPressDropsOrALongPressThrowsIt()
 	{
 		TestGame.NewGame(42);
 		fpscontroller p = Player();
-		pickupable item = Item(p.Cam.transform.position + p.Cam.transform.forward * 1.5f);
+		pickupable item = TestGame.Item("Box", p.Cam.transform.position + p.Cam.transform.forward * 1.5f);
 		Program.Frames(2);
 		TestGame.Press(KeyCode.F);
 		Assert.Same(item, p.pickedUp);

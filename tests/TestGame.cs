@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -36,5 +37,21 @@ public static class TestGame
 		Program.Frames(frames);
 		Input.SetKey(key, false);
 		Program.Frames(after);
+	}
+
+	// A loose item as its prefab holds it: body, collider, mass, save entry and pickup; spawned, then given a save key.
+	public static pickupable Item(string name, Vector3 pos, float mass = 2f)
+	{
+		GameObject prefab = Engine.CreatePrefab(name);
+		prefab.layer = 9; // the item layer
+		prefab.AddComponent<Rigidbody>();
+		prefab.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+		prefab.AddComponent<massScript>().mass = mass;
+		prefab.AddComponent<tosaveitemscript>();
+		pickupable pr = prefab.AddComponent<pickupable>();
+		pr.canInventory = true;
+		pr.cols = new List<layerScript> { prefab.AddComponent<layerScript>() };
+		GameObject go = Object.Instantiate(prefab, pos, Quaternion.identity);
+		return savedatascript.s.InitAfterSpawn(go, savedatascript.s.GetNewKey()).P;
 	}
 }

@@ -200,7 +200,7 @@ public class MapWorldTests
 		for (int i = 0; i < 300 && mainscript.s.sleeping; i++) Program.Frames(1);
 		Assert.False(mainscript.s.sleeping);
 		// A frame of sleep is four minutes of the day.
-		Assert.InRange((napszakvaltakozas.s.t - t) * 24f, 8f, 8.1f);
+		Assert.InRange((napszakvaltakozas.s.t - t) * 24f, 7.999f, 8.1f); // float sums of the clock fall a hair short of 8
 		Assert.Equal(Color.blue, storm.bigParticleSystem.main.startColor.color);
 		Assert.Empty(exceptions);
 		// On to 10:24 the next morning.

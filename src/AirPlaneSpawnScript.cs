@@ -79,10 +79,8 @@ public class AirPlaneSpawnScript : MonoBehaviour
             lastSpawnedTime = Time.time;
             nextSpawnTime = Random.Range(minSpawnTime, maxSpawnTime);
 
-            // The circle offset is not added to the holder's x and z, so spawns are spread around
-            // the world origin rather than around the player.
             Vector3 point = Random.insideUnitCircle * spawnDistance;
-            Vector3 spawnPoint = new Vector3(point.x, PlaneCustomSpace.position.y, point.y);
+            Vector3 spawnPoint = new Vector3(PlaneCustomSpace.position.x + point.x, PlaneCustomSpace.position.y, PlaneCustomSpace.position.z + point.y);
 
             GameObject L = Instantiate(AirPlanePrefabs[GetRandomPlaneIndex()], spawnPoint, Quaternion.identity, PlaneCustomSpace);
 

@@ -245,6 +245,15 @@ public class WorldJobTests
 		Program.Frames(90);
 		Assert.True(first == null);
 		Assert.InRange(sky.Planes.Count, 1, 2);
+		// A new plane appears within spawnDistance of the holder, also 2000 m from the world's origin.
+		foreach (float x in new[] { 0f, 2000f })
+		{
+			player.transform.position = new Vector3(x, player.transform.position.y, 0f);
+			List<Transform> before = sky.Planes.ToList();
+			for (int i = 0; i < 120 && sky.Planes.All(before.Contains); i++) Program.Frames(1);
+			Vector3 offset = sky.Planes.Last().position - sky.PlaneCustomSpace.position;
+			Assert.InRange(new Vector2(offset.x, offset.z).magnitude, 0f, 500f);
+		}
 	}
 
 	[Fact]

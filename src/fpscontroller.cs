@@ -407,6 +407,11 @@ public partial class fpscontroller : MonoBehaviour
         {
             BnowPickedUp = false;
         }
+        // The push press that took a grip does not also end it; once let go, the next press does.
+        if (!input.push)
+        {
+            pushgripnow = false;
+        }
         // The fill target stays chosen while LMB is held.
         if (!input.lmb)
         {
@@ -426,6 +431,10 @@ public partial class fpscontroller : MonoBehaviour
         }
 
         RayStuff();
+        if (pushgripping && !pushgripnow && input.pushDown)
+        {
+            StopPushGripping();
+        }
         lastScrubbing = scrubbing;
         if (chelptext == null || !chelptext.enabled)
         {

@@ -143,6 +143,18 @@ public class ItemJobTests
 		Input.SetKey(KeyCode.W, false);
 		Input.SetKey(KeyCode.Y, false);
 		Assert.True(car.RB.velocity.magnitude > 0.1f, car.RB.velocity.ToString());
+		// Letting go of the key keeps the grip; the next press lets it go, and the hands are free again.
+		Program.Frames(1);
+		Assert.True(p.pushgripping);
+		TestGame.Press(KeyCode.Y);
+		Assert.False(p.pushgripping);
+		Assert.False(grip.inuse);
+		Assert.Null(p.GetComponent<ConfigurableJoint>());
+		Object.Destroy(car.gameObject);
+		pickupable item = TestGame.Item("item", Ahead(1.5f));
+		Program.Frames(2);
+		TestGame.Press(KeyCode.F);
+		Assert.Same(item, p.pickedUp);
 	}
 
 	[Fact]

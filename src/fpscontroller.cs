@@ -429,6 +429,14 @@ public partial class fpscontroller : MonoBehaviour
         {
             Look(!Bleaning, !Bleaning);
         }
+        if (!mainscript.s.sleeping)
+        {
+            // After a sit or a get-out the head eases back onto the body, and after MoveCamParent
+            // or RotateCamParent the view eases back onto the head.
+            Th.localPosition = Vector3.Lerp(Th.localPosition, Vector3.zero, dt * 10f);
+            CamParent.localPosition = Vector3.Lerp(CamParent.localPosition, Vector3.zero, dt * 10f);
+            CamParent.localRotation = Quaternion.Lerp(CamParent.localRotation, Quaternion.identity, dt * 10f);
+        }
 
         RayStuff();
         if (pushgripping && !pushgripnow && input.pushDown)
@@ -525,13 +533,6 @@ public partial class fpscontroller : MonoBehaviour
         else
         {
             Move();
-        }
-
-        if (!mainscript.s.sleeping)
-        {
-            // After MoveCamParent or RotateCamParent the view eases back onto the head.
-            CamParent.localPosition = Vector3.Lerp(CamParent.localPosition, Vector3.zero, dt * 10f);
-            CamParent.localRotation = Quaternion.Lerp(CamParent.localRotation, Quaternion.identity, dt * 10f);
         }
     }
 

@@ -133,6 +133,16 @@ public class BodyCameraTests
 		Program.Frames(1);
 		Assert.False(p.Bdriving);
 		Assert.False(p.camView);
+
+		// A few frames after a get-out or a sit the head is back on the body, so its look ray reaches a second seat.
+		Program.Frames(30);
+		Assert.InRange(Vector3.Distance(p.Cam.transform.position, p.BodyRot.position), 0f, 0.05f);
+		seatscript second = Seat(false);
+		Program.Frames(1);
+		TestGame.Press(KeyCode.E);
+		Program.Frames(30);
+		Assert.Same(second, p.seat);
+		Assert.InRange(Vector3.Distance(p.Cam.transform.position, p.BodyRot.position), 0f, 0.05f);
 	}
 
 	[Fact]

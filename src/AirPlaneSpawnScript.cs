@@ -80,7 +80,7 @@ public class AirPlaneSpawnScript : MonoBehaviour
             nextSpawnTime = Random.Range(minSpawnTime, maxSpawnTime);
 
             Vector3 point = Random.insideUnitCircle * spawnDistance;
-            Vector3 spawnPoint = new Vector3(PlaneCustomSpace.position.x + point.x, PlaneCustomSpace.position.y, PlaneCustomSpace.position.z + point.y);
+            Vector3 spawnPoint = PlaneCustomSpace.position + new Vector3(point.x, 0f, point.y);
 
             GameObject L = Instantiate(AirPlanePrefabs[GetRandomPlaneIndex()], spawnPoint, Quaternion.identity, PlaneCustomSpace);
 

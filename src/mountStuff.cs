@@ -189,7 +189,7 @@ public class mountStuff : MonoBehaviour
 				if (sType == storageType.trunk)
 				{
 					carscript componentInParent = cols[i].GetComponentInParent<carscript>();
-					if (componentInParent != null && componentInParent != GetComponentInParent<carscript>())
+					if (componentInParent != null && componentInParent != GetComponentInParent<carscript>() && NotInIgnoreCar(componentInParent))
 					{
 						componentInParent.Lock(_b: true);
 						if (!storedcars.Contains(componentInParent))
@@ -206,7 +206,6 @@ public class mountStuff : MonoBehaviour
 					if (pickupable == null)
 					{
 						pickupable = component.GetComponentInParent<pickupable>();
-						pickupable = component.p;
 					}
 				}
 				else
@@ -316,13 +315,12 @@ public class mountStuff : MonoBehaviour
 		{
 			if (_p.tosave.ragdollPos != null)
 			{
-				// A ragdoll is stored only when none of its parts is held; the drop-time test
-				// reads the given item's time for every part.
+				// A ragdoll is stored only when none of its parts is held or freshly dropped.
 				bool flag = true;
 				pickupable[] ps = _p.tosave.ragdollPos.ps;
 				foreach (pickupable pickupable in ps)
 				{
-					if (pickupable.pickedUp || Time.time - _p.DroppedTime < neededDropTime)
+					if (pickupable.pickedUp || Time.time - pickupable.DroppedTime < neededDropTime)
 					{
 						flag = false;
 					}
@@ -648,7 +646,7 @@ public class mountStuff : MonoBehaviour
 			if (current != null && current.transform.parent == base.transform)
 			{
 				current.UnPhysicsLock();
-				if (parentTosave.buried)
+				if (parentTosave != null && parentTosave.buried)
 				{
 					current.tosave.Bury();
 				}

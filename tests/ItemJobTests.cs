@@ -102,6 +102,84 @@ public class ItemJobTests
 		Assert.NotNull(box.GetComponent<Rigidbody>());
 	}
 
+	// A van 20 m ahead of the player with a trunk space at level 2.
+	static mountStuff Trunk(fpscontroller p)
+	{
+		mainscript.s.mountLayerMask = ~0;
+		settingsscript.s.S.IPhysicsLock = 2;
+		var van = new GameObject("van");
+		van.transform.position = p.transform.position + new Vector3(0f, 0f, 20f);
+		van.AddComponent<Rigidbody>();
+		van.AddComponent<massScript>().mass = 1000f;
+		var tosave = van.AddComponent<tosaveitemscript>();
+		var trunk = new GameObject("trunk").AddComponent<mountStuff>();
+		trunk.transform.SetParent(van.transform, false);
+		trunk.sType = mountStuff.storageType.trunk;
+		trunk.parentTosave = tosave;
+		trunk.col = trunk.gameObject.AddComponent<BoxCollider>();
+		trunk.col.isTrigger = true;
+		trunk.col.size = new Vector3(3f, 2f, 3f);
+		tosave.physLocks = new List<mountStuff> { trunk };
+		savedatascript.s.InitAfterSpawn(van, savedatascript.s.GetNewKey());
+		return trunk;
+	}
+
+	[Fact]
+	public void ATrunkStoresAnItemByItsChildColliderLeavesIgnoredCarsAndLetsGoWithoutASaveOwner()
+	{
+		fpscontroller p = Player();
+		mountStuff trunk = Trunk(p);
+		trunk.parentTosave = null;
+		// The item's collider is on a child whose layer script has no item set.
+		GameObject prefab = Engine.CreatePrefab("crate");
+		prefab.AddComponent<Rigidbody>();
+		prefab.AddComponent<massScript>().mass = 2f;
+		prefab.AddComponent<tosaveitemscript>();
+		prefab.AddComponent<pickupable>().cols = new List<layerScript>();
+		var lid = new GameObject("lid");
+		lid.transform.SetParent(prefab.transform, false);
+		lid.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+		lid.AddComponent<layerScript>();
+		pickupable crate = savedatascript.s.InitAfterSpawn(Object.Instantiate(prefab, trunk.transform.position, Quaternion.identity), savedatascript.s.GetNewKey()).P;
+		pickupable box = TestGame.Item("box", trunk.transform.position + new Vector3(-1f, 0f, 0f));
+		var quad = new GameObject("quad").AddComponent<carscript>();
+		quad.transform.position = trunk.transform.position + new Vector3(1f, 0f, 0f);
+		quad.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+		quad.RB = quad.gameObject.AddComponent<Rigidbody>();
+		quad.gears = new List<carscript.gearclass> { new carscript.gearclass { ratio = -3f }, new carscript.gearclass(), new carscript.gearclass { ratio = 3f } };
+		trunk.ignoreCars = new[] { quad };
+		Program.Frames(180);
+		Assert.Same(trunk, crate.physlock);
+		Assert.Same(trunk, box.physlock);
+		Assert.False(quad.locked);
+
+		trunk.Unstore();
+		Assert.Null(crate.physlock);
+		Assert.Null(box.physlock);
+		Assert.Null(box.transform.parent);
+	}
+
+	[Fact]
+	public void ATrunkHoldsARagdollOnlyOnceEachOfItsPartsHasSettled()
+	{
+		fpscontroller p = Player();
+		mountStuff trunk = Trunk(p);
+		pickupable leg = TestGame.Item("leg", Ahead(2f));
+		pickupable arm = TestGame.Item("arm", Ahead(2f));
+		var body = new GameObject("body").AddComponent<ragdollchildpos>();
+		body.childs = new Transform[0];
+		body.joints = new jointHelpScript[0];
+		body.ps = new[] { leg, arm };
+		leg.tosave.ragdollPos = body;
+		Program.Frames(2);
+		arm.DroppedTime = Time.time;
+		trunk.Store(leg, _ignoreRigidbody: false);
+		Assert.Null(arm.transform.parent);
+		Program.Frames(70);
+		trunk.Store(leg, _ignoreRigidbody: false);
+		Assert.Same(trunk.transform, arm.transform.parent);
+	}
+
 	[Fact]
 	public void ThePushKeyPushesAnObjectAndAGripSteersAVehicle()
 	{
@@ -363,4 +441,5 @@ public class ItemJobTests
 		Assert.Equal(Vector3.zero, trailer.RB.centerOfMass);
 		Assert.Null(lights.currentCar);
 	}
+
 }

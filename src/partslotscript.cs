@@ -259,10 +259,11 @@ public class partslotscript : MonoBehaviour {
 	/// Crafted(false) has already been called before that check returns.
 	/// </summary>
 	public bool UnCraft(bool _fallOff) {
-		if (hasPart())
+		if (!hasPart())
 		{
-			part().Crafted(false);
+			return false;
 		}
+		part().Crafted(false);
 
 		if(_fallOff == false)
 		{
@@ -366,6 +367,8 @@ public class partslotscript : MonoBehaviour {
 			}
 			if (fixDt) {
 				_part.T.position = T.position + VfixDt;
+			}
+			if (fixDtR) {
 				_part.T.eulerAngles = VfixDtR;
 			}
 			if (_part.T != _part.transform) {

@@ -442,4 +442,18 @@ public class ItemJobTests
 		Assert.Null(lights.currentCar);
 	}
 
+	[Fact]
+	public void AnEmptySlotUncraftsNothingAndAFallingPartTakesTheSlotsDropTurn()
+	{
+		TestGame.NewGame(42);
+		partslotscript slot = Slot(new GameObject("holder").transform);
+		Assert.False(slot.UnCraft(false));
+		slot.fixDtR = true;
+		slot.VfixDtR = new Vector3(0f, 90f, 0f);
+		attachablescript filter = Part("filter", 1f);
+		slot.Craft(filter);
+		Program.Frames(30);
+		Assert.True(slot.UnCraft(true));
+		Assert.Equal(90f, filter.T.eulerAngles.y, 1);
+	}
 }

@@ -35,6 +35,10 @@ public class bspOpenScript : MonoBehaviour
         mapName += ".bsp";
         string ujmap = mapPath + "/" + mapName;
         placeItems = _placeItems;
+        // Items and spawn points of an earlier load are not this map's: the list starts empty and
+        // the spawn points are scanned again.
+        items.Clear();
+        startPosGathered = false;
         // A failure in mapvis is only logged, so the geometry still loads.
         try
         {
@@ -62,8 +66,14 @@ public class bspOpenScript : MonoBehaviour
         // The flag is set only for the duration of LoadBSP, which includes every CreatedEntity
         // callback.
         savedatascript.s.SetNewKeyIgnoreSave(true);
-        loader.LoadBSP();
-        savedatascript.s.SetNewKeyIgnoreSave(false);
+        try
+        {
+            loader.LoadBSP();
+        }
+        finally
+        {
+            savedatascript.s.SetNewKeyIgnoreSave(false);
+        }
         // Pickups spawned during loading are destroyed afterward. Items without tosaveitemscript
         // stay in the scene, but the list is cleared either way.
         if (!placeItems)

@@ -55,6 +55,16 @@ public class MapWorldTests
 		Assert.Equal(new Color(1f, 128f / 255f, 0f), l.color);
 		Assert.Equal(1.25f, l.intensity, 3);
 
+		// A second map loaded without items keeps the first map's items and puts the player on its own spawn point.
+		WriteBsp("arena.bsp", "{\n\"classname\" \"worldspawn\"\n}\n{\n\"classname\" \"info_player_deathmatch\"\n\"origin\" \"0 400 0\"\n}\n");
+		bspOpenScript bsp = menuhandler.s.currentMainMap.bspOpen;
+		GameObject crate = TestGame.Item("crate", p).gameObject;
+		bsp.items.Add(crate);
+		bsp.Load(pathscript.mapPath(), "arena", false);
+		Program.Frames(1);
+		Assert.True(crate != null);
+		Assert.True((mainscript.s.player.transform.position - new Vector3(0f, 0f, 400f) * scale).magnitude < 0.01f);
+
 		TestGame.MainMenu(true);
 		NewGameOn("empty");
 		Assert.Equal(menuhandler.mapType.bsp, menuhandler.s.currentMainMap.mapClass.map.tip);
@@ -83,7 +93,7 @@ public class MapWorldTests
 		Color32 black = new Color32(0, 0, 0, 255), white = new Color32(255, 255, 255, 255), red = new Color32(200, 10, 10, 255), blue = new Color32(10, 10, 200, 255);
 		WritePng("hill_height.png", black, black, white, white);
 		WritePng("hill_color.png", red, red, blue, blue);
-		// The image spans 3 pixels of 1000 m each way: the tiles around the player reach it.
+		// The image spans 3 pixels of 1000 m, centred on the origin: the tiles around the player reach it.
 		gamemodesettingsscript.s.S.map.imageMapPixelSize = 1000f;
 		gamemodesettingsscript.s.SaveSettings();
 		Scene.farTerrain = true;
@@ -114,6 +124,9 @@ public class MapWorldTests
 		Assert.Contains((Color)red, colours);
 		Assert.Contains((Color)blue, colours);
 		Assert.True(heights.Max() - heights.Min() > 90.0);
+		// The white end reaches 1500 m east of the centre and no farther.
+		Assert.Equal(map.imageMapLoad.maxHeight, map.imageMapLoad.Height(new Vector3d(1400, 0, 0)), 1);
+		Assert.Equal(map.imageMapLoad.defHeight, map.imageMapLoad.Height(new Vector3d(1600, 0, 0)));
 	}
 
 	// A flickering light as its prefab holds it: one noise layer from dark to full.

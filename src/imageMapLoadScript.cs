@@ -95,11 +95,11 @@ public class imageMapLoadScript : MonoBehaviour
                 offsetHeight.y = 0;
             }
             // Example: a 512-pixel image, offset 100 and a limit of 1023 give 411 pixels, so
-            // halfMapSize.x is 411 × pixelSize.
+            // halfMapSize.x is half of 411 × pixelSize.
             sizeHeight.x = Mathf.Min(imageMaxWidth, height.width - 1 - offsetHeight.x);
             sizeHeight.y = Mathf.Min(imageMaxHeight, height.height - 1 - offsetHeight.y);
-            halfMapSize.x = sizeHeight.x * pixelSize;
-            halfMapSize.y = sizeHeight.y * pixelSize;
+            halfMapSize.x = sizeHeight.x * pixelSize * 0.5f;
+            halfMapSize.y = sizeHeight.y * pixelSize * 0.5f;
  
             heights = new float[height.width * height.height];
             if (hasScale)
@@ -167,8 +167,8 @@ public class imageMapLoadScript : MonoBehaviour
             // is not.
             if (!loadedHeight)
             {
-                halfMapSize.x = sizeColor.x * pixelSize;
-                halfMapSize.y = sizeColor.y * pixelSize;
+                halfMapSize.x = sizeColor.x * pixelSize * 0.5f;
+                halfMapSize.y = sizeColor.y * pixelSize * 0.5f;
             }
         }
     }

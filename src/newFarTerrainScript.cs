@@ -26,6 +26,7 @@ public class newFarTerrainScript : MonoBehaviour
     float Rresolution;
     float vertexDist;
     System.Threading.Thread TH1;
+    volatile bool stopThread;
     public int szam;
     public bool moved;
 
@@ -57,16 +58,24 @@ public class newFarTerrainScript : MonoBehaviour
         TH1 = new System.Threading.Thread(MasikMag);
         TH1.Start();
     }
+    void OnDestroy() {
+        // Ends MasikMag's loop, so the thread does not outlive the component.
+        stopThread = true;
+    }
     /// <summary>
-    /// Endless loop: g[i] set by upd requests a rebuild of tile i, and clearing it hands the result
-    /// to Update.
+    /// Loop until OnDestroy: g[i] set by upd requests a rebuild of tile i, and clearing it hands the
+    /// result to Update.
     /// </summary>
     public void MasikMag() {
-        while (true) {
+        while (!stopThread) {
             for (int i = 0; i < 9; i++) {
                 if (g[i]) {
                     szam++;
-                    m[i] = nrmg.GenerateOne(resolution, vertexDist, halfGridSize, Rresolution, V2[i]);
+                    Vector3 centre;
+                    lock (g) {
+                        centre = V2[i];
+                    }
+                    m[i] = nrmg.GenerateOne(resolution, vertexDist, halfGridSize, Rresolution, centre);
                     for (int vi = 0; vi < m[i].v.Length; vi++) {
                         // Distance is measured on the horizontal plane only, so height does not
                         // affect the sink.
@@ -79,8 +88,12 @@ public class newFarTerrainScript : MonoBehaviour
                         }
                     }
                     // Cleared only after the mesh and its sinking are complete, so Update never
-                    // applies a half-built tile.
-                    g[i] = false;
+                    // applies a half-built tile; a request for a new centre made meanwhile stays set.
+                    lock (g) {
+                        if (V2[i] == centre) {
+                            g[i] = false;
+                        }
+                    }
                 }
             }
         }
@@ -88,18 +101,20 @@ public class newFarTerrainScript : MonoBehaviour
     private void Update()
     {
         if (moved) {
-            for (int i = 0; i < 9; i++) {
-                // Applies at most one finished tile per frame to spread the mesh upload cost.
-                if (!g[i] && !g2[i])
-                {
-                    nrmg.UpdMesh(mf[i], m[i]);
-                    g2[i] = true;
-                    break;
+            lock (g) {
+                for (int i = 0; i < 9; i++) {
+                    // Applies at most one finished tile per frame to spread the mesh upload cost.
+                    if (!g[i] && !g2[i])
+                    {
+                        nrmg.UpdMesh(mf[i], m[i]);
+                        g2[i] = true;
+                        break;
+                    }
                 }
             }
-            // Tiles are applied in index order, so tile 8 being applied means the whole grid is
-            // done.
-            if (!g[8] && g2[8]) {
+            // Tiles finish in any order when upd comes mid-pass, so the grid is done only once
+            // every tile is applied.
+            if (System.Array.TrueForAll(g2, applied => applied)) {
                 moved = false;
             }
         }
@@ -112,11 +127,13 @@ public class newFarTerrainScript : MonoBehaviour
             InitTerrains();
         }
         moved = true;
-        for (int i = 0; i < 9; i++) {
-            // Tile centres are snapshotted here so the thread uses the position at request time.
-            V2[i] = nrmg.playerPos + V[i];
-            g[i] = true;
-            g2[i] = false;
+        lock (g) {
+            for (int i = 0; i < 9; i++) {
+                // Tile centres are snapshotted here so the thread uses the position at request time.
+                V2[i] = nrmg.playerPos + V[i];
+                g[i] = true;
+                g2[i] = false;
+            }
         }
     }
     public void InitTerrains() {

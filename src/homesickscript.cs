@@ -76,11 +76,12 @@ public class homesickscript : MonoBehaviour
     {
         double minVal = double.MaxValue;
         int minInt = -1;
+        Vector3d playerPos = mainscript.GlobalFromUnityPos(mainscript.s.player.transform.position);
         for (int i = 0; i < homeCoords.Count; i++)
         {
-            // Measured from the player to the origin only, so it is the same for every i and the
-            // loop stops after index 0.
-            double nextVal = mainscript.s.player.transform.position.x * mainscript.s.player.transform.position.x + mainscript.s.player.transform.position.z * mainscript.s.player.transform.position.z;
+            // Squared horizontal distance from the player to home i; the loop stops at the first
+            // home farther than the closest so far.
+            double nextVal = (playerPos.x - homeCoords[i].pos.x) * (playerPos.x - homeCoords[i].pos.x) + (playerPos.z - homeCoords[i].pos.z) * (playerPos.z - homeCoords[i].pos.z);
             if (nextVal < minVal)
             {
                 minVal = nextVal;

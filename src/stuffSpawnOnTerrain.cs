@@ -74,7 +74,11 @@ public class stuffSpawnOnTerrain : MonoBehaviour
 
 	public void NewTerrain(Vector3 p, Vector3[] v, Transform parent)
 	{
-		terrains.Add(new cterrain(p, v, parent));
+		// The worker thread takes terrains off the same list.
+		lock (terrains)
+		{
+			terrains.Add(new cterrain(p, v, parent));
+		}
 	}
 
 	public void Spawn(computed p)
@@ -97,7 +101,10 @@ public class stuffSpawnOnTerrain : MonoBehaviour
 			{
 				CalcStuff(vec + terrains[0].p, terrains[0].parent);
 			}
-			terrains.RemoveAt(0);
+			lock (terrains)
+			{
+				terrains.RemoveAt(0);
+			}
 		}
 	}
 
@@ -123,9 +130,9 @@ public class stuffSpawnOnTerrain : MonoBehaviour
 				float num6 = (float)spawnableObject2.chance / (float)num4;
 				if (num3 < num5 + num6)
 				{
-					// The rotation reuses the gate noise, so InverseLerp over 0 to num4 stays
-					// small and the yaw covers only a narrow range.
-					kesz.Add(new computed(spawnableObject2.prefab, v, Quaternion.Euler(0f, Mathf.InverseLerp(0f, num4, num) * 360f, 0f), t));
+					// The rotation reuses the gate noise, which lies below maxChance here, so its
+					// range 0 to maxChance gives a yaw over the full turn.
+					kesz.Add(new computed(spawnableObject2.prefab, v, Quaternion.Euler(0f, Mathf.InverseLerp(0f, maxChance, num) * 360f, 0f), t));
 					break;
 				}
 				num5 += num6;

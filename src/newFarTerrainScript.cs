@@ -47,7 +47,8 @@ public class newFarTerrainScript : MonoBehaviour
         // reaching 3000 from the centre.
         gridSize = farViewDistance/3*2;
         halfGridSize = gridSize * 0.5f;
-        Rresolution = 1f / resolution;
+        // The last vertex index is resolution - 1, so the UVs reach 1 at the far edge.
+        Rresolution = 1f / (resolution - 1);
         // With resolution 100 and tile size 2000, vertices sit about 20.2 units apart, so the edge
         // vertices land on the tile border.
         vertexDist = gridSize / ((float)resolution - 1);

@@ -227,10 +227,11 @@ public class randomterrain : MonoBehaviour
 		roadV.Clear();
 		I = 0;
 		// edge, hsize and Rresolution are set only here, so DestroyAll must run before
-		// GenerateOne; resolution must be at least 2.
+		// GenerateOne; resolution must be at least 2. The last vertex index is resolution - 1, so
+		// the UVs reach 1 at the far edge.
 		edge = size / (float)(resolution - 1);
 		hsize = size * 0.5f;
-		Rresolution = 1f / (float)resolution;
+		Rresolution = 1f / (float)(resolution - 1);
 		dwidth = width * 2;
 		if (random)
 		{

@@ -67,10 +67,15 @@ public class imageMapLoadScript : MonoBehaviour
  
         loadedHeight = false;
         loadedColor = false;
+        // The textures of an earlier load, and the placeholders that LoadImage replaces, are
+        // released.
+        Destroy(height);
+        Destroy(color);
         height = new Texture2D(2, 2);
         color = new Texture2D(2, 2);
         height.filterMode = FilterMode.Point;
         color.filterMode = FilterMode.Point;
+        Texture2D placeholderHeight = height, placeholderColor = color;
  
         if (pathscript.LoadImage(_pathHeight, out height))
         {
@@ -80,6 +85,8 @@ public class imageMapLoadScript : MonoBehaviour
         {
             loadedColor = true;
         }
+        Destroy(placeholderHeight);
+        Destroy(placeholderColor);
  
         if (loadedHeight)
         {

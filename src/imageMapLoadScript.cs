@@ -67,10 +67,15 @@ public class imageMapLoadScript : MonoBehaviour
  
         loadedHeight = false;
         loadedColor = false;
+        // The textures of an earlier load, and the placeholders that LoadImage replaces, are
+        // released.
+        Destroy(height);
+        Destroy(color);
         height = new Texture2D(2, 2);
         color = new Texture2D(2, 2);
         height.filterMode = FilterMode.Point;
         color.filterMode = FilterMode.Point;
+        Texture2D placeholderHeight = height, placeholderColor = color;
  
         if (pathscript.LoadImage(_pathHeight, out height))
         {
@@ -80,6 +85,8 @@ public class imageMapLoadScript : MonoBehaviour
         {
             loadedColor = true;
         }
+        Destroy(placeholderHeight);
+        Destroy(placeholderColor);
  
         if (loadedHeight)
         {
@@ -95,11 +102,11 @@ public class imageMapLoadScript : MonoBehaviour
                 offsetHeight.y = 0;
             }
             // Example: a 512-pixel image, offset 100 and a limit of 1023 give 411 pixels, so
-            // halfMapSize.x is 411 × pixelSize.
+            // halfMapSize.x is half of 411 × pixelSize.
             sizeHeight.x = Mathf.Min(imageMaxWidth, height.width - 1 - offsetHeight.x);
             sizeHeight.y = Mathf.Min(imageMaxHeight, height.height - 1 - offsetHeight.y);
-            halfMapSize.x = sizeHeight.x * pixelSize;
-            halfMapSize.y = sizeHeight.y * pixelSize;
+            halfMapSize.x = sizeHeight.x * pixelSize * 0.5f;
+            halfMapSize.y = sizeHeight.y * pixelSize * 0.5f;
  
             heights = new float[height.width * height.height];
             if (hasScale)
@@ -167,8 +174,8 @@ public class imageMapLoadScript : MonoBehaviour
             // is not.
             if (!loadedHeight)
             {
-                halfMapSize.x = sizeColor.x * pixelSize;
-                halfMapSize.y = sizeColor.y * pixelSize;
+                halfMapSize.x = sizeColor.x * pixelSize * 0.5f;
+                halfMapSize.y = sizeColor.y * pixelSize * 0.5f;
             }
         }
     }

@@ -1239,7 +1239,7 @@ public class syncScript : MonoBehaviour
             }
         }
         //if this is host and search didnt find anything, remove id at all peers
-        else if(IsHost())
+        else if(IsHost() && !savedatascript.s.items.ContainsKey(_id))
         {
             SendRemoveItem(_id);
         }

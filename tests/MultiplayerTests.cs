@@ -72,4 +72,20 @@ public class MultiplayerTests
 		Assert.Equal(1.5f, tank.F.fluids.Find(f => f.type == mainscript.fluidenum.oil).amount);
 	}
 
+	[Fact]
+	public void TheHostKeepsAnItemThatAnotherPlayerHoldsWhenItsDataIsAskedFor()
+	{
+		TestGame.NewGame(3);
+		networkingScript.s.menu.APressedHost();
+		Program.Frames(2);
+		pickupable box = TestGame.Item("box", new Vector3(3f, 1f, 3f));
+		// Another player has it in hand: that player answers for it, not the host.
+		box.tosave.mpequipped = true;
+		syncScript.s.sentAskStartStuff = true;
+		syncScript.s.SendAskItemData(box.tosave.idInSave);
+		Program.Frames(3);
+		Assert.True(box != null);
+		Assert.True(savedatascript.s.items.ContainsKey(box.tosave.idInSave));
+	}
+
 }

@@ -189,7 +189,7 @@ public class mpplayerscript : MonoBehaviour
 				// A buffer the size of the whole clip is allocated every update, and the sample at
 				// the clip's play position is read as the mouth loudness.
 				audioCurrent = new float[currentSpeak.clip.samples];
-				currentSpeak.GetOutputData(audioCurrent, 0);
+				currentSpeak.clip.GetData(audioCurrent, 0);
 				lipTarget = Mathf.InverseLerp(lipMin, lipMax, Mathf.Abs(audioCurrent[currentSpeak.timeSamples]));
 			}
 			else

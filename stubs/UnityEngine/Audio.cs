@@ -20,6 +20,12 @@ namespace UnityEngine
 		{
 			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency, data = new float[lengthSamples * channels] };
 		}
+		// Reads from offsetSamples on, wrapping round to the clip's start.
+		public bool GetData(float[] data, int offsetSamples)
+		{
+			for (int i = 0; i < data.Length; i++) data[i] = this.data.Length > 0 ? this.data[(offsetSamples * channels + i) % this.data.Length] : 0f;
+			return true;
+		}
 	}
 
 	public partial class AudioSource : Behaviour

@@ -126,8 +126,8 @@ public class playeranimationscript : MonoBehaviour
                 T = transform;
 
             // InverseLerp clamps to 0 to 1, so a late update holds the newest pose instead of
-            // extrapolating past it.
-            lerp = Mathf.InverseLerp(lastTime, nextTime, Time.time);
+            // extrapolating past it; two poses in one frame leave no interval and show the newest.
+            lerp = nextTime > lastTime ? Mathf.InverseLerp(lastTime, nextTime, Time.time) : 1f;
             HHTarget.position = Vector3.Lerp(T.TransformPoint(lhht), T.TransformPoint(hht), lerp);
             LHTarget.position = Vector3.Lerp(T.TransformPoint(llht), T.TransformPoint(lht), lerp);
             RHTarget.position = Vector3.Lerp(T.TransformPoint(lrht), T.TransformPoint(rht), lerp);

@@ -154,6 +154,7 @@ public class syncScript : MonoBehaviour
             if (!IsConnected())
             {
                 yield return wf;
+                continue;
             }
             uint progress = 0;
             while (progress < savedatascript.s.items.Count)

@@ -154,6 +154,7 @@ public class syncScript : MonoBehaviour
             if (!IsConnected())
             {
                 yield return wf;
+                continue;
             }
             uint progress = 0;
             while (progress < savedatascript.s.items.Count)
@@ -1239,7 +1240,7 @@ public class syncScript : MonoBehaviour
             }
         }
         //if this is host and search didnt find anything, remove id at all peers
-        else if(IsHost())
+        else if(IsHost() && !savedatascript.s.items.ContainsKey(_id))
         {
             SendRemoveItem(_id);
         }

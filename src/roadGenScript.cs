@@ -338,7 +338,8 @@ public class roadGenScript : MonoBehaviour
 	}
 	public void Restart()
 	{
-		if (parent != null && parent.childCount != 0) Destroy(parent.gameObject);
+		// Destroy takes effect at the end of the frame, so the parent is let go now and a new one made.
+		if (parent != null && parent.childCount != 0) { Destroy(parent.gameObject); parent = null; }
 		if (parent == null)
 		{
 			parent = new GameObject().transform;
@@ -347,12 +348,14 @@ public class roadGenScript : MonoBehaviour
 	}
 
     /// <summary>
-    /// Loads only the chunk under _pos and queues every other chunk for removal.
+    /// Loads only the chunk under _pos and queues every other chunk for removal. With main roads
+    /// only, a chunk outside the x=0 column is not loaded.
     /// </summary>
     public void UpdChunksNeeded (Vector3d _pos)
 	{
 		chunksNeeded.Clear();
 		chunksNeeded.Add(mainscript.GetChunkPos(_pos,chunkSize));
+		if (!hasSideRoad && hasMainRoad && chunksNeeded[0].x != 0) chunksNeeded.Clear();
 		UpdChunksToRemove();
 	}
 	public void UpdChunksNeeded ()
@@ -896,14 +899,9 @@ public class roadGenScript : MonoBehaviour
 					{
 						if (hasMainRoad && _c1.x==0 && _c2.x==0)
 						{
-							// Across chunks, the link from one chunk's first dot, its
-							// southernmost, to the other's last dot, its northernmost, continues
-							// the main road over the border.
-							if ( (a==0 && b==_d2.Count-1) || (a==_d1.Count-1 && b==0))
-							{
-								rt = roadTypeEmu.mainRoad;
-							}
-							else if (new System.Random(mapSetting.seed+_d1[a].pos.noy.GetHashCode()+_d2[b].pos.noy.GetHashCode()).NextDouble() < emptySideRoadChance)
+							// Inside a chunk the main road is typed by the path search below, so a
+							// link from the first dot to the last one is typed as any other link.
+							if (new System.Random(mapSetting.seed+_d1[a].pos.noy.GetHashCode()+_d2[b].pos.noy.GetHashCode()).NextDouble() < emptySideRoadChance)
 							{
 								rt = roadTypeEmu.sideRoadEmpty;
 							}
@@ -1467,7 +1465,9 @@ public class roadGenScript : MonoBehaviour
 			{
 				if (roadLineID-1>=0)
 				{
-					nextLine=_nearRoad.roadElements[roadLineID-1].bonePos[_nearRoad.roadElements[roadLineID-1].bonePos.Count-1];
+					// Count-2, not Count-1, because the last bone of the previous element is bone 0
+					// of this one.
+					nextLine=_nearRoad.roadElements[roadLineID-1].bonePos[_nearRoad.roadElements[roadLineID-1].bonePos.Count-2];
 				}
 			}
 

@@ -40,6 +40,55 @@ public class WorldJobTests
 	}
 
 	[Fact]
+	public void RoadsComeBackUnderANewParentAfterARestartAndAMainRoadOnlyMapUpdatesAroundAnyPosition()
+	{
+		TestGame.NewGame(42);
+		roadGenScript roads = menuhandler.s.currentMainMap.roadGens[0];
+		int pieces = Object.FindObjectsOfType<roadscript>().Length;
+		roads.Restart();
+		Program.Frames(5);
+		Assert.True(roads.parent != null);
+		Assert.Equal(pieces, Object.FindObjectsOfType<roadscript>().Count(r => r.transform.parent == roads.parent));
+
+		roads.hasSideRoad = false;
+		roads.Upd(new Vector3d(10 * roads.chunkSize, 0, 0));
+		roads.Upd(new Vector3d(0, 0, 10 * roads.chunkSize));
+		Assert.Contains(new Vector3d(0, 0, 10 * roads.chunkSize), roads.chunks.Keys);
+	}
+
+	// A map of main roads only: inside a chunk only the path that the search picks is main road.
+	[Fact]
+	public void EveryMainRoadInsideAChunkIsOnItsMainPath()
+	{
+		foreach (int seed in new[] { 6, 9 })
+		{
+			TestGame.MainMenu();
+			Engine.RegisterScene(menuhandler.sceneName, () => { Scene.Build(); menuhandler.s.defaultMaps[0].GetComponent<mapSettingScript>().roadGens[0].hasSideRoad = false; });
+			Program.NewGame(seed);
+			Program.Frames(5);
+			foreach (var chunk in menuhandler.s.currentMainMap.roadGens[0].chunks)
+				for (int i = 0; i < chunk.Value.roads.Count; i++)
+					if (chunk.Value.roads[i].roadType == roadGenScript.roadTypeEmu.mainRoad && chunk.Value.roads[i].chunk1.Equals(chunk.Value.roads[i].chunk2))
+						Assert.Contains(i, chunk.Value.mainRoad);
+		}
+	}
+
+	// A straight road along x whose elements share their end bones: a long one, then two short ones.
+	[Fact]
+	public void TheNearestPointOnARoadLiesBesideThePointAlsoAtTheStartOfAnElement()
+	{
+		var road = new roadGenScript.roadClass(Vector3d.zero, 0, Vector3d.zero, 1, Vector3d.zero, Vector3d.zero, 0f, 0f, Vector3d.zero, 0, roadGenScript.roadTypeEmu.sideRoad);
+		foreach (int[] bones in new[] { new[] { 0, 100 }, new[] { 100, 300 }, new[] { 300, 320 }, new[] { 320, 340 } })
+		{
+			var e = new roadGenScript.roadElementClass();
+			for (int x = bones[0]; x <= bones[1]; x += 10) e.bonePos.Add(new Vector3d(x, 0, 0));
+			road.roadElements.Add(e);
+		}
+		Assert.Equal(298, roadGenScript.NearestPointOnRoadBone(new Vector3d(298, 0, 5), road).x, 6);
+		Assert.Equal(315, roadGenScript.NearestPointOnRoadBone(new Vector3d(315, 0, 5), road).x, 6);
+	}
+
+	[Fact]
 	public void ANewGameStartsAtTheStartHousesPlayerStartAndFarPlacesAreRemovedAndRestored()
 	{
 		TestGame.NewGame(42);

@@ -1082,8 +1082,8 @@ public class poiGenScript : MonoBehaviour
             _minCount = a;
         }
         // Draws the target count from the range after the swap, so passing min and max in either
-        // order gives the same range.
-        int maxCount = rnd.Next(_minCount, _maxCount);
+        // order gives the same range. Next excludes its upper bound, hence the + 1.
+        int maxCount = rnd.Next(_minCount, _maxCount + 1);
         // The grid side is the ceiling of the square root so the grid holds at least the target
         // count. For example, 5 gives side 3 and 9 grid points, trimmed back to 5 further down.
         int side = Mathf.CeilToInt(Mathf.Sqrt(maxCount));
@@ -1138,12 +1138,13 @@ public class poiGenScript : MonoBehaviour
             }
         }
         int remov;
-        // Trims the grid back to the drawn count by dropping random points, still using the
-        // chunk's generator, so the trimming is reproducible.
+        // Trims the grid back to the drawn count by dropping random points with their seeds, still
+        // using the chunk's generator, so the trimming is reproducible.
         while (points.Count > maxCount)
         {
             remov = rnd.Next(points.Count);
             points.RemoveAt(remov);
+            seeds.RemoveAt(remov);
             if (points.Count <= 0)
             {
                 break;

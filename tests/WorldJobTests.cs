@@ -88,6 +88,20 @@ public class WorldJobTests
 		Assert.Equal(315, roadGenScript.NearestPointOnRoadBone(new Vector3d(315, 0, 5), road).x, 6);
 	}
 
+	// Points of a chunk: the drawn count runs up to the highest count, each point keeps its own cell's seed.
+	[Fact]
+	public void APlaceChunkDrawsUpToItsHighestCountAndKeepsASeedPerPoint()
+	{
+		var counts = new HashSet<int>();
+		for (int i = 0; i < 40; i++)
+		{
+			Assert.True(poiGenScript.RandomPoints(2, 5, 100, Vector3d.zero, new Vector2Int(i, 0), 1000, 42, out List<Vector3d> points, out List<int> seeds, out _));
+			Assert.Equal(points.Count, seeds.Count);
+			counts.Add(points.Count);
+		}
+		Assert.Equal(new[] { 2, 3, 4, 5 }, counts.OrderBy(c => c));
+	}
+
 	[Fact]
 	public void ANewGameStartsAtTheStartHousesPlayerStartAndFarPlacesAreRemovedAndRestored()
 	{

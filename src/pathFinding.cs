@@ -28,8 +28,8 @@ public class pathFinding : MonoBehaviour {
 	public int mapSize;
 	public float nodeSize;
 	/// <summary>
-	/// Keys are double coordinates built from multiples of nodeSize, so neighbour lookups match
-	/// only when the arithmetic lands on exactly the same values.
+	/// Keys are double coordinates built as a grid index times nodeSize in float; neighbour keys
+	/// are built the same way, so lookups land on exactly the same values.
 	/// </summary>
 	public Dictionary<ncoord, node> nodes = new Dictionary<ncoord, node>();
 	public List<ncoord> nodeCoords = new List<ncoord>();
@@ -108,19 +108,21 @@ public class pathFinding : MonoBehaviour {
 	/// </summary>
 	public void UpdNode(ncoord _c) {
 		List<ncoord> _crs = new List<ncoord>();
-		ncoord _c2 = new ncoord(_c.x - nodeSize, _c.y);
+		int _ix = (int)Math.Round(_c.x / nodeSize);
+		int _iy = (int)Math.Round(_c.y / nodeSize);
+		ncoord _c2 = new ncoord((_ix - 1) * nodeSize, _c.y);
 		if (nodes.ContainsKey(_c2)) {
 			_crs.Add(_c2);
 		}
-		_c2 = new ncoord(_c.x + nodeSize, _c.y);
+		_c2 = new ncoord((_ix + 1) * nodeSize, _c.y);
 		if (nodes.ContainsKey(_c2)) {
 			_crs.Add(_c2);
 		}
-		_c2 = new ncoord(_c.x, _c.y - nodeSize);
+		_c2 = new ncoord(_c.x, (_iy - 1) * nodeSize);
 		if (nodes.ContainsKey(_c2)) {
 			_crs.Add(_c2);
 		}
-		_c2 = new ncoord(_c.x, _c.y + nodeSize);
+		_c2 = new ncoord(_c.x, (_iy + 1) * nodeSize);
 		if (nodes.ContainsKey(_c2)) {
 			_crs.Add(_c2);
 		}

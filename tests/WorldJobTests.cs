@@ -102,6 +102,25 @@ public class WorldJobTests
 		Assert.Equal(new[] { 2, 3, 4, 5 }, counts.OrderBy(c => c));
 	}
 
+	// The grid tool's neighbour keys match the grid's keys also for a step such as 0.1.
+	[Fact]
+	public void TheGridToolReachesTheNeighboursOfEveryNode()
+	{
+		TestGame.MainMenu();
+		GameObject cube = Engine.CreatePrefab("cube");
+		new GameObject("label").AddComponent<UnityEngine.UI.Text>().transform.SetParent(cube.transform, false);
+		pathFinding grid = new GameObject("grid").AddComponent<pathFinding>();
+		grid.mapSize = 4; grid.nodeSize = 0.1f; grid.testCubePrefab = cube;
+		Program.Frames(1);
+		List<pathFinding.ncoord> c = grid.nodeCoords;
+		grid.startNode = c[0]; grid.endNode = c[15];
+		grid.Run();
+		grid.UpdNode(c[1]);
+		grid.UpdNode(c[2]);
+		Assert.Equal(0.6, grid.nodes[c[3]].startDist, 5);
+		Assert.Equal(c[2], grid.nodes[c[3]].prevNode);
+	}
+
 	[Fact]
 	public void ANewGameStartsAtTheStartHousesPlayerStartAndFarPlacesAreRemovedAndRestored()
 	{

@@ -899,9 +899,14 @@ public class roadGenScript : MonoBehaviour
 					{
 						if (hasMainRoad && _c1.x==0 && _c2.x==0)
 						{
-							// Inside a chunk the main road is typed by the path search below, so a
-							// link from the first dot to the last one is typed as any other link.
-							if (new System.Random(mapSetting.seed+_d1[a].pos.noy.GetHashCode()+_d2[b].pos.noy.GetHashCode()).NextDouble() < emptySideRoadChance)
+							// Only across chunks does the link from one chunk's first dot, its
+							// southernmost, to the other's last dot, its northernmost, continue the
+							// main road over the border; inside a chunk the path search below types it.
+							if (!_c1.Equals(_c2) && ((a==0 && b==_d2.Count-1) || (a==_d1.Count-1 && b==0)))
+							{
+								rt = roadTypeEmu.mainRoad;
+							}
+							else if (new System.Random(mapSetting.seed+_d1[a].pos.noy.GetHashCode()+_d2[b].pos.noy.GetHashCode()).NextDouble() < emptySideRoadChance)
 							{
 								rt = roadTypeEmu.sideRoadEmpty;
 							}

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -82,4 +84,20 @@ public class SaveJobTests
 		Assert.Equal(Color.red, screen.ButtonNameTexts[1].color);
 		Assert.Equal(1, screen.ButtonNameTexts.Count(t => t.color.Equals(Color.red)));
 	}
+
+	[Fact]
+	public void ASaveLoadsBackWhileAFileHoldingATypeNoSaveHoldsIsRefused()
+	{
+		TestGame.NewGame(2);
+		Program.SaveGame("kept");
+		savedata kept = pathscript.LoadBinary<savedata>(pathscript.SaveDataName("kept"));
+		Assert.Equal(savedatascript.s.data.itemData.items.Count, kept.itemData.items.Count);
+		Assert.Equal(mainscript.s.player.transform.position.x, kept.player.pos.x, 3);
+		Assert.NotNull(pathscript.LoadBinary<saveproperties>(pathscript.SavePropertiesName("kept")));
+
+		string other = pathscript.SaveDataName("other");
+		using (FileStream f = File.Create(other)) new BinaryFormatter().Serialize(f, new System.Version(1, 2));
+		Assert.Null(pathscript.LoadBinary<object>(other, false));
+	}
+
 }

@@ -328,6 +328,7 @@ public class newSaveScreenScript : MonoBehaviour
 		{
 			// Uses the input field text, which SelectSlot set to the selected save's name.
 			mainscript.SetLastSave(InputFieldSaveName.text);
+			savedName = InputFieldSaveName.text;
 			VeryRefresh();
 		}
 	}
@@ -745,7 +746,7 @@ public class newSaveScreenScript : MonoBehaviour
 			
 		// Saving is hidden in the main menu, after death, and while an autosave is selected, since
 		// autosaves are written only by AutoSave.
-		if (inMainMenu || (mainscript.s != null && mainscript.s.died || BautoSaveSelected))
+		if (inMainMenu || (mainscript.s != null && mainscript.s.died || selected && BautoSaveSelected))
 		{
 			ButtonSave.SetActive(false);
 			InputFieldSaveNameObj.SetActive(false);
@@ -808,7 +809,7 @@ public class newSaveScreenScript : MonoBehaviour
 
 		for (int i = 0; i < AutoSaveReferences.Count; i++)
 		{
-			if(AutoSaveReferences[i] != null && AutoSaveReferences[i].sprite != null)
+			if(AutoSaveReferences[i] != null && AutoSaveReferences[i].sprite != null && AutoSaveReferences[i].sprite != spriteNoImage)
 				Destroy(AutoSaveReferences[i].sprite);
 			
 			// The autosave list always keeps its three positions. Null marks an absent slot, and

@@ -100,4 +100,19 @@ public class SaveJobTests
 		Assert.Null(pathscript.LoadBinary<object>(other, false));
 	}
 
+	[Fact]
+	public void AnAutosaveWithoutAPictureKeepsTheSharedPlaceholderOverRereads()
+	{
+		TestGame.NewGame(2);
+		newSaveScreenScript screen = menuhandler.s.saveScreen;
+		screen.spriteNoImage = Sprite.Create(new Texture2D(2, 2), new Rect(0f, 0f, 2f, 2f), Vector2.one * 0.5f);
+		Program.SaveGame(pathscript.autosaveName1);
+		File.Delete(pathscript.SaveThumbnailName(pathscript.autosaveName1));
+		screen.Refresh();
+		screen.Refresh();
+		Program.Frames(1);
+		Assert.True(screen.spriteNoImage != null);
+		Assert.Same(screen.spriteNoImage, screen.ButtonAutoSaveImage[0].sprite);
+	}
+
 }

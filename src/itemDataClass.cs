@@ -66,32 +66,32 @@ public class itemDataClass
 	/// </summary>
 	public void Copy(itemDataClass _from)
 	{
-		savedatascript.Copy(items, _from.items);
-		savedatascript.Copy(partconditions, _from.partconditions);
-		savedatascript.Copy(ammo, _from.ammo);
-		savedatascript.Copy(weapon, _from.weapon);
-		savedatascript.Copy(tanks, _from.tanks);
-		savedatascript.Copy(usable, _from.usable);
-		savedatascript.Copy(meter, _from.meter);
-		savedatascript.Copy(car, _from.car);
-		savedatascript.Copy(engine, _from.engine);
-		savedatascript.Copy(attachable, _from.attachable);
-		savedatascript.Copy(nyul, _from.nyul);
-		savedatascript.Copy(ragdollpos, _from.ragdollpos);
-		savedatascript.Copy(busdoorscript, _from.busdoorscript);
-		savedatascript.Copy(colors, _from.colors);
-		savedatascript.Copy(slideOnCollider, _from.slideOnCollider);
-		savedatascript.Copy(rendszam, _from.rendszam);
-		savedatascript.Copy(randoms, _from.randoms);
-		savedatascript.Copy(door_rots, _from.door_rots);
-		savedatascript.Copy(ginlamp, _from.ginlamp);
-		savedatascript.Copy(wear, _from.wear);
-		savedatascript.Copy(food, _from.food);
-		savedatascript.Copy(outfit, _from.outfit);
-		savedatascript.Copy(randomScales, _from.randomScales);
-		savedatascript.Copy(newai, _from.newai);
-		savedatascript.Copy(painting, _from.painting);
-		savedatascript.Copy(physLocks, _from.physLocks);
+		savedatascript.Copy(ref items, _from.items);
+		savedatascript.Copy(ref partconditions, _from.partconditions);
+		savedatascript.Copy(ref ammo, _from.ammo);
+		savedatascript.Copy(ref weapon, _from.weapon);
+		savedatascript.Copy(ref tanks, _from.tanks);
+		savedatascript.Copy(ref usable, _from.usable);
+		savedatascript.Copy(ref meter, _from.meter);
+		savedatascript.Copy(ref car, _from.car);
+		savedatascript.Copy(ref engine, _from.engine);
+		savedatascript.Copy(ref attachable, _from.attachable);
+		savedatascript.Copy(ref nyul, _from.nyul);
+		savedatascript.Copy(ref ragdollpos, _from.ragdollpos);
+		savedatascript.Copy(ref busdoorscript, _from.busdoorscript);
+		savedatascript.Copy(ref colors, _from.colors);
+		savedatascript.Copy(ref slideOnCollider, _from.slideOnCollider);
+		savedatascript.Copy(ref rendszam, _from.rendszam);
+		savedatascript.Copy(ref randoms, _from.randoms);
+		savedatascript.Copy(ref door_rots, _from.door_rots);
+		savedatascript.Copy(ref ginlamp, _from.ginlamp);
+		savedatascript.Copy(ref wear, _from.wear);
+		savedatascript.Copy(ref food, _from.food);
+		savedatascript.Copy(ref outfit, _from.outfit);
+		savedatascript.Copy(ref randomScales, _from.randomScales);
+		savedatascript.Copy(ref newai, _from.newai);
+		savedatascript.Copy(ref painting, _from.painting);
+		savedatascript.Copy(ref physLocks, _from.physLocks);
 	}
 
 	/// <summary>
@@ -134,39 +134,39 @@ public class itemDataClass
 	/// </summary>
 	public void Append(itemDataClass _from)
 	{
-		Append(items, _from.items);
-		Append(partconditions, _from.partconditions);
-		Append(ammo, _from.ammo);
-		Append(weapon, _from.weapon);
-		Append(tanks, _from.tanks);
-		Append(usable, _from.usable);
-		Append(meter, _from.meter);
-		Append(car, _from.car);
-		Append(engine, _from.engine);
-		Append(attachable, _from.attachable);
-		Append(nyul, _from.nyul);
-		Append(ragdollpos, _from.ragdollpos);
-		Append(busdoorscript, _from.busdoorscript);
-		Append(colors, _from.colors);
-		Append(slideOnCollider, _from.slideOnCollider);
-		Append(rendszam, _from.rendszam);
-		Append(randoms, _from.randoms);
-		Append(door_rots, _from.door_rots);
-		Append(ginlamp, _from.ginlamp);
-		Append(wear, _from.wear);
-		Append(food, _from.food);
-		Append(outfit, _from.outfit);
-		Append(randomScales, _from.randomScales);
-		Append(newai, _from.newai);
-		Append(painting, _from.painting);
-		Append(physLocks, _from.physLocks);
+		Append(ref items, _from.items);
+		Append(ref partconditions, _from.partconditions);
+		Append(ref ammo, _from.ammo);
+		Append(ref weapon, _from.weapon);
+		Append(ref tanks, _from.tanks);
+		Append(ref usable, _from.usable);
+		Append(ref meter, _from.meter);
+		Append(ref car, _from.car);
+		Append(ref engine, _from.engine);
+		Append(ref attachable, _from.attachable);
+		Append(ref nyul, _from.nyul);
+		Append(ref ragdollpos, _from.ragdollpos);
+		Append(ref busdoorscript, _from.busdoorscript);
+		Append(ref colors, _from.colors);
+		Append(ref slideOnCollider, _from.slideOnCollider);
+		Append(ref rendszam, _from.rendszam);
+		Append(ref randoms, _from.randoms);
+		Append(ref door_rots, _from.door_rots);
+		Append(ref ginlamp, _from.ginlamp);
+		Append(ref wear, _from.wear);
+		Append(ref food, _from.food);
+		Append(ref outfit, _from.outfit);
+		Append(ref randomScales, _from.randomScales);
+		Append(ref newai, _from.newai);
+		Append(ref painting, _from.painting);
+		Append(ref physLocks, _from.physLocks);
 	}
 
 	/// <summary>
 	/// A null or empty source leaves the target untouched; otherwise every source entry is appended
 	/// in order after the existing ones.
 	/// </summary>
-	public void Append<T>(List<T> _to, List<T> _from)
+	public void Append<T>(ref List<T> _to, List<T> _from)
 	{
 		if (_from != null && _from.Count != 0)
 		{

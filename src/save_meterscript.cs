@@ -175,7 +175,7 @@ public class save_meterscript : iid, ICopyable<save_meterscript>
 		// Entries are matched by tipus, not by position, so reordered gauges still pick up their
 		// values. Every saved entry with a matching tipus is applied, so with duplicates the last
 		// one wins. Gauges with no match keep their current value.
-		if (_script.mutatok != null && _script.mutatok.Count > 0)
+		if (_script.mutatok != null && _script.mutatok.Count > 0 && mutatok != null)
 		{
 			for (int i = 0; i < _script.mutatok.Count; i++)
 			{
@@ -189,7 +189,7 @@ public class save_meterscript : iid, ICopyable<save_meterscript>
 			}
 		}
 		// This early return skips only the szamlapok pass; the mutatok have already been restored.
-		if (_script.szamlapok == null || _script.szamlapok.Count <= 0)
+		if (_script.szamlapok == null || _script.szamlapok.Count <= 0 || szamlapok == null)
 		{
 			return;
 		}

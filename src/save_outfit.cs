@@ -59,7 +59,7 @@ public class save_outfit : iid,  ICopyable<save_outfit>
         public save_outfitsegment[] segments;
 
         public save_outfit() { }
-	public save_outfit(uint _id) {  }
+	public save_outfit(uint _id) { id = _id; }
 	public save_outfit(save_outfit _from) { Copy(_from); }
 	public save_outfit (playermodeloutfitscript _script, uint _id) 
 	{

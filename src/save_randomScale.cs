@@ -56,7 +56,7 @@ public class save_randomScale : iid2, ICopyable<save_randomScale>
 	{
             // Runs to the shorter array. With 3 saved scales and 4 entries, the 4th keeps its
             // current scale.
-            for (int i = 0; i < _class.Length && i<v.Length; i++)
+            for (int i = 0; v != null && i < _class.Length && i<v.Length; i++)
             {
                 _class[i].scale = v[i].Load();
             }

@@ -124,9 +124,9 @@ public class savedatascript : MonoBehaviour
     }
     public void AddToFarStuff(itemDataClass _item)
     {
+        data.itemData.Append(_item );
         foreach(save_item i in _item.items)
         {
-            data.itemData.Append(_item );
             AddToChunk(i.transform.pos, i.id );
         }
     }
@@ -859,7 +859,7 @@ public class savedatascript : MonoBehaviour
             Debug.Log("Error " + typeof(T) + " load " + _tosave.gameObject.name + "\n" + e.Message + "\n" + e.StackTrace);
         }
     }
-    public static void Copy<T>(List<T> _to, List<T> _from) where T : ICopyable<T>
+    public static void Copy<T>(ref List<T> _to, List<T> _from) where T : ICopyable<T>
     {
         if (_to != null)
         {

@@ -115,4 +115,34 @@ public class SaveJobTests
 		Assert.Same(screen.spriteNoImage, screen.ButtonAutoSaveImage[0].sprite);
 	}
 
+	[Fact]
+	public void RecordsSavedWithoutEntriesLoadAndFarItemsComeInOnce()
+	{
+		TestGame.NewGame(2);
+		// A dashboard saved with its counter only, loaded once it has a needle too.
+		meterscript meter = new GameObject("dash").AddComponent<meterscript>();
+		meter.mutatok = new List<meterscript.meterstuff>();
+		meter.szamlapok = new List<meterscript.szamlap> { new meterscript.szamlap { tipus = "km", value = 123f } };
+		save_meterscript saved = new save_meterscript(meter, 1);
+		meter.mutatok.Add(new meterscript.meterstuff { tipus = "speed" });
+		meter.szamlapok[0].value = 0f;
+		saved.Load(meter);
+		Assert.Equal(123f, meter.szamlapok[0].value);
+
+		// Scales saved from an empty list leave the scale there is.
+		var scale = new randomScaleScript.cscale { scale = Vector3.one * 2f };
+		new save_randomScale(new randomScaleScript.cscale[0], 1, 0).Load(new[] { scale });
+		Assert.Equal(Vector3.one * 2f, scale.scale);
+
+		// Two items kept far away go into the save data once each, also into a bucket read without an item list.
+		var far = new itemDataClass();
+		far.items.Add(new save_item(9001, 0, new Vector3d(5000, 0, 5000), Vector3.zero));
+		far.items.Add(new save_item(9002, 0, new Vector3d(5010, 0, 5000), Vector3.zero));
+		int before = savedatascript.s.data.itemData.items.Count;
+		savedatascript.s.AddToFarStuff(far);
+		Assert.Equal(before + 2, savedatascript.s.data.itemData.items.Count);
+		var bucket = new itemDataClass { items = null };
+		bucket.Append(far);
+		Assert.Equal(2, bucket.items.Count);
+	}
 }

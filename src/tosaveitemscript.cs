@@ -882,8 +882,8 @@ public class tosaveitemscript : MonoBehaviour
 
         if (Time.time - gotSyncTime > syncScript.s.syncTimeLimit && !ThisOneInCharge())
         {
-            if (gotSyncLocal && savedatascript.s.items.ContainsKey(gotSyncLocalParentID) && (HasToSync(savedatascript.s.items[gotSyncLocalParentID].transform.InverseTransformPoint(useThisForPos.position), gotSyncLocalLastPos, (Quaternion.Inverse(savedatascript.s.items[gotSyncLocalParentID].transform.rotation) * useThisForPos.rotation).eulerAngles, gotSyncLocalLastRot) || 
-                !gotSyncLocal && HasToSync(useThisForPos.position, gotSyncLastPos, useThisForPos.eulerAngles, gotSyncLastRot)))
+            if (gotSyncLocal && savedatascript.s.items.ContainsKey(gotSyncLocalParentID) && HasToSync(savedatascript.s.items[gotSyncLocalParentID].transform.InverseTransformPoint(useThisForPos.position), gotSyncLocalLastPos, (Quaternion.Inverse(savedatascript.s.items[gotSyncLocalParentID].transform.rotation) * useThisForPos.rotation).eulerAngles, gotSyncLocalLastRot) || 
+                !gotSyncLocal && HasToSync(useThisForPos.position, gotSyncLastPos, useThisForPos.eulerAngles, gotSyncLastRot))
             {
                 syncScript.s.SendAskItemPos(idInSave);
             }

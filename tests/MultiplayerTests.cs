@@ -72,4 +72,23 @@ public class MultiplayerTests
 		Assert.Equal(1.5f, tank.F.fluids.Find(f => f.type == mainscript.fluidenum.oil).amount);
 	}
 
+	[Fact]
+	public void AnItemAnotherPlayerHoldsAsksForItsPositionOnceItDriftsFromTheLastWorldPose()
+	{
+		TestGame.NewGame(3);
+		networkingScript.s.menu.APressedHost();
+		tosaveitemscript item = TestGame.Item("crate", mainscript.s.player.transform.position + Vector3.forward * 2f).tosave;
+		Program.Frames(2);
+		// A joined peer; another player holds the crate, its last pose came in world space and the crate lies elsewhere now.
+		syncScript.s.sentAskStartStuff = true;
+		item.mppickedup = true;
+		item.GotSync(item.transform.position + Vector3.right * 3f, Vector3.zero);
+		item.transform.position += Vector3.left * 3f;
+		Program.Frames(2);
+		var sent = new List<byte>();
+		while (Steamworks.SteamNetworking.IsP2PPacketAvailable(out uint size)) { byte[] b = new byte[size]; Steamworks.SteamNetworking.ReadP2PPacket(b, size, out _, out _); sent.Add(b[0]); }
+		item.MultiUpd();
+		while (Steamworks.SteamNetworking.IsP2PPacketAvailable(out uint size)) { byte[] b = new byte[size]; Steamworks.SteamNetworking.ReadP2PPacket(b, size, out _, out _); sent.Add(b[0]); }
+		Assert.Contains((byte)msgType.askItemPos, sent);
+	}
 }

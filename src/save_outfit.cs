@@ -72,6 +72,12 @@ public class save_outfit : iid,  ICopyable<save_outfit>
 	public void	Save (playermodeloutfitscript _script, uint _id) 
 	{
 		id					= _id;
+		_script.GetData(out selectedCharacter, out bool[] _enabled, out Color[] _colors);
+		segments = new save_outfitsegment[_enabled.Length];
+		for (int i = 0; i < segments.Length; i++)
+		{
+			segments[i] = new save_outfitsegment { enabled = _enabled[i], r = _colors[i].r, g = _colors[i].g, b = _colors[i].b };
+		}
 	}
 
 	public void	Load (tosaveitemscript _tosave)

@@ -145,4 +145,22 @@ public class SaveJobTests
 		bucket.Append(far);
 		Assert.Equal(2, bucket.items.Count);
 	}
+
+	[Fact]
+	public void AModelsOutfitComesBackFromItsRecord()
+	{
+		TestGame.NewGame(2);
+		playermodeloutfitscript Model()
+		{
+			var m = new GameObject("model").AddComponent<playermodeloutfitscript>();
+			for (int c = 0; c < 2; c++) m.characters.Add(new playermodeloutfitscript.character { model = new GameObject("character"), ch = new playermodeloutfitscript.outfit { segments = new[] { new playermodeloutfitscript.segment() } } });
+			return m;
+		}
+		playermodeloutfitscript dressed = Model(), other = Model();
+		dressed.SetData(1, new[] { true }, new[] { new Color(0.2f, 0.4f, 0.6f, 1f) });
+		new save_outfit(dressed, 7).Load(other);
+		Assert.Equal(1, other.selectedCharacter);
+		Assert.True(other.characters[1].ch.segments[0].BEnabled);
+		Assert.Equal(new Color(0.2f, 0.4f, 0.6f, 1f), other.characters[1].ch.segments[0].Ccolor);
+	}
 }

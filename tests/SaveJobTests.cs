@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -81,5 +83,84 @@ public class SaveJobTests
 		Assert.Equal(screen.ButtonNameTexts[1].text, mainscript.GetLastSaveName());
 		Assert.Equal(Color.red, screen.ButtonNameTexts[1].color);
 		Assert.Equal(1, screen.ButtonNameTexts.Count(t => t.color.Equals(Color.red)));
+	}
+
+	[Fact]
+	public void ASaveLoadsBackWhileAFileHoldingATypeNoSaveHoldsIsRefused()
+	{
+		TestGame.NewGame(2);
+		Program.SaveGame("kept");
+		savedata kept = pathscript.LoadBinary<savedata>(pathscript.SaveDataName("kept"));
+		Assert.Equal(savedatascript.s.data.itemData.items.Count, kept.itemData.items.Count);
+		Assert.Equal(mainscript.s.player.transform.position.x, kept.player.pos.x, 3);
+		Assert.NotNull(pathscript.LoadBinary<saveproperties>(pathscript.SavePropertiesName("kept")));
+
+		string other = pathscript.SaveDataName("other");
+		using (FileStream f = File.Create(other)) new BinaryFormatter().Serialize(f, new System.Version(1, 2));
+		Assert.Null(pathscript.LoadBinary<object>(other, false));
+	}
+
+	[Fact]
+	public void AnAutosaveWithoutAPictureKeepsTheSharedPlaceholderOverRereads()
+	{
+		TestGame.NewGame(2);
+		newSaveScreenScript screen = menuhandler.s.saveScreen;
+		screen.spriteNoImage = Sprite.Create(new Texture2D(2, 2), new Rect(0f, 0f, 2f, 2f), Vector2.one * 0.5f);
+		Program.SaveGame(pathscript.autosaveName1);
+		File.Delete(pathscript.SaveThumbnailName(pathscript.autosaveName1));
+		screen.Refresh();
+		screen.Refresh();
+		Program.Frames(1);
+		Assert.True(screen.spriteNoImage != null);
+		Assert.Same(screen.spriteNoImage, screen.ButtonAutoSaveImage[0].sprite);
+	}
+
+	[Fact]
+	public void RecordsSavedWithoutEntriesLoadAndFarItemsComeInOnce()
+	{
+		TestGame.NewGame(2);
+		// A dashboard saved with its counter only, loaded once it has a needle too.
+		meterscript meter = new GameObject("dash").AddComponent<meterscript>();
+		meter.mutatok = new List<meterscript.meterstuff>();
+		meter.szamlapok = new List<meterscript.szamlap> { new meterscript.szamlap { tipus = "km", value = 123f } };
+		save_meterscript saved = new save_meterscript(meter, 1);
+		meter.mutatok.Add(new meterscript.meterstuff { tipus = "speed" });
+		meter.szamlapok[0].value = 0f;
+		saved.Load(meter);
+		Assert.Equal(123f, meter.szamlapok[0].value);
+
+		// Scales saved from an empty list leave the scale there is.
+		var scale = new randomScaleScript.cscale { scale = Vector3.one * 2f };
+		new save_randomScale(new randomScaleScript.cscale[0], 1, 0).Load(new[] { scale });
+		Assert.Equal(Vector3.one * 2f, scale.scale);
+
+		// Two items kept far away go into the save data once each, also into a bucket read without an item list.
+		var far = new itemDataClass();
+		far.items.Add(new save_item(9001, 0, new Vector3d(5000, 0, 5000), Vector3.zero));
+		far.items.Add(new save_item(9002, 0, new Vector3d(5010, 0, 5000), Vector3.zero));
+		int before = savedatascript.s.data.itemData.items.Count;
+		savedatascript.s.AddToFarStuff(far);
+		Assert.Equal(before + 2, savedatascript.s.data.itemData.items.Count);
+		var bucket = new itemDataClass { items = null };
+		bucket.Append(far);
+		Assert.Equal(2, bucket.items.Count);
+	}
+
+	[Fact]
+	public void AModelsOutfitComesBackFromItsRecord()
+	{
+		TestGame.NewGame(2);
+		playermodeloutfitscript Model()
+		{
+			var m = new GameObject("model").AddComponent<playermodeloutfitscript>();
+			for (int c = 0; c < 2; c++) m.characters.Add(new playermodeloutfitscript.character { model = new GameObject("character"), ch = new playermodeloutfitscript.outfit { segments = new[] { new playermodeloutfitscript.segment() } } });
+			return m;
+		}
+		playermodeloutfitscript dressed = Model(), other = Model();
+		dressed.SetData(1, new[] { true }, new[] { new Color(0.2f, 0.4f, 0.6f, 1f) });
+		new save_outfit(dressed, 7).Load(other);
+		Assert.Equal(1, other.selectedCharacter);
+		Assert.True(other.characters[1].ch.segments[0].BEnabled);
+		Assert.Equal(new Color(0.2f, 0.4f, 0.6f, 1f), other.characters[1].ch.segments[0].Ccolor);
 	}
 }

@@ -38,9 +38,9 @@ public class attachgripscript : MonoBehaviour
             tosaveitem.attachable = Grip.GetComponent<attachablescript>();
 
             J.connectedAnchor = Vector3.zero;
-            // With fixGripPos the anchor is the fixed VgripPos; otherwise it is the world offset
-            // to GripPos.
-            J.anchor = fixGripPos ? VgripPos : GripPos.position - transform.position;
+            // With fixGripPos the anchor is the fixed VgripPos; otherwise it is GripPos in the
+            // joint's own space.
+            J.anchor = fixGripPos ? VgripPos : J.transform.InverseTransformPoint(GripPos.position);
             J.connectedBody = Grip.GetComponent<Rigidbody>();
         }
 

@@ -332,6 +332,7 @@ public class ItemJobTests
 		gripPrefab.AddComponent<pickupable>().cols = new List<layerScript> { gripPrefab.AddComponent<layerScript>() };
 		var trailer = new GameObject("trailer").AddComponent<utanfutoscript>();
 		trailer.transform.position = car.transform.position + new Vector3(0f, 0f, -4f);
+		trailer.transform.localScale = new Vector3(2f, 2f, 2f);
 		trailer.RB = trailer.gameObject.AddComponent<Rigidbody>();
 		trailer.attachedCenter = new GameObject("attached").transform;
 		trailer.attachedCenter.SetParent(trailer.transform, false);
@@ -353,6 +354,8 @@ public class ItemJobTests
 		Program.Frames(2);
 		Assert.Same(grip.Grip, hook.gameObject);
 		Assert.Same(hook.GetComponent<Rigidbody>(), grip.J.connectedBody);
+		// The joint's anchor is the grip point in the trailer's own space, however it is scaled.
+		Assert.True(grip.J.anchor == new Vector3(0f, 0f, 1f));
 
 		hook.Attach(hitch);
 		Program.Frames(2);

@@ -142,6 +142,8 @@ public class ediblescript : MonoBehaviour
         else
         {
             index++;
+            // The last part eaten empties the item, so later bites give nothing.
+            if (index >= (moreParts ? moreFoodParts.Length : parts.Length)) { hp = 0; }
             if (_playSound)
             {
                 switch (sound)

@@ -63,6 +63,18 @@ public class HeldItemTests
 	}
 
 	[Fact]
+	public void FoodWhosePartsAreAllEatenGivesNothingToAFurtherBite()
+	{
+		fpscontroller p = Player();
+		ediblescript pack = Food(Item(p, "pack"), 2, 20f);
+		Program.Frames(2);
+		Assert.Equal(10f, pack.Eat(out _, out _, out _, false));
+		Assert.Equal(10f, pack.Eat(out _, out _, out _, false));
+		Assert.Equal(0f, pack.Eat(out _, out _, out _, false));
+		Assert.Equal(2, pack.index);
+	}
+
+	[Fact]
 	public void ATapeMeasurePulledAgainstAWallReadsItsDistanceAndReloadRollsItBack()
 	{
 		fpscontroller p = Player();

@@ -238,7 +238,12 @@ public class radioscript : MonoBehaviour
                 }
                 else
                 {
-                    NotCustomAnymore();
+                    // Only the main channel loses the station; the second one plays on.
+                    if (SC.isPlaying)
+                    {
+                        SC.Stop();
+                    }
+                    SC.clip = null;
                 }
             }
             else
@@ -296,7 +301,12 @@ public class radioscript : MonoBehaviour
                     }
                     else
                     {
-                        NotCustomAnymore();
+                        // Only the second channel loses the station; the nearest one plays on.
+                        if (SC2.isPlaying)
+                        {
+                            SC2.Stop();
+                        }
+                        SC2.clip = null;
                     }
                 }
                 else

@@ -345,18 +345,7 @@ public class ToolJobTests
 		mainscript.s.radioChs = new List<mainscript.radioCH> { Station(100f, false, song), Station(90f, true) };
 		mainscript.s.radioChsAM = new List<mainscript.radioCH>();
 		mainscript.s.FRTFM = 1f;
-		var radio = new GameObject("radio").AddComponent<radioscript>();
-		radio.FMmin = 80f; radio.FMmax = 110f; radio.FMStep = 0.1f;
-		radio.electronics = radio.gameObject.AddComponent<electronicsscript>();
-		radio.electronics.maxOutput = 1f;
-		radio.Bvolume = new GameObject("volume").AddComponent<usablescript>();
-		radio.Btune = new GameObject("tune").AddComponent<usablescript>();
-		radio.Bvolume.tuneAble = radio.Btune.tuneAble = true;
-		radio.SS = new GameObject("static").AddComponent<AudioSource>();
-		radio.SC = new GameObject("channel").AddComponent<AudioSource>();
-		radio.SC2 = new GameObject("channel2").AddComponent<AudioSource>();
-		radio.RS = radio.gameObject.AddComponent<MeshRenderer>();
-		radio.RMutato = radio.SS.gameObject.AddComponent<MeshRenderer>();
+		radioscript radio = Radio();
 		Program.Frames(5);
 		Assert.Same(song, mainscript.s.radioChs[0].currentClip);
 		Assert.Equal("my song", mainscript.s.radioChs[1].currentClip.name);
@@ -372,5 +361,33 @@ public class ToolJobTests
 		Program.Frames(5);
 		Assert.Same(mainscript.s.radioChs[1].currentClip, radio.SC.clip);
 		Assert.Same(radio, mainscript.s.radioChs[1].radio);
+
+		// A farther radio on the other station keeps playing it while this one holds the custom one.
+		radio.transform.position = mainscript.s.player.Cam.transform.position;
+		radioscript far = Radio();
+		far.transform.position = radio.transform.position + new Vector3(0f, 0f, 20f);
+		far.Bvolume.tempTunedFloat = 1f;
+		far.Btune.tempTunedFloat = 2f / 3f;
+		Program.Frames(5);
+		Assert.Same(song, far.SC.clip);
+		Assert.True(far.SC.isPlaying);
+		Assert.Same(radio, mainscript.s.radioChs[1].radio);
+	}
+
+	static radioscript Radio()
+	{
+		var radio = new GameObject("radio").AddComponent<radioscript>();
+		radio.FMmin = 80f; radio.FMmax = 110f; radio.FMStep = 0.1f;
+		radio.electronics = radio.gameObject.AddComponent<electronicsscript>();
+		radio.electronics.maxOutput = 1f;
+		radio.Bvolume = new GameObject("volume").AddComponent<usablescript>();
+		radio.Btune = new GameObject("tune").AddComponent<usablescript>();
+		radio.Bvolume.tuneAble = radio.Btune.tuneAble = true;
+		radio.SS = new GameObject("static").AddComponent<AudioSource>();
+		radio.SC = new GameObject("channel").AddComponent<AudioSource>();
+		radio.SC2 = new GameObject("channel2").AddComponent<AudioSource>();
+		radio.RS = radio.gameObject.AddComponent<MeshRenderer>();
+		radio.RMutato = radio.SS.gameObject.AddComponent<MeshRenderer>();
+		return radio;
 	}
 }

@@ -220,7 +220,7 @@ public class attachablescript : MonoBehaviour
 
             // The anchor is recomputed each frame because the point can move within the connected
             // body.
-            if (J != null && J.connectedBody != null)
+            if (point != null && J != null && J.connectedBody != null)
                 J.connectedAnchor = J.connectedBody.transform.InverseTransformPoint(point.position);
 
             if (J == null || (J != null && J.connectedBody == null))
@@ -433,6 +433,7 @@ public class attachablescript : MonoBehaviour
         if (attachedC != null)
         {
             tosave.P.IgnoreCollision(attachedC, false);
+            attachedC = null;
         }
         if (ignoringCollision != null && ignoringCollision.Count > 0)
         {

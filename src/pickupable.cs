@@ -529,8 +529,8 @@ public class pickupable : MonoBehaviour
         pickedUp = true;
         UpdWheels(pickedUp);
 
-        // While held, mass is set to 1 and gravity is turned off so the carried item does not drag
-        // the holder's physics.
+        // While held, mass is set to 1 and gravity is turned off (unless dontAffectGravity) so the
+        // carried item does not drag the holder's physics.
         RB.mass = 1;
 
         if (tosave.ragdollPos != null && tosave.ragdollPos.setAllMassOnPickup)
@@ -544,8 +544,8 @@ public class pickupable : MonoBehaviour
                     tosave.ragdollPos.ps[i].RB.mass = 1;
             }
         }
-        if (!dontAffectGravity) RB.isKinematic = false;
-        RB.useGravity = false;
+        RB.isKinematic = false;
+        if (!dontAffectGravity) RB.useGravity = false;
 
         foreach (layerScript l in cols)
         {

@@ -61,6 +61,42 @@ public class ItemJobTests
 	}
 
 	[Fact]
+	public void AnItemThatKeepsItsOwnGravityIsCarriedAndFallsAgainWhenDropped()
+	{
+		fpscontroller p = Player();
+		pickupable a = TestGame.Item("a", Ahead(1.5f));
+		a.dontAffectGravity = true;
+		Program.Frames(2);
+		TestGame.Press(KeyCode.F, 1, 2);
+		Assert.Same(a, p.pickedUp);
+		Assert.False(a.RB.isKinematic);
+		Assert.True(a.RB.useGravity);
+		TestGame.Press(KeyCode.F, 1, 2);
+		Assert.Null(p.pickedUp);
+		Assert.True(a.RB.useGravity);
+	}
+
+	[Fact]
+	public void AnItemTakenOffAWallItWasStuckToSitsOnTheNextPointItIsAttachedTo()
+	{
+		fpscontroller p = Player();
+		Vector3 at = p.transform.position + new Vector3(0f, 50f, 0f);
+		var wall = new GameObject("wall").AddComponent<BoxCollider>();
+		wall.transform.position = at + new Vector3(0f, 0f, 10f);
+		pickupable a = TestGame.Item("hook", at);
+		attachablescript hook = a.gameObject.AddComponent<attachablescript>();
+		hook.useColliderAttachPoint = true;
+		hook.FStart();
+		Assert.True(Physics.Raycast(at + new Vector3(0f, 0f, 5f), Vector3.forward, out RaycastHit hit));
+		hook.Attach(hit);
+		hook.Detach();
+		Program.Frames(1);
+		Vector3 point = at + new Vector3(5f, 0f, 0f);
+		hook.Attach(hook.NewPoint(point, Quaternion.identity));
+		Assert.InRange(Vector3.Distance(point, a.transform.position), 0f, 0.5f);
+	}
+
+	[Fact]
 	public void ATrunkHoldsLooseItemsAndLocksACarByThePhysicsLockLevel()
 	{
 		fpscontroller p = Player();

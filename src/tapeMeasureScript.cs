@@ -391,6 +391,13 @@ public class tapeMeasureScript : MonoBehaviour
             UpdCurrentLength();
             UpdCalculatedSpeed();
             currentSpeed = currentCalculatedSpeed;
+            // A snapped tape springs back at lekokadspeed and cannot be shot out again until it is
+            // nearly rolled up.
+            if (lekokad)
+            {
+                lekokadva = true;
+                currentSpeed = -lekokadspeed;
+            }
             // The tape is pulled back 0.1 so the end is not left touching the surface it let go
             // of.
             currentLength -= 0.1f;

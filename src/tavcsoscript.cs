@@ -62,6 +62,11 @@ public class tavcsoscript : MonoBehaviour
         if(rt != null)
         {
             rt.Release();
+            Destroy(rt);
+        }
+        if(M != null)
+        {
+            Destroy(M);
         }
     }
 

@@ -61,6 +61,42 @@ public class ItemJobTests
 	}
 
 	[Fact]
+	public void AnItemThatKeepsItsOwnGravityIsCarriedAndFallsAgainWhenDropped()
+	{
+		fpscontroller p = Player();
+		pickupable a = TestGame.Item("a", Ahead(1.5f));
+		a.dontAffectGravity = true;
+		Program.Frames(2);
+		TestGame.Press(KeyCode.F, 1, 2);
+		Assert.Same(a, p.pickedUp);
+		Assert.False(a.RB.isKinematic);
+		Assert.True(a.RB.useGravity);
+		TestGame.Press(KeyCode.F, 1, 2);
+		Assert.Null(p.pickedUp);
+		Assert.True(a.RB.useGravity);
+	}
+
+	[Fact]
+	public void AnItemTakenOffAWallItWasStuckToSitsOnTheNextPointItIsAttachedTo()
+	{
+		fpscontroller p = Player();
+		Vector3 at = p.transform.position + new Vector3(0f, 50f, 0f);
+		var wall = new GameObject("wall").AddComponent<BoxCollider>();
+		wall.transform.position = at + new Vector3(0f, 0f, 10f);
+		pickupable a = TestGame.Item("hook", at);
+		attachablescript hook = a.gameObject.AddComponent<attachablescript>();
+		hook.useColliderAttachPoint = true;
+		hook.FStart();
+		Assert.True(Physics.Raycast(at + new Vector3(0f, 0f, 5f), Vector3.forward, out RaycastHit hit));
+		hook.Attach(hit);
+		hook.Detach();
+		Program.Frames(1);
+		Vector3 point = at + new Vector3(5f, 0f, 0f);
+		hook.Attach(hook.NewPoint(point, Quaternion.identity));
+		Assert.InRange(Vector3.Distance(point, a.transform.position), 0f, 0.5f);
+	}
+
+	[Fact]
 	public void ATrunkHoldsLooseItemsAndLocksACarByThePhysicsLockLevel()
 	{
 		fpscontroller p = Player();
@@ -410,6 +446,7 @@ public class ItemJobTests
 		gripPrefab.AddComponent<pickupable>().cols = new List<layerScript> { gripPrefab.AddComponent<layerScript>() };
 		var trailer = new GameObject("trailer").AddComponent<utanfutoscript>();
 		trailer.transform.position = car.transform.position + new Vector3(0f, 0f, -4f);
+		trailer.transform.localScale = new Vector3(2f, 2f, 2f);
 		trailer.RB = trailer.gameObject.AddComponent<Rigidbody>();
 		trailer.attachedCenter = new GameObject("attached").transform;
 		trailer.attachedCenter.SetParent(trailer.transform, false);
@@ -431,6 +468,8 @@ public class ItemJobTests
 		Program.Frames(2);
 		Assert.Same(grip.Grip, hook.gameObject);
 		Assert.Same(hook.GetComponent<Rigidbody>(), grip.J.connectedBody);
+		// The joint's anchor is the grip point in the trailer's own space, however it is scaled.
+		Assert.True(grip.J.anchor == new Vector3(0f, 0f, 1f));
 
 		hook.Attach(hitch);
 		Program.Frames(2);

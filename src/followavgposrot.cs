@@ -36,7 +36,7 @@ public class followavgposrot : MonoBehaviour
 		{
 			// LookRotation needs TR away from avgpos; the second factor points Axis, not forward,
 			// at TR.
-			T.rotation = Quaternion.LookRotation(TR.position - avgpos) * Quaternion.FromToRotation(Vector3.forward, Axis);
+			T.rotation = Quaternion.LookRotation(TR.position - avgpos) * Quaternion.FromToRotation(Axis, Vector3.forward);
 		}
 	}
 }

@@ -168,7 +168,7 @@ public partial class fpscontroller : MonoBehaviour
                         boofvar = MountFunc(sl);
                     }
                 }
-                else if (!BcanDetach && pickedUp == null && !sl.attachTarget && !sl.cantUnCraft && CanPickupSit(sl.part().tosave.P) && sl.part().tosave.P.CanPickup() && !sl.part().tosave.P.cantPickupWhileMount && (sl.part().cover_CantCraftIfCovered == null || (sl.part().cover_CantCraftIfCovered != null && !sl.part().cover_CantCraftIfCovered.hasPart())))
+                else if (sl.hasPart() && !BcanDetach && pickedUp == null && !sl.attachTarget && !sl.cantUnCraft && CanPickupSit(sl.part().tosave.P) && sl.part().tosave.P.CanPickup() && !sl.part().tosave.P.cantPickupWhileMount && (sl.part().cover_CantCraftIfCovered == null || (sl.part().cover_CantCraftIfCovered != null && !sl.part().cover_CantCraftIfCovered.hasPart())))
                 {
                     StringMountDismount = ls.l.g(ls.w.dismount);
                     BcanMount = true;

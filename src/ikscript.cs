@@ -45,11 +45,11 @@ public class IKscript : MonoBehaviour
             sumLength += lengths[i];
         }
         // Keeps the end bone's rotation relative to the target as it was at start.
-        endBoneOffset = target.rotation * Quaternion.Inverse(endBone.rotation);
+        endBoneOffset = Quaternion.Inverse(target.rotation) * endBone.rotation;
         startDirs = new Vector3[chainLength];
         for (int i = chainLength - 1; i >= 0; i--)
         {
-            startDirs[i] = bones[i + 1].position - bones[i].position;
+            startDirs[i] = transform.InverseTransformPoint(bones[i + 1].position) - transform.InverseTransformPoint(bones[i].position);
         }
         for (int i = 0; i < bones.Length; i++)
         {
@@ -60,7 +60,7 @@ public class IKscript : MonoBehaviour
         startRots = new Quaternion[chainLength];
         for (int i = chainLength - 1; i >= 0; i--)
         {
-            startRots[i] = bones[i].rotation;
+            startRots[i] = bones[i].localRotation;
         }
         sumLengthSqr = sumLength * sumLength;
     }

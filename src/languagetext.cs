@@ -62,8 +62,9 @@ public class languagetext : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Skips cleanup while the scene is unloading, when ls.l may already be gone.
-        if (!this.gameObject.scene.isLoaded)
+        // Skips cleanup while the scene is unloading, when ls.l may already be gone, or with no
+        // language object, when nothing was registered.
+        if (!this.gameObject.scene.isLoaded || ls.l == null)
         {
             return;
         }

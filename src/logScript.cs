@@ -32,7 +32,7 @@ public class logScript : MonoBehaviour
         {
             // Rotation keeps three files: 2 moves to 3, then 1 to 2, so a fresh log 1 starts each
             // session.
-            if (File.Exists(pathscript.logPath3()) && File.Exists(pathscript.logPath2()))
+            if (File.Exists(pathscript.logPath3()) && File.Exists(pathscript.logPath2()) && File.Exists(pathscript.logPath1()))
             {
                 File.Delete(pathscript.logPath3());
             }

@@ -2047,7 +2047,7 @@ public class mainscript : MonoBehaviour
 	}
 	public float calcTempChange(float currentTemp, float heatTransfer)
 	{
-		return calcTempChange(0f, currentTemp, heatTransfer);
+		return calcTempChange(currentTemp, 0f, heatTransfer);
 	}
 	public float calcTempChange(float currentTemp, float speed, float heatTransfer)
 	{
@@ -2130,6 +2130,8 @@ public class mainscript : MonoBehaviour
 	{
 		player.saveScreenshotCam.transform.position = player.Cam.transform.position;
 		player.saveScreenshotCam.transform.rotation = player.Cam.transform.rotation;
+		Destroy(menuBackGroundSaveSprite);
+		Destroy(menu.menuBackGroundImage.sprite);
 		menuBackGroundSaveSprite = new Texture2D(320, 180, TextureFormat.RGBAHalf, false);
 		RenderTexture targetTexture = new RenderTexture(320, 180, 0);
 		player.saveScreenshotCam.targetTexture = targetTexture;
@@ -2139,8 +2141,8 @@ public class mainscript : MonoBehaviour
 		RenderTexture.active = targetTexture;
 		menuBackGroundSaveSprite.ReadPixels(new Rect(0f, 0f, (float)targetTexture.width, (float)targetTexture.height), 0, 0);
 		menuBackGroundSaveSprite.Apply();
-		// The temporary render texture is freed at once. The old background sprite is freed in
-		// BackFromMenu and in OnDestroy.
+		// The temporary render texture is freed at once. The last screenshot and its sprite are freed
+		// above before new ones are made, the sprite also in BackFromMenu and both in OnDestroy.
 		Destroy(targetTexture);
 		menu.menuBackGroundImage.sprite = Sprite.Create(menuBackGroundSaveSprite, new Rect(0f, 0f, 320f, 180f), new Vector2(0.5f, 0.5f));
 	}
@@ -2302,6 +2304,7 @@ public class mainscript : MonoBehaviour
 	{
 		AudioSource audioSource = Instantiate(s.Audio, position, Quaternion.identity).GetComponent<AudioSource>();
 		audioSource.priority = priority;
+		OneShotAudios.RemoveAll((AudioSource a) => a == null);
 		OneShotAudios.Add(audioSource);
 		audioSource.outputAudioMixerGroup = pGroup;
 		audioSource.clip = clip;
@@ -2331,8 +2334,8 @@ public class mainscript : MonoBehaviour
 	public static float SetVolume(float v)
 	{
 		// Maps 0..1 to decibels for the mixer. Input is clamped to 0.001 so 0 gives -60 dB rather
-		// than minus infinity. Example: 0.5 gives about -13.9.
-		return Mathf.Log(Mathf.Clamp(v, 0.001f, 1f)) * 20f;
+		// than minus infinity. Example: 0.5 gives about -6.0.
+		return Mathf.Log10(Mathf.Clamp(v, 0.001f, 1f)) * 20f;
 	}
 	public void Died()
 	{
@@ -3053,7 +3056,7 @@ public class mainscript : MonoBehaviour
 				else if (player.input.sleep)
 				{
 					// Fills the bar as the cooldown runs out.
-					menu.SSleepValue.value = Mathf.InverseLerp(sleepEndTime + minTimeBeforeSleep, sleepEndTime, Time.time);
+					menu.SSleepValue.value = Mathf.InverseLerp(sleepEndTime, sleepEndTime + minTimeBeforeSleep, Time.time);
 					menu.GCanSleep.SetActive(false);
 					menu.GCantSleep.SetActive(showcrosshair2);
 					menu.SSleepValue.gameObject.SetActive(showcrosshair2);
@@ -3779,6 +3782,7 @@ public class mainscript : MonoBehaviour
 		{
 			Destroy(menu.menuBackGroundImage.sprite);
 		}
+		Destroy(menuBackGroundSaveSprite);
 	}
  
 	public void PreRender()

@@ -463,7 +463,7 @@ public class menuhandler : MonoBehaviour
             Debug.Log("CLOG news.txt exists, path:" + txtpath);
             try
             {
-                StreamReader reader = new StreamReader(txtpath);
+                using StreamReader reader = new StreamReader(txtpath);
 
                 newsText.text = reader.ReadToEnd();
 
@@ -792,7 +792,7 @@ public class menuhandler : MonoBehaviour
             {
                 if (allMaps[a].mapSave.tip == mapType.def)
                 {
-                    if (allMaps[a].mapSave.defmapID.Equals(_map.defmapID)) return a;
+                    if (allMaps[a].mapSave.defmapID == _map.defmapID) return a;
                 }
                 else
                 {

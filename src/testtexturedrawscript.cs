@@ -63,6 +63,7 @@ public class testtexturedrawscript : MonoBehaviour
 			// The texture is square, so checking its width is enough to catch a resolution change.
 			if (texture.width != resolution)
 			{
+				Destroy(texture);
 				texture = new Texture2D(resolution, resolution);
 				material.mainTexture = texture;
 			}

@@ -197,4 +197,54 @@ public class BodyCameraTests
 		Assert.Same(m.M.mat, m.M.R.material);
 		Assert.True(Vector3.Angle(m.transform.up, m.M.CT.forward) < 1f, m.M.CT.forward.ToString());
 	}
+
+	[Fact]
+	public void ANewScreenshotFreesTheLastOne()
+	{
+		TestGame.NewGame(42);
+		mainscript.s.ActuallyTakeScreenShot();
+		Texture2D first = mainscript.s.menuBackGroundSaveSprite;
+		Sprite sprite = mainscript.s.menu.menuBackGroundImage.sprite;
+		mainscript.s.ActuallyTakeScreenShot();
+		Program.Frames(1);
+		Assert.True(first == null && sprite == null);
+		Assert.True(mainscript.s.menuBackGroundSaveSprite != null && mainscript.s.menu.menuBackGroundImage.sprite != null);
+	}
+
+	static Transform Node(string name, Transform parent, Vector3 position)
+	{
+		Transform t = new GameObject(name).transform;
+		t.SetParent(parent, true);
+		t.position = position;
+		return t;
+	}
+
+	[Fact]
+	public void AFollowerTurnsItsAxisToTheTargetAndAnIKChainInATurnedBodyKeepsItsPoseAtRest()
+	{
+		Engine.DestroyAll();
+		var f = new GameObject("follower").AddComponent<followavgposrot>();
+		f.T = f.transform;
+		f.rotation = true;
+		f.Axis = Vector3.up;
+		f.TR = Node("target", null, new Vector3(0f, 0f, 5f));
+		Program.Frames(1);
+		Assert.True(Vector3.Angle(f.T.up, Vector3.forward) < 0.1f, f.T.up.ToString());
+
+		// A bent arm in a body turned 90 degrees, its hand already on the target.
+		var ik = new GameObject("body").AddComponent<IKscript>();
+		ik.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+		Transform upper = Node("upper", ik.transform, Vector3.zero);
+		Transform lower = Node("lower", upper, new Vector3(0f, 1f, 0f));
+		ik.endBone = Node("hand", lower, new Vector3(1f, 1f, 0f));
+		ik.chainLength = 2;
+		upper.rotation = Quaternion.Euler(10f, 20f, 0f);
+		ik.endBone.rotation = Quaternion.Euler(0f, 0f, 30f);
+		ik.target = Node("target", null, ik.endBone.position);
+		ik.target.rotation = Quaternion.Euler(0f, 60f, 0f);
+		Quaternion[] rest = { upper.rotation, lower.rotation, ik.endBone.rotation };
+		ik.LUpd();
+		Transform[] bones = { upper, lower, ik.endBone };
+		for (int i = 0; i < 3; i++) Assert.True(Quaternion.Angle(rest[i], bones[i].rotation) < 0.1f, bones[i].name + " " + bones[i].rotation.eulerAngles);
+	}
 }

@@ -91,4 +91,41 @@ public class PlayerTests
 		Assert.Null(p.TLadder);
 		Assert.True(p.RB.useGravity);
 	}
+
+	[Fact]
+	public void WaterDrainsAtTheWaterLossRateAndABodyWarmsOrCoolsTowardTheAir()
+	{
+		TestGame.NewGame(42);
+		survivalscript sv = Player().survival;
+		sv.foodLoss = 0f;
+		float food = sv.food, water = sv.water;
+		Program.Frames(30);
+		Assert.Equal(food, sv.food);
+		Assert.True(sv.water < water, sv.water.ToString());
+
+		// The two-argument overload is a body at rest.
+		float air = mainscript.s.GetTemp();
+		Assert.Equal(mainscript.s.calcTempChange(air + 10f, 0f, 60f), mainscript.s.calcTempChange(air + 10f, 60f));
+		Assert.True(mainscript.s.calcTempChange(air + 10f, 60f) < 0f);
+		Assert.True(mainscript.s.calcTempChange(air - 10f, 60f) > 0f);
+	}
+
+	[Fact]
+	public void LookingWithEmptyHandsAtAnEmptySlotThatCannotBeCraftedIsNoFault()
+	{
+		TestGame.NewGame(42);
+		fpscontroller p = Player();
+		var go = new GameObject("slot") { layer = ItemLayer };
+		go.transform.position = p.Cam.transform.position + p.Cam.transform.forward * 1.5f;
+		go.AddComponent<BoxCollider>();
+		partslotscript slot = go.AddComponent<partslotscript>();
+		slot.T = go.transform;
+		slot.cantCraft = true;
+		var faults = new List<string>();
+		Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) faults.Add(text); };
+		Application.logMessageReceived += log;
+		Program.Frames(3);
+		Application.logMessageReceived -= log;
+		Assert.Empty(faults);
+	}
 }

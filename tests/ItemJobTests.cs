@@ -99,26 +99,11 @@ public class ItemJobTests
 	[Fact]
 	public void ATrunkHoldsLooseItemsAndLocksACarByThePhysicsLockLevel()
 	{
-		fpscontroller p = Player();
-		mainscript.s.mountLayerMask = ~0;
-		settingsscript.s.S.IPhysicsLock = 2;
-		var van = new GameObject("van");
-		van.transform.position = p.transform.position + new Vector3(0f, 0f, 20f);
-		van.AddComponent<Rigidbody>();
-		van.AddComponent<massScript>().mass = 1000f;
-		var tosave = van.AddComponent<tosaveitemscript>();
-		var trunk = new GameObject("trunk").AddComponent<mountStuff>();
-		trunk.transform.SetParent(van.transform, false);
-		trunk.sType = mountStuff.storageType.trunk;
-		trunk.parentTosave = tosave;
-		trunk.col = trunk.gameObject.AddComponent<BoxCollider>();
-		trunk.col.isTrigger = true;
-		trunk.col.size = new Vector3(3f, 2f, 3f);
-		tosave.physLocks = new List<mountStuff> { trunk };
-		savedatascript.s.InitAfterSpawn(van, savedatascript.s.GetNewKey());
-		pickupable box = TestGame.Item("box", van.transform.position);
+		mountStuff trunk = Trunk(Player());
+		Transform van = trunk.transform.parent;
+		pickupable box = TestGame.Item("box", van.position);
 		var quad = new GameObject("quad").AddComponent<carscript>();
-		quad.transform.position = van.transform.position + new Vector3(1f, 0f, 0f);
+		quad.transform.position = van.position + new Vector3(1f, 0f, 0f);
 		quad.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
 		quad.RB = quad.gameObject.AddComponent<Rigidbody>();
 		quad.gears = new List<carscript.gearclass> { new carscript.gearclass { ratio = -3f }, new carscript.gearclass(), new carscript.gearclass { ratio = 3f } };

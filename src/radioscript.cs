@@ -172,16 +172,17 @@ public class radioscript : MonoBehaviour
 
     public void NotCustomAnymore()
     {
-        if (SC.isPlaying)
+        NotCustomAnymore(SC);
+        NotCustomAnymore(SC2);
+    }
+
+    public void NotCustomAnymore(AudioSource _channel)
+    {
+        if (_channel.isPlaying)
         {
-            SC.Stop();
+            _channel.Stop();
         }
-        if (SC2.isPlaying)
-        {
-            SC2.Stop();
-        }
-        SC.clip = null;
-        SC2.clip = null;
+        _channel.clip = null;
     }
 
     public void SetRadio()
@@ -239,11 +240,7 @@ public class radioscript : MonoBehaviour
                 else
                 {
                     // Only the main channel loses the station; the second one plays on.
-                    if (SC.isPlaying)
-                    {
-                        SC.Stop();
-                    }
-                    SC.clip = null;
+                    NotCustomAnymore(SC);
                 }
             }
             else
@@ -302,11 +299,7 @@ public class radioscript : MonoBehaviour
                     else
                     {
                         // Only the second channel loses the station; the nearest one plays on.
-                        if (SC2.isPlaying)
-                        {
-                            SC2.Stop();
-                        }
-                        SC2.clip = null;
+                        NotCustomAnymore(SC2);
                     }
                 }
                 else

@@ -101,9 +101,8 @@ public class MultiplayerTests
 		item.GotSync(item.transform.position + Vector3.right * 3f, Vector3.zero);
 		item.transform.position += Vector3.left * 3f;
 		Program.Frames(2);
-		var sent = new List<byte>();
-		while (Steamworks.SteamNetworking.IsP2PPacketAvailable(out uint size)) { byte[] b = new byte[size]; Steamworks.SteamNetworking.ReadP2PPacket(b, size, out _, out _); sent.Add(b[0]); }
 		item.MultiUpd();
+		var sent = new List<byte>();
 		while (Steamworks.SteamNetworking.IsP2PPacketAvailable(out uint size)) { byte[] b = new byte[size]; Steamworks.SteamNetworking.ReadP2PPacket(b, size, out _, out _); sent.Add(b[0]); }
 		Assert.Contains((byte)msgType.askItemPos, sent);
 	}

@@ -99,7 +99,7 @@ public class mountStuff : MonoBehaviour
 			// Cached here so every store or unstore can ask the parent to recompute its mass.
 			mass = GetComponentInParent<massScript>();
 			colParentTransform = col.transform.parent;
-			if (base.isActiveAndEnabled)
+			if (isActiveAndEnabled)
 			{
 				// Coroutines cannot start on an inactive object; in that case no startup freeze
 				// runs.
@@ -127,8 +127,7 @@ public class mountStuff : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 			QuickFreeze(_prescan: true);
 			yield return null;
-			int num = i + 1;
-			i = num;
+			i++;
 		}
 	}
 
@@ -170,61 +169,61 @@ public class mountStuff : MonoBehaviour
 		// stay inside across two scans before it is stored.
 		for (int i = 0; i < cols.Length; i++)
 		{
-			bool flag = false;
+			bool inLastScan = false;
 			for (int j = 0; j < lastcols.Length; j++)
 			{
 				if (cols[i] == lastcols[j])
 				{
-					flag = true;
+					inLastScan = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!inLastScan)
 			{
 				continue;
 			}
 			// Skips the vehicle's own colliders: same root and same save owner.
-			if (cols[i].transform.root != base.transform.root || cols[i].GetComponentInParent<tosaveitemscript>() != parentTosave)
+			if (cols[i].transform.root != transform.root || cols[i].GetComponentInParent<tosaveitemscript>() != parentTosave)
 			{
 				if (sType == storageType.trunk)
 				{
-					carscript componentInParent = cols[i].GetComponentInParent<carscript>();
-					if (componentInParent != null && componentInParent != GetComponentInParent<carscript>() && NotInIgnoreCar(componentInParent))
+					carscript car = cols[i].GetComponentInParent<carscript>();
+					if (car != null && car != GetComponentInParent<carscript>() && NotInIgnoreCar(car))
 					{
-						componentInParent.Lock(_b: true);
-						if (!storedcars.Contains(componentInParent))
+						car.Lock(_b: true);
+						if (!storedcars.Contains(car))
 						{
-							storedcars.Add(componentInParent);
+							storedcars.Add(car);
 						}
 					}
 				}
-				layerScript component = cols[i].GetComponent<layerScript>();
-				pickupable pickupable;
-				if (component != null)
+				layerScript layer = cols[i].GetComponent<layerScript>();
+				pickupable item;
+				if (layer != null)
 				{
-					pickupable = component.p;
-					if (pickupable == null)
+					item = layer.p;
+					if (item == null)
 					{
-						pickupable = component.GetComponentInParent<pickupable>();
+						item = layer.GetComponentInParent<pickupable>();
 					}
 				}
 				else
 				{
-					pickupable = cols[i].GetComponent<pickupable>();
+					item = cols[i].GetComponent<pickupable>();
 				}
 				// Anything held, already locked by another space, flagged not to mount, or without
 				// save data is left alone.
-				if (!(pickupable != null) || !(pickupable.tosave != null) || pickupable.dontMount || pickupable.pickedUp || pickupable.physlock != null || pickupable.CheckDontMountTillPickup())
+				if (item == null || item.tosave == null || item.dontMount || item.pickedUp || item.physlock != null || item.CheckDontMountTillPickup())
 				{
 					continue;
 				}
-				if (pickupable.tosave.attachable == null || (pickupable.tosave.attachable != null && !pickupable.crafted))
+				if (item.tosave.attachable == null || (item.tosave.attachable != null && !item.crafted))
 				{
 					// In multiplayer an item held, equipped, stored or worn by any player is never
 					// taken, and a fresh drop must wait neededDropTime.
-					if ((pickupable.tosave.attachable == null || (pickupable.tosave.attachable != null && !pickupable.tosave.attachable.attached)) && (!syncScript.IsConnected() || (syncScript.IsConnected() && pickupable.tosave != null && !pickupable.tosave.mppickedup && !pickupable.tosave.mpequipped && !pickupable.tosave.mpstored && !pickupable.tosave.mpweared)) && Time.time - pickupable.DroppedTime >= neededDropTime)
+					if ((item.tosave.attachable == null || (item.tosave.attachable != null && !item.tosave.attachable.attached)) && (!syncScript.IsConnected() || (syncScript.IsConnected() && item.tosave != null && !item.tosave.mppickedup && !item.tosave.mpequipped && !item.tosave.mpstored && !item.tosave.mpweared)) && Time.time - item.DroppedTime >= neededDropTime)
 					{
-						Store(pickupable, _ignoreRigidbody: false);
+						Store(item, _ignoreRigidbody: false);
 					}
 				}
 			}
@@ -234,9 +233,9 @@ public class mountStuff : MonoBehaviour
 	public void MassUpd()
 	{
 		// Child count is used as a cheap change signal; mass is recomputed only when it differs.
-		if (base.transform.childCount != childCount)
+		if (transform.childCount != childCount)
 		{
-			childCount = base.transform.childCount;
+			childCount = transform.childCount;
 			if (mass != null)
 			{
 				mass.Upd();
@@ -258,7 +257,7 @@ public class mountStuff : MonoBehaviour
 			}
 			if (stored[i].tosave != null && parentTosave != null && stored[i].tosave.HasToSendSyncLocal())
 			{
-				stored[i].SendLocalPos(parentTosave.idInSave, id, base.transform);
+				stored[i].SendLocalPos(parentTosave.idInSave, id, transform);
 			}
 		}
 	}
@@ -311,37 +310,37 @@ public class mountStuff : MonoBehaviour
 			_p.RB = _p.GetComponent<Rigidbody>();
 		}
 		// Items without a rigidbody are stored only when the caller says to ignore it.
-		if (_ignoreRigidbody || !(_p.RB == null))
+		if (_ignoreRigidbody || _p.RB != null)
 		{
 			if (_p.tosave.ragdollPos != null)
 			{
 				// A ragdoll is stored only when none of its parts is held or freshly dropped.
-				bool flag = true;
+				bool settled = true;
 				pickupable[] ps = _p.tosave.ragdollPos.ps;
-				foreach (pickupable pickupable in ps)
+				foreach (pickupable part in ps)
 				{
-					if (pickupable.pickedUp || Time.time - pickupable.DroppedTime < neededDropTime)
+					if (part.pickedUp || Time.time - part.DroppedTime < neededDropTime)
 					{
-						flag = false;
+						settled = false;
 					}
 				}
-				if (flag)
+				if (settled)
 				{
 					_p.tosave.ragdollPos.Freeze();
 					ps = _p.tosave.ragdollPos.ps;
 					for (int i = 0; i < ps.Length; i++)
 					{
-						pickupable pickupable2 = ps[i];
-						pickupable2.parentBeforeMount = pickupable2.transform.parent;
+						pickupable part = ps[i];
+						part.parentBeforeMount = part.transform.parent;
 						// Each part remembers its old parent so unlocking can restore it.
-						pickupable2.transform.parent = base.transform;
+						part.transform.parent = transform;
 					}
 				}
 			}
 			else
 			{
 				_p.parentBeforeMount = _p.transform.parent;
-				_p.transform.parent = base.transform;
+				_p.transform.parent = transform;
 				mainscript.RemoveRB(_p.RB);
 				// Bumped by hand so MassUpd does not call mass.Upd a second time for this same
 				// change.
@@ -363,7 +362,7 @@ public class mountStuff : MonoBehaviour
 			}
 			if (parentTosave == null)
 			{
-				Debug.Log(base.gameObject.name + " parentTosave null", base.gameObject);
+				Debug.Log(gameObject.name + " parentTosave null", gameObject);
 			}
 			if (_p.tosave == null)
 			{
@@ -371,7 +370,7 @@ public class mountStuff : MonoBehaviour
 			}
 			if (_p.tosave != null && _p.tosave.HasToSendSyncLocal())
 			{
-				_p.SendLocalPos(parentTosave.idInSave, id, base.transform);
+				_p.SendLocalPos(parentTosave.idInSave, id, transform);
 			}
 		}
 	}
@@ -383,24 +382,24 @@ public class mountStuff : MonoBehaviour
 		Scan();
 		for (int i = 0; i < cols.Length; i++)
 		{
-			bool flag = false;
+			bool inLastScan = false;
 			for (int j = 0; j < lastcols.Length; j++)
 			{
 				if (cols[i] == lastcols[j])
 				{
-					flag = true;
+					inLastScan = true;
 					break;
 				}
 			}
-			if (flag && cols[i].transform.root != base.transform.root)
+			if (inLastScan && cols[i].transform.root != transform.root)
 			{
-				carscript componentInParent = cols[i].GetComponentInParent<carscript>();
-				if (componentInParent != null && NotInIgnoreCar(componentInParent))
+				carscript car = cols[i].GetComponentInParent<carscript>();
+				if (car != null && NotInIgnoreCar(car))
 				{
-					componentInParent.Lock(_b: true);
-					if (!storedcars.Contains(componentInParent))
+					car.Lock(_b: true);
+					if (!storedcars.Contains(car))
 					{
-						storedcars.Add(componentInParent);
+						storedcars.Add(car);
 					}
 				}
 			}
@@ -602,7 +601,7 @@ public class mountStuff : MonoBehaviour
 				{
 					for (int i = 0; i < slot.Length; i++)
 					{
-						if (!(slot[i] == null) && slot[i].hasPart() && slot[i].part().tosave.P.usable != null && slot[i].part().tosave.P.usable.GetValue() < 0.1f)
+						if (slot[i] != null && slot[i].hasPart() && slot[i].part().tosave.P.usable != null && slot[i].part().tosave.P.usable.GetValue() < 0.1f)
 						{
 							result = true;
 						}
@@ -643,7 +642,7 @@ public class mountStuff : MonoBehaviour
 		while (stored.Count > 0)
 		{
 			current = stored[0];
-			if (current != null && current.transform.parent == base.transform)
+			if (current != null && current.transform.parent == transform)
 			{
 				current.UnPhysicsLock();
 				if (parentTosave != null && parentTosave.buried)
@@ -682,7 +681,7 @@ public class mountStuff : MonoBehaviour
 				stored.RemoveAt(i);
 				i--;
 			}
-			else if (stored[i].transform.parent != base.transform)
+			else if (stored[i].transform.parent != transform)
 			{
 				stored.RemoveAt(i);
 				i--;
@@ -701,7 +700,7 @@ public class mountStuff : MonoBehaviour
 	private void OnDestroy()
 	{
 		// Skipped during scene unload, when the items are being destroyed too.
-		if (base.gameObject.scene.isLoaded)
+		if (gameObject.scene.isLoaded)
 		{
 			Unstore();
 		}

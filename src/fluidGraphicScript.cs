@@ -101,7 +101,7 @@ public class fluidGraphicScript : MonoBehaviour
 		UpdPosRot();
 		UpdScale();
 		level.gameObject.SetActive(currentEnabled);
-		if (!currentEnabled || !(R != null) || !(mat != null))
+		if (!currentEnabled || R == null || mat == null)
 		{
 			return;
 		}
@@ -136,11 +136,11 @@ public class fluidGraphicScript : MonoBehaviour
 			}
 			// The lowest point on the rim of the max disc caps how high the liquid can sit when
 			// tilted.
-			maxPosD = mainscript.ClosestPointOnCircle(max.position, tankT.up, max.localScale.x * 0.5f, base.transform.position + Vector3.down * 10000f);
+			maxPosD = mainscript.ClosestPointOnCircle(max.position, tankT.up, max.localScale.x * 0.5f, transform.position + Vector3.down * 10000f);
 			maxPos = min.position + Vector3.Project(maxPosD - min.position, max.position - min.position);
 			// The bottom is the collider point nearest a spot far below, so it follows whatever
 			// part of the tank hangs lowest.
-			minPos = mainscript.ClosestPointOnColliders(colliders, base.transform.position + Vector3.down * 10000f) + Vector3.up * colliderMinOffsetUp;
+			minPos = mainscript.ClosestPointOnColliders(colliders, transform.position + Vector3.down * 10000f) + Vector3.up * colliderMinOffsetUp;
 			if (deguMax != null)
 			{
 				deguMax.transform.position = maxPosD;

@@ -35,7 +35,7 @@ public class ragdollchildpos : MonoBehaviour
 	{
 		if (Tparent == null)
 		{
-			Tparent = base.transform;
+			Tparent = transform;
 		}
 	}
 
@@ -169,7 +169,7 @@ public class ragdollchildpos : MonoBehaviour
 
 	public void ResetPosToBeforeDef()
 	{
-		if (!(prefab == null) && pos != null && rot != null)
+		if (prefab != null && pos != null && rot != null)
 		{
 			for (int i = 0; i < childs.Length && i < pos.Length && i < rot.Length; i++)
 			{
@@ -181,11 +181,11 @@ public class ragdollchildpos : MonoBehaviour
 
 	public void SetGravity(bool _enabled)
 	{
-		foreach (Transform transform in childs)
+		foreach (Transform child in childs)
 		{
-			if (transform.GetComponent<Rigidbody>() != null)
+			if (child.GetComponent<Rigidbody>() != null)
 			{
-				transform.GetComponent<Rigidbody>().useGravity = _enabled;
+				child.GetComponent<Rigidbody>().useGravity = _enabled;
 			}
 		}
 	}
@@ -212,7 +212,7 @@ public class ragdollchildpos : MonoBehaviour
 		{
 			if (childs[i] != null)
 			{
-				UnityEngine.Object.Destroy(childs[i].gameObject);
+				Destroy(childs[i].gameObject);
 			}
 		}
 	}

@@ -71,13 +71,13 @@ public class randomTypeSelector : MonoBehaviour
 
 	public void FStart()
 	{
-		if (started || !base.enabled)
+		if (started || !enabled)
 		{
 			return;
 		}
 		if (debugprint)
 		{
-			Debug.Log(base.gameObject.name + " RandomTypeSelector.FStart()", base.gameObject);
+			Debug.Log(gameObject.name + " RandomTypeSelector.FStart()", gameObject);
 		}
 		started = true;
 		sum = 0f;
@@ -124,12 +124,12 @@ public class randomTypeSelector : MonoBehaviour
 		started = true;
 		if (debugprint)
 		{
-			Debug.Log(base.gameObject.name + " Refresh: " + rtipus.ToString(), base.gameObject);
+			Debug.Log(gameObject.name + " Refresh: " + rtipus.ToString(), gameObject);
 		}
 		// Out-of-range types, such as from a sync message, fall back to type 0.
 		if (rtipus >= tipusok.Length)
 		{
-			Debug.Log("Random Tipus Error: " + rtipus.ToString() + " , max: " + tipusok.Length.ToString() + " name: " + base.gameObject.name, base.gameObject);
+			Debug.Log("Random Tipus Error: " + rtipus.ToString() + " , max: " + tipusok.Length.ToString() + " name: " + gameObject.name, gameObject);
 			rtipus = 0;
 		}
 		// All types are hidden first so only the chosen one ends up active.
@@ -139,7 +139,7 @@ public class randomTypeSelector : MonoBehaviour
 			{
 				if (tipusok[i].objects[j] == null)
 				{
-					Debug.Log("RandomTypeObjNULL tip:" + i.ToString() + " j: " + j.ToString() + " ; " + base.gameObject.name, base.gameObject);
+					Debug.Log("RandomTypeObjNULL tip:" + i.ToString() + " j: " + j.ToString() + " ; " + gameObject.name, gameObject);
 				}
 				else
 				{
@@ -151,7 +151,7 @@ public class randomTypeSelector : MonoBehaviour
 		{
 			if (tipusok[rtipus].objects[k] == null)
 			{
-				Debug.Log("RandomTypeObjNULL tip:" + rtipus.ToString() + " j: " + k.ToString() + " ; " + base.gameObject.name, base.gameObject);
+				Debug.Log("RandomTypeObjNULL tip:" + rtipus.ToString() + " j: " + k.ToString() + " ; " + gameObject.name, gameObject);
 			}
 			else
 			{
@@ -159,10 +159,10 @@ public class randomTypeSelector : MonoBehaviour
 				// Only objects active in the whole hierarchy start their saved items.
 				if (tipusok[rtipus].objects[k].activeInHierarchy)
 				{
-					tosaveitemscript[] componentsInChildren = tipusok[rtipus].objects[k].GetComponentsInChildren<tosaveitemscript>();
-					for (int l = 0; l < componentsInChildren.Length; l++)
+					tosaveitemscript[] tosaves = tipusok[rtipus].objects[k].GetComponentsInChildren<tosaveitemscript>();
+					for (int l = 0; l < tosaves.Length; l++)
 					{
-						componentsInChildren[l].FStart();
+						tosaves[l].FStart();
 					}
 				}
 			}
@@ -187,27 +187,27 @@ public class randomTypeSelector : MonoBehaviour
 			// The tank gets a new list with copies, so the type's template fluids are not shared
 			// with the tank.
 			tipusok[rtipus].tank.F.fluids = new List<mainscript.fluid>();
-			for (int num = 0; num < tipusok[rtipus].fluid.fluids.Count; num++)
+			for (int f = 0; f < tipusok[rtipus].fluid.fluids.Count; f++)
 			{
 				tipusok[rtipus].tank.F.fluids.Add(new mainscript.fluid());
-				tipusok[rtipus].tank.F.fluids[num].type = tipusok[rtipus].fluid.fluids[num].type;
-				tipusok[rtipus].tank.F.fluids[num].amount = tipusok[rtipus].fluid.fluids[num].amount;
+				tipusok[rtipus].tank.F.fluids[f].type = tipusok[rtipus].fluid.fluids[f].type;
+				tipusok[rtipus].tank.F.fluids[f].amount = tipusok[rtipus].fluid.fluids[f].amount;
 			}
 			tipusok[rtipus].tank.Upd(UpdSync: false);
 		}
 		if (tipusok[rtipus].R != null && tipusok[rtipus].R.Length != 0)
 		{
-			for (int num2 = 0; num2 < tipusok[rtipus].R.Length; num2++)
+			for (int ri = 0; ri < tipusok[rtipus].R.Length; ri++)
 			{
-				tipusok[rtipus].R[num2].sharedMaterial = tipusok[rtipus].M;
+				tipusok[rtipus].R[ri].sharedMaterial = tipusok[rtipus].M;
 			}
 		}
 		// Children take the parent's type instead of rolling their own.
-		for (int num3 = 0; num3 < childs.Length; num3++)
+		for (int c = 0; c < childs.Length; c++)
 		{
-			childs[num3].forceStart = false;
-			childs[num3].rtipus = rtipus;
-			childs[num3].Refresh();
+			childs[c].forceStart = false;
+			childs[c].rtipus = rtipus;
+			childs[c].Refresh();
 		}
 	}
 

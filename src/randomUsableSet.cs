@@ -15,7 +15,7 @@ public class randomUsableSet : MonoBehaviour
 
 	public void Upd()
 	{
-		Debug.Log("RandomUsable", base.gameObject);
+		Debug.Log("RandomUsable", gameObject);
 		foreach (usablescript door in doors)
 		{
 			// The first argument is a uniform value from 0 to 1; the static chance fields are not

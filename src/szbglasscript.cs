@@ -25,7 +25,7 @@ public class szbglasscript : MonoBehaviour
 		if (puton)
 		{
 			mainscript.s.disableSunFlare = disableLensFlare;
-			if ((bool)PP)
+			if (PP != null)
 			{
 				mainscript.s.PPVSunGlasses.profile = PP;
 			}

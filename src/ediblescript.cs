@@ -45,7 +45,7 @@ public class ediblescript : MonoBehaviour
     public bool spawnIfShot;//lövéskor darabol és kiszór darabot
 
     public emberScript ember;
-    AudioClip clip; float volume; int r;
+    AudioClip clip; float volume; int particleCount;
 
     private void Start()
     {
@@ -58,24 +58,24 @@ public class ediblescript : MonoBehaviour
     {
         if (spawnIfShot)//darabol
         {
-            int num = 0;
-            // Shooting splits off half of the remaining parts. For example, 7 remaining gives num
+            int split = 0;
+            // Shooting splits off half of the remaining parts. For example, 7 remaining gives split
             // 3: this item loses 3, and a spawned copy keeps 3.
-            if (moreParts) { if (moreFoodParts.Length - index >= 2) { num = (moreFoodParts.Length - index) / 2; } }
-            else { if (parts.Length - index >= 2) { num = (parts.Length - index) / 2; } }
-            for (int i = 0; i < num; i++)
+            if (moreParts) { if (moreFoodParts.Length - index >= 2) { split = (moreFoodParts.Length - index) / 2; } }
+            else { if (parts.Length - index >= 2) { split = (parts.Length - index) / 2; } }
+            for (int i = 0; i < split; i++)
             {
                 RemoveOne();
             }
             // With fewer than 2 parts left nothing is split off; a shot that is not separate-only
             // wears away one bite.
-            if (num == 0)//elkopik
+            if (split == 0)//elkopik
             {
                 if (!onlySeparate) { RemoveOne(); }
             }
             else
             {
-                Spawn(num);//szétrobban
+                Spawn(split);//szétrobban
             }
         }
         else //elkopik
@@ -90,13 +90,13 @@ public class ediblescript : MonoBehaviour
     {
         Eat(out _, out _, out _, false);
     }
-    private void Spawn(int _spawn)
+    private void Spawn(int _count)
     {
         // The copy comes from the item database by this item's id and is turned 180°. Its
         // remaining count is set before FStart.
-        ediblescript dp = Instantiate(itemdatabase.s.Item(tosave.id), transform.position, transform.rotation * Quaternion.Euler(0,180,0)).GetComponent<ediblescript>();
-        dp.SetRemainingTo(_spawn);
-        dp.tosave.FStart();
+        ediblescript copy = Instantiate(itemdatabase.s.Item(tosave.id), transform.position, transform.rotation * Quaternion.Euler(0,180,0)).GetComponent<ediblescript>();
+        copy.SetRemainingTo(_count);
+        copy.tosave.FStart();
     }
     private void SetRemainingTo(int i)
     {
@@ -157,23 +157,23 @@ public class ediblescript : MonoBehaviour
         if (hasParticle)
         {
             // The upper bound is raised by one because the int Random.Range excludes its max.
-            r = Random.Range(minParticle, maxParticle + 1);
-            if (r > 0) { mainscript.s.FoodParticle(particleType, particlePos.position, particlePos.forward, r); }
+            particleCount = Random.Range(minParticle, maxParticle + 1);
+            if (particleCount > 0) { mainscript.s.FoodParticle(particleType, particlePos.position, particlePos.forward, particleCount); }
         }
         UpdParts(true);
         if (moreParts)
         {
-            _shitvalue = shitValue / (float)moreFoodParts.Length;
-            _hpValue = hpValue / (float)moreFoodParts.Length;
-            _waterValue = waterValue / (float)moreFoodParts.Length;
-            return foodValue / (float)moreFoodParts.Length;
+            _shitvalue = shitValue / moreFoodParts.Length;
+            _hpValue = hpValue / moreFoodParts.Length;
+            _waterValue = waterValue / moreFoodParts.Length;
+            return foodValue / moreFoodParts.Length;
         }
         else
         {
-            _shitvalue = shitValue / (float)parts.Length;
-            _hpValue = hpValue / (float)parts.Length;
-            _waterValue = waterValue / (float)parts.Length;
-            return foodValue / (float)parts.Length;
+            _shitvalue = shitValue / parts.Length;
+            _hpValue = hpValue / parts.Length;
+            _waterValue = waterValue / parts.Length;
+            return foodValue / parts.Length;
         }
     }
     void Update()

@@ -120,15 +120,15 @@ public class attachablescript : MonoBehaviour
         if (!isPart)
             return null;
 
-        C = Physics.OverlapSphere(transform.position, scanRadius == 0f ? mainscript.s.defScanRadius : mainscript.s.defScanRadius * scanRadius, mainscript.s.scanLayer).OrderBy(x => (x.transform.position - transform.position).sqrMagnitude).ToArray();
+        scanned = Physics.OverlapSphere(transform.position, scanRadius == 0f ? mainscript.s.defScanRadius : mainscript.s.defScanRadius * scanRadius, mainscript.s.scanLayer).OrderBy(x => (x.transform.position - transform.position).sqrMagnitude).ToArray();
 
-        partslotscript c;
-        foreach (Collider col in C)
+        partslotscript candidate;
+        foreach (Collider col in scanned)
         {
-            c = col.GetComponent<partslotscript>();
-            if (c != null && c.CanCraft(this))
+            candidate = col.GetComponent<partslotscript>();
+            if (candidate != null && candidate.CanCraft(this))
             {
-                return c;
+                return candidate;
             }
         }
         return null;
@@ -142,7 +142,7 @@ public class attachablescript : MonoBehaviour
 
     public float scanRadius;
 
-    Collider[] C;
+    Collider[] scanned;
 
 
     [Header("---------------------------")]
@@ -247,56 +247,56 @@ public class attachablescript : MonoBehaviour
 
     public Transform NewPoint(Transform _parent, Vector3 _pos, Quaternion _rot)
     {
-        Transform _point = new GameObject().transform;
-        _point.gameObject.name = "attachPoint";
+        Transform newPoint = new GameObject().transform;
+        newPoint.gameObject.name = "attachPoint";
 
-        _point.SetPositionAndRotation(_pos, _rot);
-        _point.SetParent(_parent);
+        newPoint.SetPositionAndRotation(_pos, _rot);
+        newPoint.SetParent(_parent);
 
-        return _point;
+        return newPoint;
     }
 
     /// <summary>
     /// Parents the point to the collider and stops collisions with it, so the item does not fight
     /// what it is stuck to.
     /// </summary>
-    public void Attach(Transform Ppoint, Collider pC)
+    public void Attach(Transform _point, Collider _collider)
     {
-        Ppoint.SetParent(pC.transform);
-        attachedC = pC;
+        _point.SetParent(_collider.transform);
+        attachedC = _collider;
         if (attachedC != null)
         {
             tosave.P.IgnoreCollision(attachedC, true);
         }
 
-        Attach(Ppoint);
+        Attach(_point);
     }
 
 
 
     public void Attach(RaycastHit _hit)
     {
-        Transform _point = NewPoint(_hit.collider.transform, _hit.point + _hit.normal * offsetback, Quaternion.identity);
+        Transform newPoint = NewPoint(_hit.collider.transform, _hit.point + _hit.normal * offsetback, Quaternion.identity);
 
         attachedC = _hit.collider;
 
-        Attach(_point);
+        Attach(newPoint);
     }
 
     public void Attach(partslotscript _slot)
     {
-        Transform _point = NewPoint(_slot.T, _slot.T.position, _slot.T.rotation);
+        Transform newPoint = NewPoint(_slot.T, _slot.T.position, _slot.T.rotation);
 
         slot = _slot;
 
-        Attach(_point);
+        Attach(newPoint);
     }
 
     /// <summary>
     /// The slot entry and position are set before the joint is built, so the joint anchors the
     /// final pose.
     /// </summary>
-    public void Attach(Transform Ppoint)
+    public void Attach(Transform _point)
     {
         if (tosave.P != null)
         {
@@ -318,11 +318,11 @@ public class attachablescript : MonoBehaviour
 
         if(utanfuto != null)
         {
-            utanfuto.RefreshCenterOffMass(true, Ppoint.GetComponentInParent<rearlights>());
+            utanfuto.RefreshCenterOffMass(true, _point.GetComponentInParent<rearlights>());
         }
 
         attached = true;
-        point = Ppoint;
+        point = _point;
         lastRoot = point.root;
 
 
@@ -339,7 +339,7 @@ public class attachablescript : MonoBehaviour
 
         if (parentAtAttach)
         {
-            transform.parent = Ppoint;
+            transform.parent = _point;
 
             if (RB == null)
                 RB = GetComponent<Rigidbody>();

@@ -294,7 +294,7 @@ public class partslotscript : MonoBehaviour {
 		part().tosave.P.crafted = false;
 		part().tosave.P.resetLayer();
 		// Kept before Detach, which is expected to clear the part's slot link.
-		pickupable craftT = part().tosave.P;
+		pickupable partP = part().tosave.P;
 		if (DT != null || fixDt || fixDtR) {
 			// Falling parts skip the animation and are only placed at the drop pose.
 			if (gameObject.activeInHierarchy && !_fallOff) {
@@ -308,7 +308,7 @@ public class partslotscript : MonoBehaviour {
 			}
 		}
 		part().Detach();
-		craftT.Crafted();
+		partP.Crafted();
 		if (tosaveitem != null && mass == null) {
 			mass = tosaveitem.GetComponent<massScript>();
 		}
@@ -330,9 +330,9 @@ public class partslotscript : MonoBehaviour {
 	public IEnumerator SmoothUnCraft(attachablescript _part) {
 		float startTime = Time.time;
 		Vector3 slotpos = T.position;
-		Vector3 tpp = Vector3.zero;
+		Vector3 viewForward = Vector3.zero;
 		if(mainscript.s.player != null) {
-			tpp = mainscript.s.player.Th.forward;
+			viewForward = mainscript.s.player.Th.forward;
 		}
 		Quaternion partRot1 = _part.T.rotation;
 		yield return new WaitForEndOfFrame();
@@ -351,7 +351,7 @@ public class partslotscript : MonoBehaviour {
 			}
 			if((T.position - slotpos).magnitude > 0.05f
 				|| (mainscript.s.player != null && mainscript.s.player.pickedUp == _part.tosave.P
-					&& Vector3.Angle(mainscript.s.player.Th.forward, tpp) > 5f)) {
+					&& Vector3.Angle(mainscript.s.player.Th.forward, viewForward) > 5f)) {
 				break;
 			}
 			yield return null;
@@ -401,7 +401,7 @@ public class partslotscript : MonoBehaviour {
 	/// Empty maintipus on either side matches anything; tipus must share an entry. The first tipus
 	/// match decides, and it fails when the part's cover holds something.
 	/// </summary>
-	public bool CanCraft(attachablescript PP)
+	public bool CanCraft(attachablescript _part)
 	{
 		if (!attachTarget && hasPart()) {
 			return false;
@@ -410,11 +410,11 @@ public class partslotscript : MonoBehaviour {
 		bool can_craft = false;
 
 		// Assumes both arrays are non-null.
-		if (maintipus.Length < 1 || PP.maintipus.Length < 1) {
+		if (maintipus.Length < 1 || _part.maintipus.Length < 1) {
 			can_craft = true;
 		} else {
 			foreach (string str in maintipus) {
-				foreach (string str2 in PP.maintipus) {
+				foreach (string str2 in _part.maintipus) {
 					if (str == str2) {
 						can_craft = true;
 					}
@@ -424,11 +424,11 @@ public class partslotscript : MonoBehaviour {
 
 		if (can_craft) {
 			foreach (string str in tipus) {
-				foreach (string str2 in PP.tipus) {
+				foreach (string str2 in _part.tipus) {
 					if (str == str2) {
-						if (PP.cover_CantCraftIfCovered == null) {
+						if (_part.cover_CantCraftIfCovered == null) {
 							return true;
-						}else if (!PP.cover_CantCraftIfCovered.hasPart()) {
+						}else if (!_part.cover_CantCraftIfCovered.hasPart()) {
 							return true;
 						}else {
 							return false;
@@ -442,9 +442,9 @@ public class partslotscript : MonoBehaviour {
 
 	public static void StartPart(attachablescript _part) {
 		if (_part != null) {
-			var _tos = _part.GetComponentsInChildren<tosaveitemscript>();
-			for(int i = 0; i < _tos.Length; i++) {
-				_tos[i].FStart();
+			var tosaves = _part.GetComponentsInChildren<tosaveitemscript>();
+			for(int i = 0; i < tosaves.Length; i++) {
+				tosaves[i].FStart();
 			}
 		}
 	}

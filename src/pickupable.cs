@@ -785,8 +785,8 @@ public class pickupable : MonoBehaviour
 
         // Resting items play collision sounds at 30% strength. Volume is what is left above the
         // 0.075 threshold: speed 2, factor 0.1, held gives 0.2, so 0.125.
-        float v = c.relativeVelocity.magnitude * collisionSoundM * (pickedUp ? 1 : 0.3f);
-        if (v > 0.075f)
-            mainscript.PlayClipAtPoint(collideSound, c.GetContact(0).point, v - 0.075f, mainscript.AudioPriorities[7]);
+        float volume = c.relativeVelocity.magnitude * collisionSoundM * (pickedUp ? 1 : 0.3f);
+        if (volume > 0.075f)
+            mainscript.PlayClipAtPoint(collideSound, c.GetContact(0).point, volume - 0.075f, mainscript.AudioPriorities[7]);
     }
 }

@@ -48,8 +48,8 @@ public class radioscript : MonoBehaviour
     void Start()
     {
         UpdValues();
-        SS.priority = (int)mainscript.AudioPriorities[5];
-        SC.priority = (int)mainscript.AudioPriorities[5];
+        SS.priority = mainscript.AudioPriorities[5];
+        SC.priority = mainscript.AudioPriorities[5];
     }
 
     public void UpdValues()
@@ -134,13 +134,13 @@ public class radioscript : MonoBehaviour
         }
     }
 
-    public void TurnRadio(bool a)
+    public void TurnRadio(bool _on)
     {
         // Volumes are zeroed so SetRadio fades them in from silence.
         SS.volume = 0;
         SC2.volume = 0;
         SC.volume = 0;
-        if (a)
+        if (_on)
         {
             ON = true;
             SS.Play();
@@ -203,20 +203,20 @@ public class radioscript : MonoBehaviour
         }
         for (int i = 0; i < currentRadioCH.Count; i++)
         {
-            float g = Mathf.Abs(currentRadioCH[i].FR - FR);
-            if (g < closestChannelDist)
+            float dist = Mathf.Abs(currentRadioCH[i].FR - FR);
+            if (dist < closestChannelDist)
             {
                 if (closest != -1)
                 {
                     closestChannelDist2 = closestChannelDist;
                     closest2 = closest;
                 }
-                closestChannelDist = g;
+                closestChannelDist = dist;
                 closest = i;
             }
-            else if (g < closestChannelDist2)
+            else if (dist < closestChannelDist2)
             {
-                closestChannelDist2 = g;
+                closestChannelDist2 = dist;
                 closest2 = i;
             }
         }

@@ -584,7 +584,7 @@ public class tapeMeasureScript : MonoBehaviour
     }
 
     tosaveitemscript targetTosave;
-    pickupable lp;
+    pickupable targetPick;
     public Vector3 endScandir;
     public Vector3 endLastPos;
 
@@ -685,10 +685,10 @@ public class tapeMeasureScript : MonoBehaviour
             }
             if (reload)
             {
-                lp = Target.GetComponentInParent<pickupable>();
-                if(lp != null && lp.tosave != null && lp.tosave.HasNoAttachment())
+                targetPick = Target.GetComponentInParent<pickupable>();
+                if(targetPick != null && targetPick.tosave != null && targetPick.tosave.HasNoAttachment())
                 {
-                    lp.UnPhysicsLock();
+                    targetPick.UnPhysicsLock();
                 }
             }
             UpdCurrentLength();
@@ -925,11 +925,11 @@ public class tapeMeasureScript : MonoBehaviour
             double remainingInches = inches % 12.0;
             if (_toTape)
             {
-                return string.Format(string.Format("- {0}'{1:0.#}\" -", feet, remainingInches), Array.Empty<object>());
+                return string.Format("- {0}'{1:0.#}\" -", feet, remainingInches);
             }
             else
             {
-                return string.Format(string.Format("{0}'{1:0.#}\"", feet, remainingInches), Array.Empty<object>());
+                return string.Format("{0}'{1:0.#}\"", feet, remainingInches);
             }
         }
     }

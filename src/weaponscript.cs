@@ -255,11 +255,11 @@ public class weaponscript : MonoBehaviour
             Hit(best.collider, best.point, best.normal, transform.forward, dmg);
         }
         mainscript.s.Shoot(transform.position, transform.forward, end);
-        int s = Random.Range(0, shotClips.Length);
-        Sound(0, s);
+        int clip = Random.Range(0, shotClips.Length);
+        Sound(0, clip);
         if (syncScript.IsConnected() && tosave != null)
         {
-            syncScript.s.SendWeaponShot(tosave.idInSave, 0, s);
+            syncScript.s.SendWeaponShot(tosave.idInSave, 0, clip);
         }
         SWeapon();
     }

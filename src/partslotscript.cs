@@ -223,9 +223,9 @@ public class partslotscript : MonoBehaviour {
 		}
 		if (disableCollidersOnCraft || worksForItem) {
 			p.tosave.P.SetCollider(false);
-			foreach (partslotscript t in p.tosave.partslotscripts) {
-				foreach (attachablescript p2 in t.parts) {
-					p2.tosave.P.SetCollider(false);
+			foreach (partslotscript childSlot in p.tosave.partslotscripts) {
+				foreach (attachablescript childPart in childSlot.parts) {
+					childPart.tosave.P.SetCollider(false);
 				}
 			}
 		}
@@ -285,9 +285,9 @@ public class partslotscript : MonoBehaviour {
 		}
 		if (disableCollidersOnCraft || worksForItem) {
 			part().tosave.P.SetCollider(true);
-			foreach (partslotscript t in part().tosave.partslotscripts) {
-				if (t != null && t.hasPart()) {
-					t.part().tosave.P.SetCollider(true);
+			foreach (partslotscript childSlot in part().tosave.partslotscripts) {
+				if (childSlot != null && childSlot.hasPart()) {
+					childSlot.part().tosave.P.SetCollider(true);
 				}
 			}
 		}

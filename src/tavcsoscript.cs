@@ -105,9 +105,9 @@ public class tavcsoscript : MonoBehaviour
         }
     }
 
-    public void Focusing(float pf)
+    public void Focusing(float _scroll)
     {
         // Not clamped here; it is clamped when next applied in Update.
-        focusDistance += pf * focusDistanceSens;
+        focusDistance += _scroll * focusDistanceSens;
     }
 }

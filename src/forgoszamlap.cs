@@ -47,30 +47,28 @@ public class forgoszamlap : MonoBehaviour
 
 	private float angle;
 
-	private float tempModifier;
+	private float degreesPerStep;
 
 	private bool nine;
 
 	public void TurnOn()
 	{
-		szam[] array = szamok;
-		foreach (szam szam in array)
+		foreach (szam digit in szamok)
 		{
-			if (szam.MOn != null)
+			if (digit.MOn != null)
 			{
-				szam.r.material = szam.MOn;
+				digit.r.material = digit.MOn;
 			}
 		}
 	}
 
 	public void TurnOff()
 	{
-		szam[] array = szamok;
-		foreach (szam szam in array)
+		foreach (szam digit in szamok)
 		{
-			if (szam.MOff != null)
+			if (digit.MOff != null)
 			{
-				szam.r.material = szam.MOff;
+				digit.r.material = digit.MOff;
 			}
 		}
 	}
@@ -84,21 +82,20 @@ public class forgoszamlap : MonoBehaviour
 		{
 			value *= multiplier;
 		}
-		szam[] array = szamok;
-		foreach (szam szam in array)
+		foreach (szam digit in szamok)
 		{
-			if (!szam.direct)
+			if (!digit.direct)
 			{
 				// Example: base 10, two decimals, exponent 2 gives 10^1=10, so value 123.45 yields
 				// 3.45/10*10=3.45.
-				hatvany = Mathf.Pow(szamrendszer, szam.helyiertekHatvany - tizedesjegyek + 1f);
+				hatvany = Mathf.Pow(szamrendszer, digit.helyiertekHatvany - tizedesjegyek + 1f);
 				if (hatvany == 0f)
 				{
-					szam.alakiertek = 0f;
+					digit.alakiertek = 0f;
 				}
 				else
 				{
-					szam.alakiertek = value % hatvany / hatvany * (float)szamrendszer;
+					digit.alakiertek = value % hatvany / hatvany * szamrendszer;
 				}
 			}
 		}
@@ -107,13 +104,13 @@ public class forgoszamlap : MonoBehaviour
 	private void Update()
 	{
 		// Degrees per digit step, e.g. 36 in base 10.
-		tempModifier = 360f / (float)szamrendszer;
+		degreesPerStep = 360f / szamrendszer;
 		for (int i = 0; i < szamok.Length; i++)
 		{
 			// The first digit and continuous digits roll smoothly with their exact value.
 			if (i == 0 || szamok[i].continous)
 			{
-				angle = szamok[i].alakiertek * tempModifier;
+				angle = szamok[i].alakiertek * degreesPerStep;
 			}
 			else
 			{
@@ -122,7 +119,7 @@ public class forgoszamlap : MonoBehaviour
 				nine = true;
 				for (int j = 1; i - j >= 0; j++)
 				{
-					if (szamok[i - j].alakiertek < (float)(szamrendszer - 1))
+					if (szamok[i - j].alakiertek < szamrendszer - 1)
 					{
 						nine = false;
 						break;
@@ -132,11 +129,11 @@ public class forgoszamlap : MonoBehaviour
 				{
 					// During a carry it follows the fractional roll of the first digit from its
 					// top value to the base.
-					angle = Mathf.LerpAngle((float)((int)szamok[i].alakiertek) * tempModifier, (float)((int)szamok[i].alakiertek + 1) * tempModifier, Mathf.InverseLerp((float)(szamrendszer - 1), szamrendszer, szamok[0].alakiertek));
+					angle = Mathf.LerpAngle((int)szamok[i].alakiertek * degreesPerStep, ((int)szamok[i].alakiertek + 1) * degreesPerStep, Mathf.InverseLerp(szamrendszer - 1, szamrendszer, szamok[0].alakiertek));
 				}
 				else
 				{
-					angle = (float)((int)szamok[i].alakiertek) * tempModifier;
+					angle = (int)szamok[i].alakiertek * degreesPerStep;
 				}
 			}
 			// Eases toward the target at a rate of 20 per second to avoid jumps.

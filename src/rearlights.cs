@@ -43,18 +43,18 @@ public class rearlights : MonoBehaviour
 		currentCar = null;
 		// The car itself wins over a trailer's towing car, which wins over a car found through an
 		// attached part's slot.
-		if ((bool)car)
+		if (car)
 		{
 			currentCar = car;
 		}
-		else if ((bool)utanfuto)
+		else if (utanfuto)
 		{
-			if ((bool)utanfuto.rear && (bool)utanfuto.rear.currentCar)
+			if (utanfuto.rear && utanfuto.rear.currentCar)
 			{
 				currentCar = utanfuto.rear.currentCar;
 			}
 		}
-		else if ((bool)part && (bool)part.slot && (bool)part.slot.tosaveitem && (bool)part.slot.tosaveitem.car)
+		else if (part && part.slot && part.slot.tosaveitem && part.slot.tosaveitem.car)
 		{
 			currentCar = part.slot.tosaveitem.car;
 		}
@@ -72,30 +72,25 @@ public class rearlights : MonoBehaviour
 
 	public void UpdOff()
 	{
-		GameObject[] rLight = RLight;
-		foreach (GameObject gameObject in rLight)
+		foreach (GameObject lightObject in RLight)
 		{
-			gameObject.SetActive(value: false);
+			lightObject.SetActive(false);
 		}
-		Renderer[] rLamp = RLamp;
-		foreach (Renderer renderer in rLamp)
+		foreach (Renderer lamp in RLamp)
 		{
-			renderer.material = RLampOff;
+			lamp.material = RLampOff;
 		}
-		GameObject[] fLight = FLight;
-		foreach (GameObject gameObject2 in fLight)
+		foreach (GameObject lightObject in FLight)
 		{
-			gameObject2.SetActive(value: false);
+			lightObject.SetActive(false);
 		}
-		Renderer[] fLamp = FLamp;
-		foreach (Renderer renderer2 in fLamp)
+		foreach (Renderer lamp in FLamp)
 		{
-			renderer2.material = FLampOff;
+			lamp.material = FLampOff;
 		}
-		Renderer[] hLamp = HLamp;
-		foreach (Renderer renderer3 in hLamp)
+		foreach (Renderer lamp in HLamp)
 		{
-			renderer3.material = HLampOff;
+			lamp.material = HLampOff;
 		}
 	}
 
@@ -107,106 +102,91 @@ public class rearlights : MonoBehaviour
 			// materials when only this script would switch them off.
 			if (c.lightUsable.currentTurnState == 1 || c.lightUsable.currentTurnState == 2)
 			{
-				Renderer[] hLamp = HLamp;
-				foreach (Renderer renderer in hLamp)
+				foreach (Renderer lamp in HLamp)
 				{
-					renderer.material = HLampOn;
+					lamp.material = HLampOn;
 				}
 			}
 			else if (!HDontOverwrite)
 			{
-				Renderer[] hLamp2 = HLamp;
-				foreach (Renderer renderer2 in hLamp2)
+				foreach (Renderer lamp in HLamp)
 				{
-					renderer2.material = HLampOff;
+					lamp.material = HLampOff;
 				}
 			}
 			if (c.brake > 0.01f)
 			{
-				GameObject[] fLight = FLight;
-				foreach (GameObject gameObject in fLight)
+				foreach (GameObject lightObject in FLight)
 				{
-					gameObject.SetActive(value: true);
+					lightObject.SetActive(true);
 				}
-				Renderer[] fLamp = FLamp;
-				foreach (Renderer renderer3 in fLamp)
+				foreach (Renderer lamp in FLamp)
 				{
-					renderer3.material = FLampOn;
+					lamp.material = FLampOn;
 				}
 			}
 			else
 			{
-				GameObject[] fLight2 = FLight;
-				foreach (GameObject gameObject2 in fLight2)
+				foreach (GameObject lightObject in FLight)
 				{
-					gameObject2.SetActive(value: false);
+					lightObject.SetActive(false);
 				}
 				if (!FDontOverwrite)
 				{
-					Renderer[] fLamp2 = FLamp;
-					foreach (Renderer renderer4 in fLamp2)
+					foreach (Renderer lamp in FLamp)
 					{
-						renderer4.material = FLampOff;
+						lamp.material = FLampOff;
 					}
 				}
 			}
 			// A negative ratio means reverse; gears is offset by one, so gear -1 reads index 0.
 			if (c.gears[c.gear + 1].ratio < 0f)
 			{
-				GameObject[] rLight = RLight;
-				foreach (GameObject gameObject3 in rLight)
+				foreach (GameObject lightObject in RLight)
 				{
-					gameObject3.SetActive(value: true);
+					lightObject.SetActive(true);
 				}
-				Renderer[] rLamp = RLamp;
-				foreach (Renderer renderer5 in rLamp)
+				foreach (Renderer lamp in RLamp)
 				{
-					renderer5.material = RLampOn;
+					lamp.material = RLampOn;
 				}
 			}
 			else
 			{
-				GameObject[] rLight2 = RLight;
-				foreach (GameObject gameObject4 in rLight2)
+				foreach (GameObject lightObject in RLight)
 				{
-					gameObject4.SetActive(value: false);
+					lightObject.SetActive(false);
 				}
 				if (!RDontOverwrite)
 				{
-					Renderer[] rLamp2 = RLamp;
-					foreach (Renderer renderer6 in rLamp2)
+					foreach (Renderer lamp in RLamp)
 					{
-						renderer6.material = RLampOff;
+						lamp.material = RLampOff;
 					}
 				}
 			}
 		}
 		else
 		{
-			GameObject[] rLight3 = RLight;
-			foreach (GameObject gameObject5 in rLight3)
+			foreach (GameObject lightObject in RLight)
 			{
-				gameObject5.SetActive(value: false);
+				lightObject.SetActive(false);
 			}
-			Renderer[] rLamp3 = RLamp;
-			foreach (Renderer renderer7 in rLamp3)
+			foreach (Renderer lamp in RLamp)
 			{
-				renderer7.material = RLampOff;
+				lamp.material = RLampOff;
 			}
-			GameObject[] fLight3 = FLight;
-			foreach (GameObject gameObject6 in fLight3)
+			foreach (GameObject lightObject in FLight)
 			{
-				gameObject6.SetActive(value: false);
+				lightObject.SetActive(false);
 			}
-			Renderer[] fLamp3 = FLamp;
-			foreach (Renderer renderer8 in fLamp3)
+			foreach (Renderer lamp in FLamp)
 			{
-				renderer8.material = FLampOff;
+				lamp.material = FLampOff;
 			}
-			Renderer[] hLamp2 = HLamp;
-			foreach (Renderer renderer9 in hLamp2)
+			foreach (Renderer lamp in HLamp)
 			{
-				renderer9.material = HLampOff;
+				lamp.material = HLampOff;
 			}
 		}
 	}

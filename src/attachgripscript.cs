@@ -33,7 +33,7 @@ public class attachgripscript : MonoBehaviour
 
         if (Grip == null)
         {
-            Grip = (GameObject)Instantiate(GripPrefab, GripPos.position, GripPos.rotation);
+            Grip = Instantiate(GripPrefab, GripPos.position, GripPos.rotation);
 
             tosaveitem.attachable = Grip.GetComponent<attachablescript>();
 

@@ -104,7 +104,7 @@ public class szankoScript : MonoBehaviour
 		{
 			rb = GetComponent<Rigidbody>();
 		}
-		if (!(rb == null) && !rb.isKinematic)
+		if (rb != null && !rb.isKinematic)
 		{
 			speed = rb.velocity.magnitude;
 			inUse = false;
@@ -139,7 +139,7 @@ public class szankoScript : MonoBehaviour
 			}
 			// The sled counts as reversing only above 0.2 speed, so jitter near standstill does
 			// not flip the steering.
-			direction = ((Vector3.Dot(base.transform.forward, rb.velocity) < 0f && speed > 0.2f) ? (-1f) : 1f);
+			direction = ((Vector3.Dot(transform.forward, rb.velocity) < 0f && speed > 0.2f) ? (-1f) : 1f);
 			if (inUse)
 			{
 				if (inInput)
@@ -171,9 +171,9 @@ public class szankoScript : MonoBehaviour
 			verticalVelocity = Vector3.Project(rb.velocity, Vector3.up);
 			// The horizontal velocity is bent toward the facing direction, like a runner, while
 			// the vertical velocity is kept.
-			rb.velocity = Vector3.Lerp(rb.velocity, Vector3.Project(horizontalVelocity, Vector3.ProjectOnPlane(base.transform.forward, Vector3.up)) + verticalVelocity, Time.deltaTime * velocityForwardLerp);
+			rb.velocity = Vector3.Lerp(rb.velocity, Vector3.Project(horizontalVelocity, Vector3.ProjectOnPlane(transform.forward, Vector3.up)) + verticalVelocity, Time.deltaTime * velocityForwardLerp);
 			// The thrust fades to zero as the signed speed approaches maxSpeed times the input.
-			rb.AddForce(base.transform.forward * currentMove * moveForce * Mathf.InverseLerp(maxSpeed * currentMove, 0f, speed * direction));
+			rb.AddForce(transform.forward * currentMove * moveForce * Mathf.InverseLerp(maxSpeed * currentMove, 0f, speed * direction));
 			angularVlocity = rb.angularVelocity;
 			angularVlocity = Vector3.Lerp(angularVlocity, new Vector3(0f, turnForce * currentTurn, 0f), Time.deltaTime * angularVelocityLerp);
 			rb.angularVelocity = angularVlocity;

@@ -166,10 +166,10 @@ public class headlightscript : MonoBehaviour
                         states[i].renderers[j].defMColor = states[i].renderers[j].M.GetColor("_EmissionColor");
                         // Example: emission (2, 1, 0.5) becomes (1, 0.5, 0.25), a largest channel
                         // of 2. A black emission is left as it is, to avoid dividing by zero.
-                        float typed = states[i].renderers[j].defMColor.maxColorComponent;
-                        if (typed != 0f)
+                        float maxComponent = states[i].renderers[j].defMColor.maxColorComponent;
+                        if (maxComponent != 0f)
                         {
-                            states[i].renderers[j].defMColor /= typed;
+                            states[i].renderers[j].defMColor /= maxComponent;
                         }
                     }
                 }

@@ -12,8 +12,8 @@ public class pushgripable : MonoBehaviour
     {
         // Signed yaw in degrees since the last call; each call resets the reference, so it returns
         // a per-call delta.
-        float g = Vector3.SignedAngle(lastForward, transform.forward, Vector3.up);
+        float angle = Vector3.SignedAngle(lastForward, transform.forward, Vector3.up);
         lastForward = transform.forward;
-        return g;
+        return angle;
     }
 }

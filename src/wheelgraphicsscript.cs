@@ -7,8 +7,8 @@ public class wheelgraphicsscript : MonoBehaviour {
 	public WheelCollider W2;
 	public Transform T;
 	public partslotscript slot;
-	private WheelFrictionCurve w1;
-	private WheelFrictionCurve w2;
+	private WheelFrictionCurve forwardCurve;
+	private WheelFrictionCurve sidewaysCurve;
 
 	public bool keepUpright;
 	public Transform keepUprightParent;
@@ -38,35 +38,35 @@ public class wheelgraphicsscript : MonoBehaviour {
 			if (W.mass == 0) {
 				W.mass = 20;
 			}
-			w1 = W.forwardFriction;
-			w2 = W.sidewaysFriction;
-			w1.stiffness =slot.part().tosave.P.wheel.data.GetFloat("s1");
+			forwardCurve = W.forwardFriction;
+			sidewaysCurve = W.sidewaysFriction;
+			forwardCurve.stiffness =slot.part().tosave.P.wheel.data.GetFloat("s1");
 			// A modifier of 0 means unset, so the stored side stiffness is used unchanged rather
 			// than zeroed.
 			if (sideStiffnessModifier != 0) {
-				w2.stiffness =slot.part().tosave.P.wheel.data.GetFloat("s2")*sideStiffnessModifier;
+				sidewaysCurve.stiffness =slot.part().tosave.P.wheel.data.GetFloat("s2")*sideStiffnessModifier;
 			} else {
-				w2.stiffness =slot.part().tosave.P.wheel.data.GetFloat("s2");
+				sidewaysCurve.stiffness =slot.part().tosave.P.wheel.data.GetFloat("s2");
 			}
-			W.forwardFriction = w1;
-			W.sidewaysFriction = w2;
+			W.forwardFriction = forwardCurve;
+			W.sidewaysFriction = sidewaysCurve;
 
 		} else if (car != null) {
 			W.mass = mainscript.s.kerekagyProperties[(int)car.kerekagyType].mass;
-			w1 = W.forwardFriction;
-			w2 = W.sidewaysFriction;
-			w1.stiffness = mainscript.s.kerekagyProperties[(int)car.kerekagyType].slip1;
-			w2.stiffness = mainscript.s.kerekagyProperties[(int)car.kerekagyType].slip2;
-			W.forwardFriction = w1;
-			W.sidewaysFriction = w2;
+			forwardCurve = W.forwardFriction;
+			sidewaysCurve = W.sidewaysFriction;
+			forwardCurve.stiffness = mainscript.s.kerekagyProperties[(int)car.kerekagyType].slip1;
+			sidewaysCurve.stiffness = mainscript.s.kerekagyProperties[(int)car.kerekagyType].slip2;
+			W.forwardFriction = forwardCurve;
+			W.sidewaysFriction = sidewaysCurve;
 		} else {
 			W.mass = mainscript.s.kerekagyProperties[(int)secondaryKerekagyType].mass;
-			w1 = W.forwardFriction;
-			w2 = W.sidewaysFriction;
-			w1.stiffness = mainscript.s.kerekagyProperties[(int)secondaryKerekagyType].slip1;
-			w2.stiffness = mainscript.s.kerekagyProperties[(int)secondaryKerekagyType].slip2;
-			W.forwardFriction = w1;
-			W.sidewaysFriction = w2;
+			forwardCurve = W.forwardFriction;
+			sidewaysCurve = W.sidewaysFriction;
+			forwardCurve.stiffness = mainscript.s.kerekagyProperties[(int)secondaryKerekagyType].slip1;
+			sidewaysCurve.stiffness = mainscript.s.kerekagyProperties[(int)secondaryKerekagyType].slip2;
+			W.forwardFriction = forwardCurve;
+			W.sidewaysFriction = sidewaysCurve;
 		}
 		// The paired collider copies radius and friction but keeps its own mass.
 		if (W2 != null) {
@@ -85,15 +85,15 @@ public class wheelgraphicsscript : MonoBehaviour {
 		WheelSize();
 	}
 
-	Quaternion Q;
-	Vector3 V;
+	Quaternion rot;
+	Vector3 pos;
 	public void Graphics () {
 		// Visuals freeze while the cursor is unlocked or the collider is disabled.
 		if (!mainscript.s.crsrLocked || !W.enabled) {
 			return;
 		}
 
-		W.GetWorldPose( out V, out Q );
+		W.GetWorldPose( out pos, out rot );
 
 		if (W2 != null) {
 			Quaternion q2;
@@ -101,21 +101,21 @@ public class wheelgraphicsscript : MonoBehaviour {
 			W2.GetWorldPose( out p2, out q2 );
 			// With a paired collider the visual sits midway between both, but rotation comes from
 			// W alone.
-			V = (V + p2) * 0.5f;
+			pos = (pos + p2) * 0.5f;
 		}
 
 		if ( T != null ) {
-			T.position = V;
+			T.position = pos;
 
 			if (keepUpright) {
-				forward = (Q * Vector3.forward);
+				forward = (rot * Vector3.forward);
 				// Orientation comes from the parent axis, then spin is restored about the tyre
 				// axis from the physics pose, then steering is added about the root's up.
 				T.rotation = Quaternion.LookRotation(keepUprightParent.TransformDirection(keepUprightPAxis)) * Quaternion.FromToRotation (Vector3.forward, keepUprightTAxis);
 				T.Rotate(keepUprightTAxis,-Vector3.SignedAngle(forward,T.forward,T.TransformDirection(keepUprightTAxis)),Space.Self);
 				T.Rotate(transform.root.up,W.steerAngle,Space.World);
 			} else {
-				T.rotation = Q;
+				T.rotation = rot;
 			}
 
 		}

@@ -364,10 +364,10 @@ public partial class fpscontroller : MonoBehaviour
                 // Scales the push by how fast the interior body moves and how far the push points
                 // away from that motion. At 0 degrees the divisor is 0, so the full force applies;
                 // at 180 degrees the force is divided by the interior body's full speed.
-                float num = this.interiorRB.velocity.magnitude * Mathf.InverseLerp(0f, 180f, Vector3.Angle(this.forcedir, this.interiorRB.velocity));
-                if (num > 0f)
+                float pushDivisor = this.interiorRB.velocity.magnitude * Mathf.InverseLerp(0f, 180f, Vector3.Angle(this.forcedir, this.interiorRB.velocity));
+                if (pushDivisor > 0f)
                 {
-                    this.RB.velocity += this.forcedir / num;
+                    this.RB.velocity += this.forcedir / pushDivisor;
                 }
                 else
                 {
@@ -471,16 +471,16 @@ public partial class fpscontroller : MonoBehaviour
 
     public void Look(bool xlook, bool ylook)
     {
-        float num = this.Sight();
+        float sight = this.Sight();
         if (ylook)
         {
-            this.FyRot -= this.LOOKY * num;
+            this.FyRot -= this.LOOKY * sight;
         }
         if (this.Bsitting)
         {
             if (xlook)
             {
-                this.FxRot += this.LOOKX * num;
+                this.FxRot += this.LOOKX * sight;
             }
             if (!this.seat.limitLessRot)
             {
@@ -504,7 +504,7 @@ public partial class fpscontroller : MonoBehaviour
         {
             if (xlook)
             {
-                this.BodyRot.Rotate(0f, this.LOOKX * num, 0f);
+                this.BodyRot.Rotate(0f, this.LOOKX * sight, 0f);
             }
             this.FyRot = Mathf.Clamp(this.FyRot, -89f, 89f);
             if (!mainscript.IsVR())
@@ -648,7 +648,7 @@ public partial class fpscontroller : MonoBehaviour
         {
             return 0f;
         }
-        float a = 0f;
+        float standHeight = 0f;
         // The first sensed blocker stops the loop, so stand-up height comes from the last clear
         // level before it. If the first sensor is blocked, the result is 0.
         for (int i = 0; i < this.sensList.Count; i++)
@@ -657,9 +657,9 @@ public partial class fpscontroller : MonoBehaviour
             {
                 break;
             }
-            a = Mathf.Clamp(pF, 0f, this.sensList[i].F - this.duckValue);
+            standHeight = Mathf.Clamp(pF, 0f, this.sensList[i].F - this.duckValue);
         }
-        return Mathf.Clamp(a, 0f, 1f);
+        return Mathf.Clamp(standHeight, 0f, 1f);
     }
 
     public bool CanPickupSit(pickupable p)
@@ -701,24 +701,24 @@ public partial class fpscontroller : MonoBehaviour
             this.nowMounted = true;
             // The held item is kept before Drop clears pickedUp, so Craft still receives its
             // attachable.
-            pickupable pickupable = this.pickedUp;
+            pickupable heldItem = this.pickedUp;
             this.Drop();
-            p.Craft(pickupable.tosave.attachable);
+            p.Craft(heldItem.tosave.attachable);
             return true;
         }
         return false;
     }
 
-    public void DrinkFill(tankscript t1, tankcapscript t2, bool _drink)
+    public void DrinkFill(tankscript fromTank, tankcapscript toCap, bool _drink)
     {
         this.canFill2 = (this.selectedCap != this.drink);
-        if (this.input.lmb && mainscript.s.crsrLocked && t2.Tank.F.GetAmount() < t2.Tank.F.maxC && t1.F.GetAmount() > 0f)
+        if (this.input.lmb && mainscript.s.crsrLocked && toCap.Tank.F.GetAmount() < toCap.Tank.F.maxC && fromTank.F.GetAmount() > 0f)
         {
             // The pour amount scales with the valve, the flow and the frame time.
-            float num = mainscript.s.pourSpeed * t2.valve * Time.deltaTime * t2.flowA;
+            float amount = mainscript.s.pourSpeed * toCap.valve * Time.deltaTime * toCap.flowA;
             if (_drink)
             {
-                num *= this.drinkModifier;
+                amount *= this.drinkModifier;
                 this.drinkFilter.Clear();
                 // The drink filter limits which fluids are taken to the ones that still help:
                 // water when thirsty, blood when hurt, and milk when any stat is below its
@@ -735,30 +735,30 @@ public partial class fpscontroller : MonoBehaviour
                 {
                     this.drinkFilter.Add(mainscript.fluidenum.milk);
                 }
-                this.survival.Eat(num * t1.F.GetPercent(mainscript.fluidenum.milk) * this.survival.milkToFoodRatio, 0f, num * t1.F.GetPercent(mainscript.fluidenum.milk) * this.survival.milkToHpRatio, num * t1.F.GetPercent(mainscript.fluidenum.milk) * this.survival.milkToWaterRatio);
-                this.survival.Drink(num * t1.F.GetPercent(mainscript.fluidenum.water));
-                this.survival.Heal(num * t1.F.GetPercent(mainscript.fluidenum.blood) * this.survival.bloodToHpRatio, false);
-                this.survival.Heal(num * t1.F.GetPercent(mainscript.fluidenum.alcohol) * this.survival.alcoholHeal, false);
-                this.survival.ConvWaterToPiss(num * t1.F.GetPercent(mainscript.fluidenum.alcohol) * this.survival.alcoholConvertToPiss);
-                this.survival.Damage(num * t1.F.GetPercent(mainscript.fluidenum.oil) * this.survival.carFluidsDamage, Vector3.zero, false);
-                this.survival.Damage(num * t1.F.GetPercent(mainscript.fluidenum.gas) * this.survival.carFluidsDamage, Vector3.zero, false);
-                this.survival.Damage(num * t1.F.GetPercent(mainscript.fluidenum.diesel) * this.survival.carFluidsDamage, Vector3.zero, false);
+                this.survival.Eat(amount * fromTank.F.GetPercent(mainscript.fluidenum.milk) * this.survival.milkToFoodRatio, 0f, amount * fromTank.F.GetPercent(mainscript.fluidenum.milk) * this.survival.milkToHpRatio, amount * fromTank.F.GetPercent(mainscript.fluidenum.milk) * this.survival.milkToWaterRatio);
+                this.survival.Drink(amount * fromTank.F.GetPercent(mainscript.fluidenum.water));
+                this.survival.Heal(amount * fromTank.F.GetPercent(mainscript.fluidenum.blood) * this.survival.bloodToHpRatio, false);
+                this.survival.Heal(amount * fromTank.F.GetPercent(mainscript.fluidenum.alcohol) * this.survival.alcoholHeal, false);
+                this.survival.ConvWaterToPiss(amount * fromTank.F.GetPercent(mainscript.fluidenum.alcohol) * this.survival.alcoholConvertToPiss);
+                this.survival.Damage(amount * fromTank.F.GetPercent(mainscript.fluidenum.oil) * this.survival.carFluidsDamage, Vector3.zero, false);
+                this.survival.Damage(amount * fromTank.F.GetPercent(mainscript.fluidenum.gas) * this.survival.carFluidsDamage, Vector3.zero, false);
+                this.survival.Damage(amount * fromTank.F.GetPercent(mainscript.fluidenum.diesel) * this.survival.carFluidsDamage, Vector3.zero, false);
             }
-            if (t1.F.GetPercent(mainscript.fluidenum.oil) > 0.25f && t2.Tank.slowOil)
+            if (fromTank.F.GetPercent(mainscript.fluidenum.oil) > 0.25f && toCap.Tank.slowOil)
             {
-                this.speedAmount = t2.Tank.F.GetAmount();
-                if (this.speedAmount > 0.05f && t2.Tank.F.GetPercent(mainscript.fluidenum.oil) < 1f)
+                this.speedAmount = toCap.Tank.F.GetAmount();
+                if (this.speedAmount > 0.05f && toCap.Tank.F.GetPercent(mainscript.fluidenum.oil) < 1f)
                 {
                     // Oil slows the pour as the target fills, but never below 0.0001 or above the
                     // unslowed amount.
-                    num = Mathf.Clamp(num * this.speedAmount * mainscript.s.slowOilModifier, 0.0001f, num);
+                    amount = Mathf.Clamp(amount * this.speedAmount * mainscript.s.slowOilModifier, 0.0001f, amount);
                 }
             }
-            t2.Tank.F.pour(t1.F, num, true, _drink && (this.survival.water < this.survival.maxWater || this.survival.hp < this.survival.maxHp), this.drinkFilter);
-            t2.Filling();
-            t2.PlayFillSound();
-            t2.Tank.Upd(false);
-            t1.Upd(false);
+            toCap.Tank.F.pour(fromTank.F, amount, true, _drink && (this.survival.water < this.survival.maxWater || this.survival.hp < this.survival.maxHp), this.drinkFilter);
+            toCap.Filling();
+            toCap.PlayFillSound();
+            toCap.Tank.Upd(false);
+            fromTank.Upd(false);
         }
     }
 
@@ -766,38 +766,38 @@ public partial class fpscontroller : MonoBehaviour
     {
         if (u.relativeRot)
         {
-            Vector3 normalized = u.MouseT.right * u.MouseAxis.x + u.MouseT.up * u.MouseAxis.y + u.MouseT.forward * u.MouseAxis.z;
-            Vector3 vector = this.Th.forward * Y + this.Th.right * X;
+            Vector3 mouseAxis = u.MouseT.right * u.MouseAxis.x + u.MouseT.up * u.MouseAxis.y + u.MouseT.forward * u.MouseAxis.z;
+            Vector3 lookInput = this.Th.forward * Y + this.Th.right * X;
             // In relative mode both outputs are the same scalar: the look-plane input projected
             // onto the usable's mouse axis.
-            x = (y = Vector3.Dot(vector, normalized));
+            x = (y = Vector3.Dot(lookInput, mouseAxis));
             return;
         }
         if (u.relativeRot2)
         {
-            Vector3 normalized2 = u.MouseT2.right * u.MouseAxis2X.x + u.MouseT2.up * u.MouseAxis2X.y + u.MouseT2.forward * u.MouseAxis2X.z;
-            float num = Vector3.Dot(this.Th.right, normalized2);
+            Vector3 mouseAxisX = u.MouseT2.right * u.MouseAxis2X.x + u.MouseT2.up * u.MouseAxis2X.y + u.MouseT2.forward * u.MouseAxis2X.z;
+            float alignX = Vector3.Dot(this.Th.right, mouseAxisX);
             // Axis alignments of 0.2 or less fall back to the raw input, so near-perpendicular
             // views don't kill control.
-            if (Mathf.Abs(num) > 0.2f)
+            if (Mathf.Abs(alignX) > 0.2f)
             {
-                x = num * X;
+                x = alignX * X;
             }
             else
             {
                 x = X;
             }
-            Vector3 normalized3 = u.MouseT2.right * u.MouseAxis2Y.x + u.MouseT2.up * u.MouseAxis2Y.y + u.MouseT2.forward * u.MouseAxis2Y.z;
-            float num2 = Vector3.Dot(this.Th.up, normalized3);
-            float num3 = Vector3.Dot(this.Th.forward, normalized3);
+            Vector3 mouseAxisY = u.MouseT2.right * u.MouseAxis2Y.x + u.MouseT2.up * u.MouseAxis2Y.y + u.MouseT2.forward * u.MouseAxis2Y.z;
+            float alignUp = Vector3.Dot(this.Th.up, mouseAxisY);
+            float alignForward = Vector3.Dot(this.Th.forward, mouseAxisY);
             // Vertical input follows whichever of head up or head forward lines up better with the
             // Y axis.
-            if (Mathf.Abs(num2) > Mathf.Abs(num3))
+            if (Mathf.Abs(alignUp) > Mathf.Abs(alignForward))
             {
-                y = num2 * Y;
+                y = alignUp * Y;
                 return;
             }
-            y = num3 * Y;
+            y = alignForward * Y;
             return;
         }
         else
@@ -969,22 +969,22 @@ public partial class fpscontroller : MonoBehaviour
         }
         // Head position and rotation are saved around the body move, so the view does not snap to
         // the seat.
-        Vector3 position = this.Th.position;
+        Vector3 headPos = this.Th.position;
         base.transform.position = _u.sitPos.position;
-        Vector3 eulerAngles = this.Th.eulerAngles;
+        Vector3 headEuler = this.Th.eulerAngles;
         this.BodyRot.rotation = _u.sitPos.rotation;
-        this.Th.eulerAngles = eulerAngles;
+        this.Th.eulerAngles = headEuler;
         if (!mainscript.IsVR())
         {
             // Yaw is measured relative to the seat, so the seat's rotation limits apply from the
             // current look direction.
             this.FxRot = Vector3.SignedAngle(this.seat.transform.forward, Vector3.ProjectOnPlane(this.Th.forward, this.seat.transform.up), this.seat.transform.up);
         }
-        this.Th.position = position;
+        this.Th.position = headPos;
         base.transform.parent = _u.sitPos.transform;
         if (!mainscript.IsVR())
         {
-            this.MoveCamParent(position);
+            this.MoveCamParent(headPos);
         }
         else
         {

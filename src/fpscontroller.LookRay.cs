@@ -39,9 +39,9 @@ public partial class fpscontroller : MonoBehaviour
         // a usable control and use is pressed.
         rotatings = null;
         canusetube = false;
-        RaycastHit z;
+        RaycastHit lookHit;
         RaycastHit pickupHit;
-        bool boofvar = false;
+        bool mountedThisFrame = false;
         // RaycastAll returns hits in no set order, so they are sorted nearest first. The loop can
         // then stop at the first solid collider, as if it were one ray that passes through
         // triggers.
@@ -151,12 +151,12 @@ public partial class fpscontroller : MonoBehaviour
         }
 
         // One nearest hit on the use layer drives slots, seats, controls, caps, computers and dev
-        // actions. The pickup and push rays further down also read z.
-        if (Physics.Raycast(Cam.transform.position, Cam.transform.forward, out z, FrayRange, (int)useLayer))
+        // actions. The pickup and push rays further down also read lookHit.
+        if (Physics.Raycast(Cam.transform.position, Cam.transform.forward, out lookHit, FrayRange, (int)useLayer))
         {
-            if (!pushgripping && z.collider.GetComponent<partslotscript>() != null && !BAttach)
+            if (!pushgripping && lookHit.collider.GetComponent<partslotscript>() != null && !BAttach)
             {
-                partslotscript sl = z.collider.GetComponent<partslotscript>();
+                partslotscript sl = lookHit.collider.GetComponent<partslotscript>();
                 // An empty slot accepts a part only if it is craftable and its pick is not being
                 // held at the moment.
                 if (!sl.hasPart() && !sl.cantCraft && (sl.pick == null || (sl.pick != null && !sl.pick.pickedUp)))
@@ -165,7 +165,7 @@ public partial class fpscontroller : MonoBehaviour
                     // taken as a mount.
                     if (pickedUp != null && pickedUp.tosave.attachable != null && throwForce < minThrowForce && !BnowPickedUp && sl.CanCraft(pickedUp.tosave.attachable))
                     {
-                        boofvar = MountFunc(sl);
+                        mountedThisFrame = MountFunc(sl);
                     }
                 }
                 else if (sl.hasPart() && !BcanDetach && pickedUp == null && !sl.attachTarget && !sl.cantUnCraft && CanPickupSit(sl.part().tosave.P) && sl.part().tosave.P.CanPickup() && !sl.part().tosave.P.cantPickupWhileMount && (sl.part().cover_CantCraftIfCovered == null || (sl.part().cover_CantCraftIfCovered != null && !sl.part().cover_CantCraftIfCovered.hasPart())))
@@ -179,8 +179,8 @@ public partial class fpscontroller : MonoBehaviour
                         // call because the slot no longer holds it afterwards.
                         if (sl.UnCraft())
                         {
-                            Pickup(ac.tosave.P, z.point);
-                            boofvar = true;
+                            Pickup(ac.tosave.P, lookHit.point);
+                            mountedThisFrame = true;
                         }
                     }
                 }
@@ -188,10 +188,10 @@ public partial class fpscontroller : MonoBehaviour
 
 
             // The same dismount check, reached through a layer collider on the part itself instead
-            // of its slot. boofvar stops it from running again when the slot path above already
-            // mounted or dismounted on this frame.
-            layerScript lookedLayer = z.collider.GetComponent<layerScript>();
-            if (!BcanDetach && !pushgripping && lookedLayer != null && pickedUp == null && boofvar == false && !BAttach && lookedLayer.p != null && lookedLayer.p.tosave != null)
+            // of its slot. mountedThisFrame stops it from running again when the slot path above
+            // already mounted or dismounted on this frame.
+            layerScript lookedLayer = lookHit.collider.GetComponent<layerScript>();
+            if (!BcanDetach && !pushgripping && lookedLayer != null && pickedUp == null && mountedThisFrame == false && !BAttach && lookedLayer.p != null && lookedLayer.p.tosave != null)
             {
                 attachablescript ac = lookedLayer.p.tosave.attachable;
                 if (ac != null && ac.slot != null && !ac.slot.cantCraft && CanPickupSit(ac.tosave.P) && ac.slot.part().tosave.P.CanPickup() && !ac.slot.part().tosave.P.cantPickupWhileMount && (ac.slot.part().cover_CantCraftIfCovered == null || (ac.slot.part().cover_CantCraftIfCovered != null && !ac.slot.part().cover_CantCraftIfCovered.hasPart())))
@@ -202,8 +202,8 @@ public partial class fpscontroller : MonoBehaviour
                     {
                         if (ac.slot.UnCraft())
                         {
-                            Pickup(ac.tosave.P, z.point);
-                            boofvar = true;
+                            Pickup(ac.tosave.P, lookHit.point);
+                            mountedThisFrame = true;
                         }
                     }
                 }
@@ -211,7 +211,7 @@ public partial class fpscontroller : MonoBehaviour
 
             // Snow items are made only in biome 1 while looking at a layer 17 surface, and only
             // when no pickup, detach or mount prompt is already showing.
-            if (mainscript.s.GetCurrentBiome() == 1 && z.transform.gameObject.layer == 17 && !Bpickedup && !BcanDetach && !BcanMount)
+            if (mainscript.s.GetCurrentBiome() == 1 && lookHit.transform.gameObject.layer == 17 && !Bpickedup && !BcanDetach && !BcanMount)
             {
                 BcanE = true;
                 BcanPickup = true;
@@ -221,18 +221,18 @@ public partial class fpscontroller : MonoBehaviour
                 {
                     // The new item spawns halfway between the camera and the hit point, turned to
                     // the body rotation, and is given a new save key before being picked up.
-                    pickupable p = savedatascript.s.InitAfterSpawn(Instantiate(itemdatabase.s.Item(itemdatabase.i.snowball), (Cam.transform.position + z.point) * 0.5f, BodyRot.rotation), savedatascript.s.GetNewKey()).P;
+                    pickupable p = savedatascript.s.InitAfterSpawn(Instantiate(itemdatabase.s.Item(itemdatabase.i.snowball), (Cam.transform.position + lookHit.point) * 0.5f, BodyRot.rotation), savedatascript.s.GetNewKey()).P;
                     Pickup(p);
                 }
                 if (input.useDown)
                 {
-                    pickupable p = savedatascript.s.InitAfterSpawn(Instantiate(itemdatabase.s.Item(itemdatabase.i.snowwall), (Cam.transform.position + z.point) * 0.5f, BodyRot.rotation), savedatascript.s.GetNewKey()).P;
+                    pickupable p = savedatascript.s.InitAfterSpawn(Instantiate(itemdatabase.s.Item(itemdatabase.i.snowwall), (Cam.transform.position + lookHit.point) * 0.5f, BodyRot.rotation), savedatascript.s.GetNewKey()).P;
                     Pickup(p);
                 }
             }
 
 
-            chelptext = z.collider.GetComponentInParent<helptextscript>();
+            chelptext = lookHit.collider.GetComponentInParent<helptextscript>();
             if (chelptext != null && chelptext.enabled)
             {
                 // Help texts are refreshed only when a help target first comes into view, not on
@@ -246,7 +246,7 @@ public partial class fpscontroller : MonoBehaviour
             }
 
 
-            lookedSeat = z.collider.GetComponent<seatscript>();
+            lookedSeat = lookHit.collider.GetComponent<seatscript>();
             if (lookedSeat != null)
             {
                 // Child seats send their interaction to the main seat.
@@ -264,7 +264,7 @@ public partial class fpscontroller : MonoBehaviour
                         BcanUse = true;
                         E = ls.l.g(ls.w.sit);
 
-                        seatUse = z.collider.GetComponentInParent<usablescript>();
+                        seatUse = lookHit.collider.GetComponentInParent<usablescript>();
 
                         // Sitting happens on use release. It needs either a short press that began
                         // on this same usable or, when the seat has no usable, no usable seen at
@@ -275,11 +275,11 @@ public partial class fpscontroller : MonoBehaviour
                     }
                 }
             }
-            usablescript usable = z.collider.GetComponent<usablescript>();
+            usablescript usable = lookHit.collider.GetComponent<usablescript>();
             // The parent search runs only when not seated, so a seated player's ray reaches only
             // usables on the collider it hits.
             if (usable == null && !sat)
-                usable = z.collider.GetComponentInParent<usablescript>();
+                usable = lookHit.collider.GetComponentInParent<usablescript>();
 
             if (usable != null)
                 lastUse = usable;
@@ -307,7 +307,7 @@ public partial class fpscontroller : MonoBehaviour
                         used = true;
                         rotatings = usable;
                         pressedUseuse = usable;
-                        MovedUsingHandObj(z.point, -z.normal, z.collider.transform, usable);
+                        MovedUsingHandObj(lookHit.point, -lookHit.normal, lookHit.collider.transform, usable);
                     }
                 }
                 else if (usable.slideAble)
@@ -332,7 +332,7 @@ public partial class fpscontroller : MonoBehaviour
                             rotatings = usable;
                             UseUsable();
                             pressedUseuse = usable;
-                            MovedUsingHandObj(z.point, -z.normal, z.collider.transform, usable);
+                            MovedUsingHandObj(lookHit.point, -lookHit.normal, lookHit.collider.transform, usable);
                         }
                     }
                 }
@@ -364,7 +364,7 @@ public partial class fpscontroller : MonoBehaviour
                             used = true;
                             usable.Turn();
                             alreadySlideTurnedUsables.Add(usable);
-                            MovedUsingHandObj(z.point, -z.normal, z.collider.transform, usable);
+                            MovedUsingHandObj(lookHit.point, -lookHit.normal, lookHit.collider.transform, usable);
                         }
                     }
                     else
@@ -374,7 +374,7 @@ public partial class fpscontroller : MonoBehaviour
                         {
                             used = true;
                             usable.Turn();
-                            MovedUsingHandObj(z.point, -z.normal, z.collider.transform, usable);
+                            MovedUsingHandObj(lookHit.point, -lookHit.normal, lookHit.collider.transform, usable);
                         }
                     }
                 }
@@ -394,14 +394,14 @@ public partial class fpscontroller : MonoBehaviour
                     {
                         rotatings = usable;
                         UseUsable();
-                        MovedUsingHandObj(z.point, -z.normal, z.collider.transform, usable);
+                        MovedUsingHandObj(lookHit.point, -lookHit.normal, lookHit.collider.transform, usable);
                     }
                     else if (input.use || (!noLMBUse && input.lmb))
                     {
                         used = true;
                         Etuning = true;
                         rotatings = usable;
-                        MovedUsingHandObj(z.point, -z.normal, z.collider.transform, usable);
+                        MovedUsingHandObj(lookHit.point, -lookHit.normal, lookHit.collider.transform, usable);
 
                         if (LOOKY != 0)
                         {
@@ -412,9 +412,9 @@ public partial class fpscontroller : MonoBehaviour
                 }
             }
 
-            if (z.collider.GetComponent<drivetriggerscript>() != null)
+            if (lookHit.collider.GetComponent<drivetriggerscript>() != null)
             {
-                drivetriggerscript y = z.collider.GetComponent<drivetriggerscript>();
+                drivetriggerscript driveTrigger = lookHit.collider.GetComponent<drivetriggerscript>();
                 // A car can be entered only when not already driving. lastCar keeps the car after
                 // Car is cleared.
                 if (!Bdriving)
@@ -422,13 +422,13 @@ public partial class fpscontroller : MonoBehaviour
                     canDrive = true;
                     if (input.useDown)
                     {
-                        Car = y.Car;
+                        Car = driveTrigger.Car;
                         lastCar = Car;
                     }
                 }
             }
 
-            lookedCap = z.collider.GetComponent<tankcapscript>();
+            lookedCap = lookHit.collider.GetComponent<tankcapscript>();
             if (lookedCap != null)
             {
                 capString = lookedCap.GetCapString();
@@ -458,9 +458,9 @@ public partial class fpscontroller : MonoBehaviour
                 }
             }
 
-            lookedAtDisplay = z.transform.GetComponentInParent<displayscript>();
+            lookedAtDisplay = lookHit.transform.GetComponentInParent<displayscript>();
 
-            lookedAtComputer = z.transform.GetComponentInParent<computerscript>();
+            lookedAtComputer = lookHit.transform.GetComponentInParent<computerscript>();
 
             if (lookedAtComputer != null)
             {
@@ -492,9 +492,9 @@ public partial class fpscontroller : MonoBehaviour
             // delete or bury things.
             if (settingsscript.s.S.BDevMode && !mainscript.s.SomeInputSelected())
             {
-                chted = z.transform.GetComponentInParent<cheatedStuff>();
+                chted = lookHit.transform.GetComponentInParent<cheatedStuff>();
                 // The root check keeps the player from deleting their own hierarchy.
-                if (chted != null && transform.root != z.transform.root)
+                if (chted != null && transform.root != lookHit.transform.root)
                 {
                     // X deletes on press. Held down, it keeps deleting once holdButtonTime has
                     // passed since deleteKeyPressedTime.
@@ -516,9 +516,9 @@ public partial class fpscontroller : MonoBehaviour
             }
         }
 
-        // z comes from the use-layer ray above and is only filled if that ray hit. A pushgripable
+        // lookHit comes from the use-layer ray above and is only filled if that ray hit. A pushgripable
         // there hides the pickup prompt, so the push grip takes priority.
-        if (!pushgripping && Physics.Raycast(Cam.transform.position, Cam.transform.forward, out pickupHit, FrayRange, (int)pickupLayer) && z.collider.GetComponent<pushgripable>() == null)
+        if (!pushgripping && Physics.Raycast(Cam.transform.position, Cam.transform.forward, out pickupHit, FrayRange, (int)pickupLayer) && lookHit.collider.GetComponent<pushgripable>() == null)
         {
 
             pickupable pickupable = pickupHit.collider.GetComponentInParent<pickupable>();
@@ -704,14 +704,14 @@ public partial class fpscontroller : MonoBehaviour
                         }
                     }
                 }
-                ammoscript ammo2 = null;
+                ammoscript handAmmo = null;
                 if (inHandP != null && inHandP.weapon == null && inHandP.ammo != null)
                 {
-                    ammo2 = inHandP.ammo;
+                    handAmmo = inHandP.ammo;
                 }
-                if (ammo2 == null && pickedUp != null && pickedUp.weapon == null && pickedUp.ammo != null)
+                if (handAmmo == null && pickedUp != null && pickedUp.weapon == null && pickedUp.ammo != null)
                 {
-                    ammo2 = pickedUp.ammo;
+                    handAmmo = pickedUp.ammo;
                 }
                 // canReload from the weapon paths above takes priority. After that, loose ammo in
                 // hand (inHandP before pickedUp) refills the looked-at ammo or its weapon.
@@ -719,41 +719,41 @@ public partial class fpscontroller : MonoBehaviour
                 {
                     if (ammo.w == null)
                     {
-                        if (ammo2 != null && ammo2.CanReload(ammo))
+                        if (handAmmo != null && handAmmo.CanReload(ammo))
                         {
                             canReload = true;
-                            if (ammo2.canPour)
+                            if (handAmmo.canPour)
                             {
-                                if (input.reload && Time.time - lastReloadTime >= ammo2.pourTime)
+                                if (input.reload && Time.time - lastReloadTime >= handAmmo.pourTime)
                                 {
                                     lastReloadTime = Time.time;
-                                    ammo2.Reload(ammo, 1);
+                                    handAmmo.Reload(ammo, 1);
                                 }
                             }
                             else
                             {
                                 if (input.reloadUp)
-                                    ammo2.Reload(ammo, 1);
+                                    handAmmo.Reload(ammo, 1);
                             }
                         }
                     }
                     else
                     {
-                        if (ammo2 != null && ammo2.CanReload(ammo.w.ammo))
+                        if (handAmmo != null && handAmmo.CanReload(ammo.w.ammo))
                         {
                             canReload = true;
-                            if (ammo2.canPour)
+                            if (handAmmo.canPour)
                             {
-                                if (input.reload && Time.time - lastReloadTime >= ammo2.pourTime)
+                                if (input.reload && Time.time - lastReloadTime >= handAmmo.pourTime)
                                 {
                                     lastReloadTime = Time.time;
-                                    ammo.w.Reload(ammo2, true);
+                                    ammo.w.Reload(handAmmo, true);
                                 }
                             }
                             else
                             {
                                 if (input.reloadUp)
-                                    ammo.w.Reload(ammo2, true);
+                                    ammo.w.Reload(handAmmo, true);
                             }
                         }
                     }
@@ -768,14 +768,14 @@ public partial class fpscontroller : MonoBehaviour
 
             if (Bsitting)
             {
-                if (!seat.cantPushFromSeat && Physics.Raycast(Cam.transform.position, Cam.transform.forward, out z, FrayRange, (int)pushLayer) && z.transform.root != transform.root)
+                if (!seat.cantPushFromSeat && Physics.Raycast(Cam.transform.position, Cam.transform.forward, out lookHit, FrayRange, (int)pushLayer) && lookHit.transform.root != transform.root)
                 {
                     canPush = true;
                     StringPush = ls.l.g(ls.w.push);
                     if (input.push)
                     {
-                        MoveNearestLegHand(z.point);
-                        seatPushedRB = z.transform.root.GetComponent<Rigidbody>();
+                        MoveNearestLegHand(lookHit.point);
+                        seatPushedRB = lookHit.transform.root.GetComponent<Rigidbody>();
                         // The seat's Rigidbody is looked up once and cached on the seat.
                         if (seat.RB == null)
                             seat.RB = seat.GetComponentInParent<Rigidbody>();
@@ -784,7 +784,7 @@ public partial class fpscontroller : MonoBehaviour
                             // When seated, the push is split evenly: half pushes the target
                             // forward and half pushes the seat's body back. With no target body,
                             // the seat takes the full force.
-                            seatPushedRB.AddForceAtPosition(Cam.transform.forward * Time.deltaTime * seatPushForce * 0.5f * (seat.usePushForceModifier ? seat.pushForce : 1), z.point);
+                            seatPushedRB.AddForceAtPosition(Cam.transform.forward * Time.deltaTime * seatPushForce * 0.5f * (seat.usePushForceModifier ? seat.pushForce : 1), lookHit.point);
                             if (seat.RB != null)
                                 seat.RB.AddForceAtPosition(-Cam.transform.forward * Time.deltaTime * seatPushForce * 0.5f * (seat.usePushForceModifier ? seat.pushForce : 1), Cam.transform.position);
                         }
@@ -798,14 +798,14 @@ public partial class fpscontroller : MonoBehaviour
             }
             if (Car == null && !nowMounted)
             {
-                if (Physics.Raycast(Cam.transform.position, Cam.transform.forward, out z, FrayRange, (int)pushLayer))
+                if (Physics.Raycast(Cam.transform.position, Cam.transform.forward, out lookHit, FrayRange, (int)pushLayer))
                 {
-                    pushgripable pushgripable = z.collider.GetComponent<pushgripable>();
+                    pushgripable pushgripable = lookHit.collider.GetComponent<pushgripable>();
                     if (pushgripable == null)
                     {
-                        if (!pushgripping && z.collider.GetComponent<partslotscript>() == null)
+                        if (!pushgripping && lookHit.collider.GetComponent<partslotscript>() == null)
                         {
-                            pushablescript pushable = z.collider.GetComponentInParent<pushablescript>();
+                            pushablescript pushable = lookHit.collider.GetComponentInParent<pushablescript>();
                             if (pushable != null)
                             {
                                 // An object the player is standing on can be pushed only if
@@ -817,8 +817,8 @@ public partial class fpscontroller : MonoBehaviour
                                     StringPush = ls.l.g(ls.w.push);
                                     if (input.push)
                                     {
-                                        MoveNearestLegHand(z.point);
-                                        pushable.Push(Cam.transform.forward, z.point, true);
+                                        MoveNearestLegHand(lookHit.point);
+                                        pushable.Push(Cam.transform.forward, lookHit.point, true);
                                         // In the air, pushing also pushes the player back.
                                         if (!grounded.sensed && RB != null)
                                         {
@@ -832,13 +832,13 @@ public partial class fpscontroller : MonoBehaviour
                                 // With no pushable, an airborne player can still push off a
                                 // surface if tape sticks them to something heavier and the surface
                                 // is not their own body.
-                                if (!grounded.sensed && RB != null && HasTapeStuckToHeavier() && z.collider.GetComponentInParent<fpscontroller>() != this)
+                                if (!grounded.sensed && RB != null && HasTapeStuckToHeavier() && lookHit.collider.GetComponentInParent<fpscontroller>() != this)
                                 {
                                     canPush = true;
                                     StringPush = ls.l.g(ls.w.push);
                                     if (input.push)
                                     {
-                                        MoveNearestLegHand(z.point);
+                                        MoveNearestLegHand(lookHit.point);
                                         RB.AddForce(-Cam.transform.forward * mainscript.s.selfNotGroundedPushForce);
                                     }
                                 }
@@ -853,7 +853,7 @@ public partial class fpscontroller : MonoBehaviour
                             StringPush = ls.l.g(ls.w.pushadnsteer);
                             if (input.pushDown)
                             {
-                                MoveNearestHand(z.point, true);
+                                MoveNearestHand(lookHit.point, true);
                                 pushgripping = true;
                                 pushgripnow = true;
                                 pushgrip = pushgripable;
@@ -890,14 +890,14 @@ public partial class fpscontroller : MonoBehaviour
             scrubbing = true;
             Vector3 targetPointAtPos = pointAt.position;
             Quaternion targetPointAtRot;
-            if (Physics.Raycast(ghostHead.position, ghostHead.forward, out z, pointRange, (int)pointingLayer))
+            if (Physics.Raycast(ghostHead.position, ghostHead.forward, out lookHit, pointRange, (int)pointingLayer))
             {
                 pointRange3 = Mathf.Lerp(pointRange3, pointRange, Time.deltaTime * 15);
                 // The marker sits 0.025 units off the surface so it does not clip. pointRange3
                 // eases toward pointRange, and its InverseLerp between pointRange2 and pointRange
                 // blends the marker onto the hit point gradually.
-                targetPointAtPos = Vector3.Lerp(targetPointAtPos, z.point + z.normal * 0.025f, Mathf.InverseLerp(pointRange2, pointRange, pointRange3));
-                targetPointAtRot = Quaternion.LookRotation(Vector3.ProjectOnPlane(Cam.transform.forward + Cam.transform.up, z.normal), z.normal);
+                targetPointAtPos = Vector3.Lerp(targetPointAtPos, lookHit.point + lookHit.normal * 0.025f, Mathf.InverseLerp(pointRange2, pointRange, pointRange3));
+                targetPointAtRot = Quaternion.LookRotation(Vector3.ProjectOnPlane(Cam.transform.forward + Cam.transform.up, lookHit.normal), lookHit.normal);
             }
             else
             {

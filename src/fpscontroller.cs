@@ -973,12 +973,12 @@ public partial class fpscontroller : MonoBehaviour
         Bsitting = false;
         sat = true;
         transform.parent = null;
-        Vector3 position = Th.position;
+        Vector3 headPos = Th.position;
         transform.position = _pos;
         BodyRot.rotation = Quaternion.LookRotation(Vector3.ProjectOnPlane(Th.forward, Vector3.up));
         FxRot = 0f;
         Th.localEulerAngles = new Vector3(FyRot, 0f, 0f);
-        MoveCamParent(position);
+        MoveCamParent(headPos);
         foreach (Collider collider in C)
         {
             collider.gameObject.layer = 12;

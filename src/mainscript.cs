@@ -890,11 +890,11 @@ public class mainscript : MonoBehaviour
 			planeNormalDirection = Vector3.Project(_cam.transform.position - T.position, T.up);
 			CT.position = _cam.transform.position - planeNormalDirection * 2f;
 			CT.rotation = Quaternion.LookRotation(Vector3.Reflect(_cam.transform.forward, planeNormalDirection.normalized), Vector3.Reflect(-_cam.transform.up, planeNormalDirection.normalized));
-			int num = Math.Sign(Vector3.Dot(T.up, T.position - CT.position));
-			Vector3 lhs = C.worldToCameraMatrix.MultiplyPoint(T.position + T.up * 0.04f);
-			Vector3 rhs = C.worldToCameraMatrix.MultiplyVector(T.up) * num;
-			float w = -Vector3.Dot(lhs, rhs);
-			Vector4 clipPlane = new Vector4(rhs.x, rhs.y, rhs.z, w);
+			int side = Math.Sign(Vector3.Dot(T.up, T.position - CT.position));
+			Vector3 planePos = C.worldToCameraMatrix.MultiplyPoint(T.position + T.up * 0.04f);
+			Vector3 planeNormal = C.worldToCameraMatrix.MultiplyVector(T.up) * side;
+			float w = -Vector3.Dot(planePos, planeNormal);
+			Vector4 clipPlane = new Vector4(planeNormal.x, planeNormal.y, planeNormal.z, w);
 			C.projectionMatrix = _cam.CalculateObliqueMatrix(clipPlane);
 			C.Render();
 		}
@@ -1010,10 +1010,10 @@ public class mainscript : MonoBehaviour
 			f = 0f;
 			foreach (fluid fluid in fluids)
 			{
-				fluidenum[] array = s.explosivefluids;
-				for (int j = 0; j < array.Length; j++)
+				fluidenum[] explosive = s.explosivefluids;
+				for (int j = 0; j < explosive.Length; j++)
 				{
-					if (fluid.type == array[j])
+					if (fluid.type == explosive[j])
 					{
 						f += fluid.amount;
 					}
@@ -1105,10 +1105,10 @@ public class mainscript : MonoBehaviour
 			{
 				return 0f;
 			}
-			fluid item = new fluid();
-			fluids.Add(item);
-			item.type = type;
-			item.amount = amount;
+			fluid added = new fluid();
+			fluids.Add(added);
+			added.type = type;
+			added.amount = amount;
 			return amount;
 		}
 		public void ChangeWithoutMix(float amount, bool useSleep)
@@ -1192,14 +1192,14 @@ public class mainscript : MonoBehaviour
 			foreach (fluid fluid in consumption.fluids)
 			{
 				van = false;
-				foreach (fluid fluid2 in fluids)
+				foreach (fluid ownFluid in fluids)
 				{
-					if (fluid2.type == fluid.type)
+					if (ownFluid.type == fluid.type)
 					{
 						van = true;
 						// Example: the consumption mix is 50% gas and the tank is 25% gas, so
 						// InverseLerp(0, 0.5, 0.25) = 0.5.
-						f2 = Mathf.InverseLerp(0f, consumption.GetPercent(fluid.type), GetPercent(fluid2.type));
+						f2 = Mathf.InverseLerp(0f, consumption.GetPercent(fluid.type), GetPercent(ownFluid.type));
 						if (f2 < f)
 						{
 							f = f2;
@@ -1397,16 +1397,16 @@ public class mainscript : MonoBehaviour
 
 	public void SpawnRagdol(GameObject _prefab, Vector3 _pos, Quaternion _rot, Vector3 _velocity)
 	{
-		GameObject gameObject = Instantiate(_prefab, _pos, _rot);
-		gameObject.GetComponent<tosaveitemscript>().FStart();
-		playermodeloutfitscript component = gameObject.GetComponent<playermodeloutfitscript>();
-		Rigidbody[] componentsInChildren = gameObject.GetComponentsInChildren<Rigidbody>();
-		foreach (Rigidbody rigidbody in componentsInChildren)
+		GameObject ragdoll = Instantiate(_prefab, _pos, _rot);
+		ragdoll.GetComponent<tosaveitemscript>().FStart();
+		playermodeloutfitscript outfit = ragdoll.GetComponent<playermodeloutfitscript>();
+		Rigidbody[] bodies = ragdoll.GetComponentsInChildren<Rigidbody>();
+		foreach (Rigidbody rigidbody in bodies)
 		{
 			rigidbody.velocity = _velocity;
 		}
-		component.ReSetDistance();
-		component.SetRandom(false);
+		outfit.ReSetDistance();
+		outfit.SetRandom(false);
 	}
 	/// <summary>
 	/// "none" is true only when none of the three holidays is active, which lets untagged radio
@@ -1421,24 +1421,24 @@ public class mainscript : MonoBehaviour
 		try
 		{
 			bool result = false;
-			DateTime d = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
+			DateTime today = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
 			// holidayDates is indexed by enum value minus one, so the array order has to follow
 			// the holiday enum after "none".
-			DateTime d2 = new DateTime(d.Year - 1, holidayDates[(int)(_h - 1)].startMonth, holidayDates[(int)(_h - 1)].startDay);
-			DateTime d3 = new DateTime(d.Year, holidayDates[(int)(_h - 1)].startMonth, holidayDates[(int)(_h - 1)].startDay);
-			DateTime d4 = new DateTime(d.Year, holidayDates[(int)(_h - 1)].endMonth, holidayDates[(int)(_h - 1)].endDay);
-			DateTime t = new DateTime(d.Year + 1, holidayDates[(int)(_h - 1)].endMonth, holidayDates[(int)(_h - 1)].endDay);
-			if (DateTime.Compare(d, d3) >= 0 && DateTime.Compare(d, d4) <= 0)
+			DateTime startLastYear = new DateTime(today.Year - 1, holidayDates[(int)(_h - 1)].startMonth, holidayDates[(int)(_h - 1)].startDay);
+			DateTime start = new DateTime(today.Year, holidayDates[(int)(_h - 1)].startMonth, holidayDates[(int)(_h - 1)].startDay);
+			DateTime end = new DateTime(today.Year, holidayDates[(int)(_h - 1)].endMonth, holidayDates[(int)(_h - 1)].endDay);
+			DateTime endNextYear = new DateTime(today.Year + 1, holidayDates[(int)(_h - 1)].endMonth, holidayDates[(int)(_h - 1)].endDay);
+			if (DateTime.Compare(today, start) >= 0 && DateTime.Compare(today, end) <= 0)
 			{
 				result = true;
 			}
-			else if (DateTime.Compare(d4, d3) < 0)
+			else if (DateTime.Compare(end, start) < 0)
 			{
-				if (DateTime.Compare(d, d2) >= 0 && DateTime.Compare(d, d4) <= 0)
+				if (DateTime.Compare(today, startLastYear) >= 0 && DateTime.Compare(today, end) <= 0)
 				{
 					result = true;
 				}
-				else if (DateTime.Compare(d, d3) >= 0 && DateTime.Compare(d, t) <= 0)
+				else if (DateTime.Compare(today, start) >= 0 && DateTime.Compare(today, endNextYear) <= 0)
 				{
 					result = true;
 				}
@@ -1998,18 +1998,18 @@ public class mainscript : MonoBehaviour
 	{
 		// The point is on a ring between sleepCamRingMin and sleepCamRingMax. The raycast starts
 		// 10000 above it to find the ground.
-		Vector2 insideUnitCircle = Random.insideUnitCircle.normalized * Random.Range(sleepCamRingMin, sleepCamRingMax);
-		Vector3 position = player.transform.position;
-		Vector3 direction = new Vector3(insideUnitCircle.x, 10000f, insideUnitCircle.y);
-		RaycastHit raycastHit;
-		if (Physics.Raycast(position + direction, Vector3.down, out raycastHit, float.PositiveInfinity, sleepLayerMask))
+		Vector2 ringOffset = Random.insideUnitCircle.normalized * Random.Range(sleepCamRingMin, sleepCamRingMax);
+		Vector3 playerPos = player.transform.position;
+		Vector3 aboveOffset = new Vector3(ringOffset.x, 10000f, ringOffset.y);
+		RaycastHit hit;
+		if (Physics.Raycast(playerPos + aboveOffset, Vector3.down, out hit, float.PositiveInfinity, sleepLayerMask))
 		{
-			player.MoveCamParent(raycastHit.point + Vector3.up * Random.Range(sleepCamHeightMin, sleepCamHeightMax));
-			player.RotateCamParent(position - player.mainCam.transform.position);
+			player.MoveCamParent(hit.point + Vector3.up * Random.Range(sleepCamHeightMin, sleepCamHeightMax));
+			player.RotateCamParent(playerPos - player.mainCam.transform.position);
 			return;
 		}
 		// When nothing is hit, the camera sits 50 above the player looking straight down.
-		player.MoveCamParent(position + Vector3.up * 50f);
+		player.MoveCamParent(playerPos + Vector3.up * 50f);
 		player.RotateCamParent(Quaternion.Euler(90f, Random.Range(0f, 360f), 0f));
 	}
 	public float GetTemp()
@@ -2149,7 +2149,7 @@ public class mainscript : MonoBehaviour
  
 	public void OpenMenuWithEscape()
 	{
-		menu.IF_Seed.text = (DataFromMenuScript.s.seed.ToString() ?? "");
+		menu.IF_Seed.text = DataFromMenuScript.s.seed.ToString();
 		menu.Menu.gameObject.SetActive(true);
 		if (settingsOpen)
 		{
@@ -2422,21 +2422,21 @@ public class mainscript : MonoBehaviour
 		// Only the host sends; each station becomes one combined index plus its current time.
 		if (syncScript.IsHost())
 		{
-			int[] array = new int[radioChs.Count];
-			float[] array2 = new float[radioChs.Count];
-			for (int i = 0; i < array.Length; i++)
+			int[] fmClips = new int[radioChs.Count];
+			float[] fmTimes = new float[radioChs.Count];
+			for (int i = 0; i < fmClips.Length; i++)
 			{
-				array[i] = radioChs[i].GetCurrentIndex();
-				array2[i] = radioChs[i].cTime;
+				fmClips[i] = radioChs[i].GetCurrentIndex();
+				fmTimes[i] = radioChs[i].cTime;
 			}
-			int[] array3 = new int[radioChsAM.Count];
-			float[] array4 = new float[radioChsAM.Count];
-			for (int j = 0; j < array3.Length; j++)
+			int[] amClips = new int[radioChsAM.Count];
+			float[] amTimes = new float[radioChsAM.Count];
+			for (int j = 0; j < amClips.Length; j++)
 			{
-				array3[j] = radioChsAM[j].GetCurrentIndex();
-				array4[j] = radioChsAM[j].cTime;
+				amClips[j] = radioChsAM[j].GetCurrentIndex();
+				amTimes[j] = radioChsAM[j].cTime;
 			}
-			syncScript.s.SendRadioChannel(array, array2, array3, array4);
+			syncScript.s.SendRadioChannel(fmClips, fmTimes, amClips, amTimes);
 		}
 	}
 	public void RadioChannelFromMultiplayerUpd(int[] _fmClips, float[] _fmTimes, int[] _amClips, float[] _amTimes)
@@ -2670,20 +2670,20 @@ public class mainscript : MonoBehaviour
 	}
 	public void Make360Screenshot()
 	{
-		string path = "Screenshots";
-		string text = pathscript.path() + "/" + path + "/";
-		if (!Directory.Exists(text))
+		string folderName = "Screenshots";
+		string folder = pathscript.path() + "/" + folderName + "/";
+		if (!Directory.Exists(folder))
 		{
 			Debug.Log("CLOG Screenshot Folder Doesn't Exists, Trying To Create");
 			try
 			{
-				Directory.CreateDirectory(text);
+				Directory.CreateDirectory(folder);
 				Debug.Log("CLOG Screenshot Folder Created");
 			}
 			catch
 			{
 				// If the folder cannot be created, the file is written in the base path instead.
-				text = pathscript.path() + "/";
+				folder = pathscript.path() + "/";
 				Debug.Log("CLOG Failed to Create Screenshot Folder");
 			}
 		}
@@ -2691,9 +2691,9 @@ public class mainscript : MonoBehaviour
 		{
 			Debug.Log("CLOG Screenshot Folder Exists");
 		}
-		Debug.Log("CLOG Screenshot Path: " + text);
-		string text2 = DateTime.Now.ToString("yyyy-MM-dd_HHmm_ss");
-		string path2 = text + "/TLD360scrnsht_" + text2;
+		Debug.Log("CLOG Screenshot Path: " + folder);
+		string date = DateTime.Now.ToString("yyyy-MM-dd_HHmm_ss");
+		string filePath = folder + "/TLD360scrnsht_" + date;
 		player.ppc.MotionBlurOff();
 		if (player.dropCamF4Enabled)
 		{
@@ -2706,9 +2706,9 @@ public class mainscript : MonoBehaviour
 			player.saveScreenshotCam.transform.rotation = player.Cam.transform.rotation;
 		}
 		// Renders a 4096-wide equirectangular JPEG from the screenshot camera.
-		byte[] array = I360Render.Capture(4096, true, player.saveScreenshotCam, true);
+		byte[] jpg = I360Render.Capture(4096, true, player.saveScreenshotCam, true);
 		player.ppc.MotionBlurOn();
-		File.WriteAllBytes(path2 + ".jpg", array);
+		File.WriteAllBytes(filePath + ".jpg", jpg);
 	}
 	private void Update()
 	{
@@ -3831,15 +3831,15 @@ public class mainscript : MonoBehaviour
 			else
 			{
 				Mirrors[j].C.fieldOfView = Mathf.Lerp(minFov, maxFov, Mathf.InverseLerp(maxDist, minDist, Vector3.Distance(Mirrors[j].CT.position, _mirrorHeadPos)));
-				Vector3 vector = Vector3.Reflect(Mirrors[j].T.position - _mirrorHeadPos, Mirrors[j].T.up);
-				Mirrors[j].CT.LookAt(Mirrors[j].T.position + vector, Mirrors[j].T.forward);
-				float num = Mathf.InverseLerp(maxDist, minDist, Mirrors[j].distance);
+				Vector3 reflected = Vector3.Reflect(Mirrors[j].T.position - _mirrorHeadPos, Mirrors[j].T.up);
+				Mirrors[j].CT.LookAt(Mirrors[j].T.position + reflected, Mirrors[j].T.forward);
+				float nearness = Mathf.InverseLerp(maxDist, minDist, Mirrors[j].distance);
 				// A mirror renders only within range, facing the viewer and visible. The further
 				// it is, the shorter its draw distance.
-				if (num > 0f && Vector3.Angle(Mirrors[j].T.up, vector) < 90f && Mirrors[j].R.isVisible)
+				if (nearness > 0f && Vector3.Angle(Mirrors[j].T.up, reflected) < 90f && Mirrors[j].R.isVisible)
 				{
 					Mirrors[j].Turn(true, true);
-					Mirrors[j].C.farClipPlane = settingsscript.s.S.FMirrorDrawDistance * num;
+					Mirrors[j].C.farClipPlane = settingsscript.s.S.FMirrorDrawDistance * nearness;
 				}
 				else
 				{
@@ -3851,24 +3851,24 @@ public class mainscript : MonoBehaviour
 	}
 	public static Vector3 GetCenter(Transform obj)
 	{
-		Vector3 zero = Vector3.zero;
-		int num = 0;
+		Vector3 center = Vector3.zero;
+		int count = 0;
 		foreach (Renderer renderer in obj.GetComponentsInChildren<Renderer>())
 		{
-			num++;
-			zero += renderer.bounds.center;
+			count++;
+			center += renderer.bounds.center;
 		}
-		if (num != 0)
+		if (count != 0)
 		{
-			zero /= num;
+			center /= count;
 		}
-		return zero;
+		return center;
 	}
 	public static Vector3 TPosToRBPos(Vector3 _pos, Rigidbody _rb)
 	{
-		Vector3 b = _pos - _rb.transform.position;
+		Vector3 offset = _pos - _rb.transform.position;
 		Quaternion rotation = _rb.rotation * Quaternion.Inverse(_rb.transform.rotation);
-		return _rb.position + rotation * b;
+		return _rb.position + rotation * offset;
 	}
 	public static Vector3 TDirToRBDir(Vector3 _dir, Rigidbody _rb)
 	{
@@ -3880,64 +3880,64 @@ public class mainscript : MonoBehaviour
 	}
 	public static Texture2D CaptureIconTexture(GameObject _prefab, bool _instantiate, int _width, int _height)
 	{
-		GameObject gameObject = null;
+		GameObject preview = null;
 		if (_instantiate)
 		{
 			Vector3 position = Vector3.down * 2000f;
 			// The preview is spawned 2000 below the origin, under this object, with its scripts
 			// disabled so its game logic does not run.
-			gameObject = Instantiate(_prefab, position, Quaternion.Euler(0f, -40f, 0f), s.transform);
-			tosaveitemscript componentInChildren = gameObject.GetComponentInChildren<tosaveitemscript>();
-			if (componentInChildren.car == null && (componentInChildren.meter != null || componentInChildren.GetComponentInChildren<forgoszamlap>() != null))
+			preview = Instantiate(_prefab, position, Quaternion.Euler(0f, -40f, 0f), s.transform);
+			tosaveitemscript tosave = preview.GetComponentInChildren<tosaveitemscript>();
+			if (tosave.car == null && (tosave.meter != null || tosave.GetComponentInChildren<forgoszamlap>() != null))
 			{
-				gameObject.transform.Rotate(0f, 180f, 0f);
+				preview.transform.Rotate(0f, 180f, 0f);
 			}
-			MonoBehaviour[] componentsInChildren = gameObject.GetComponentsInChildren<MonoBehaviour>();
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			MonoBehaviour[] scripts = preview.GetComponentsInChildren<MonoBehaviour>();
+			for (int i = 0; i < scripts.Length; i++)
 			{
-				componentsInChildren[i].enabled = false;
+				scripts[i].enabled = false;
 			}
-			objSlideOnColliderScript[] componentsInChildren2 = gameObject.GetComponentsInChildren<objSlideOnColliderScript>();
-			for (int j = 0; j < componentsInChildren2.Length; j++)
+			objSlideOnColliderScript[] slides = preview.GetComponentsInChildren<objSlideOnColliderScript>();
+			for (int j = 0; j < slides.Length; j++)
 			{
-				if (componentsInChildren2[j].model != null)
+				if (slides[j].model != null)
 				{
-					componentsInChildren2[j].model.gameObject.SetActive(true);
+					slides[j].model.gameObject.SetActive(true);
 				}
 			}
-			mountStuff[] componentsInChildren3 = gameObject.GetComponentsInChildren<mountStuff>();
-			for (int j = 0; j < componentsInChildren3.Length; j++)
+			mountStuff[] mounts = preview.GetComponentsInChildren<mountStuff>();
+			for (int j = 0; j < mounts.Length; j++)
 			{
-				componentsInChildren3[j].gameObject.SetActive(false);
+				mounts[j].gameObject.SetActive(false);
 			}
-			ParticleSystem[] componentsInChildren4 = gameObject.GetComponentsInChildren<ParticleSystem>();
-			for (int j = 0; j < componentsInChildren4.Length; j++)
+			ParticleSystem[] particles = preview.GetComponentsInChildren<ParticleSystem>();
+			for (int j = 0; j < particles.Length; j++)
 			{
-				componentsInChildren4[j].gameObject.SetActive(false);
+				particles[j].gameObject.SetActive(false);
 			}
-			Renderer[] componentsInChildren5 = gameObject.GetComponentsInChildren<Renderer>();
+			Renderer[] renderers = preview.GetComponentsInChildren<Renderer>();
 			// When no renderer is active, inactive ones are switched on by activating up to 100
 			// parent levels.
-			if (componentsInChildren5.Length == 0)
+			if (renderers.Length == 0)
 			{
-				componentsInChildren5 = gameObject.GetComponentsInChildren<Renderer>(true);
-				for (int j = 0; j < componentsInChildren5.Length; j++)
+				renderers = preview.GetComponentsInChildren<Renderer>(true);
+				for (int j = 0; j < renderers.Length; j++)
 				{
-					componentsInChildren5[j].enabled = true;
-					if (!componentsInChildren5[j].gameObject.activeInHierarchy)
+					renderers[j].enabled = true;
+					if (!renderers[j].gameObject.activeInHierarchy)
 					{
-						Transform transform = componentsInChildren5[j].transform;
-						int num = 0;
-						while (!componentsInChildren5[j].gameObject.activeInHierarchy && transform != null && num < 100)
+						Transform node = renderers[j].transform;
+						int levels = 0;
+						while (!renderers[j].gameObject.activeInHierarchy && node != null && levels < 100)
 						{
-							transform.gameObject.SetActive(true);
-							transform = transform.parent;
-							num++;
+							node.gameObject.SetActive(true);
+							node = node.parent;
+							levels++;
 						}
 					}
 				}
 			}
-			AdjustCameraDistance(s.iconCaptureCamera, gameObject);
+			AdjustCameraDistance(s.iconCaptureCamera, preview);
 		}
 		else if (s.player != null)
 		{
@@ -3956,10 +3956,10 @@ public class mainscript : MonoBehaviour
 		s.iconCaptureCamera.targetTexture = null;
 		RenderTexture.active = null;
 		Destroy(renderTexture);
-		if (gameObject != null)
+		if (preview != null)
 		{
 			// DestroyImmediate removes the preview before the next capture in the same frame.
-			DestroyImmediate(gameObject);
+			DestroyImmediate(preview);
 		}
 		return texture2D;
 	}
@@ -3976,14 +3976,13 @@ public class mainscript : MonoBehaviour
 		{
 			return;
 		}
-		Renderer[] componentsInChildren = _obj.GetComponentsInChildren<Renderer>();
-		if (componentsInChildren.Length == 0)
+		Renderer[] renderers = _obj.GetComponentsInChildren<Renderer>();
+		if (renderers.Length == 0)
 		{
 			return;
 		}
-		Bounds bounds = componentsInChildren[0].bounds;
-		Renderer[] array = componentsInChildren;
-		foreach (Renderer renderer in array)
+		Bounds bounds = renderers[0].bounds;
+		foreach (Renderer renderer in renderers)
 		{
 			bounds.Encapsulate(renderer.bounds);
 		}
@@ -3991,15 +3990,15 @@ public class mainscript : MonoBehaviour
 		float fieldOfView = _cam.fieldOfView;
 		// The distance at which the largest weighted side fills the field of view, times 1.5 for
 		// margin.
-		float num = Mathf.Max(new float[]
+		float distance = Mathf.Max(new float[]
 		{
 			size.x * 0.7f,
 			size.y * 1.1f,
 			size.z * 0.85f
-		}) / (2f * Mathf.Tan(fieldOfView * 0.017453292f / 2f));
-		num *= 1.5f;
-		Vector3 position = bounds.center + Vector3.forward * num;
-		position += Vector3.up * num * 0.2f;
+		}) / (2f * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2f));
+		distance *= 1.5f;
+		Vector3 position = bounds.center + Vector3.forward * distance;
+		position += Vector3.up * distance * 0.2f;
 		_cam.transform.position = position;
 		_cam.transform.LookAt(bounds.center);
 	}
@@ -4027,27 +4026,27 @@ public class mainscript : MonoBehaviour
 	{
 		// A byte holds at most 8 flags; 0 or fewer still returns one flag.
 		boolCount = Mathf.Clamp(boolCount, 1, 8);
-		bool[] array = new bool[boolCount];
+		bool[] bools = new bool[boolCount];
 		for (int i = 0; i < boolCount; i++)
 		{
-			array[i] = ((value & (1 << i)) != 0);
+			bools[i] = ((value & (1 << i)) != 0);
 		}
-		return array;
+		return bools;
 	}
 	public static Vector3d ClosestNoY(Vector3d point, Vector3d[] r)
 	{
 		Vector3d result = point;
 		if (r != null)
 		{
-			double num = double.MaxValue;
+			double closestDist = double.MaxValue;
 			for (int i = 0; i < r.Length; i++)
 			{
 				Vector3d v = point - r[i];
 				v.y = 0.0;
 				double magnitude = v.magnitude;
-				if (magnitude < num)
+				if (magnitude < closestDist)
 				{
-					num = magnitude;
+					closestDist = magnitude;
 					result = r[i];
 				}
 			}
@@ -4057,14 +4056,14 @@ public class mainscript : MonoBehaviour
 
 	public static Vector3d Center(Vector3d[] _v)
 	{
-		Vector3d zero = Vector3d.zero;
+		Vector3d sum = Vector3d.zero;
 		for (int i = 0; i < _v.Length; i++)
 		{
-			zero += _v[i];
+			sum += _v[i];
 		}
 		// An empty array divides by zero and gives NaN.
-		zero /= (double)_v.Length;
-		return zero;
+		sum /= (double)_v.Length;
+		return sum;
 	}
 	public static Vector3d Center(Vector3d v1, Vector3d v2, Vector3d v3)
 	{
@@ -4103,25 +4102,25 @@ public class mainscript : MonoBehaviour
 	/// </summary>
 	public static bool IsPointInRectangle(Vector3d point, Vector3d p1, Vector3d p2, Vector3d p3, Vector3d p4)
 	{
-		Vector2d p5 = new Vector2d(point.x, point.z);
-		Vector2d p6 = new Vector2d(p1.x, p1.z);
-		Vector2d p7 = new Vector2d(p2.x, p2.z);
-		Vector2d p8 = new Vector2d(p3.x, p3.z);
-		Vector2d p9 = new Vector2d(p4.x, p4.z);
-		bool flag = IsPointOnSameSide(p5, p6, p7, p8);
-		bool flag2 = IsPointOnSameSide(p5, p7, p8, p9);
-		bool flag3 = IsPointOnSameSide(p5, p8, p9, p6);
-		bool flag4 = IsPointOnSameSide(p5, p9, p6, p7);
-		return flag && flag2 && flag3 && flag4;
+		Vector2d p = new Vector2d(point.x, point.z);
+		Vector2d c1 = new Vector2d(p1.x, p1.z);
+		Vector2d c2 = new Vector2d(p2.x, p2.z);
+		Vector2d c3 = new Vector2d(p3.x, p3.z);
+		Vector2d c4 = new Vector2d(p4.x, p4.z);
+		bool inside1 = IsPointOnSameSide(p, c1, c2, c3);
+		bool inside2 = IsPointOnSameSide(p, c2, c3, c4);
+		bool inside3 = IsPointOnSameSide(p, c3, c4, c1);
+		bool inside4 = IsPointOnSameSide(p, c4, c1, c2);
+		return inside1 && inside2 && inside3 && inside4;
 	}
 	public static bool IsPointOnSameSide(Vector2d p, Vector2d p1, Vector2d p2, Vector2d refPoint)
 	{
-		Vector2d vector2d = p2 - p1;
-		Vector2d vector2d2 = p - p1;
-		Vector2d vector2d3 = refPoint - p1;
-		double d = vector2d.x * vector2d2.y - vector2d.y * vector2d2.x;
-		double d2 = vector2d.x * vector2d3.y - vector2d.y * vector2d3.x;
-		return d * d2 >= 0.0;
+		Vector2d edge = p2 - p1;
+		Vector2d toPoint = p - p1;
+		Vector2d toRef = refPoint - p1;
+		double sidePoint = edge.x * toPoint.y - edge.y * toPoint.x;
+		double sideRef = edge.x * toRef.y - edge.y * toRef.x;
+		return sidePoint * sideRef >= 0.0;
 	}
 	public static void GetLocalPosRot(Transform _transform, Transform _parentTransform, out Vector3 lpos, out Quaternion lrot)
 	{
@@ -4130,9 +4129,9 @@ public class mainscript : MonoBehaviour
 	}
 	public static void GetLocalPosRot(Transform _transform, Transform _parentTransform, out Vector3 lpos, out Vector3 lrot)
 	{
-		Quaternion quaternion;
-		GetLocalPosRot(_transform, _parentTransform, out lpos, out quaternion);
-		lrot = quaternion.eulerAngles;
+		Quaternion rot;
+		GetLocalPosRot(_transform, _parentTransform, out lpos, out rot);
+		lrot = rot.eulerAngles;
 	}
 	public static void SetFromLocalPosRot(Transform _transform, Transform _parentTransform, Vector3 lpos, Quaternion lrot)
 	{
@@ -4140,19 +4139,19 @@ public class mainscript : MonoBehaviour
 	}
 	public static Vector3 ClosestPointOnColliders(List<Collider> _cols, Vector3 _pos)
 	{
-		float num = float.MaxValue;
-		float num2;
+		float closestDist = float.MaxValue;
+		float dist;
 		Vector3 result = _pos;
 		if (_cols != null)
 		{
 			for (int i = 0; i < _cols.Count; i++)
 			{
-				Vector3 vector = _cols[i].ClosestPoint(_pos);
-				num2 = (_pos - vector).magnitude;
-				if (num2 < num)
+				Vector3 point = _cols[i].ClosestPoint(_pos);
+				dist = (_pos - point).magnitude;
+				if (dist < closestDist)
 				{
-					num = num2;
-					result = vector;
+					closestDist = dist;
+					result = point;
 				}
 			}
 		}

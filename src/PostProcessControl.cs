@@ -174,8 +174,8 @@ public class postprocesscontrol : MonoBehaviour
         outcucc = Mathf.Lerp(dof.focusDistance.value, focusDistance, focusLerp * Time.deltaTime);
         dof.enabled.value = settingsscript.s.S.BDof;
         dof.focusDistance.value = outcucc;
-        MotionBlur g;
-        P.TryGetSettings(out g);
+        MotionBlur motionBlur;
+        P.TryGetSettings(out motionBlur);
         if (h != null && h.root.GetComponent<Rigidbody>() != null)
         {
             // Speed in m/s times 3.6 gives km/h, so minSpeed and maxSpeed are in km/h; for example
@@ -187,7 +187,7 @@ public class postprocesscontrol : MonoBehaviour
             shutter = minShutter;
         }
         // Smooths the shutter angle the same way as focus, so speed changes fade in.
-        shutter = Mathf.Lerp(g.shutterAngle.value, shutter, shutterLerp * Time.deltaTime);
-        g.shutterAngle.value = shutter;
+        shutter = Mathf.Lerp(motionBlur.shutterAngle.value, shutter, shutterLerp * Time.deltaTime);
+        motionBlur.shutterAngle.value = shutter;
     }
 }

@@ -826,8 +826,8 @@ public class menuhandler : MonoBehaviour
         {
             Time.timeScale = 1f;
 
-            GameObject a = Instantiate(mainMenuMap);
-            playermodeloutfitscript pmos = a.GetComponentInChildren<playermodeloutfitscript>();
+            GameObject menuMap = Instantiate(mainMenuMap);
+            playermodeloutfitscript pmos = menuMap.GetComponentInChildren<playermodeloutfitscript>();
             // The outfit is added only once, so loading a map again does not duplicate entries in
             // the player outfit list.
             if (!settingsscript.s.playerOutfitSettings.player1.Contains(pmos))
@@ -836,7 +836,7 @@ public class menuhandler : MonoBehaviour
                 settingsscript.s.playerOutfitSettings.ApplyToPlayer();
             }
 
-            menuIkScript mIK = a.GetComponentInChildren<menuIkScript>();
+            menuIkScript mIK = menuMap.GetComponentInChildren<menuIkScript>();
             mIK.FStart();
         }
         else
@@ -1179,7 +1179,7 @@ public class menuhandler : MonoBehaviour
         // with time scale 0.
         if (settingsscript.s.S.BShowFps && Time.unscaledTime - FlastFpsTime >= 0.5f)
         {
-            TextFps.text = ((int)(1f / Time.unscaledDeltaTime)).ToString() ?? "";
+            TextFps.text = ((int)(1f / Time.unscaledDeltaTime)).ToString();
             TextFps2.text = TextFps.text;
             FlastFpsTime = Time.unscaledTime;
         }
@@ -1323,7 +1323,7 @@ public class menuhandler : MonoBehaviour
             }
             else seed = 0;
         }
-        IFseedTMP.text = seed.ToString() ?? "";
+        IFseedTMP.text = seed.ToString();
         DataFromMenuScript.s.seed = seed;
     }
 
@@ -1333,7 +1333,7 @@ public class menuhandler : MonoBehaviour
     {
         // The int overload of Random.Range excludes the upper bound, so Int32.MaxValue itself is
         // never drawn here.
-        IFseedTMP.text = UnityEngine.Random.Range(Int32.MinValue, Int32.MaxValue).ToString() ?? "";
+        IFseedTMP.text = UnityEngine.Random.Range(Int32.MinValue, Int32.MaxValue).ToString();
         chSeed();
     }
 

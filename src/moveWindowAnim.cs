@@ -31,11 +31,11 @@ public class moveWindowAnim : MonoBehaviour
 					i1 = i;
 				}
 			}
-			for (int num = time.Length - 1; num > 0; num--)
+			for (int i = time.Length - 1; i > 0; i--)
 			{
-				if (_f <= time[num])
+				if (_f <= time[i])
 				{
-					i2 = num;
+					i2 = i;
 				}
 			}
 			_f = Mathf.InverseLerp(time[i1], time[i2], _f);
@@ -78,11 +78,11 @@ public class moveWindowAnim : MonoBehaviour
 					i1 = i;
 				}
 			}
-			for (int num = time.Length - 1; num > 0; num--)
+			for (int i = time.Length - 1; i > 0; i--)
 			{
-				if (_f <= time[num])
+				if (_f <= time[i])
 				{
-					i2 = num;
+					i2 = i;
 				}
 			}
 			_f = Mathf.InverseLerp(time[i1], time[i2], _f);

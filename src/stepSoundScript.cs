@@ -42,7 +42,7 @@ public class stepSoundScript : MonoBehaviour
 			lastS = new List<bool>();
 			for (int i = 0; i < feetSens.Count; i++)
 			{
-				lastS.Add(item: true);
+				lastS.Add(true);
 			}
 			updEnabled = true;
 		}

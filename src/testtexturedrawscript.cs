@@ -90,7 +90,6 @@ public class testtexturedrawscript : MonoBehaviour
 		}
 		for (int j = resolution - 1; j >= 0; j--)
 		{
-			_ = roadlengthInKm;
 			// Marks a strip five pixels wide centred on currentPix, with each neighbour checked
 			// against the array bounds.
 			colors[currentPix] = C_road;

@@ -40,35 +40,35 @@ public class randomNoiseScript : MonoBehaviour
 
 	private void Start()
 	{
-		GameObject gameObject = GameObject.Find("DataFromMenu");
-		if (gameObject != null)
+		GameObject dataFromMenu = GameObject.Find("DataFromMenu");
+		if (dataFromMenu != null)
 		{
-			gameObject.GetComponent<DataFromMenuScript>();
+			dataFromMenu.GetComponent<DataFromMenuScript>();
 		}
 	}
 
 	public float Randomize(float x, float y, Vector3 pV)
 	{
 		// Only x and z of pV are used; height has no effect on the sample.
-		Vector2 vector = new Vector2(x, y) + new Vector2(pV.x, pV.z);
-		float num = 0f;
+		Vector2 p = new Vector2(x, y) + new Vector2(pV.x, pV.z);
+		float height = 0f;
 		for (int i = 0; i < Biomes.Count; i++)
 		{
-			float num2 = FSeed * (float)(i + 1);
+			float biomeOffset = FSeed * (i + 1);
 			// A larger BXScale or BYScale gives broader features; a scale of zero divides by zero.
 			// Each biome offsets its sample by FSeed times (i+1).
-			float num3 = Mathf.PerlinNoise(num2 + vector.x * (1f / Biomes[i].BXScale * MXScale), num2 + vector.y * (1f / Biomes[i].BYScale * MYScale));
+			float biomeMask = Mathf.PerlinNoise(biomeOffset + p.x * (1f / Biomes[i].BXScale * MXScale), biomeOffset + p.y * (1f / Biomes[i].BYScale * MYScale));
 			// Maps the biome mask so values at or below BMinHeight weigh 0 and 1 weighs 1.
 			// Example: BMinHeight 0.6 and noise 0.8 give 0.5.
-			num3 = Mathf.InverseLerp(Biomes[i].BMinHeight, 1f, num3);
+			biomeMask = Mathf.InverseLerp(Biomes[i].BMinHeight, 1f, biomeMask);
 			for (int j = 0; j < Biomes[i].Noises.Count; j++)
 			{
-				float num4 = FSeed * (float)(j + 1);
+				float noiseOffset = FSeed * (j + 1);
 				// Subtracting 0.5 centres each layer on zero, so terrain goes both up and down by
 				// up to NHeight/2 times the mask.
-				num += (Mathf.PerlinNoise(num4 + vector.x * (1f / Biomes[i].Noises[j].NXScale * MXScale), num4 + vector.y * (1f / Biomes[i].Noises[j].NYScale * MYScale)) - 0.5f) * Biomes[i].Noises[j].NHeight * num3;
+				height += (Mathf.PerlinNoise(noiseOffset + p.x * (1f / Biomes[i].Noises[j].NXScale * MXScale), noiseOffset + p.y * (1f / Biomes[i].Noises[j].NYScale * MYScale)) - 0.5f) * Biomes[i].Noises[j].NHeight * biomeMask;
 			}
 		}
-		return num * MHeight;
+		return height * MHeight;
 	}
 }

@@ -75,7 +75,7 @@ public class randomterrain : MonoBehaviour
 	public float Randomize(Vector3 pv)
 	{
 		Debug.Log("Randomize");
-		float num = pv.y;
+		float height = pv.y;
 		foreach (cnoise noise in noises)
 		{
 			if (random)
@@ -85,23 +85,23 @@ public class randomterrain : MonoBehaviour
 			}
 			// Inputs are divided by 1000, so f is the number of noise periods per 1000 units, and
 			// each layer adds up to a/2 either way.
-			num += (Mathf.PerlinNoise(noise.x + pv.x / 1000f * noise.f, noise.y + pv.z / 1000f * noise.f) - 0.5f) * noise.a;
+			height += (Mathf.PerlinNoise(noise.x + pv.x / 1000f * noise.f, noise.y + pv.z / 1000f * noise.f) - 0.5f) * noise.a;
 		}
 		if (followRoad)
 		{
-			foreach (Vector3 item in roadV)
+			foreach (Vector3 roadVertex in roadV)
 			{
 				// Only horizontal distance to a road vertex counts.
-				float magnitude = Vector3.ProjectOnPlane(base.transform.TransformDirection(pv) - item, Vector3.up).magnitude;
-				if (magnitude < farRoadDist)
+				float dist = Vector3.ProjectOnPlane(transform.TransformDirection(pv) - roadVertex, Vector3.up).magnitude;
+				if (dist < farRoadDist)
 				{
 					// Height blends to roadHeight below the road: fully at nearRoadDist, not at
 					// all at farRoadDist. Each later vertex blends on top of the earlier ones.
-					num = Mathf.Lerp(num, item.y - roadHeight, Mathf.InverseLerp(farRoadDist, nearRoadDist, magnitude));
+					height = Mathf.Lerp(height, roadVertex.y - roadHeight, Mathf.InverseLerp(farRoadDist, nearRoadDist, dist));
 				}
 			}
 		}
-		return num;
+		return height;
 	}
 
 	public List<Vector3> GridCalc(Vector3 pos)
@@ -114,10 +114,10 @@ public class randomterrain : MonoBehaviour
 			{
 				// Snaps pos to the grid of size and lists dwidth by dwidth cells from width cells
 				// ahead downward, skipping cells already stored.
-				Vector3 vector = new Vector3((float)Mathf.RoundToInt(pos.x / size) * size + ((float)width * size - (float)j * size), defY, (float)Mathf.RoundToInt(pos.z / size) * size + ((float)width * size - (float)i * size));
-				if (!terrainsPos.Contains(new Vector2(vector.x, vector.z)))
+				Vector3 cell = new Vector3(Mathf.RoundToInt(pos.x / size) * size + (width * size - j * size), defY, Mathf.RoundToInt(pos.z / size) * size + (width * size - i * size));
+				if (!terrainsPos.Contains(new Vector2(cell.x, cell.z)))
 				{
-					list.Add(vector);
+					list.Add(cell);
 				}
 			}
 		}
@@ -132,31 +132,31 @@ public class randomterrain : MonoBehaviour
 		uv = new Vector2[v.Length];
 		// Each quad is two triangles of 3 indices, so there are (resolution-1)^2*6 indices.
 		t = new int[(resolution - 1) * (resolution - 1) * 6];
-		GameObject gameObject = UnityEngine.Object.Instantiate(prefab, new Vector3(pos.x, pos.y, pos.z), Quaternion.Euler(0f, 0f, 0f), terrainParent);
-		terrains.Add(gameObject);
-		int num = 0;
-		int num2 = 0;
+		GameObject tile = UnityEngine.Object.Instantiate(prefab, new Vector3(pos.x, pos.y, pos.z), Quaternion.Euler(0f, 0f, 0f), terrainParent);
+		terrains.Add(tile);
+		int vi = 0;
+		int ti = 0;
 		for (int i = 0; i < resolution; i++)
 		{
 			for (int j = 0; j < resolution; j++)
 			{
-				v[num] = new Vector3((float)i * edge - hsize, 0f, (float)j * edge - hsize);
-				uv[num] = new Vector2((float)j * Rresolution, (float)i * Rresolution);
+				v[vi] = new Vector3(i * edge - hsize, 0f, j * edge - hsize);
+				uv[vi] = new Vector2(j * Rresolution, i * Rresolution);
 				// Height is sampled at world cell position plus local vertex offset, so edges of
 				// neighbouring tiles line up.
-				v[num] = new Vector3(v[num].x, Randomize(pos + v[num]), v[num].z);
+				v[vi] = new Vector3(v[vi].x, Randomize(pos + v[vi]), v[vi].z);
 				// Vertices on the last row and column start no quad.
 				if (j < resolution - 1 && i < resolution - 1)
 				{
-					t[num2] = num;
-					t[num2 + 1] = num + 1;
-					t[num2 + 2] = num + resolution;
-					t[num2 + 3] = num + 1;
-					t[num2 + 4] = num + 1 + resolution;
-					t[num2 + 5] = num + resolution;
-					num2 += 6;
+					t[ti] = vi;
+					t[ti + 1] = vi + 1;
+					t[ti + 2] = vi + resolution;
+					t[ti + 3] = vi + 1;
+					t[ti + 4] = vi + 1 + resolution;
+					t[ti + 5] = vi + resolution;
+					ti += 6;
 				}
-				num++;
+				vi++;
 			}
 		}
 		m.vertices = v;
@@ -165,21 +165,21 @@ public class randomterrain : MonoBehaviour
 		m.RecalculateBounds();
 		m.RecalculateNormals();
 		m.RecalculateTangents();
-		gameObject.GetComponent<MeshFilter>().mesh = m;
-		gameObject.GetComponent<MeshCollider>().sharedMesh = m;
+		tile.GetComponent<MeshFilter>().mesh = m;
+		tile.GetComponent<MeshCollider>().sharedMesh = m;
 	}
 
 	public void StoreStuff(Vector3 pos, List<Vector3> roadVert)
 	{
-		foreach (Vector3 item in GridCalc(pos))
+		foreach (Vector3 cell in GridCalc(pos))
 		{
-			terrainsPos.Add(new Vector2(item.x, item.z));
+			terrainsPos.Add(new Vector2(cell.x, cell.z));
 		}
 		if (followRoad)
 		{
-			foreach (Vector3 item2 in roadVert)
+			foreach (Vector3 roadVertex in roadVert)
 			{
-				roadV.Add(item2);
+				roadV.Add(roadVertex);
 			}
 		}
 	}
@@ -229,9 +229,9 @@ public class randomterrain : MonoBehaviour
 		// edge, hsize and Rresolution are set only here, so DestroyAll must run before
 		// GenerateOne; resolution must be at least 2. The last vertex index is resolution - 1, so
 		// the UVs reach 1 at the far edge.
-		edge = size / (float)(resolution - 1);
+		edge = size / (resolution - 1);
 		hsize = size * 0.5f;
-		Rresolution = 1f / (float)(resolution - 1);
+		Rresolution = 1f / (resolution - 1);
 		dwidth = width * 2;
 		if (random)
 		{

@@ -112,30 +112,30 @@ public class stuffSpawnOnTerrain : MonoBehaviour
 	{
 		// The first noise value gates whether anything spawns at this point; with maxChance 0.3,
 		// about the lower noise values pass.
-		float num = Mathf.PerlinNoise(fs + v.x * 367.125f, fs + v.y * 367.125f);
-		if (num < maxChance)
+		float gate = Mathf.PerlinNoise(fs + v.x * 367.125f, fs + v.y * 367.125f);
+		if (gate < maxChance)
 		{
-			float num2 = rns.FSeed * 0.395f;
-			float num3 = Mathf.PerlinNoise(num2 + v.x * 7367.125f, num2 + v.y * 7367.125f);
-			int num4 = 0;
+			float pickOffset = rns.FSeed * 0.395f;
+			float pick = Mathf.PerlinNoise(pickOffset + v.x * 7367.125f, pickOffset + v.y * 7367.125f);
+			int chanceSum = 0;
 			foreach (newSpawnable spawnableObject in SpawnableObjects)
 			{
 				// The chances are summed for normalising. For example, chances 1, 3 and 6 give a
 				// total of 10, so the thresholds are 0.1, 0.4 and 1.0.
-				num4 += spawnableObject.chance;
+				chanceSum += spawnableObject.chance;
 			}
-			float num5 = 0f;
-			foreach (newSpawnable spawnableObject2 in SpawnableObjects)
+			float cumulative = 0f;
+			foreach (newSpawnable spawnableObject in SpawnableObjects)
 			{
-				float num6 = (float)spawnableObject2.chance / (float)num4;
-				if (num3 < num5 + num6)
+				float share = (float)spawnableObject.chance / chanceSum;
+				if (pick < cumulative + share)
 				{
 					// The rotation reuses the gate noise, which lies below maxChance here, so its
 					// range 0 to maxChance gives a yaw over the full turn.
-					kesz.Add(new computed(spawnableObject2.prefab, v, Quaternion.Euler(0f, Mathf.InverseLerp(0f, maxChance, num) * 360f, 0f), t));
+					kesz.Add(new computed(spawnableObject.prefab, v, Quaternion.Euler(0f, Mathf.InverseLerp(0f, maxChance, gate) * 360f, 0f), t));
 					break;
 				}
-				num5 += num6;
+				cumulative += share;
 			}
 		}
 	}

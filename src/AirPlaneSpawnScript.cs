@@ -82,30 +82,30 @@ public class AirPlaneSpawnScript : MonoBehaviour
             Vector3 point = Random.insideUnitCircle * spawnDistance;
             Vector3 spawnPoint = PlaneCustomSpace.position + new Vector3(point.x, 0f, point.y);
 
-            GameObject L = Instantiate(AirPlanePrefabs[GetRandomPlaneIndex()], spawnPoint, Quaternion.identity, PlaneCustomSpace);
+            GameObject plane = Instantiate(AirPlanePrefabs[GetRandomPlaneIndex()], spawnPoint, Quaternion.identity, PlaneCustomSpace);
 
 
-            Rigidbody Lrb = L.GetComponent<Rigidbody>();
-            if (Lrb != null)
-                Lrb.isKinematic = true;
-            fedoscript fedoscript = L.GetComponent<fedoscript>();
-            if (fedoscript != null)
-                fedoscript.ai = false;
+            Rigidbody planeRb = plane.GetComponent<Rigidbody>();
+            if (planeRb != null)
+                planeRb.isKinematic = true;
+            fedoscript fedo = plane.GetComponent<fedoscript>();
+            if (fedo != null)
+                fedo.ai = false;
 
-            L.transform.Rotate(0, Random.Range(-maxAngle, maxAngle), 0f);
+            plane.transform.Rotate(0, Random.Range(-maxAngle, maxAngle), 0f);
 
-            Planes.Add(L.transform);
+            Planes.Add(plane.transform);
 
             // Particles simulate in the holder's space, so trails move along with it as it follows
             // the player.
-            ParticleSystem P = L.GetComponentInChildren<ParticleSystem>();
-            if(P != null)
+            ParticleSystem particles = plane.GetComponentInChildren<ParticleSystem>();
+            if(particles != null)
             {
-                ParticleSystem.MainModule P1 = P.main;
-                P1.customSimulationSpace = PlaneCustomSpace;
+                ParticleSystem.MainModule main = particles.main;
+                main.customSimulationSpace = PlaneCustomSpace;
 
-                ParticleSystem.EmissionModule P2 = P.emission;
-                P2.rateOverTime = rate;
+                ParticleSystem.EmissionModule emission = particles.emission;
+                emission.rateOverTime = rate;
             }
         }
 

@@ -30,10 +30,9 @@ public class POIQuadScript : MonoBehaviour
         }
         else
         {
-            Vector3[] t = new Vector3[4];
             // Reading vertices returns a fresh copy, so transforming it to world space below
             // leaves the shared mesh untouched.
-            t = MF.sharedMesh.vertices;
+            Vector3[] t = MF.sharedMesh.vertices;
             for (int i = 0; i < t.Length; i++)
             {
                 t[i] = transform.TransformPoint(t[i]);

@@ -8,7 +8,7 @@ using UnityEngine;
 public class holidayScript : MonoBehaviour
 {
     public List<hclass> objs;
-    private bool asd;
+    private bool holidayActive;
     private void Start()
     {
         FStart();
@@ -39,19 +39,19 @@ public class holidayScript : MonoBehaviour
  
             for (int i = 0; i < objs.Count; i++)
             {
-                asd = mainscript.CheckHoliday(objs[i].holiday);
+                holidayActive = mainscript.CheckHoliday(objs[i].holiday);
                 if (objs[i].objs != null)
                 {
                     for (int j = 0; j < objs[i].objs.Count; j++)
                     {
-                        if (asd)
+                        if (holidayActive)
                         {
                             objs[i].objs[j].SetActive(true);
                             // Save items inside are started once the object becomes active.
-                            tosaveitemscript ttt = objs[i].objs[j].GetComponentInChildren<tosaveitemscript>();
-                            if (ttt != null)
+                            tosaveitemscript t = objs[i].objs[j].GetComponentInChildren<tosaveitemscript>();
+                            if (t != null)
                             {
-                                ttt.FStart();
+                                t.FStart();
                             }
                         }
                     }
@@ -60,13 +60,13 @@ public class holidayScript : MonoBehaviour
                 {
                     for (int j = 0; j < objs[i].inverseObjs.Count; j++)
                     {
-                        if (!asd)
+                        if (!holidayActive)
                         {
                             objs[i].inverseObjs[j].SetActive(true);
-                            tosaveitemscript ttt = objs[i].inverseObjs[j].GetComponentInChildren<tosaveitemscript>();
-                            if (ttt != null)
+                            tosaveitemscript t = objs[i].inverseObjs[j].GetComponentInChildren<tosaveitemscript>();
+                            if (t != null)
                             {
-                                ttt.FStart();
+                                t.FStart();
                             }
                         }
                     }

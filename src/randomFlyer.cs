@@ -57,11 +57,11 @@ public class randomFlyer : MonoBehaviour
 		rb = GetComponent<Rigidbody>();
 		start = new GameObject().transform;
 		start.gameObject.name = "randomFlyerStartObj";
-		start.position = base.transform.position;
+		start.position = transform.position;
 		start.gameObject.AddComponent<visszarako>();
 		target = new GameObject().transform;
 		target.gameObject.name = "randomFlyerTargetObj";
-		target.position = base.transform.position;
+		target.position = transform.position;
 		target.gameObject.AddComponent<visszarako>();
 		Next();
 		NextSound();
@@ -88,7 +88,7 @@ public class randomFlyer : MonoBehaviour
 
 	private void NewTime()
 	{
-		nextTime = Time.time + UnityEngine.Random.Range(minTime, maxTime);
+		nextTime = Time.time + Random.Range(minTime, maxTime);
 	}
 
 	private void NewTarget()
@@ -96,13 +96,13 @@ public class randomFlyer : MonoBehaviour
 		// The new target is a random point minRange to maxRange from the current position, clamped
 		// to maxRangeFromStart around the start, so the flyer never wanders past that radius.
 		// Example: start at 0, flyer at 8 on x, offset 6, limit 10 gives 14 clamped to 10.
-		target.position = start.position + Vector3.ClampMagnitude(base.transform.position + UnityEngine.Random.onUnitSphere * UnityEngine.Random.Range(minRange, maxRange) - start.position, maxRangeFromStart);
-		currentSpeed = UnityEngine.Random.Range(minSpeed, maxSpeed);
+		target.position = start.position + Vector3.ClampMagnitude(transform.position + Random.onUnitSphere * Random.Range(minRange, maxRange) - start.position, maxRangeFromStart);
+		currentSpeed = Random.Range(minSpeed, maxSpeed);
 	}
 
 	private void Upd()
 	{
-		dir = target.position - base.transform.position;
+		dir = target.position - transform.position;
 		// Velocity toward the target is capped at currentSpeed, and the frame-scaled lerp smooths
 		// the change.
 		dir = Vector3.ClampMagnitude(dir, currentSpeed);
@@ -110,7 +110,7 @@ public class randomFlyer : MonoBehaviour
 		// Checked because LookRotation of a zero vector is undefined.
 		if (dir != Vector3.zero)
 		{
-			base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.LookRotation(dir), Time.deltaTime * rotLerp);
+			transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(dir), Time.deltaTime * rotLerp);
 		}
 	}
 
@@ -118,17 +118,17 @@ public class randomFlyer : MonoBehaviour
 	{
 		if (start != null)
 		{
-			UnityEngine.Object.Destroy(start.gameObject);
+			Destroy(start.gameObject);
 		}
 		if (target != null)
 		{
-			UnityEngine.Object.Destroy(target.gameObject);
+			Destroy(target.gameObject);
 		}
 	}
 
 	private void NextSound()
 	{
-		nextSoundTime = Time.time + UnityEngine.Random.Range(soundMinTime, soundMaxTime);
+		nextSoundTime = Time.time + Random.Range(soundMinTime, soundMaxTime);
 	}
 
 	private void Sound()
@@ -139,7 +139,7 @@ public class randomFlyer : MonoBehaviour
 		if (soundClips != null && soundClips.Length != 0)
 		{
 			// The clip's object is parented to the flyer so the sound moves with it.
-			mainscript.PlayClipAtPoint(soundClips[UnityEngine.Random.Range(0, soundClips.Length)], base.transform.position, UnityEngine.Random.Range(soundMinVolume, soundMaxVolume), UnityEngine.Random.Range(soundMinPitch, soundMaxPitch), mainscript.AudioPriorities[3]).transform.parent = base.transform;
+			mainscript.PlayClipAtPoint(soundClips[Random.Range(0, soundClips.Length)], transform.position, Random.Range(soundMinVolume, soundMaxVolume), Random.Range(soundMinPitch, soundMaxPitch), mainscript.AudioPriorities[3]).transform.parent = transform;
 		}
 	}
 }

@@ -23,7 +23,7 @@ public class randomRock : MonoBehaviour
 		}
 		if (!noScale)
 		{
-			base.transform.localScale = Vector3.one * Mathf.Lerp(sizeMin, sizeMax, (float)random.NextDouble());
+			transform.localScale = Vector3.one * Mathf.Lerp(sizeMin, sizeMax, (float)random.NextDouble());
 		}
 	}
 }

@@ -11,11 +11,11 @@ public class sandStormSpawnScript : MonoBehaviour
 
     public int prefabid;
 
-    float r;
+    float angle;
     Vector3 pos;
     void Start()
     {
-        // A nonzero lastPos means a timer was already set, so the schedule is left as it is.
+        // A nonzero lastTime means a timer was already set, so the schedule is left as it is.
         if(lastTime == 0)
         {
             UpdTime();
@@ -38,11 +38,11 @@ public class sandStormSpawnScript : MonoBehaviour
     }
     public void Spawn()
     {
-        r = Random.Range(0f, 2 * Mathf.PI);
+        angle = Random.Range(0f, 2 * Mathf.PI);
 
         // Spawns on a circle of the given radius around the player in the XZ plane, at the
         // player's height.
-        pos = mainscript.s.player.transform.position+(Vector3.right * Mathf.Cos(r) * radius) + (Vector3.forward * Mathf.Sin(r) * radius);
+        pos = mainscript.s.player.transform.position+(Vector3.right * Mathf.Cos(angle) * radius) + (Vector3.forward * Mathf.Sin(angle) * radius);
 
         SpawnAt(pos);
     }

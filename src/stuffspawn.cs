@@ -14,9 +14,9 @@ public class stuffspawn : MonoBehaviour
 
 		public float chance;
 
-		public Item(GameObject pp, float pchance)
+		public Item(GameObject pprefab, float pchance)
 		{
-			prefab = pp;
+			prefab = pprefab;
 			chance = pchance;
 		}
 	}

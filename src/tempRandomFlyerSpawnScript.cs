@@ -37,8 +37,8 @@ public class tempRandomFlyerSpawnScript : MonoBehaviour
         }
         // Random.Range with ints excludes the upper bound, so the count is minCount to maxCount-1;
         // with equal bounds it is always minCount.
-        int num = Random.Range(minCount, maxCount);
-        for (int i = 0; i < num; i++)
+        int count = Random.Range(minCount, maxCount);
+        for (int i = 0; i < count; i++)
         {
             SpawnOne();
         }
@@ -48,6 +48,6 @@ public class tempRandomFlyerSpawnScript : MonoBehaviour
     {
         // Height varies by half of rangeVertical either side of offsetty, e.g. offsetty 10 and
         // rangeVertical 4 gives 8 to 12.
-        savedatascript.s.InitAfterSpawn(Object.Instantiate(randomFlyerPrefab, base.transform.position + Quaternion.Euler(0f, Random.Range(0f, 360f), 0f) * new Vector3(0f, offsetty + Random.Range(-0.5f, 0.5f) * rangeVertical, Random.Range(rangeHorizontalMin, rangeHorizontalMax)), Quaternion.identity), savedatascript.s.GetNewKey());
+        savedatascript.s.InitAfterSpawn(Instantiate(randomFlyerPrefab, transform.position + Quaternion.Euler(0f, Random.Range(0f, 360f), 0f) * new Vector3(0f, offsetty + Random.Range(-0.5f, 0.5f) * rangeVertical, Random.Range(rangeHorizontalMin, rangeHorizontalMax)), Quaternion.identity), savedatascript.s.GetNewKey());
     }
 }

@@ -80,10 +80,10 @@ public class bspOpenScript : MonoBehaviour
         {
             for (int i = 0; i < items.Count; i++)
             {
-                tosaveitemscript j = items[i].GetComponent<tosaveitemscript>();
-                if(j!=null)
+                tosaveitemscript t = items[i].GetComponent<tosaveitemscript>();
+                if(t!=null)
                 {
-                    j.JustDestroy();
+                    t.JustDestroy();
                 }
             }
             items.Clear();
@@ -269,21 +269,21 @@ public class bspOpenScript : MonoBehaviour
             {
                 t[i].SetParent(instance.gameObject.transform);
             }
-            MeshCombiner combmie = instance.gameObject.AddComponent<MeshCombiner>();
-            combmie.CombineInactiveChildren = false;
-            combmie.CreateMultiMaterialMesh = true;
-            combmie.DeactivateCombinedChildren = false;
-            combmie.DeactivateCombinedChildrenMeshRenderers = false;
+            MeshCombiner combiner = instance.gameObject.AddComponent<MeshCombiner>();
+            combiner.CombineInactiveChildren = false;
+            combiner.CreateMultiMaterialMesh = true;
+            combiner.DeactivateCombinedChildren = false;
+            combiner.DeactivateCombinedChildrenMeshRenderers = false;
             // Children are merged into the parent and destroyed. The combiner is removed once it
             // has run.
-            combmie.DestroyCombinedChildren = true;
-            combmie.GenerateUVMap = true;
-            combmie.CombineMeshes(false);
-            Destroy(combmie);
+            combiner.DestroyCombinedChildren = true;
+            combiner.GenerateUVMap = true;
+            combiner.CombineMeshes(false);
+            Destroy(combiner);
             instance.gameObject.AddComponent<MeshCollider>();
-            massScript mmm = instance.gameObject.AddComponent<massScript>();
-            mmm.SetMass(5);
-            mmm.AddRB();
+            massScript mass = instance.gameObject.AddComponent<massScript>();
+            mass.SetMass(5);
+            mass.AddRB();
             pickupable p = instance.gameObject.AddComponent<pickupable>();
             foreach (MeshCollider q in instance.gameObject.GetComponentsInChildren<MeshCollider>())
             {
@@ -307,12 +307,12 @@ public class bspOpenScript : MonoBehaviour
             // Entities without a health key are never made breakable.
             if (instance.entity.ContainsKey("health"))
             {
-                float p = 1;
+                float health = 1;
                 // A failed parse leaves health at 0.
-                float.TryParse(instance.entity["health"], out p);
+                float.TryParse(instance.entity["health"], out health);
                 breakablescript bs = instance.gameObject.AddComponent<breakablescript>();
                 bs.noTrigger = true;
-                bs.health = p;
+                bs.health = health;
                 bs.sliceOnDestroy = true;
                 Rigidbody r = instance.gameObject.GetComponent<Rigidbody>();
                 // Static breakables get their meshes combined, a convex collider and a kinematic
@@ -320,15 +320,15 @@ public class bspOpenScript : MonoBehaviour
                 // adjusted.
                 if (r == null)
                 {
-                    MeshCombiner combmie = instance.gameObject.AddComponent<MeshCombiner>();
-                    combmie.CombineInactiveChildren = false;
-                    combmie.CreateMultiMaterialMesh = true;
-                    combmie.DeactivateCombinedChildren = false;
-                    combmie.DeactivateCombinedChildrenMeshRenderers = false;
-                    combmie.DestroyCombinedChildren = true;
-                    combmie.GenerateUVMap = true;
-                    combmie.CombineMeshes(false);
-                    Destroy(combmie);
+                    MeshCombiner combiner = instance.gameObject.AddComponent<MeshCombiner>();
+                    combiner.CombineInactiveChildren = false;
+                    combiner.CreateMultiMaterialMesh = true;
+                    combiner.DeactivateCombinedChildren = false;
+                    combiner.DeactivateCombinedChildrenMeshRenderers = false;
+                    combiner.DestroyCombinedChildren = true;
+                    combiner.GenerateUVMap = true;
+                    combiner.CombineMeshes(false);
+                    Destroy(combiner);
                     MeshCollider m = instance.gameObject.AddComponent<MeshCollider>();
                     m.convex = true;
                     r = instance.gameObject.AddComponent<Rigidbody>();
@@ -343,13 +343,13 @@ public class bspOpenScript : MonoBehaviour
             }
             if (instance.entity.ContainsKey("material"))
             {
-                int p = 0;
+                int material = 0;
                 // A failed parse yields 0, which maps to layer 23. The code is applied to the
                 // entity and all of its descendants.
-                int.TryParse(instance.entity["material"], out p);
-                foreach (Transform j in instance.gameObject.GetComponentsInChildren<Transform>())
+                int.TryParse(instance.entity["material"], out material);
+                foreach (Transform child in instance.gameObject.GetComponentsInChildren<Transform>())
                 {
-                    MaterialToTag(j.gameObject, p);
+                    MaterialToTag(child.gameObject, material);
                 }
             }
         }
@@ -396,55 +396,55 @@ public class bspOpenScript : MonoBehaviour
     /// </summary>
     public void SpawnStuff(BSPLoader.EntityInstance instance)
     {
-        GameObject j = null;
+        GameObject item = null;
         if (instance.gameObject.name.StartsWith("weapon_9mmAR", StringComparison.OrdinalIgnoreCase)
             || instance.gameObject.name.StartsWith("weapon_smg1", StringComparison.OrdinalIgnoreCase)
             || instance.gameObject.name.StartsWith("weapon_ar2", StringComparison.OrdinalIgnoreCase))
         {
-            j = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.geppityu));
+            item = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.geppityu));
         }
         else if (instance.gameObject.name.StartsWith("ammo_9mmAR", StringComparison.OrdinalIgnoreCase)
             || instance.gameObject.name.StartsWith("item_ammo_ar2", StringComparison.OrdinalIgnoreCase)
             || instance.gameObject.name.StartsWith("item_ammo_smg1", StringComparison.OrdinalIgnoreCase))
         {
-            j = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.geppityuammo));
+            item = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.geppityuammo));
         }
         else if (instance.gameObject.name.StartsWith("weapon_shotgun", StringComparison.OrdinalIgnoreCase))
         {
-            j = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.shotgun1));
+            item = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.shotgun1));
         }
         else if (instance.gameObject.name.StartsWith("ammo_buckshot", StringComparison.OrdinalIgnoreCase)
             || instance.gameObject.name.StartsWith("item_box_buckshot", StringComparison.OrdinalIgnoreCase))
         {
-            j = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.shotgunammo));
+            item = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.shotgunammo));
         }
         else if (instance.gameObject.name.StartsWith("weapon_357", StringComparison.OrdinalIgnoreCase))
         {
-            j = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.magnum));
+            item = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.magnum));
         }
         else if (instance.gameObject.name.Contains("ammo_357", StringComparison.OrdinalIgnoreCase))
         {
-            j = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.revolverammo));
+            item = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.revolverammo));
         }
         else if (instance.gameObject.name.StartsWith("weapon_crowbar", StringComparison.OrdinalIgnoreCase))
         {
-            j = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.crowbar));
+            item = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.crowbar));
         }
         else if (instance.gameObject.name.StartsWith("item_healthkit", StringComparison.OrdinalIgnoreCase))
         {
-            j = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.szalonna));
+            item = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.szalonna));
         }
         else if (instance.gameObject.name.StartsWith("item_battery", StringComparison.OrdinalIgnoreCase))
         {
-            j = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.beer));
+            item = mainscript.s.Spawn(itemdatabase.s.Item(itemdatabase.i.beer));
         }
-        if (j != null)
+        if (item != null)
         {
             // Tracked so Load can destroy these again when items are not wanted. Each is placed at
             // the entity and parented to the current map.
-            items.Add(j);
-            j.transform.position = instance.gameObject.transform.position;
-            j.transform.SetParent(menuhandler.s.currentMainMap.mapParent);
+            items.Add(item);
+            item.transform.position = instance.gameObject.transform.position;
+            item.transform.SetParent(menuhandler.s.currentMainMap.mapParent);
         }
     }
 }

@@ -336,13 +336,13 @@ public class dungeonGeneratorScript : MonoBehaviour
     /// </summary>
     public bool AddTile(Vector3d _pos, tileTipus _type, bool _room, bool _changeIfExists)
     {
-        tileClass tileClass;
-        if(map.TryGetValue(_pos, out tileClass))
+        tileClass tile;
+        if(map.TryGetValue(_pos, out tile))
         {
             if (_changeIfExists)
             {
-                tileClass.tipus = _type;
-                tileClass.room = _room;
+                tile.tipus = _type;
+                tile.room = _room;
             }
             return false;
         }

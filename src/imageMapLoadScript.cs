@@ -119,7 +119,7 @@ public class imageMapLoadScript : MonoBehaviour
                         if (j != scaleColumn)
                         {
                             Color nextColor = height.GetPixel(j, i);
-                            int nextInt = -1;
+                            int closestRow = -1;
                             float minDist = float.MaxValue;
                             for (int w = 0; w < height.height; w++)
                             {
@@ -128,12 +128,12 @@ public class imageMapLoadScript : MonoBehaviour
                                 if (nextDist < minDist)
                                 {
                                     minDist = nextDist;
-                                    nextInt = w;
+                                    closestRow = w;
                                 }
                             }
                             // A colour matching the scale row w gets height (1 − w / imageHeight)
                             // × maxHeight, so row 0 is the highest.
-                            heights[j + i * height.width] = Mathf.InverseLerp(height.height, 0, nextInt) * maxHeight;
+                            heights[j + i * height.width] = Mathf.InverseLerp(height.height, 0, closestRow) * maxHeight;
                         }
                     }
                 }

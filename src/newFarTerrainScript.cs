@@ -25,7 +25,7 @@ public class newFarTerrainScript : MonoBehaviour
     float halfGridSize;
     float Rresolution;
     float vertexDist;
-    System.Threading.Thread TH1;
+    System.Threading.Thread thread;
     volatile bool stopThread;
     public int szam;
     public bool moved;
@@ -56,8 +56,8 @@ public class newFarTerrainScript : MonoBehaviour
         fromPlayerDist *= fromPlayerDist;
     }
     public void InitThreads() {
-        TH1 = new System.Threading.Thread(MasikMag);
-        TH1.Start();
+        thread = new System.Threading.Thread(MasikMag);
+        thread.Start();
     }
     void OnDestroy() {
         // Ends MasikMag's loop, so the thread does not outlive the component.

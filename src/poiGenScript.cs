@@ -467,10 +467,10 @@ public class poiGenScript : MonoBehaviour
                             Vector3d getPos = c.poiToPlace[i].pos;
                             Vector3 getRot = Vector3.zero;
                             bool done = false;
-                            bool isMainRoaD = false;
+                            bool isMainRoad = false;
                             if (roadAffects && roadgen != null && c.poiToPlace[i].roadType != alignToRoadEmu.none)
                             {
-                                done = AlignPosToRoad(c.poiToPlace[i].pos, out getPos, out getRot, out isMainRoaD, false, c.poiToPlace[i].roadType, c.poiToPlace[i].roadDist, c.poiToPlace[i].minSlope, c.poiToPlace[i].maxSlope, c.poiToPlace[i].maxDist);
+                                done = AlignPosToRoad(c.poiToPlace[i].pos, out getPos, out getRot, out isMainRoad, false, c.poiToPlace[i].roadType, c.poiToPlace[i].roadDist, c.poiToPlace[i].minSlope, c.poiToPlace[i].maxSlope, c.poiToPlace[i].maxDist);
                             } else
                             {
                                 getPos.y = terrainGen.Height(getPos);

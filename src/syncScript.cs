@@ -176,7 +176,7 @@ public class syncScript : MonoBehaviour
                     //do max this much at same time
                     count++;
                     progress = i;
-                    if ((float)count >= syncItemCount)
+                    if (count >= syncItemCount)
                     {
                         break;
                     }
@@ -306,14 +306,14 @@ public class syncScript : MonoBehaviour
         CSteamID _sid;
         Vector3 _HH, _LH, _RH, _LL, _RL, _pel, _HHA, _LHA, _RHA, _LLA, _RLA, _pelA;
         bool _zooming;
-        float _thPosRot;
+        float _thRotX;
         byte _menus;
-        DataByteConverterScript.Receive(_bytes, out _sid, out _HH, out _LH, out _RH, out _LL, out _RL, out _pel, out _HHA, out _LHA, out _RHA, out _LLA, out _RLA, out _pelA, out _zooming, out _thPosRot, out _menus);
+        DataByteConverterScript.Receive(_bytes, out _sid, out _HH, out _LH, out _RH, out _LL, out _RL, out _pel, out _HHA, out _LHA, out _RHA, out _LLA, out _RLA, out _pelA, out _zooming, out _thRotX, out _menus);
         if (players.ContainsKey(_sid) && players[_sid].mpscript != null)
         {
             players[_sid].mpscript.zooming = _zooming;
             players[_sid].mpscript.anim.setPose(_HH, _LH, _RH, _LL, _RL, _pel, _HHA, _LHA, _RHA, _LLA, _RLA, _pelA);
-            players[_sid].mpscript.anim.SetThRotX(_thPosRot);
+            players[_sid].mpscript.anim.SetThRotX(_thRotX);
             mainscript.s.SetMenus(_menus, players[_sid].mpscript.GMenus);
         }
     }
@@ -347,27 +347,27 @@ public class syncScript : MonoBehaviour
     }
     public void SendPlayerOutfit(playermodeloutfitscript _outfit)
     {
-        int _int;
+        int _character;
         bool[] _bools;
         Color[] _colors;
-        _outfit.GetData(out _int, out _bools, out _colors);
+        _outfit.GetData(out _character, out _bools, out _colors);
         if (test)
         {
-            RecPlayerOutfit(DataByteConverterScript.GetBytes(msgType.playerOutfit, OwnID(), _int, _bools, _colors));
+            RecPlayerOutfit(DataByteConverterScript.GetBytes(msgType.playerOutfit, OwnID(), _character, _bools, _colors));
         }
-        SteamP2PNetworkingUnderTheHoodScript.Send(msgType.playerOutfit, OwnID(), _int, _bools, _colors);
+        SteamP2PNetworkingUnderTheHoodScript.Send(msgType.playerOutfit, OwnID(), _character, _bools, _colors);
     }
     public void RecPlayerOutfit(byte[] _bytes)
     {
         CSteamID _sid;
-        int _int;
+        int _character;
         bool[] _bools;
         Color[] _colors;
-        DataByteConverterScript.Receive(_bytes, out _sid, out _int, out _bools, out _colors);
+        DataByteConverterScript.Receive(_bytes, out _sid, out _character, out _bools, out _colors);
         playermodeloutfitscript _outfit = PlayerOutfit(_sid);
         if (_outfit != null)
         {
-            _outfit.SetData(_int, _bools, _colors);
+            _outfit.SetData(_character, _bools, _colors);
             _outfit.steamID = _sid;
             _outfit.Refresh(true);
         }
@@ -422,16 +422,16 @@ public class syncScript : MonoBehaviour
     {
         DataFromMenuScript.s.ResetStuff();
         DataFromMenuScript.s.SetMulti(true);
-        int _int;
-        DataByteConverterScript.Receive(_bytes, out _int);
-        menuhandler.mapType _tip = (menuhandler.mapType)_int;
+        int _mapType;
+        DataByteConverterScript.Receive(_bytes, out _mapType);
+        menuhandler.mapType _tip = (menuhandler.mapType)_mapType;
         string _defmapID;
         string _mapName;
         int _seed;
         Vector3d _pos;
         if (_tip == menuhandler.mapType.bsp)
         {
-            DataByteConverterScript.Receive(_bytes, out _int, out _defmapID, out _mapName, out _seed, out _pos);
+            DataByteConverterScript.Receive(_bytes, out _mapType, out _defmapID, out _mapName, out _seed, out _pos);
         }
         else if(_tip == menuhandler.mapType.image)
         {
@@ -439,7 +439,7 @@ public class syncScript : MonoBehaviour
             int _scaleColumn;
             float _pixelSize, _maxHeight;
             int _imageMaxWidth, _imageMaxHeight;
-            DataByteConverterScript.Receive(_bytes, out _int, out _defmapID, out _mapName, out _seed, out _pos, out _repeat, out _hasScale, out _scaleColumn, out _pixelSize, out _maxHeight, out _imageMaxWidth, out _imageMaxHeight);
+            DataByteConverterScript.Receive(_bytes, out _mapType, out _defmapID, out _mapName, out _seed, out _pos, out _repeat, out _hasScale, out _scaleColumn, out _pixelSize, out _maxHeight, out _imageMaxWidth, out _imageMaxHeight);
             DataFromMenuScript.s.multiMap.imageMapRepeat = _repeat ? 2 : 1;
             DataFromMenuScript.s.multiMap.imageMapHasScale = _hasScale ? 2 : 1;
             DataFromMenuScript.s.multiMap.imageMapScaleColumn = _scaleColumn;
@@ -450,7 +450,7 @@ public class syncScript : MonoBehaviour
         }
         else
         {
-            DataByteConverterScript.Receive(_bytes, out _int, out _defmapID, out _mapName, out _seed, out _pos);
+            DataByteConverterScript.Receive(_bytes, out _mapType, out _defmapID, out _mapName, out _seed, out _pos);
         }
         DataFromMenuScript.s.seed = _seed;
         DataFromMenuScript.s.multiMap.map.tip = _tip;
@@ -480,16 +480,16 @@ public class syncScript : MonoBehaviour
         uint _id;
         Vector3 _lpos;
         Vector3 _lrot;
-        int _int;
+        int _holdType;
         if (_hasVelocity)
         {
-            DataByteConverterScript.Receive(_bytes, out _hasVelocity, out _sendBy, out _id, out _lpos, out _lrot, out _int, out _velocity, out _angularVelocity);
+            DataByteConverterScript.Receive(_bytes, out _hasVelocity, out _sendBy, out _id, out _lpos, out _lrot, out _holdType, out _velocity, out _angularVelocity);
         }
         else
         {
-            DataByteConverterScript.Receive(_bytes, out _hasVelocity, out _sendBy, out _id, out _lpos, out _lrot, out _int);
+            DataByteConverterScript.Receive(_bytes, out _hasVelocity, out _sendBy, out _id, out _lpos, out _lrot, out _holdType);
         }
-        tosaveitemscript.holdType _ht = (tosaveitemscript.holdType)_int;
+        tosaveitemscript.holdType _ht = (tosaveitemscript.holdType)_holdType;
         if (savedatascript.s.items.ContainsKey(_id))
         {
             savedatascript.s.items[_id].mpstored = _ht == tosaveitemscript.holdType.inventory1 || _ht == tosaveitemscript.holdType.inventory2 || _ht == tosaveitemscript.holdType.inventory3 || _ht == tosaveitemscript.holdType.inventory4;
@@ -574,9 +574,9 @@ public class syncScript : MonoBehaviour
         int _type;
         Vector3d _gpos;
         Vector3 _rot;
-        int _int;
-        DataByteConverterScript.Receive(_bytes, out _id, out _type, out _gpos, out _rot, out _int);
-        UpdItem(_id, _type, _gpos, _rot, (tosaveitemscript.carWhatDoing)_int);
+        int _whatDoing;
+        DataByteConverterScript.Receive(_bytes, out _id, out _type, out _gpos, out _rot, out _whatDoing);
+        UpdItem(_id, _type, _gpos, _rot, (tosaveitemscript.carWhatDoing)_whatDoing);
     }
     public void SendItemPosGlobal(uint _id, int _type, Vector3d _gpos, Vector3 _rot)
     {
@@ -667,10 +667,9 @@ public class syncScript : MonoBehaviour
                         if (savedatascript.s.items[_parentID].physLocks != null && _index < savedatascript.s.items[_parentID].physLocks.Count && (savedatascript.s.items[_idInSave].attachable == null || !savedatascript.s.items[_idInSave].attachable.attached))
                         {
                             //local to global
-                            uint __idInSave = _idInSave;
                             Vector3 _upos = savedatascript.s.items[_parentID].physLocks[_index].transform.TransformPoint(lpos);
                             Quaternion _rot = savedatascript.s.items[_parentID].physLocks[_index].transform.rotation * Quaternion.Euler(lrot);
-                            UpdInWorld(__idInSave, _upos, _rot.eulerAngles, tosaveitemscript.carWhatDoing.notCar);
+                            UpdInWorld(_idInSave, _upos, _rot.eulerAngles, tosaveitemscript.carWhatDoing.notCar);
                             savedatascript.s.items[_idInSave].GotSyncLocal(_parentID, lpos, lrot);
                             savedatascript.s.items[_parentID].physLocks[_index].Store(savedatascript.s.items[_idInSave].P, true);
                             break;
@@ -679,14 +678,13 @@ public class syncScript : MonoBehaviour
                     //parent colliders
                     else if(_index <= -200000)
                     {
-                        int __index = -_index - 200000;
-                        Collider _col = savedatascript.s.items[_parentID].GetColliderFromIndex(__index);
+                        int _colliderIndex = -_index - 200000;
+                        Collider _col = savedatascript.s.items[_parentID].GetColliderFromIndex(_colliderIndex);
                         if(_col != null)
                         {
-                            uint __idInSave = _idInSave;
                             Vector3 _upos = _col.transform.TransformPoint(lpos);
                             Quaternion _rot = _col.transform.rotation * Quaternion.Euler(lrot);
-                            UpdInWorld(__idInSave, _upos, _rot.eulerAngles, tosaveitemscript.carWhatDoing.notCar);
+                            UpdInWorld(_idInSave, _upos, _rot.eulerAngles, tosaveitemscript.carWhatDoing.notCar);
                             savedatascript.s.items[_idInSave].GotSyncLocal(_parentID, lpos, lrot);
                             break;
                         }
@@ -694,14 +692,13 @@ public class syncScript : MonoBehaviour
                     //for partslots
                     else if (_index <= -100000)
                     {
-                        int _indexd = -_index - 100000;
-                        if (savedatascript.s.items[_parentID].partslotscripts != null && _indexd < savedatascript.s.items[_parentID].partslotscripts.Count)
+                        int _slotIndex = -_index - 100000;
+                        if (savedatascript.s.items[_parentID].partslotscripts != null && _slotIndex < savedatascript.s.items[_parentID].partslotscripts.Count)
                         {
                             //local to global
-                            uint __idInSave = _idInSave;
-                            Vector3 _upos = savedatascript.s.items[_parentID].partslotscripts[_indexd].T.TransformPoint(lpos);
-                            Quaternion _rot = savedatascript.s.items[_parentID].partslotscripts[_indexd].T.rotation * Quaternion.Euler(lrot);
-                            UpdInWorld(__idInSave, _upos, _rot.eulerAngles, tosaveitemscript.carWhatDoing.notCar);
+                            Vector3 _upos = savedatascript.s.items[_parentID].partslotscripts[_slotIndex].T.TransformPoint(lpos);
+                            Quaternion _rot = savedatascript.s.items[_parentID].partslotscripts[_slotIndex].T.rotation * Quaternion.Euler(lrot);
+                            UpdInWorld(_idInSave, _upos, _rot.eulerAngles, tosaveitemscript.carWhatDoing.notCar);
                             savedatascript.s.items[_idInSave].GotSyncLocal(_parentID, lpos, lrot);
                             break;
                         }
@@ -906,11 +903,11 @@ public class syncScript : MonoBehaviour
     }
     public void RecPush(byte[] _bytes)
     {
-        CSteamID _reason;
+        CSteamID _sender;
         uint _id;
         Vector3 _dir;
         Vector3 _pos;
-        DataByteConverterScript.Receive(_bytes, out _reason, out _id, out _dir, out _pos);
+        DataByteConverterScript.Receive(_bytes, out _sender, out _id, out _dir, out _pos);
         if (savedatascript.s.items.ContainsKey(_id))
         {
             pushablescript _push = savedatascript.s.items[_id].GetComponentInChildren<pushablescript>();
@@ -1040,11 +1037,11 @@ public class syncScript : MonoBehaviour
     }
     public void RecDmgPlayer(byte[] _bytes)
     {
-        CSteamID _reason;
+        CSteamID _sender;
         CSteamID _playerID;
         float _dmg;
         Vector3 _dir;
-        DataByteConverterScript.Receive(_bytes, out _reason, out _playerID, out _dmg, out _dir);
+        DataByteConverterScript.Receive(_bytes, out _sender, out _playerID, out _dmg, out _dir);
         if (_playerID == SteamUser.GetSteamID())
         {
             mainscript.s.player.survival.Damage(_dmg, _dir, true);
@@ -1549,11 +1546,11 @@ public class syncScript : MonoBehaviour
     public void RecAttachable(byte[] _bytes)
     {
         uint id;
-        int _int;
-        DataByteConverterScript.Receive(_bytes, out id, out _int);
+        int _attachType;
+        DataByteConverterScript.Receive(_bytes, out id, out _attachType);
         if (savedatascript.s.items.TryGetValue(id, out tosaveitemscript _item) && _item.attachable != null)
         {
-            if (_int == 0)
+            if (_attachType == 0)
             {
                 _item.attachable.dontSendMulti = true;
                 if (_item.attachable.slot != null)
@@ -1567,17 +1564,17 @@ public class syncScript : MonoBehaviour
                 _item.attachable.dontSendMulti = false;
                 return;
             }
-            int _int2;
-            int _int3;
+            int _indexType;
+            int _poiGenID;
             uint _parentID;
             Vector3d _poiID;
-            int _indexc;
+            int _index;
             Vector3d _lpos;
             Vector3d _gpos;
             Vector3 _lrot;
             Vector3 _llpos;
-            DataByteConverterScript.Receive(_bytes, out id, out _int, out _int2, out _parentID, out _int3, out _poiID, out _indexc, out _lpos, out _gpos, out _llpos, out _lrot);
-            StartCoroutine(UpdAttachable(_item, id, _int2, _int, _parentID, _int3, _poiID, _indexc, _lpos, _gpos, _llpos, Quaternion.Euler(_lrot)));
+            DataByteConverterScript.Receive(_bytes, out id, out _attachType, out _indexType, out _parentID, out _poiGenID, out _poiID, out _index, out _lpos, out _gpos, out _llpos, out _lrot);
+            StartCoroutine(UpdAttachable(_item, id, _indexType, _attachType, _parentID, _poiGenID, _poiID, _index, _lpos, _gpos, _llpos, Quaternion.Euler(_lrot)));
         }
         else
         {
@@ -1733,19 +1730,19 @@ public class syncScript : MonoBehaviour
     }
     public void RecAIState(byte[] _bytes)
     {
-        bool targetPos;
-        bool steamid;
-        DataByteConverterScript.Receive(_bytes, out targetPos, out steamid);
-        if (targetPos)
+        bool _hasTarget;
+        bool _targetIsPlayer;
+        DataByteConverterScript.Receive(_bytes, out _hasTarget, out _targetIsPlayer);
+        if (_hasTarget)
         {
-            if (steamid)
+            if (_targetIsPlayer)
             {
                 uint _id; 
                 bool _sleeping; 
                 bool _isSeeing; 
                 bool _isChasing;
                 ulong _steamID;
-                DataByteConverterScript.Receive(_bytes, out targetPos, out steamid, out _id, out _sleeping, out _isSeeing, out _isChasing, out _steamID);
+                DataByteConverterScript.Receive(_bytes, out _hasTarget, out _targetIsPlayer, out _id, out _sleeping, out _isSeeing, out _isChasing, out _steamID);
                 if (savedatascript.s.items.TryGetValue(_id, out tosaveitemscript _tosave))
                 {
                     if (_tosave.npc != null)
@@ -1765,7 +1762,7 @@ public class syncScript : MonoBehaviour
                 bool _isSeeing;
                 bool _isChasing;
                 Vector3d _targetPos;
-                DataByteConverterScript.Receive(_bytes, out targetPos, out steamid, out _id, out _sleeping, out _isSeeing, out _isChasing, out _targetPos);
+                DataByteConverterScript.Receive(_bytes, out _hasTarget, out _targetIsPlayer, out _id, out _sleeping, out _isSeeing, out _isChasing, out _targetPos);
                 if (savedatascript.s.items.TryGetValue(_id, out tosaveitemscript _tosave))
                 {
                     if (_tosave.npc != null)
@@ -1785,7 +1782,7 @@ public class syncScript : MonoBehaviour
             bool _sleeping;
             bool _isSeeing;
             bool _isChasing;
-            DataByteConverterScript.Receive(_bytes, out targetPos, out steamid, out _id, out _sleeping, out _isSeeing, out _isChasing);
+            DataByteConverterScript.Receive(_bytes, out _hasTarget, out _targetIsPlayer, out _id, out _sleeping, out _isSeeing, out _isChasing);
             if (savedatascript.s.items.TryGetValue(_id, out tosaveitemscript _tosave))
             {
                 if (_tosave.npc != null)
@@ -1843,24 +1840,24 @@ public class syncScript : MonoBehaviour
     }
     public void SendOutfit(uint _id, playermodeloutfitscript _script)
     {
-        int _int;
+        int _character;
         bool[] _bools;
         Color[] _colors;
-        _script.GetData(out _int, out _bools, out _colors);
+        _script.GetData(out _character, out _bools, out _colors);
 
-        SteamP2PNetworkingUnderTheHoodScript.Send(msgType.outfit, _id, _int, _bools, _colors);
+        SteamP2PNetworkingUnderTheHoodScript.Send(msgType.outfit, _id, _character, _bools, _colors);
     }
     public void RecOutfit(byte[] _bytes)
     {
         uint _id;
-        int _int;
+        int _character;
         bool[] _bools;
         Color[] _colors;
-        DataByteConverterScript.Receive(_bytes, out _id, out _int, out _bools, out _colors);
+        DataByteConverterScript.Receive(_bytes, out _id, out _character, out _bools, out _colors);
 
         if (savedatascript.s.items.TryGetValue(_id, out tosaveitemscript _item) && _item.outfit != null)
         {
-            _item.outfit.SetData(_int, _bools, _colors);
+            _item.outfit.SetData(_character, _bools, _colors);
             _item.outfit.Refresh(true);
         }
     }

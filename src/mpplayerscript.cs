@@ -48,7 +48,7 @@ public class mpplayerscript : MonoBehaviour
 
 	private bool lastSitting;
 
-	private bool[] trigger;
+	private bool[] ownTrigger;
 
 	public AudioSource currentSpeak;
 
@@ -144,14 +144,13 @@ public class mpplayerscript : MonoBehaviour
 
 	public void IgnoreCollision(Transform _t, bool _ignore)
 	{
-		Collider[] componentsInChildren = _t.GetComponentsInChildren<Collider>();
-		foreach (Collider collider in componentsInChildren)
+		foreach (Collider _other in _t.GetComponentsInChildren<Collider>())
 		{
 			for (int j = 0; j < cols.Length; j++)
 			{
-				if (collider != null && cols[j] != null)
+				if (_other != null && cols[j] != null)
 				{
-					Physics.IgnoreCollision(collider, cols[j], _ignore);
+					Physics.IgnoreCollision(_other, cols[j], _ignore);
 				}
 			}
 		}
@@ -161,17 +160,17 @@ public class mpplayerscript : MonoBehaviour
 	{
 		// Each collider's own trigger flag is cached once, so turning trigger mode off restores it
 		// instead of clearing it.
-		if (trigger == null || (trigger != null && trigger.Length != cols.Length))
+		if (ownTrigger == null || (ownTrigger != null && ownTrigger.Length != cols.Length))
 		{
-			trigger = new bool[cols.Length];
+			ownTrigger = new bool[cols.Length];
 			for (int i = 0; i < cols.Length; i++)
 			{
-				trigger[i] = cols[i].isTrigger;
+				ownTrigger[i] = cols[i].isTrigger;
 			}
 		}
 		for (int j = 0; j < cols.Length; j++)
 		{
-			cols[j].isTrigger = _trigger || trigger[j];
+			cols[j].isTrigger = _trigger || ownTrigger[j];
 		}
 	}
 

@@ -159,7 +159,7 @@ namespace UnityEngine
 		{
 			hit = default;
 			Vector3 top = transform.TransformPoint(center);
-			if (!Physics.Raycast(top, -transform.up, out RaycastHit rh, suspensionDistance + radius, ~0, QueryTriggerInteraction.Ignore, this)) return false;
+			if (!Physics.Raycast(top, -transform.up, out RaycastHit rh, suspensionDistance + radius, Physics.AllLayers, QueryTriggerInteraction.Ignore, this)) return false;
 			hit = new WheelHit { collider = rh.collider, point = rh.point, normal = rh.normal, forwardDir = transform.forward, sidewaysDir = transform.right, force = sprungMass * 9.81f };
 			return true;
 		}

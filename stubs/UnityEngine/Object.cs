@@ -193,7 +193,7 @@ namespace UnityEngine
 		internal override void DestroyNow()
 		{
 			if (destroyed) return;
-			if (activeInHierarchy) SetActiveForDestroy();
+			if (activeInHierarchy) DeactivateForDestroy();
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
 			Transform t = transform;
 			t.SetParentInternal(null);
@@ -204,7 +204,7 @@ namespace UnityEngine
 			destroyed = true;
 			Engine.objects.Remove(this);
 		}
-		void SetActiveForDestroy()
+		void DeactivateForDestroy()
 		{
 			foreach (Component c in components.ToArray()) if (c is Behaviour b) b.OnBecameInactive();
 		}

@@ -97,8 +97,7 @@ namespace UnityEngine.Networking
 					samples = (bytes.Length - 44) / (bits / 8) / channels;
 				}
 				else samples = rate * 180;
-				AudioClip c = AudioClip.Create(Path.GetFileNameWithoutExtension(Uri.UnescapeDataString(url)), samples, channels, rate, false);
-				return c;
+				return AudioClip.Create(Path.GetFileNameWithoutExtension(Uri.UnescapeDataString(url)), samples, channels, rate, false);
 			}
 		}
 		public static AudioClip GetContent(UnityWebRequest www) => ((DownloadHandlerAudioClip)www.downloadHandler).audioClip;

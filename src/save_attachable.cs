@@ -84,57 +84,57 @@ public class save_attachable : iid, ICopyable<save_attachable>
 			// An attached item takes priority over a POI when both are found.
 			poiScript attachedPoi = _script.AttachedToPOI();
 			tosaveitemscript attachedItem = _script.AttachedToTosave();
-			Transform transform = null;
+			Transform parentTransform = null;
 			if (attachedItem != null)
 			{
-				attachType = 1;
-				transform = attachedItem.transform;
+				attachType = (int)attachTypeEmu.toItem;
+				parentTransform = attachedItem.transform;
 				parentid = attachedItem.idInSave;
 				// Without a slot, the collider under the point is indexed; with a slot, the slot's
 				// position in the part slot list is stored. IndexOf gives -1 when not found, which
 				// Load treats as out of range.
 				if (_script.slot == null)
 				{
-					indexType = 1;
+					indexType = (int)indexTypeEmu.collider;
 					index = attachedItem.GetColliderIndex(_script.point.GetComponentInParent<Collider>());
 				}
 				else
 				{
-					indexType = 2;
+					indexType = (int)indexTypeEmu.slot;
 					index = attachedItem.partslotscripts.IndexOf(_script.slot);
 				}
 			}
 			else if (attachedPoi != null)
 			{
-				attachType = 2;
-				transform = attachedPoi.transform;
+				attachType = (int)attachTypeEmu.toPOI;
+				parentTransform = attachedPoi.transform;
 				poigenid = attachedPoi.poigenid;
 				poiid = attachedPoi.posID;
 				if (_script.slot == null)
 				{
-					indexType = 1;
+					indexType = (int)indexTypeEmu.collider;
 					index = attachedPoi.cols.IndexOf(_script.point.GetComponentInParent<Collider>());
 				}
 				else
 				{
-					indexType = 2;
+					indexType = (int)indexTypeEmu.slot;
 					index = attachedPoi.partslots.IndexOf(_script.slot);
 				}
 			}
 			else
 			{
-				attachType = 4;
+				attachType = (int)attachTypeEmu.toWorld;
 			}
 			// When neither parent is found this is a world attach, and lpos stays at zero.
-			if (transform == null)
+			if (parentTransform == null)
 			{
-				attachType = 4;
+				attachType = (int)attachTypeEmu.toWorld;
 			}
 			else
 			{
 				// lpos is relative to the parent, so on load the item is placed against the
 				// parent's current transform. gpos is kept as a world fallback.
-				Vector3 localPos = transform.InverseTransformPoint(_script.point.position);
+				Vector3 localPos = parentTransform.InverseTransformPoint(_script.point.position);
 				lpos = new Vector3d(localPos.x, localPos.y, localPos.z);
 			}
 			gpos = mainscript.GlobalFromUnityPos(_script.point.position);
@@ -157,43 +157,43 @@ public class save_attachable : iid, ICopyable<save_attachable>
 	public static void Load(attachablescript _script, int _indexType, int _attachType, uint _parentid, int _poigenid, Vector3d _poiid, int _index, Vector3d _lpos, Vector3d _gpos)
 	{
 		_script.tempDontMoveAtAttach = true;
-		if (_attachType == 1)
+		if (_attachType == (int)attachTypeEmu.toItem)
 		{
 			// If the parent item is not found, nothing is attached.
-			if (itemPlaceRemoveScript.s.GetOne(_parentid, out var _res))
+			if (itemPlaceRemoveScript.s.GetOne(_parentid, out var parentItem))
 			{
-				if (_indexType == 1)
+				if (_indexType == (int)indexTypeEmu.collider)
 				{
-					Collider colliderFromIndex = _res.GetColliderFromIndex(_index);
+					Collider colliderFromIndex = parentItem.GetColliderFromIndex(_index);
 					if (colliderFromIndex != null)
 					{
-						_script.Attach(_script.NewPoint(colliderFromIndex.transform, _res.transform.TransformPoint((Vector3)_lpos), Quaternion.identity), colliderFromIndex);
+						_script.Attach(_script.NewPoint(colliderFromIndex.transform, parentItem.transform.TransformPoint((Vector3)_lpos), Quaternion.identity), colliderFromIndex);
 					}
 					else
 					{
-						_script.Attach(_script.NewPoint(_res.transform, _res.transform.TransformPoint((Vector3)_lpos), Quaternion.identity));
+						_script.Attach(_script.NewPoint(parentItem.transform, parentItem.transform.TransformPoint((Vector3)_lpos), Quaternion.identity));
 					}
 				}
-				else if (_indexType == 2)
+				else if (_indexType == (int)indexTypeEmu.slot)
 				{
 					// A missing or out-of-range slot falls back to attaching at the saved local
 					// position on the parent.
-					if (_index >= 0 && _index < _res.partslotscripts.Count)
+					if (_index >= 0 && _index < parentItem.partslotscripts.Count)
 					{
-						_res.partslotscripts[_index].Craft(_script);
+						parentItem.partslotscripts[_index].Craft(_script);
 					}
 					else
 					{
-						_script.Attach(_script.NewPoint(_res.transform, _res.transform.TransformPoint((Vector3)_lpos), Quaternion.identity));
+						_script.Attach(_script.NewPoint(parentItem.transform, parentItem.transform.TransformPoint((Vector3)_lpos), Quaternion.identity));
 					}
 				}
 				else
 				{
-					_script.Attach(_script.NewPoint(_res.transform, _res.transform.TransformPoint((Vector3)_lpos), Quaternion.identity));
+					_script.Attach(_script.NewPoint(parentItem.transform, parentItem.transform.TransformPoint((Vector3)_lpos), Quaternion.identity));
 				}
 			}
 		}
-		else if (_attachType == 2)
+		else if (_attachType == (int)attachTypeEmu.toPOI)
 		{
 			// If the map or generator index is invalid, nothing is attached. If the POI cannot be
 			// found or has no object, gpos is used instead.
@@ -204,7 +204,7 @@ public class save_attachable : iid, ICopyable<save_attachable>
 				Vector3d chunkPos = mainscript.GetChunkPos(_poiid, menuhandler.s.currentMainMap.poiGens[_poigenid].chunkSize);
 				if (menuhandler.s.currentMainMap.poiGens[_poigenid].chunks.TryGetValue(chunkPos, out var chunk) && chunk.pois.TryGetValue(_poiid, out var poi) && poi.pobj != null)
 				{
-					if (_indexType == 1)
+					if (_indexType == (int)indexTypeEmu.collider)
 					{
 						if (poi.pobj.cols != null && _index >= 0 && _index < poi.pobj.cols.Count)
 						{
@@ -215,7 +215,7 @@ public class save_attachable : iid, ICopyable<save_attachable>
 							_script.Attach(_script.NewPoint(poi.pobj.transform.TransformPoint((Vector3)_lpos), Quaternion.identity));
 						}
 					}
-					else if (_indexType == 2)
+					else if (_indexType == (int)indexTypeEmu.slot)
 					{
 						if (poi.pobj.partslots != null && _index >= 0 && _index < poi.pobj.partslots.Count)
 						{
@@ -237,12 +237,12 @@ public class save_attachable : iid, ICopyable<save_attachable>
 				}
 			}
 		}
-		else if (_attachType == 3)
+		else if (_attachType == (int)attachTypeEmu.toObj)
 		{
 			// Save here never writes attachType 3 (toObj), but Load still restores it from gpos.
 			_script.Attach(_script.NewPoint(mainscript.UnityPosFromGlobal(_gpos), Quaternion.identity));
 		}
-		else if (_attachType == 4)
+		else if (_attachType == (int)attachTypeEmu.toWorld)
 		{
 			_script.Attach(_script.NewPoint(mainscript.UnityPosFromGlobal(_gpos), Quaternion.identity));
 		}

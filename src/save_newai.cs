@@ -43,15 +43,15 @@ public class save_newai : iid, ICopyable<save_newai>
 	/// <summary>
 	/// died is never assigned to the script; it only decides whether Die is called.
 	/// </summary>
-	public void	Load (newAiScript _asd) 
+	public void	Load (newAiScript _script) 
 	{
-		_asd.breakable.health = health;
-		_asd.breakable.shootHealth = shootHealth;
-		_asd.breakable.explosionHealth = explosionHealth;
-		_asd.sleeping= sleeping;
-		_asd.first	= first;
+		_script.breakable.health = health;
+		_script.breakable.shootHealth = shootHealth;
+		_script.breakable.explosionHealth = explosionHealth;
+		_script.sleeping= sleeping;
+		_script.first	= first;
 		// Called last, so Die acts on the already restored health, sleeping and first values.
-		if( died ) _asd.Die(false);
+		if( died ) _script.Die(false);
 	}
 
 	public bool NeedsSave (tosaveitemscript _tosave)

@@ -243,13 +243,13 @@ public class save_player
         // Returns to the saved slot before restoring the held item into it.
         _player.InvSwitchTo(selectedInventory, true);
 
-        if(heldItem && itemPlaceRemoveScript.s.GetOne(heldItemID, out tosaveitemscript tosaveitemscript)) 
+        if(heldItem && itemPlaceRemoveScript.s.GetOne(heldItemID, out tosaveitemscript heldTosave)) 
         {
-            if (tosaveitemscript.P != null) 
+            if (heldTosave.P != null) 
             {
-                Debug.Log("hold: " + tosaveitemscript.gameObject.name + " in " + selectedInventory, tosaveitemscript.gameObject);
+                Debug.Log("hold: " + heldTosave.gameObject.name + " in " + selectedInventory, heldTosave.gameObject);
                 mainscript.s.player.InvSwitchTo(selectedInventory, true);
-                mainscript.s.player.Pickup(tosaveitemscript.P);
+                mainscript.s.player.Pickup(heldTosave.P);
 
                 if (heldItemRightHand) 
                 {

@@ -16,9 +16,9 @@ public class save_randomScale : iid2, ICopyable<save_randomScale>
 
 	public save_randomScale (save_randomScale _from) { Copy(_from); }
         
-	public save_randomScale (randomScaleScript.cscale[] _class, uint _id, int _ind)
+	public save_randomScale (randomScaleScript.cscale[] _scales, uint _id, int _ind)
 	{
-		Save(_class, _id, _ind);
+		Save(_scales, _id, _ind);
 	}
 
 	public void	Save (tosaveitemscript _tosave, int _ind)
@@ -26,19 +26,19 @@ public class save_randomScale : iid2, ICopyable<save_randomScale>
 		Save(_tosave.randomScales[_ind].scales, _tosave.idInSave, _ind);
 	}
 
-	public void	Save (randomScaleScript.cscale[] _class, uint _id, int _ind) 
+	public void	Save (randomScaleScript.cscale[] _scales, uint _id, int _ind) 
 	{
             id = _id;		
 		ind = _ind;
                 // For a null or empty scale array v keeps its previous value, which is null on a
                 // new record.
-                if (_class != null && _class.Length > 0)
+                if (_scales != null && _scales.Length > 0)
                 {
-                    v = new vector3[_class.Length];
-                    for (int i = 0; i < _class.Length; i++)
+                    v = new vector3[_scales.Length];
+                    for (int i = 0; i < _scales.Length; i++)
                     {
                         // Each scale is copied into a serializable vector3.
-                        v[i] = new vector3(_class[i].scale);
+                        v[i] = new vector3(_scales[i].scale);
                     }
 
                 }
@@ -52,13 +52,13 @@ public class save_randomScale : iid2, ICopyable<save_randomScale>
 		_tosave.randomScales[ind].Refresh();
 	}
 	
-	public void	Load (randomScaleScript.cscale[] _class) 
+	public void	Load (randomScaleScript.cscale[] _scales) 
 	{
             // Runs to the shorter array. With 3 saved scales and 4 entries, the 4th keeps its
             // current scale.
-            for (int i = 0; v != null && i < _class.Length && i<v.Length; i++)
+            for (int i = 0; v != null && i < _scales.Length && i<v.Length; i++)
             {
-                _class[i].scale = v[i].Load();
+                _scales[i].scale = v[i].Load();
             }
 	}
 

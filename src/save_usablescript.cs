@@ -71,7 +71,6 @@ public class save_usablescript : iid2, ICopyable<save_usablescript>
 		yRot = _yrot;
 		slideValue = _slideValue;
 		currentTurnState = _currentTurnState;
-		currentTurnState = _currentTurnState;
 		tunedFloat = _tunedFloat;
 		return this;
 	}

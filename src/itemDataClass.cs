@@ -95,17 +95,17 @@ public class itemDataClass
 	}
 
 	/// <summary>
-	/// Drops every entry for _id from all lists. Each list is paired with either Remove or Remov2,
+	/// Drops every entry for _id from all lists. Each list is paired with either Remove or Remove2,
 	/// and that pairing must stay as written when lists are added or moved.
 	/// </summary>
 	public void RemoveID(uint _id)
 	{
 		savedatascript.Remove(items, _id);
-		savedatascript.Remov2(partconditions, _id);
+		savedatascript.Remove2(partconditions, _id);
 		savedatascript.Remove(ammo, _id);
 		savedatascript.Remove(weapon, _id);
-		savedatascript.Remov2(tanks, _id);
-		savedatascript.Remov2(usable, _id);
+		savedatascript.Remove2(tanks, _id);
+		savedatascript.Remove2(usable, _id);
 		savedatascript.Remove(meter, _id);
 		savedatascript.Remove(car, _id);
 		savedatascript.Remove(engine, _id);
@@ -113,19 +113,19 @@ public class itemDataClass
 		savedatascript.Remove(nyul, _id);
 		savedatascript.Remove(ragdollpos, _id);
 		savedatascript.Remove(busdoorscript, _id);
-		savedatascript.Remov2(colors, _id);
+		savedatascript.Remove2(colors, _id);
 		savedatascript.Remove(slideOnCollider, _id);
 		savedatascript.Remove(rendszam, _id);
-		savedatascript.Remov2(randoms, _id);
-		savedatascript.Remov2(door_rots, _id);
+		savedatascript.Remove2(randoms, _id);
+		savedatascript.Remove2(door_rots, _id);
 		savedatascript.Remove(ginlamp, _id);
 		savedatascript.Remove(wear, _id);
 		savedatascript.Remove(food, _id);
 		savedatascript.Remove(outfit, _id);
-		savedatascript.Remov2(randomScales, _id);
+		savedatascript.Remove2(randomScales, _id);
 		savedatascript.Remove(newai, _id);
 		savedatascript.Remove(painting, _id);
-		savedatascript.Remov2(physLocks, _id);
+		savedatascript.Remove2(physLocks, _id);
 	}
 
 	/// <summary>

@@ -16,11 +16,11 @@ public class itemPlaceRemoveScript : MonoBehaviour {
     public float itemUnFreezeDist;
     public float itemSpawnDist;
 
-    private float dist;
-    private float dist2;
-    private Vector2d gchunk;
-    private Vector2d cchunk;
-    private uint cid;
+    private float nearestDist;
+    private float centreDist;
+    private Vector2d centreChunk;
+    private Vector2d aroundChunk;
+    private uint farId;
 
     public static float checkInterval = 1f;
 
@@ -50,47 +50,47 @@ public class itemPlaceRemoveScript : MonoBehaviour {
     /// </summary>
     public void RemoveStuff() {
         // meghajazni amit muszaj, illetve befagyasztani ami tul tavol van a jatekostol
-        foreach (KeyValuePair<UInt32, tosaveitemscript> i in savedatascript.s.items) {
-            if (i.Value == null)
+        foreach (KeyValuePair<UInt32, tosaveitemscript> entry in savedatascript.s.items) {
+            if (entry.Value == null)
                 continue;
             // With no generation centres, every item counts as infinitely far and is removed.
-            dist = float.MaxValue;
+            nearestDist = float.MaxValue;
             foreach (mapSettingScript.genAround g in menuhandler.s.currentMainMap.genArounds) {
-                dist2 = (i.Value.transform.position - g.upos).magnitude;
-                if (dist2 < dist) {
-                    dist = dist2;
+                centreDist = (entry.Value.transform.position - g.upos).magnitude;
+                if (centreDist < nearestDist) {
+                    nearestDist = centreDist;
                 }
             }
             // Between the unfreeze and freeze distances the item keeps its current state, which
             // prevents flickering at one boundary.
-            if (dist > itemRemoveDist) {
-                if (i.Value.transform.parent == null) {
-                    i.Value.Remove();
-                    Destroy(i.Value.gameObject);
+            if (nearestDist > itemRemoveDist) {
+                if (entry.Value.transform.parent == null) {
+                    entry.Value.Remove();
+                    Destroy(entry.Value.gameObject);
                 }
                 else {
                     // A parented item takes its whole hierarchy with it, so a tower does not lose
                     // only its top part.
-                    tosaveitemscript[] tsis = i.Value.transform.root.GetComponentsInChildren<tosaveitemscript>();
-                    foreach (tosaveitemscript ii in tsis) { //hogyha falba van terve magas tornyok eseteben a noha csak a legfelso reszt toroljuk az is lepuffan
-                        ii.Remove();
-                        Destroy(ii.gameObject);
+                    tosaveitemscript[] hierarchyItems = entry.Value.transform.root.GetComponentsInChildren<tosaveitemscript>();
+                    foreach (tosaveitemscript item in hierarchyItems) { //hogyha falba van terve magas tornyok eseteben a noha csak a legfelso reszt toroljuk az is lepuffan
+                        item.Remove();
+                        Destroy(item.gameObject);
                     }
                 }
             }
-            else if (dist > itemFreezeDist) {
-                i.Value.DistFreezeRB();
+            else if (nearestDist > itemFreezeDist) {
+                entry.Value.DistFreezeRB();
             }
-            else if (dist < itemUnFreezeDist) {
-                i.Value.DistUnFreezeRB();
+            else if (nearestDist < itemUnFreezeDist) {
+                entry.Value.DistUnFreezeRB();
             }
         }
         removeFromTosave.Clear();
         // Destroyed entries turn null and are removed in a second pass, since a dictionary cannot
         // be changed while it is enumerated.
-        foreach (KeyValuePair<UInt32, tosaveitemscript> i in savedatascript.s.items) {
-            if (i.Value == null) {
-                removeFromTosave.Add(i.Key);
+        foreach (KeyValuePair<UInt32, tosaveitemscript> entry in savedatascript.s.items) {
+            if (entry.Value == null) {
+                removeFromTosave.Add(entry.Key);
             }
         }
         for (int i = 0; i < removeFromTosave.Count; i++) {
@@ -104,25 +104,25 @@ public class itemPlaceRemoveScript : MonoBehaviour {
         // Collects the 3×3 item chunks around each generation centre; overlapping centres can add
         // the same chunk twice.
         for (int i = 0; i < menuhandler.s.currentMainMap.genArounds.Count; i++){
-                gchunk = savedatascript.SnapChunkPos(menuhandler.s.currentMainMap.genArounds[i].upos);
+                centreChunk = savedatascript.SnapChunkPos(menuhandler.s.currentMainMap.genArounds[i].upos);
                 for (int k = -1; k <= 1; k++) {
                     for (int l = -1; l <= 1; l++) {
-                        cchunk.x = gchunk.x + savedatascript.itemChunkSize * l;
-                        cchunk.y = gchunk.y + savedatascript.itemChunkSize * k;
-                        placeChunks.Add(cchunk);
+                        aroundChunk.x = centreChunk.x + savedatascript.itemChunkSize * l;
+                        aroundChunk.y = centreChunk.y + savedatascript.itemChunkSize * k;
+                        placeChunks.Add(aroundChunk);
                     }
                 }
             } 
-        foreach (Vector2d i in placeChunks) {
-            if (savedatascript.s.itemChunks.ContainsKey(i)) {
-                foreach (UInt32 j in savedatascript.s.itemChunks[i]) {
-                    int ff;
-                    if (savedatascript.IndexOfID(savedatascript.s.data.itemData.items, j, out ff)) {
+        foreach (Vector2d chunkPos in placeChunks) {
+            if (savedatascript.s.itemChunks.ContainsKey(chunkPos)) {
+                foreach (UInt32 itemId in savedatascript.s.itemChunks[chunkPos]) {
+                    int index;
+                    if (savedatascript.IndexOfID(savedatascript.s.data.itemData.items, itemId, out index)) {
                         foreach (mapSettingScript.genAround g in menuhandler.s.currentMainMap.genArounds) {
                             // Chunk membership only narrows the search; the exact spawn check uses
                             // global positions.
-                            if ((mainscript.GlobalFromUnityPos(g.upos) - savedatascript.s.data.itemData.items[ff].transform.pos).magnitude < itemSpawnDist) {
-                                addFromFar.Add(j);
+                            if ((mainscript.GlobalFromUnityPos(g.upos) - savedatascript.s.data.itemData.items[index].transform.pos).magnitude < itemSpawnDist) {
+                                addFromFar.Add(itemId);
                                 break;
                             }
                         }
@@ -132,17 +132,17 @@ public class itemPlaceRemoveScript : MonoBehaviour {
         }
 
         for (int l = 0; l < addFromFar.Count; l++) {
-            cid = addFromFar[l];
-            int ccid;
-            if (savedatascript.IndexOfID(savedatascript.s.data.itemData.items, cid, out ccid)) {
+            farId = addFromFar[l];
+            int index;
+            if (savedatascript.IndexOfID(savedatascript.s.data.itemData.items, farId, out index)) {
                 tosaveitemscript prev;
                 // A live item that was not spawned by distance already owns this ID, so the stale
                 // save entry is dropped instead.
-                if (savedatascript.s.items.TryGetValue(cid, out prev) && !prev.mapSpawned) {
-                    savedatascript.s.data.itemData.items.RemoveAt(ccid);
+                if (savedatascript.s.items.TryGetValue(farId, out prev) && !prev.mapSpawned) {
+                    savedatascript.s.data.itemData.items.RemoveAt(index);
                     continue;
                 }
-                PlaceOne(cid, ccid);
+                PlaceOne(farId, index);
             }
         }
     }
@@ -155,10 +155,10 @@ public class itemPlaceRemoveScript : MonoBehaviour {
         return savedatascript.s.items[_idInSave];
     }
     public bool GetOne(uint _idInSave, out tosaveitemscript _item){
-        int ff;
+        int index;
         // Returns the live item, or spawns it from save data when it exists there only.
-        if (!savedatascript.s.items.TryGetValue(_idInSave, out _item) && savedatascript.IndexOfID(savedatascript.s.data.itemData.items, _idInSave, out ff)){
-           _item = PlaceOne(_idInSave, ff);
+        if (!savedatascript.s.items.TryGetValue(_idInSave, out _item) && savedatascript.IndexOfID(savedatascript.s.data.itemData.items, _idInSave, out index)){
+           _item = PlaceOne(_idInSave, index);
         }
         return _item != null;
     }

@@ -96,7 +96,7 @@ public class newSaveScreenScript : MonoBehaviour
 	
 	public saveproperties tempProperties;
 	public savepropertiesdisplay tempPropertiesDisplay;
-	private string tempString;
+	private string tempSavePath;
 	private string savedName;
 	private string tempStringThumb;
 	private string tempStringProperties;
@@ -393,8 +393,8 @@ public class newSaveScreenScript : MonoBehaviour
 		PressedLoadNo();
 		PressedLoadLastNo();
 		// An existing file with this name needs confirmation before it is overwritten.
-		tempString = pathscript.SaveDataName(TextSaveNameInput.text);
-		if (File.Exists(tempString))
+		tempSavePath = pathscript.SaveDataName(TextSaveNameInput.text);
+		if (File.Exists(tempSavePath))
 		{
 			ButtonSave.SetActive(false);
 			ButtonSaveYesNo.SetActive(true);
@@ -557,8 +557,8 @@ public class newSaveScreenScript : MonoBehaviour
 		ButtonLoadLastYesNo.SetActive(false);
 		TextCantSave.gameObject.SetActive(false);
 		cantSave = false;
-		bool drive = false;
-		bool fuck = false;
+		bool blockedBySleep = false;
+		bool blockedBySitting = false;
 		// A sleeping player cannot save. Without a loaded player, as in the main menu, the check
 		// is skipped.
 		if (mainscript.s != null && mainscript.s.player != null)
@@ -567,9 +567,9 @@ public class newSaveScreenScript : MonoBehaviour
 			{
 				cantSave = true;
 				TextCantSave.text = ls.l.g(ls.w.cantSave) + "\n" + ls.l.g(ls.w.whileSleeping);
-				drive = true;
+				blockedBySleep = true;
 			}
-			if (drive && fuck)
+			if (blockedBySleep && blockedBySitting)
 			{
 				int rand;
 				int attempts = 0;

@@ -46,7 +46,7 @@ public class pathscript : MonoBehaviour
     public static T LoadJSON<T>(string _path) { return LoadJSON<T>(_path, true); }
     public static T LoadJSON<T>(string _path, bool _tryOther) { try { _path = UnDuckStringBecauseItIsDuckedByDefault(_path); if (System.IO.File.Exists(_path)) { return JsonUtility.FromJson<T>(System.IO.File.ReadAllText(_path)); } else { Debug.Log("[JsonUtility]Failed To Load Json File (Does Not Exist): " + _path); return default(T); } } catch (Exception _e) { Debug.Log("[JsonUtility]Failed To Load Json File: " + _path + "\n" + _e.Message); if (_tryOther) { Debug.Log("Trying To Load it as Binary"); return LoadBinary<T>(_path, false); } return default(T); } }
 
-    public static string UnDuckStringBecauseItIsDuckedByDefault(string _input) { string _unduckedStr = _input; return new string(_unduckedStr.Where(c => !char.IsControl(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c) || char.IsSeparator(c) || char.IsSymbol(c) || char.IsWhiteSpace(c))).ToArray()); }
+    public static string UnDuckStringBecauseItIsDuckedByDefault(string _input) { return new string(_input.Where(c => !char.IsControl(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c) || char.IsSeparator(c) || char.IsSymbol(c) || char.IsWhiteSpace(c))).ToArray()); }
 
     [Serializable]
     public struct pathStruct

@@ -305,68 +305,68 @@ public class savedatascript : MonoBehaviour
         return;
     }
 
-    public static void RearrangeID(itemDataClass _itemData,uint offsett)
+    public static void RearrangeID(itemDataClass _itemData,uint _offset)
     {
-        Dictionary <uint,uint> dictionary = new Dictionary<uint,uint>();
-        uint i = offsett;
+        Dictionary <uint,uint> newIds = new Dictionary<uint,uint>();
+        uint i = _offset;
         
-        foreach (save_item s in _itemData.items)
+        foreach (save_item item in _itemData.items)
         {
-            dictionary.Add(s.id, i);
+            newIds.Add(item.id, i);
             i++;
         }
-        foreach(save_attachable s in _itemData.attachable)
+        foreach(save_attachable attachable in _itemData.attachable)
         {
             uint target;
-            if(s != null)
+            if(attachable != null)
             {
-                if(dictionary.TryGetValue(s.parentid, out target))
+                if(newIds.TryGetValue(attachable.parentid, out target))
                 {
-                    s.parentid = target;
+                    attachable.parentid = target;
                 }
             }
         }
-        foreach (save_physicslock s in _itemData.physLocks)
+        foreach (save_physicslock physLock in _itemData.physLocks)
         {
-            if (s != null)
+            if (physLock != null)
             {
-                for (int j = 0; j < s.IDs.Length; j++ )
+                for (int j = 0; j < physLock.IDs.Length; j++ )
                 {
                     uint target;
-                    if (dictionary.TryGetValue(s.IDs[j], out target))
+                    if (newIds.TryGetValue(physLock.IDs[j], out target))
                     {
-                        s.IDs[j] = target;
+                        physLock.IDs[j] = target;
                     }
                 }
 
             }
         }
-        RearrangeID1<save_item>(_itemData.items, dictionary);
-        RearrangeID2<save_partcondition>(_itemData.partconditions, dictionary);
-        RearrangeID1<save_ammo>(_itemData.ammo, dictionary);
-        RearrangeID1<save_weapon>(_itemData.weapon, dictionary);
-        RearrangeID2<save_tankscript>(_itemData.tanks, dictionary);
-        RearrangeID2<save_usablescript>(_itemData.usable, dictionary);
-        RearrangeID1<save_meterscript>(_itemData.meter, dictionary);
-        RearrangeID1<save_carscript>(_itemData.car, dictionary);
-        RearrangeID1<save_engine>(_itemData.engine, dictionary);
-        RearrangeID1<save_attachable>(_itemData.attachable, dictionary);
-        RearrangeID1<save_nyulscript>(_itemData.nyul, dictionary);
-        RearrangeID1<save_ragdollpos>(_itemData.ragdollpos, dictionary);
-        RearrangeID1<save_busdoors>(_itemData.busdoorscript, dictionary);
-        RearrangeID2<save_color>(_itemData.colors, dictionary);
-        RearrangeID1<save_slideOnCollider>(_itemData.slideOnCollider, dictionary);
-        RearrangeID1<save_rendszam>(_itemData.rendszam, dictionary);
-        RearrangeID2<save_randomType>(_itemData.randoms, dictionary);
-        RearrangeID2<save_door_rot>(_itemData.door_rots, dictionary);
-        RearrangeID1<save_ginlamp>(_itemData.ginlamp, dictionary);
-        RearrangeID1<save_wear>(_itemData.wear, dictionary);
-        RearrangeID1<save_food>(_itemData.food, dictionary);
-        RearrangeID1<save_outfit>(_itemData.outfit, dictionary);
-        RearrangeID2<save_randomScale>(_itemData.randomScales, dictionary);
-        RearrangeID1<save_newai>(_itemData.newai, dictionary);
-        RearrangeID1<save_painting>(_itemData.painting, dictionary);
-        RearrangeID2<save_physicslock>(_itemData.physLocks, dictionary);
+        RearrangeID1<save_item>(_itemData.items, newIds);
+        RearrangeID2<save_partcondition>(_itemData.partconditions, newIds);
+        RearrangeID1<save_ammo>(_itemData.ammo, newIds);
+        RearrangeID1<save_weapon>(_itemData.weapon, newIds);
+        RearrangeID2<save_tankscript>(_itemData.tanks, newIds);
+        RearrangeID2<save_usablescript>(_itemData.usable, newIds);
+        RearrangeID1<save_meterscript>(_itemData.meter, newIds);
+        RearrangeID1<save_carscript>(_itemData.car, newIds);
+        RearrangeID1<save_engine>(_itemData.engine, newIds);
+        RearrangeID1<save_attachable>(_itemData.attachable, newIds);
+        RearrangeID1<save_nyulscript>(_itemData.nyul, newIds);
+        RearrangeID1<save_ragdollpos>(_itemData.ragdollpos, newIds);
+        RearrangeID1<save_busdoors>(_itemData.busdoorscript, newIds);
+        RearrangeID2<save_color>(_itemData.colors, newIds);
+        RearrangeID1<save_slideOnCollider>(_itemData.slideOnCollider, newIds);
+        RearrangeID1<save_rendszam>(_itemData.rendszam, newIds);
+        RearrangeID2<save_randomType>(_itemData.randoms, newIds);
+        RearrangeID2<save_door_rot>(_itemData.door_rots, newIds);
+        RearrangeID1<save_ginlamp>(_itemData.ginlamp, newIds);
+        RearrangeID1<save_wear>(_itemData.wear, newIds);
+        RearrangeID1<save_food>(_itemData.food, newIds);
+        RearrangeID1<save_outfit>(_itemData.outfit, newIds);
+        RearrangeID2<save_randomScale>(_itemData.randomScales, newIds);
+        RearrangeID1<save_newai>(_itemData.newai, newIds);
+        RearrangeID1<save_painting>(_itemData.painting, newIds);
+        RearrangeID2<save_physicslock>(_itemData.physLocks, newIds);
 
     }
     public GameObject SpawnItem(save_item _value)
@@ -434,8 +434,8 @@ public class savedatascript : MonoBehaviour
             Debug.Log("nokey: " + _key.ToString() + " item: " + itemdatabase.s.Item(_data.itemData.items[index].prefabID));
             return;
         }
-        tosaveitemscript _tosam = items[_key];
-        if (_tosam.loaded)
+        tosaveitemscript tosave = items[_key];
+        if (tosave.loaded)
         {
             return;
         }
@@ -444,85 +444,85 @@ public class savedatascript : MonoBehaviour
             syncScript.s.SendAskItemData( _key);
             return;
         }
-        _tosam.PreLoadStuff();
-        _tosam.buried = _data.itemData.items[index].buried;
-        Load(_tosam, _tosam.partconditions, _data.itemData.partconditions);
-        if (_tosam.ammo != null)
+        tosave.PreLoadStuff();
+        tosave.buried = _data.itemData.items[index].buried;
+        Load(tosave, tosave.partconditions, _data.itemData.partconditions);
+        if (tosave.ammo != null)
         {
-            Load(_tosam, _data.itemData.ammo);
+            Load(tosave, _data.itemData.ammo);
         }
-        if (_tosam.weapon != null)
+        if (tosave.weapon != null)
         {
-            Load(_tosam, _data.itemData.weapon);
+            Load(tosave, _data.itemData.weapon);
         }
-        Load(_tosam, _tosam.tanks, _data.itemData.tanks);
-        Load(_tosam, _tosam.usables, _data.itemData.usable);
-        if (_tosam.meter != null)
+        Load(tosave, tosave.tanks, _data.itemData.tanks);
+        Load(tosave, tosave.usables, _data.itemData.usable);
+        if (tosave.meter != null)
         {
-            Load(_tosam, _data.itemData.meter);
+            Load(tosave, _data.itemData.meter);
         }
-        if (_tosam.car != null)
+        if (tosave.car != null)
         {
-            Load(_tosam, _data.itemData.car);
+            Load(tosave, _data.itemData.car);
         }
-        if (_tosam.engine != null)
+        if (tosave.engine != null)
         {
-            Load(_tosam, _data.itemData.engine);
+            Load(tosave, _data.itemData.engine);
         }
-        if (_tosam.attachable != null)
+        if (tosave.attachable != null)
         {
-            Load(_tosam, _data.itemData.attachable);
+            Load(tosave, _data.itemData.attachable);
         }
-        if (_tosam.nyul != null)
+        if (tosave.nyul != null)
         {
-            Load(_tosam, _data.itemData.nyul);
+            Load(tosave, _data.itemData.nyul);
         }
-        if (_tosam.ragdollPos != null)
+        if (tosave.ragdollPos != null)
         {
-            Load(_tosam, _data.itemData.ragdollpos);
+            Load(tosave, _data.itemData.ragdollpos);
         }
-        if (_tosam.busdoorscript != null)
+        if (tosave.busdoorscript != null)
         {
-            Load(_tosam, _data.itemData.busdoorscript);
+            Load(tosave, _data.itemData.busdoorscript);
         }
-        Load(_tosam, _tosam.colors, _data.itemData.colors);
-        if (_tosam.slideOnCollider != null)
+        Load(tosave, tosave.colors, _data.itemData.colors);
+        if (tosave.slideOnCollider != null)
         {
-            Load(_tosam, _data.itemData.slideOnCollider);
+            Load(tosave, _data.itemData.slideOnCollider);
         }
-        if (_tosam.rendszam != null)
+        if (tosave.rendszam != null)
         {
-            Load(_tosam, _data.itemData.rendszam);
+            Load(tosave, _data.itemData.rendszam);
         }
-        Load(_tosam, _tosam.randoms, _data.itemData.randoms);
-        Load(_tosam, _tosam.door_rots, _data.itemData.door_rots);
-        if (_tosam.ginlamp != null)
+        Load(tosave, tosave.randoms, _data.itemData.randoms);
+        Load(tosave, tosave.door_rots, _data.itemData.door_rots);
+        if (tosave.ginlamp != null)
         {
-            Load(_tosam, _data.itemData.ginlamp);
+            Load(tosave, _data.itemData.ginlamp);
         }
-        if (_tosam.wear != null)
+        if (tosave.wear != null)
         {
-            Load(_tosam, _data.itemData.wear);
+            Load(tosave, _data.itemData.wear);
         }
-        if (_tosam.food != null)
+        if (tosave.food != null)
         {
-            Load(_tosam, _data.itemData.food);
+            Load(tosave, _data.itemData.food);
         }
-        if (_tosam.outfit != null)
+        if (tosave.outfit != null)
         {
-            Load(_tosam, _data.itemData.outfit);
+            Load(tosave, _data.itemData.outfit);
         }
-        Load(_tosam, _tosam.randomScales, _data.itemData.randomScales);
-        if (_tosam.painting != null)
+        Load(tosave, tosave.randomScales, _data.itemData.randomScales);
+        if (tosave.painting != null)
         {
-            Load(_tosam, _data.itemData.painting);
+            Load(tosave, _data.itemData.painting);
         }
-        if (_tosam.npc != null)
+        if (tosave.npc != null)
         {
-            Load(_tosam, _data.itemData.newai);
+            Load(tosave, _data.itemData.newai);
         }
-        Load(_tosam, _tosam.physLocks, _data.itemData.physLocks);
-        _tosam.loaded = true;
+        Load(tosave, tosave.physLocks, _data.itemData.physLocks);
+        tosave.loaded = true;
         _data.itemData.RemoveID(_key);
     }
 
@@ -890,7 +890,7 @@ public class savedatascript : MonoBehaviour
             break;
         }
     }
-    public static void Remov2<T>(List<T> _list, uint _id) where T : iid2
+    public static void Remove2<T>(List<T> _list, uint _id) where T : iid2
     {
         int index;
         while (true)
@@ -906,28 +906,28 @@ public class savedatascript : MonoBehaviour
 
     public static void RearrangeID1<T>(List<T> _items,Dictionary<uint,uint > _dic) where T : iid
     {
-        uint _dicDt;
+        uint newId;
         foreach(T t in _items)
         {
             if (t != null)
             {
-                if (_dic.TryGetValue(t.id, out _dicDt))
+                if (_dic.TryGetValue(t.id, out newId))
                 {
-                    t.id = _dicDt;
+                    t.id = newId;
                 }
             }
         }
     }
     public static void RearrangeID2<T>(List<T> _items, Dictionary<uint, uint> _dic) where T : iid2
     {
-        uint _dicDt;
+        uint newId;
         foreach (T t in _items)
         {
             if (t != null)
             {
-                if (_dic.TryGetValue(t.id, out _dicDt))
+                if (_dic.TryGetValue(t.id, out newId))
                 {
-                    t.id = _dicDt;
+                    t.id = newId;
                 }
             }
         }

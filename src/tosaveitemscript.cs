@@ -549,11 +549,11 @@ public class tosaveitemscript : MonoBehaviour
             {
                 // The mass owner is found before unparenting, because afterward the parent link is
                 // gone. Then it recomputes without this object.
-                massScript _m = transform.parent.GetComponentInParent<massScript>();
+                massScript massOwner = transform.parent.GetComponentInParent<massScript>();
                 transform.SetParent(null);
-                if (_m != null)
+                if (massOwner != null)
                 {
-                    _m.Upd();
+                    massOwner.Upd();
                 }
             }
         }
@@ -783,10 +783,10 @@ public class tosaveitemscript : MonoBehaviour
         }
         return false;
     }
-    private holdType lht;
+    private holdType sendHoldType;
     private Transform sendParent;
-    private Vector3 sendv;
-    private Vector3 sendav;
+    private Vector3 sendVelocity;
+    private Vector3 sendAngularVelocity;
     public tosaveitemscript localPosParent;
 
     /// <summary>
@@ -1006,7 +1006,7 @@ public class tosaveitemscript : MonoBehaviour
 
                     // For held items, the pose is sent relative to the wearer's head target, the
                     // hand, or the body. Each peer then rebuilds it on its own copy of the player.
-                    lht = GetHoldType();
+                    sendHoldType = GetHoldType();
                     if (P.isweared())
                     {
                         sendParent = mainscript.s.player.anim.HHTarget;
@@ -1023,17 +1023,17 @@ public class tosaveitemscript : MonoBehaviour
 
                     if (RB == null)
                     {
-                        sendv = Vector3.zero;
-                        sendav = Vector3.zero;
+                        sendVelocity = Vector3.zero;
+                        sendAngularVelocity = Vector3.zero;
                         RB = GetComponent<Rigidbody>();
                     }
                     if (RB != null)
                     {
-                        sendv = RB.velocity;
-                        sendav = RB.angularVelocity;
+                        sendVelocity = RB.velocity;
+                        sendAngularVelocity = RB.angularVelocity;
                     }
 
-                    syncScript.s.SendItemPosPlayer(idInSave, RB != null, sendParent.InverseTransformPoint(syncLastPos), (Quaternion.Inverse(sendParent.rotation) * Quaternion.Euler(syncLastRot)).eulerAngles, lht, sendv, sendav);
+                    syncScript.s.SendItemPosPlayer(idInSave, RB != null, sendParent.InverseTransformPoint(syncLastPos), (Quaternion.Inverse(sendParent.rotation) * Quaternion.Euler(syncLastRot)).eulerAngles, sendHoldType, sendVelocity, sendAngularVelocity);
                 }
                 else
                 {
@@ -1646,7 +1646,7 @@ public class tosaveitemscript : MonoBehaviour
 
         // A car role reported more than a second ago is treated as nothing, so a stale role cannot
         // keep blocking this peer.
-        if(Time.realtimeSinceStartup - car.lastMultiWhatDoingTime > 1f)
+        if(Time.realtimeSinceStartup - car.lastMultiWhatDoingTime > carWhatDoingTimeLimit)
         {
             car.lastMultiWhatDoing = carWhatDoing.nothing;
         }
